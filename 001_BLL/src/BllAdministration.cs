@@ -1,0 +1,12 @@
+using DAL;
+using MDL;
+
+namespace BLL
+{
+    /// <summary>
+    /// Declares no members and, with no access modifier, is internal to this assembly.
+    /// </summary>
+    class BllAdministration
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using System.Data;
+using DAL;
+
+
+namespace BLL
+{
+    /// <summary>
+    /// Passes second-level chart-of-accounts requests straight to the data layer.
+    /// </summary>
+    public class BllCoaSubCategory
+    {
+        /// <summary>
+        /// The parameter names are passed on positionally, so argument order must match the
+        /// data-layer signature.
+        /// </summary>
+        public static bool SaveUpdateCoaSubCategory(string cityID, string cityName, string countryID,bool isSave)
+        {
+
+            return DALCoaSubCategory.SaveUpdateCoaSubCategory(cityID, cityName, countryID,isSave);
+        }
+        public static DataTable DeleteCoaSubCategory(string p)
+        {
+            return DALCoaSubCategory.DeleteCoaSubCategory(p);
+        }
+
+        public static DataSet LoadGridData()
+        {
+            return DALCoaSubCategory.LoadGridData();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using BLL;
+
+namespace BLL
+{
+    /// <summary>
+    /// Declares no members and, with no access modifier, is internal to this assembly.
+    /// </summary>
+    class BllDefinitions
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using System.Data;
+using DAL;
+
+
+namespace BLL
+{
+    /// <summary>
+    /// Passes fourth-level chart-of-accounts requests straight to the data layer.
+    /// </summary>
+    public class BllFourthLevelCOA
+    {
+        /// <summary>
+        /// Arguments go to the fourth-level data layer in the same order as received; isSave
+        /// chooses insert or update.
+        /// </summary>
+        public static bool SaveUpdateCoaSubCategory(string cityID, string cityName, string countryID,bool isSave)
+        {
+
+            return DALFourthLevelCOA.SaveUpdateCoaSubCategory(cityID, cityName, countryID, isSave);
+        }
+        public static DataTable DeleteCoaSubCategory(string p)
+        {
+            return DALFourthLevelCOA.DeleteCoaSubCategory(p);
+        }
+
+        public static DataSet LoadGridData()
+        {
+            return DALFourthLevelCOA.LoadGridData();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Data;
+using MDL;
+using DAL;
+
+namespace BLL
+{
+    /// <summary>
+    /// Passes salesman requests to the data layer; LoadGridData maps to DalSalesman.LoadGrid.
+    /// </summary>
+    public static class BllSalesman
+    {
+        public static bool SaveUpdateSalesman(MdlSalesmane onjMdlSalesmane, bool value)
+        {
+            return DalSalesman.SaveUpdateSalesman(onjMdlSalesmane,value);
+        }
+        public static DataSet LoadGridData()
+        {
+            return DalSalesman.LoadGrid();
+        }
+
+        public static DataTable DeleteSalesman(string p)
+        {
+            return DalSalesman.DeleteSaleman(p);
+        }
+    }
+}

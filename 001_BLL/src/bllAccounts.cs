@@ -1,0 +1,9 @@
+namespace BLL
+{
+    /// <summary>
+    /// Declares no members and, with no access modifier, is internal to this assembly.
+    /// </summary>
+    class bllAccounts
+    {
+    }
+}

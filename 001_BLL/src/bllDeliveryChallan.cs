@@ -1,0 +1,44 @@
+using System.Data;
+using DAL;
+using MDL;
+
+namespace BLL
+{
+    /// <summary>
+    /// Business Logic Layer for Delivery Challan
+    /// </summary>
+    public class bllDeliveryChallan
+    {
+        /// <summary>
+        /// Pads only the second table (index 1) with a blank row so the challan grid renders.
+        /// </summary>
+        public static DataSet LoadDeliveryChallan()
+        {
+            DataSet ds = dalDeliveryChallan.LoadDeliveryChallan();
+            if (ds.Tables[1].Rows.Count > 0)
+                return ds;
+            ds.Tables[1].Rows.Add(ds.Tables[1].NewRow());
+            return ds;
+        }
+
+        public static bool SaveDeliveryChallan(mdlDeliveryChallan objmdlDeliveryChallan, string Operation)
+        {
+
+            // Saves only when the detail table holds more than one row; with one row or none it
+            // returns false.
+            if (objmdlDeliveryChallan.dtDeliveryChallan.Rows.Count > 1)
+            {
+                return dalDeliveryChallan.SaveDeliveryChallan(objmdlDeliveryChallan, Operation);
+
+            }
+            return false;
+        }
+
+        public static DataSet SearchDeliveryChallan(string InvoiceID)
+        {
+            return dalDeliveryChallan.SearchDeliveryChallan(InvoiceID);
+        }
+
+
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+namespace DAL
+{
+    /// <summary>
+    /// Second level of the account tree; every subcategory belongs to a category through
+    /// CategoryID.
+    /// </summary>
+    public static class DALCoaSubCategory
+    {
+        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
+
+        /// <summary>
+        /// Table 0 holds subcategories with their category name, and table 1 holds ID/Name pairs of
+        /// categories for a picker.
+        /// </summary>
+        public static DataSet LoadGridData()
+        {
+            var result = new DataSet();
+            try
+            {
+                // The inner join leaves out subcategories whose CategoryID matches no category.
+                var saFilter = new SqlDataAdapter(
+                    "select SubCategoryID, SubCategoryName,m_coacategory.categoryname as [Category] from m_coasubcategory INNER JOIN m_coacategory ON m_coasubcategory.categoryid = m_coacategory.CategoryID;  SELECT CategoryID AS [ID], CategoryName AS [Name] FROM m_coacategory",
+                    Con);
+                saFilter.SelectCommand.CommandType = CommandType.Text;
+                saFilter.Fill(result);
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    Con.Close();
+                    DalCommon.LogException(new string[] { ex.Message, "", "DALCoaSubCategory", "LoadGridData" });
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// CID is the subcategory key, CName its name, and CtryID the parent category key.
+        /// </summary>
+        public static bool SaveUpdateCoaSubCategory(string CID, string CName, string CtryID, bool isSave)
+        {
+            try
+            {
+                var objCommand = new SqlCommand();
+                if (isSave)
+                {
+                    objCommand = new SqlCommand(
+                        "INSERT INTO m_coasubcategory ( SubCategoryID,SubCategoryName,CategoryID) VALUES (@SCID,@SCName,@CID)",
+                        Con)
+                    {
+                        CommandType = CommandType.Text
+                    };
+                }
+                else
+                {
+                    objCommand =
+                        new SqlCommand(
+                            "UPDATE m_coasubcategory SET SubCategoryName = @SCName, CategoryID=@CID WHERE SubCategoryID = @SCID ",
+                            Con) {CommandType = CommandType.Text};
+                }
+
+                // The names of these parameters differ from the method's arguments: @SCID gets CID
+                // and @CID gets CtryID.
+                objCommand.Parameters.AddWithValue("@SCID", CID);
+                objCommand.Parameters.AddWithValue("@SCName", CName);
+                objCommand.Parameters.AddWithValue("@CID", CtryID);
+                if (Con.State == ConnectionState.Closed)
+                {
+                    Con.Open();
+                }
+                objCommand.ExecuteNonQuery();
+                Con.Close();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    Con.Close();
+                    DalCommon.LogException(new string[]
+                    {
+                        ex.Message, "", "DALCoaSubCategory", (isSave ? "Save" : "Update")
+                    });
+                }
+                catch (Exception)
+                {
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Touches no database and always returns an empty table.
+        /// </summary>
+        public static DataTable DeleteCoaSubCategory(string p)
+        {
+            return new DataTable();
+        }
+    }
+}

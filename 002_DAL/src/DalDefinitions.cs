@@ -1,0 +1,14 @@
+namespace DAL
+{
+    /// <summary>
+    /// Has no members besides an empty constructor.
+    /// </summary>
+    class DalDefinitions
+    {
+        public DalDefinitions()
+        {
+
+        }
+
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+namespace DAL
+{
+    /// <summary>
+    /// Sales report queries over a static shared connection.
+    /// </summary>
+    public static class dalSalesReports
+    {
+        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
+
+        public static DataSet LoadSalesAnalysis(string FromDate, string ToDate, string POSID, string Brand, string ProductID, string SalemanID, string ReportType)
+        {
+            DataSet dt = new DataSet();
+            try
+            {
+                SqlDataAdapter Adap = new SqlDataAdapter("stp_ERP_Reports_SaleAnalysisReport", Con);
+                Adap.SelectCommand.CommandType = CommandType.StoredProcedure;
+                Adap.SelectCommand.Parameters.AddWithValue("@FromDate", FromDate);
+                Adap.SelectCommand.Parameters.AddWithValue("@ToDate", ToDate);
+                Adap.SelectCommand.Parameters.AddWithValue("@POSID", POSID);
+                Adap.SelectCommand.Parameters.AddWithValue("@Brand", Brand);
+                Adap.SelectCommand.Parameters.AddWithValue("@ProductId", ProductID);
+                Adap.SelectCommand.Parameters.AddWithValue("@SalemanID", SalemanID);
+                Adap.SelectCommand.Parameters.AddWithValue("@ReportTypeRadio", ReportType);
+                Adap.Fill(dt);
+            }
+            catch (Exception ex)
+            {
+                // On error the exception is logged and an empty DataSet is returned, so an empty
+                // report can also mean a failure.
+                try
+                {
+                    Con.Close();
+                    DalCommon.LogException(ex.Message, "", "dalSalesReports", "LoadSalesAnalysis");
+
+                }
+                catch (Exception ex1)
+                {
+                }
+            }
+            return dt;
+        }
+    }
+
+}
