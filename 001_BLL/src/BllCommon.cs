@@ -205,7 +205,7 @@ namespace BLL
         /// Passing objDownLists Array [0] WH  [1] Supplier
         /// </summary>
         /// <param name="objDownLists"></param>
-        public static void LoadSupplierAndWh(DropDownList[] objDownLists)
+        public static void LoadSupplierAndWh(params DropDownList[] objDownLists)
         {
            // One data-layer call fills both lists, so both come from the same result set.
            DataSet ds= DalCommon.LoadWHAndSupplier();

@@ -21,6 +21,8 @@ namespace DAL
         /// Expects at least four entries in this order: message, user, form name, operation. A
         /// shorter list throws before anything is sent.
         /// </summary>
+        public static void LogException(params string[] errorDetails) => LogException((IReadOnlyList<string>)errorDetails);
+
         public static void LogException(IReadOnlyList<string> errorDetails)
         {
             SqlCommand com = new SqlCommand("stp_LogException", Con) {CommandType = CommandType.StoredProcedure};

@@ -158,15 +158,8 @@ namespace BELLERIO
                             _string = input.Split('-');
                         }
 
-                        if (Convert.ToInt16(_string[0]) > 12)
-                        {
-                            strSQLDate = _string[1] + "/" + _string[0] + "/" + _string[2];
-                            return strSQLDate;
-                        }
-                        else
-                        {
-                            return input;
-                        }
+                        strSQLDate = _string[1] + "/" + _string[0] + "/" + _string[2];
+                        return strSQLDate;
                     }
                     else
                         return DateTime.MinValue.ToShortDateString();

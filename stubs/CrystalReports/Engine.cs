@@ -1,0 +1,128 @@
+// Stand-in for the Crystal Reports engine (CrystalDecisions.CrystalReports.Engine): it renders what it is
+// handed plainly: the title, the text objects and every row and column of the data table, as HTML (CSV for Excel).
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Web;
+using CrystalDecisions.Shared;
+
+namespace CrystalDecisions.CrystalReports.Engine
+{
+    public class ReportObject
+    {
+        public string Name { get; internal set; }
+    }
+
+    public class TextObject : ReportObject
+    {
+        public string Text { get; set; }
+    }
+
+    public class ReportObjects
+    {
+        internal readonly Dictionary<string, ReportObject> Items = new Dictionary<string, ReportObject>();
+
+        // A blank placeholder report holds a text object under every name it is asked for.
+        public ReportObject this[string name]
+        {
+            get
+            {
+                if (!Items.TryGetValue(name, out var item))
+                {
+                    item = new TextObject { Name = name };
+                    Items[name] = item;
+                }
+                return item;
+            }
+        }
+    }
+
+    public class ReportDefinition
+    {
+        public ReportObjects ReportObjects { get; } = new ReportObjects();
+    }
+
+    public class ReportDocument : Component
+    {
+        private DataTable data;
+
+        public string FileName { get; private set; }
+
+        public ReportDefinition ReportDefinition { get; private set; } = new ReportDefinition();
+
+        public void Load(string filename)
+        {
+            if (!File.Exists(filename))
+            {
+                throw new FileNotFoundException("Load report failed.", filename);
+            }
+            FileName = filename;
+            ReportDefinition = new ReportDefinition();
+        }
+
+        public void SetDataSource(DataTable dataTable)
+        {
+            data = dataTable;
+        }
+
+        public void PrintToPrinter(int nCopies, bool collated, int startPageN, int endPageN)
+        {
+            throw new InvalidOperationException("No printer installed.");
+        }
+
+        public void ExportToHttpResponse(ExportFormatType formatType, HttpResponse response, bool asAttachment, string attachmentName)
+        {
+            var texts = ReportDefinition.ReportObjects.Items.Values.OfType<TextObject>().Select(t => t.Text ?? "");
+            response.Clear();
+            if (formatType == ExportFormatType.Excel)
+            {
+                response.ContentType = "text/csv";
+                response.AddHeader("Content-Disposition", "attachment; filename=" + attachmentName + ".csv");
+                foreach (var text in texts)
+                {
+                    response.Write(Csv(text) + "\r\n");
+                }
+                response.Write(string.Join(",", Columns().Select(c => Csv(c.ColumnName))) + "\r\n");
+                foreach (var row in Rows())
+                {
+                    response.Write(string.Join(",", row.ItemArray.Select(v => Csv(Convert.ToString(v)))) + "\r\n");
+                }
+            }
+            else
+            {
+                response.ContentType = "text/html";
+                if (asAttachment)
+                {
+                    response.AddHeader("Content-Disposition", "attachment; filename=" + attachmentName + ".html");
+                }
+                response.Write("<html><head><title>" + HttpUtility.HtmlEncode(attachmentName) + "</title></head><body>");
+                response.Write("<h1>" + HttpUtility.HtmlEncode(attachmentName) + "</h1>");
+                foreach (var text in texts)
+                {
+                    response.Write("<p>" + HttpUtility.HtmlEncode(text) + "</p>");
+                }
+                response.Write("<table border=\"1\"><tr>" + string.Concat(Columns().Select(c => "<th>" + HttpUtility.HtmlEncode(c.ColumnName) + "</th>")) + "</tr>");
+                foreach (var row in Rows())
+                {
+                    response.Write("<tr>" + string.Concat(row.ItemArray.Select(v => "<td>" + HttpUtility.HtmlEncode(Convert.ToString(v)) + "</td>")) + "</tr>");
+                }
+                response.Write("</table></body></html>");
+            }
+            response.End();
+        }
+
+        public void Close()
+        {
+            data = null;
+        }
+
+        private IEnumerable<DataColumn> Columns() => data == null ? Enumerable.Empty<DataColumn>() : data.Columns.Cast<DataColumn>();
+
+        private IEnumerable<DataRow> Rows() => data == null ? Enumerable.Empty<DataRow>() : data.Rows.Cast<DataRow>();
+
+        private static string Csv(string value) => "\"" + value.Replace("\"", "\"\"") + "\"";
+    }
+}
