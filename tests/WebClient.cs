@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Web;
 
 namespace BELLERIO.Tests
 {
@@ -61,7 +60,7 @@ namespace BELLERIO.Tests
         /// <summary>The first __doPostBack target on the page whose name contains this part (e.g. a link in a grid row).</summary>
         public string Target(string namePart)
         {
-            return Regex.Matches(HttpUtility.HtmlDecode(Html), @"__doPostBack\('([^']+)'").Cast<Match>().Select(m => m.Groups[1].Value)
+            return Regex.Matches(WebUtility.HtmlDecode(Html), @"__doPostBack\('([^']+)'").Cast<Match>().Select(m => m.Groups[1].Value)
                 .Concat(Regex.Matches(Html, "name=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value))
                 .First(n => n.Contains(namePart));
         }
@@ -76,14 +75,14 @@ namespace BELLERIO.Tests
         {
             var select = Regex.Match(Html, "<select[^>]*name=\"" + Regex.Escape(FullName(id)) + "\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value;
             return Regex.Matches(select, "<option[^>]*value=\"([^\"]*)\"[^>]*>(.*?)</option>", RegexOptions.Singleline).Cast<Match>()
-                .Select(m => new KeyValuePair<string, string>(HttpUtility.HtmlDecode(m.Groups[1].Value), HttpUtility.HtmlDecode(m.Groups[2].Value).Trim())).ToList();
+                .Select(m => new KeyValuePair<string, string>(WebUtility.HtmlDecode(m.Groups[1].Value), WebUtility.HtmlDecode(m.Groups[2].Value).Trim())).ToList();
         }
 
         public string FullName(string id)
         {
             if (id.Contains("$")) return id;
             var names = Regex.Matches(Html, "name=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value)
-                .Concat(Regex.Matches(HttpUtility.HtmlDecode(Html), @"__doPostBack\('([^']+)'").Cast<Match>().Select(m => m.Groups[1].Value));
+                .Concat(Regex.Matches(WebUtility.HtmlDecode(Html), @"__doPostBack\('([^']+)'").Cast<Match>().Select(m => m.Groups[1].Value));
             return names.FirstOrDefault(n => n == id || n.EndsWith("$" + id)) ?? id;
         }
 
@@ -107,7 +106,7 @@ namespace BELLERIO.Tests
             }
             foreach (Match area in Regex.Matches(form, "<textarea[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
             {
-                fields[Attr(area.Value, "name")] = HttpUtility.HtmlDecode(area.Groups[1].Value.TrimStart('\r', '\n'));
+                fields[Attr(area.Value, "name")] = WebUtility.HtmlDecode(area.Groups[1].Value.TrimStart('\r', '\n'));
             }
             fields["__EVENTTARGET"] = "";
             fields["__EVENTARGUMENT"] = "";
@@ -121,7 +120,7 @@ namespace BELLERIO.Tests
 
         private string Post(Dictionary<string, string> fields)
         {
-            var action = HttpUtility.HtmlDecode(Attr(Regex.Match(Html, "<form[^>]*>").Value, "action") ?? "");
+            var action = WebUtility.HtmlDecode(Attr(Regex.Match(Html, "<form[^>]*>").Value, "action") ?? "");
             var target = new Uri(Url, action);
             return Read(http.PostAsync(target, new FormUrlEncodedContent(fields)).Result);
         }
@@ -136,7 +135,7 @@ namespace BELLERIO.Tests
         private static string Attr(string tag, string name)
         {
             var m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
-            return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+            return m.Success ? WebUtility.HtmlDecode(m.Groups[1].Value) : null;
         }
     }
 }

@@ -15,17 +15,15 @@ namespace BLL
 
         }
         /// <summary>
-        /// Only the fourth table (index 3) is padded with a blank row; tables 0 to 2 are returned
+        /// The fourth table (index 3) gets a blank first row; tables 0 to 2 are returned
         /// as loaded, and the data set needs at least four tables.
         /// </summary>
         public static DataSet LoadWHAndSupplier(string ProductID)
         {
             DataSet ds = DalProducts.LoadWhAndSupplier(ProductID);
-            if (ds.Tables[3].Rows.Count > 0)
-                return ds;
-            // The blank row keeps the grid bound to table 3 visible when the product has no rows
-            // there.
-            ds.Tables[3].Rows.Add(ds.Tables[3].NewRow());
+            // The blank first row is the placeholder the page hides (Rows[0]), so a product's
+            // own opening rows all stay visible.
+            ds.Tables[3].Rows.InsertAt(ds.Tables[3].NewRow(), 0);
             return ds;
         }
 

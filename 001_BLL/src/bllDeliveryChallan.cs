@@ -24,9 +24,8 @@ namespace BLL
         public static bool SaveDeliveryChallan(mdlDeliveryChallan objmdlDeliveryChallan, string Operation)
         {
 
-            // Saves only when the detail table holds more than one row; with one row or none it
-            // returns false.
-            if (objmdlDeliveryChallan.dtDeliveryChallan.Rows.Count > 1)
+            // Saves only when the detail table holds a row; with none it returns false.
+            if (objmdlDeliveryChallan.dtDeliveryChallan.Rows.Count >= 1)
             {
                 return dalDeliveryChallan.SaveDeliveryChallan(objmdlDeliveryChallan, Operation);
 

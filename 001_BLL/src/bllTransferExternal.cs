@@ -39,12 +39,10 @@ namespace BLL
         {
             if (objmdlTransferExternal.dtTransferExternal.Rows.Count >= 1)
             {
-                // The comparison is case-sensitive: only the exact text "Save" gets a new
-                // TransferID, while any other value keeps the ID already on the model.
-                if (Operation == "Save")
+                // A new transfer ("SaveMaster") gets the next free TransferID at save time, not the
+                // one previewed when the form was opened; an update keeps the ID on the model.
+                if (Operation == "SaveMaster")
                 {
-                    // The ID is read before the save and is not reserved, so two saves running
-                    // together can read the same value.
                     objmdlTransferExternal.TransferID = BllCommon.GetMaxId("M_TransferExternal","TransferID");
 
                 }

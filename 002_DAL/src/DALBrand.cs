@@ -87,9 +87,7 @@ namespace DAL
             DataTable dtCategories = new DataTable();
 	        try
 	        {
-		        // The SELECT reads [dbo].[Brand], while the delete and LoadGridData use
-		        // [dbo].[M_Brands].
-		        SqlDataAdapter da = new SqlDataAdapter("DELETE FROM [dbo].[M_Brands] WHERE [BrandId] = @ID; SELECT [BrandId] as [Brand ID],[BrandName] as [Brand Name]  FROM [dbo].[Brand] ", Con) { SelectCommand = { CommandType = CommandType.Text } };
+		        SqlDataAdapter da = new SqlDataAdapter("DELETE FROM [dbo].[M_Brands] WHERE [BrandId] = @ID; SELECT [BrandId] as [Brand ID],[BrandName] as [Brand Name]  FROM [dbo].[M_Brands] ", Con) { SelectCommand = { CommandType = CommandType.Text } };
 		        da.SelectCommand.Parameters.AddWithValue("@ID", p); 
 		        da.Fill(dtCategories);
 

@@ -98,11 +98,31 @@ namespace DAL
         }
 
         /// <summary>
-        /// Touches no database and always returns an empty table.
+        /// Deletes the row with this ID and returns the remaining rows as the grid lists them.
         /// </summary>
         public static DataTable DeleteCoaSubCategory(string p)
         {
-            return new DataTable();
+            var dt = new DataTable();
+            try
+            {
+                var saFilter = new SqlDataAdapter(
+                    "DELETE FROM m_coasubcategory WHERE SubCategoryID = @ID; select SubCategoryID, SubCategoryName,m_coacategory.categoryname as [Category] from m_coasubcategory INNER JOIN m_coacategory ON m_coasubcategory.categoryid = m_coacategory.CategoryID", Con);
+                saFilter.SelectCommand.CommandType = CommandType.Text;
+                saFilter.SelectCommand.Parameters.AddWithValue("@ID", p);
+                saFilter.Fill(dt);
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    Con.Close();
+                    DalCommon.LogException(new string[] { ex.Message, "", "DALCoaSubCategory", "DeleteCoaSubCategory" });
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return dt;
         }
     }
 }

@@ -101,11 +101,31 @@ namespace DAL
         }
 
         /// <summary>
-        /// Touches no database and always returns an empty table.
+        /// Deletes the row with this ID and returns the remaining rows as the grid lists them.
         /// </summary>
         public static DataTable DeleteCoaSubCategory(string p)
         {
-            return new DataTable();
+            var dt = new DataTable();
+            try
+            {
+                var saFilter = new SqlDataAdapter(
+                    "DELETE FROM M_FourthLevelCOA WHERE FourthLevelCOAID = @ID; select FourthLevelCOAID,FourthLevelCOAName,M_ThirdLevelCOA.ThirdLevelCOAName [Category] from M_FourthLevelCOA inner join M_ThirdLevelCOA on M_FourthLevelCOA.ThirdLevelCOAID= M_ThirdLevelCOA.ThirdLevelCOAID", Con);
+                saFilter.SelectCommand.CommandType = CommandType.Text;
+                saFilter.SelectCommand.Parameters.AddWithValue("@ID", p);
+                saFilter.Fill(dt);
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    Con.Close();
+                    DalCommon.LogException(new string[] { ex.Message, "", "DALFourthLevelCOA", "DeleteCoaSubCategory" });
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return dt;
         }
     }
 }

@@ -101,11 +101,31 @@ namespace DAL
         }
 
         /// <summary>
-        /// Touches no database and always returns an empty table.
+        /// Deletes the row with this ID and returns the remaining rows as the grid lists them.
         /// </summary>
         public static DataTable DeleteThirdLevelCOA(string p)
         {
-            return new DataTable();
+            var dt = new DataTable();
+            try
+            {
+                var saFilter = new SqlDataAdapter(
+                    "DELETE FROM m_ThirdLevelCOA WHERE ThirdLevelCOAID = @ID; Select ThirdLevelCOAID, ThirdLevelCOAName,m_COASubCategory.SubCategoryName as [SecondLevelCOA] from m_ThirdLevelCOA INNER JOIN m_COASubCategory ON m_ThirdLevelCOA.SecondLevelCOAID= m_COASubCategory.SubCategoryID", Con);
+                saFilter.SelectCommand.CommandType = CommandType.Text;
+                saFilter.SelectCommand.Parameters.AddWithValue("@ID", p);
+                saFilter.Fill(dt);
+            }
+            catch (Exception ex)
+            {
+                try
+                {
+                    Con.Close();
+                    DalCommon.LogException(new string[] { ex.Message, "", "DALThirdLevelCOA", "DeleteThirdLevelCOA" });
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return dt;
         }
     }
 }

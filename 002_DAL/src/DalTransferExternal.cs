@@ -119,9 +119,8 @@ namespace DAL
         }
 
         /// <summary>
-        /// Returns one batch's balance in one warehouse as a string. If no row matches, or the
-        /// query fails, dt has no rows and Rows[0] throws an IndexOutOfRangeException to the
-        /// caller.
+        /// Returns one batch's balance in one warehouse as a string, or "" when no row matches or
+        /// the query fails.
         /// </summary>
         public static string LoadBalance(string productID, string batchNo, string whid)
         {
@@ -151,7 +150,7 @@ namespace DAL
                 }
                 catch (Exception) { }
             }
-            return dt.Rows[0][0].ToString();
+            return dt.Rows.Count > 0 ? dt.Rows[0][0].ToString() : "";
         }
 
         /// <summary>

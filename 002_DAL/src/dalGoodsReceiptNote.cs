@@ -60,9 +60,9 @@ public static class dalGoodsReceiptNote
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.Parameters.AddWithValue("@GRNID", objMdlGoodsReceiptNote.GRNID);
             cmd.Parameters.AddWithValue("@POID", objMdlGoodsReceiptNote.POID);
-            // Convert.ToDateTime is inside the try, so a GRNDate that cannot be parsed is logged
-            // and returns false.
-            cmd.Parameters.AddWithValue("@GRNDate", Convert.ToDateTime(objMdlGoodsReceiptNote.GRNDate));
+            // GRNDate comes from Common.ToMDY (MM/dd/yyyy), so it is read month first. Convert.ToDateTime
+            // is inside the try, so a GRNDate that cannot be parsed is logged and returns false.
+            cmd.Parameters.AddWithValue("@GRNDate", Convert.ToDateTime(objMdlGoodsReceiptNote.GRNDate, System.Globalization.CultureInfo.InvariantCulture));
             cmd.Parameters.AddWithValue("@Status", objMdlGoodsReceiptNote.Status);
             cmd.Parameters.AddWithValue("@SupplierID", objMdlGoodsReceiptNote.SupplierID);
             cmd.Parameters.AddWithValue("@WarehouseID", objMdlGoodsReceiptNote.WarehouseID);

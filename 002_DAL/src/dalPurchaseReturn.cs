@@ -172,6 +172,7 @@ namespace DAL
                         // The parameters are rebuilt for every row, because AddWithValue on a
                         // reused command would otherwise add duplicate names.
                         cmd.Parameters.Clear();
+                        cmd.Parameters.AddWithValue("@POReturnID", objMdlPurchaseReturn.POReturnID);
                         cmd.Parameters.AddWithValue("@POID", objMdlPurchaseReturn.POID);
                         cmd.Parameters.AddWithValue("@ProductCode", objMdlPurchaseReturn.dtPOReturn.Rows[i]["ProductCode"].ToString());
                         // Cell values are sent as strings. Their conversion to numbers happens on

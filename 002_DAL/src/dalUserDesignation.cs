@@ -106,9 +106,9 @@ namespace DAL
 			var dtable = new DataTable();
 			try
 			{
-				// The reload reads [dbo].[Designation], not M_Designations; if that batch fails
-				// the table comes back empty.
-				var adpt = new SqlDataAdapter("DELETE FROM [dbo].[M_Designations] WHERE [DesignationId] = @ID; SELECT [DesignationId] as [Designation ID],[DesignationName] as [Designation Name]  FROM [dbo].[Designation] ", Con) { SelectCommand = { CommandType = CommandType.Text } };
+				// The reload lists the designations as LoadGridData does; if that batch fails the
+				// table comes back empty.
+				var adpt = new SqlDataAdapter("DELETE FROM [dbo].[M_Designations] WHERE [DesignationId] = @ID; SELECT [DesignationID] as [Designation ID],Category [Department Name],[DesignationName] as [Designation Name], TierID [User Tier]  FROM [dbo].[M_Designations] INNER JOIN M_UserCategory ON M_UserCategory.categoryID=[M_Designations].DepartmentID ", Con) { SelectCommand = { CommandType = CommandType.Text } };
 
 				adpt.SelectCommand.Parameters.AddWithValue("@ID", p);
 				adpt.Fill(dtable);

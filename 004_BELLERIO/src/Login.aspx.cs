@@ -21,6 +21,8 @@ namespace BELLERIO
             if (BllUser.LoginUser(txtUsername.Text, txtPassword.Text))
             {
                 Session[SessionManager.UserID] = txtUsername.Text;
+                BllUser.LogUser(LogUser(txtUsername.Text));
+                Session[SessionManager.SystemMenu] = BllUser.LoadSystemMenu(txtUsername.Text);
                 if (Request.QueryString["ReturnURL"] != null && IsLocalUrl(Request.QueryString["ReturnURL"].ToString()))
                 {
                     LoadUserRights(Session[SessionManager.UserID].ToString());

@@ -6,7 +6,10 @@ using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
 using CrystalDecisions.Shared;
 
 namespace CrystalDecisions.CrystalReports.Engine
@@ -99,19 +102,52 @@ namespace CrystalDecisions.CrystalReports.Engine
                     response.AddHeader("Content-Disposition", "attachment; filename=" + attachmentName + ".html");
                 }
                 response.Write("<html><head><title>" + HttpUtility.HtmlEncode(attachmentName) + "</title></head><body>");
-                response.Write("<h1>" + HttpUtility.HtmlEncode(attachmentName) + "</h1>");
-                foreach (var text in texts)
+                response.Write(Html(attachmentName));
+                if (!asAttachment && HttpContext.Current?.CurrentHandler is Page page)
                 {
-                    response.Write("<p>" + HttpUtility.HtmlEncode(text) + "</p>");
+                    response.Write(Toolbar(page));
                 }
-                response.Write("<table border=\"1\"><tr>" + string.Concat(Columns().Select(c => "<th>" + HttpUtility.HtmlEncode(c.ColumnName) + "</th>")) + "</tr>");
-                foreach (var row in Rows())
-                {
-                    response.Write("<tr>" + string.Concat(row.ItemArray.Select(v => "<td>" + HttpUtility.HtmlEncode(Convert.ToString(v)) + "</td>")) + "</tr>");
-                }
-                response.Write("</table></body></html>");
+                response.Write("</body></html>");
             }
             response.End();
+        }
+
+        /// <summary>The report as HTML: its title, its text objects and the data table.</summary>
+        internal string Html(string title)
+        {
+            var html = new StringBuilder();
+            html.Append("<h1>" + HttpUtility.HtmlEncode(title) + "</h1>");
+            foreach (var text in ReportDefinition.ReportObjects.Items.Values.OfType<TextObject>().Select(t => t.Text ?? ""))
+            {
+                html.Append("<p>" + HttpUtility.HtmlEncode(text).Replace("\n", "<br/>") + "</p>");
+            }
+            html.Append("<table border=\"1\"><tr>" + string.Concat(Columns().Select(c => "<th>" + HttpUtility.HtmlEncode(c.ColumnName) + "</th>")) + "</tr>");
+            foreach (var row in Rows())
+            {
+                html.Append("<tr>" + string.Concat(row.ItemArray.Select(v => "<td>" + HttpUtility.HtmlEncode(Convert.ToString(v)) + "</td>")) + "</tr>");
+            }
+            html.Append("</table>");
+            return html.ToString();
+        }
+
+        // What a browser's PDF viewer offers beside an inline report: the page's own buttons (Print, PDF,
+        // Excel), posted back to the page that exported it.
+        private static string Toolbar(Page page)
+        {
+            var buttons = new List<Button>();
+            var stack = new Stack<Control>(new Control[] { page });
+            while (stack.Count > 0)
+            {
+                var control = stack.Pop();
+                if (control is Button button && button.Visible) buttons.Add(button);
+                foreach (Control child in control.Controls) stack.Push(child);
+            }
+            if (buttons.Count == 0) return "";
+            var url = HttpContext.Current.Request.RawUrl;
+            return "<form method=\"post\" action=\"" + HttpUtility.HtmlAttributeEncode(url) + "\">"
+                + "<input type=\"hidden\" name=\"__EVENTTARGET\" value=\"\" /><input type=\"hidden\" name=\"__EVENTARGUMENT\" value=\"\" />"
+                + string.Concat(buttons.OrderBy(b => b.UniqueID).Select(b => "<input type=\"submit\" name=\"" + HttpUtility.HtmlAttributeEncode(b.UniqueID) + "\" value=\"" + HttpUtility.HtmlAttributeEncode(b.Text) + "\" />"))
+                + "</form>";
         }
 
         public void Close()

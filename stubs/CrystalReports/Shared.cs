@@ -31,9 +31,17 @@ namespace CrystalDecisions.ReportSource
 
 namespace CrystalDecisions.Web
 {
-    // Stand-in for the report viewer control: holds its report source and shows nothing itself.
+    // Stand-in for the report viewer control: shows the report document it is given (title, texts, table).
     public class CrystalReportViewer : System.Web.UI.WebControls.WebControl
     {
         public object ReportSource { get; set; }
+
+        protected override void Render(System.Web.UI.HtmlTextWriter writer)
+        {
+            if (ReportSource is CrystalDecisions.CrystalReports.Engine.ReportDocument report && report.FileName != null)
+            {
+                writer.Write("<div id=\"" + ClientID + "\">" + report.Html(System.IO.Path.GetFileNameWithoutExtension(report.FileName)) + "</div>");
+            }
+        }
     }
 }

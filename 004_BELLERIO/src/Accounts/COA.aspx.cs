@@ -223,6 +223,7 @@ namespace BELLERIO.Accounts
                 DataSet ds = BLL.bllCOA.LoadCOA();
                 GridView1.DataSource = ds.Tables[0];
                 GridView1.DataBind();
+                this.txtCOAID.Enabled = true;
                 this.ViewState["FormMode"] = AddMode;
                 this.btnAdd.Text = "Save";
             }

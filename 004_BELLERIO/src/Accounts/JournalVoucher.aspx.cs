@@ -314,7 +314,12 @@ namespace BELLERIO.Accounts
                                     {
                                         // The date-age rule runs only when adding; the Edit branch
                                         // saves without it.
-                                        if (!FormValidate())
+                                        DateTime docDate;
+                                        if (!DateTime.TryParse(txtJVDate.Text, out docDate))
+                                        {
+                                            Common.ShowMessage("Please enter a valid Doc Date.", Common.MessageType.Error, this);
+                                        }
+                                        else if (!FormValidate())
                                         {
                                             //Save Data
                                             if (BLL.bllJournalVoucher.SaveJV(SetValues(), true))
@@ -355,7 +360,7 @@ namespace BELLERIO.Accounts
                                         }
                                         else
                                         {
-                                            Common.ShowMessage("Record can not be saved because Doc Date is more then 4 days old", Common.MessageType.Error, this);
+                                            Common.ShowMessage("Record can not be saved because Doc Date is more then 60 days old", Common.MessageType.Error, this);
                                         }
                                     }
                                     else
@@ -465,14 +470,15 @@ namespace BELLERIO.Accounts
                     // This is the "Insert" logic block
                     case "InsertRow":
                     case "UpdateRow":
-                        // Insert and update both add the footer values as a new row; neither
-                        // changes an existing row.
+                        // Insert adds the footer values as a new row; update changes the amounts of
+                        // the row being edited, whose account stays.
+                        GridViewRow amountRow = command == "UpdateRow" ? grdJV.Rows[grdJV.EditIndex] : grdJV.FooterRow;
                         string txtItemno = ((TextBox)grdJV.FooterRow.FindControl("txtCode")).Text;
                         // SelectedItem is the blank first item if no account was picked, so the
                         // name may be empty.
                         string txtItemnoName = ((DropDownList)grdJV.FooterRow.FindControl("txtName")).SelectedItem.Text;
-                        string txtQty = ((TextBox)grdJV.FooterRow.FindControl("txtDebit")).Text;
-                        string txtrate = ((TextBox)grdJV.FooterRow.FindControl("txtCredit")).Text;
+                        string txtQty = ((TextBox)amountRow.FindControl("txtDebit")).Text;
+                        string txtrate = ((TextBox)amountRow.FindControl("txtCredit")).Text;
                         if (string.IsNullOrEmpty(txtrate))
                         {
                             txtrate = "0";
@@ -482,7 +488,17 @@ namespace BELLERIO.Accounts
                         {
                             txtQty = "0";
                         }
-                        ((DataTable)ViewState["DtJournalVoucher"]).Rows.Add( txtJVID.Text,txtItemno, txtItemnoName, txtQty, txtrate);
+                        if (command == "UpdateRow")
+                        {
+                            DataRow editedRow = ((DataTable)ViewState["DtJournalVoucher"]).Rows[grdJV.EditIndex];
+                            editedRow["DebitAmount"] = txtQty;
+                            editedRow["CreditAmount"] = txtrate;
+                            grdJV.EditIndex = -1;
+                        }
+                        else
+                        {
+                            ((DataTable)ViewState["DtJournalVoucher"]).Rows.Add( txtJVID.Text,txtItemno, txtItemnoName, txtQty, txtrate);
+                        }
                         grdJV.DataSource = (DataTable)ViewState["DtJournalVoucher"];
                         grdJV.DataBind();
                         // In Add mode row 0 is the placeholder from LoadJV and stays hidden. Edit
@@ -519,9 +535,11 @@ namespace BELLERIO.Accounts
                         grdJV.DataSource = (DataTable)ViewState["DtJournalVoucher"];
                         grdJV.DataBind();
 
-                        // This hides row 0 in every mode, including a real first line in Edit
-                        // mode.
-                        grdJV.Rows[0].Visible = false;
+                        // Row 0 is hidden only outside Edit mode, where it is the placeholder.
+                        if (ViewState["FormMode"].ToString() != EditMode)
+                        {
+                            grdJV.Rows[0].Visible = false;
+                        }
                         break;
 
                     // This is the "Delete" logic block
@@ -567,7 +585,10 @@ namespace BELLERIO.Accounts
                         grdJV.DataSource = (DataTable)ViewState["DtJournalVoucher"];
                         grdJV.DataBind();
 
-                        grdJV.Rows[0].Visible = false;
+                        if (ViewState["FormMode"].ToString() != EditMode)
+                        {
+                            grdJV.Rows[0].Visible = false;
+                        }
                         break;
 
                 }
@@ -610,10 +631,9 @@ namespace BELLERIO.Accounts
 
             var value = false;
             // FormValidate returns true to block the save, so btnAdd_Click proceeds only on false.
-            // The cutoff is 60 days, whatever the message text says. Example: a date 61 days back
-            // gives TotalDays > 60, and the save is blocked unless GetUserCategory returns 1.
-            // Convert.ToDateTime uses the server culture and throws on an empty or unparsable
-            // date; no try wraps this call, so the exception reaches btnAdd_Click's catch.
+            // The cutoff is 60 days. Example: a date 61 days back gives TotalDays > 60, and the
+            // save is blocked unless GetUserCategory returns 1. The caller has checked that the
+            // date parses in the server culture.
             if ((DateTime.Now - Convert.ToDateTime(txtJVDate.Text)).TotalDays > 60)
             {
                 if (Common.GetUserCategory() != 1)

@@ -88,6 +88,7 @@ namespace BELLERIO.Administration
         #region "Save Button Click Event"
         protected void btnSignup_Click(object sender, System.EventArgs e)
         {
+            if (!IsValid) return;
             btnAdd.Enabled = false;
             if (Session[SessionManager.UserID] == null)
             {
@@ -253,6 +254,8 @@ namespace BELLERIO.Administration
                 txtDesignation.DataBind();
                 txtDesignation.Items.Insert(0, string.Empty);
                 Common.CheckWhiteSpaceCharacter(grdUsers, 6, txtUserCategory);
+                BllCommon.BindDesignation(txtDesignation, txtUserCategory.SelectedValue);
+                Common.CheckWhiteSpaceCharacter(grdUsers, 9, txtDesignation);
 
                 txtEmail.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[5].Text;
                 txtMobile.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[7].Text;
@@ -320,7 +323,10 @@ namespace BELLERIO.Administration
                 ViewState["FormMode"] = AddMode;
                 txtUsername.Focus();
                 btnAdd.Text = "Save";
-                
+                txtPassword.Visible = true;
+                txtConfirmPassword.Visible = true;
+                lblpassword.Visible = true;
+                lblConfirmpassword.Visible = true;
             }
             catch (Exception ex)
             {

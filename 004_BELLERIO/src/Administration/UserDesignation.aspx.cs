@@ -145,6 +145,7 @@ namespace BELLERIO.Administration
         #region Save Button Click Event
         protected void btnAdd_Click(object sender, EventArgs e)
         {
+            if (!IsValid) return;
             btnAdd.Enabled = false;
             if (Session[SessionManager.UserID] == null)
             {
@@ -258,7 +259,7 @@ namespace BELLERIO.Administration
                   txtDepartment.DataValueField = "Code";
                   txtDepartment.DataBind();
                   txtDepartment.Items.Insert(0, string.Empty);
-                    grdDesignation.DataSource = BLL.BllUser.LoadGridData();
+                    grdDesignation.DataSource = BLL.BllUserDesignation.LoadGridData();
                     grdDesignation.DataBind();
                     txtDesignationID.Enabled = false;
                     txtDesignationName.Focus();

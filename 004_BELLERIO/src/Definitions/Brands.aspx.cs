@@ -159,7 +159,7 @@ namespace BELLERIO.Definitions
             try
             {
                 txtBrandID.Text = grdBrand.Rows[grdBrand.SelectedIndex].Cells[1].Text;
-                txtBrandName.Text = grdBrand.Rows[grdBrand.SelectedIndex].Cells[2].Text;
+                txtBrandName.Text = Server.HtmlDecode(grdBrand.Rows[grdBrand.SelectedIndex].Cells[2].Text).Trim();
 
                 txtBrandID.Enabled = false;
                 ViewState["FormMode"] = EditMode;

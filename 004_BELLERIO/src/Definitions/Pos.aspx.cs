@@ -183,9 +183,9 @@ namespace BELLERIO.Definitions
             try
             {
                 txtPosID.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text;
-                txtPosName.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text;
+                txtPosName.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text).Trim();
                 
-                txtAddress.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[5].Text;
+                txtAddress.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[5].Text).Trim();
 
                 txtPosCountry.Items.Clear();
                 txtPosCity.Items.Clear();

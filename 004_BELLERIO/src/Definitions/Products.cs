@@ -107,12 +107,12 @@ namespace BELLERIO.Definitions
             try
             {
                 txtProductID.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text;
-                txtProductName.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text;
-                txtUOMPurchase.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[12].Text;
-                txtUOMSale.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text;
-                txtMaxLimit.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[9].Text;
-                txtMinLimit.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[10].Text;
-                txtProductOpening.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[13].Text;
+                txtProductName.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text).Trim();
+                txtUOMPurchase.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[12].Text).Trim();
+                txtUOMSale.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text).Trim();
+                txtMaxLimit.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[9].Text).Trim();
+                txtMinLimit.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[10].Text).Trim();
+                txtProductOpening.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[13].Text).Trim();
                 var ds = BllProducts.LoadWHAndSupplier(txtProductID.Text);
                 txtBrand.Items.Clear();
                 txtBrand.DataSource = ds.Tables[4];
@@ -500,6 +500,14 @@ namespace BELLERIO.Definitions
 
         protected void grdProductOpening_RowDataBound(object sender, GridViewRowEventArgs e)
         {
+            // Every rebind fills the footer's warehouse list, so the next InsertRow finds one.
+            if (e.Row.RowType != DataControlRowType.Footer) return;
+            var ddl = (DropDownList)e.Row.FindControl("txtWareHouseName");
+            ddl.DataSource = BllProducts.LoadWHAndSupplier(txtProductID.Text).Tables[2];
+            ddl.DataTextField = "Name";
+            ddl.DataValueField = "ID";
+            ddl.DataBind();
+            ddl.Items.Insert(0, string.Empty);
         }
 
 

@@ -234,16 +234,16 @@ namespace BELLERIO.Definitions
             try
             {
                 txtSalesmanID.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text;
-                txtFatherName.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[3].Text;
-                txtDOB.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[4].Text;
-                txtCNIC.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[5].Text;
-                txtContactNo.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[6].Text;
-                txtJoiningDate.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[7].Text;
-                txtLeavingDate.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[8].Text;
-                txtEmail.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[9].Text;
-                txtSuperVisor.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[10].Text;
-                txtBloodGroup.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text;
-                txtAddress.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[12].Text;
+                txtFatherName.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[3].Text).Trim();
+                txtDOB.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[4].Text).Trim();
+                txtCNIC.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[5].Text).Trim();
+                txtContactNo.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[6].Text).Trim();
+                txtJoiningDate.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[7].Text).Trim();
+                txtLeavingDate.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[8].Text).Trim();
+                txtEmail.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[9].Text).Trim();
+                txtSuperVisor.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[10].Text).Trim();
+                txtBloodGroup.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text).Trim();
+                txtAddress.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[12].Text).Trim();
 
                 BllCommon.BindUser(txtSalesmanName);
 

@@ -134,14 +134,13 @@ namespace BELLERIO.Inventory
                             // so this means at least one real line exists.
                             if (((DataTable)ViewState["DtExternal"]).Rows.Count > 1)
                             {
-                                if (bllTransferExternal.SaveTransferExternal(SetValues(), "SaveMaster"))
+                                mdlTransferExternal transfer = SetValues();
+                                if (bllTransferExternal.SaveTransferExternal(transfer, "SaveMaster"))
                                 {
 
                                     Common.ShowMessage("Record has been saved successfully!", Common.MessageType.Success, this);
-                                    // After a save the max ID is one past the record just written,
-                                    // so subtracting 1 reloads it. If another user saves at the
-                                    // same moment, this can load their record instead.
-                                    ShowData((Common.ToInt(BLL.BllCommon.GetMaxId("M_TransferExternal", "TransferID")) - 1).ToString());
+                                    // The BLL gives the record its ID at save time; reload that record.
+                                    ShowData(transfer.TransferID);
 
                                 }
                                 else
@@ -303,9 +302,11 @@ namespace BELLERIO.Inventory
                     ((DataTable)ViewState["DtExternal"]).Rows.RemoveAt(rowindex2);
                     grdTransferExternal.DataSource = (DataTable)ViewState["DtExternal"];
                     grdTransferExternal.DataBind();
-                    // Row 0 is hidden even in edit mode here, whereas the insert path hides it
-                    // only outside edit mode.
-                    grdTransferExternal.Rows[0].Visible = false;
+                    // Only add mode carries the placeholder row at index 0.
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                    {
+                        grdTransferExternal.Rows[0].Visible = false;
+                    }
                     BllCommon.FillBrandCombo(grdTransferExternal);
                     Calculations();
                     ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtBrand")).Focus();
@@ -569,8 +570,8 @@ namespace BELLERIO.Inventory
         }
 
         /// <summary>
-        /// Total quantity is the sum of TransferQty over every row except the row at index 0, plus
-        /// the quantity still typed in the footer. For example, rows 0, 5 and 3 with a footer of 2
+        /// Total quantity is the sum of TransferQty over every row except the add-mode placeholder
+        /// at index 0, plus the quantity still typed in the footer. For example, rows 0, 5 and 3 with a footer of 2
         /// give 10. The invariant culture keeps the decimal point as ".".
         /// </summary>
         private void Calculations()
@@ -585,8 +586,8 @@ namespace BELLERIO.Inventory
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 // Index 0 is skipped because it is the placeholder row in add mode; in edit mode
-                // this also leaves out the first real line.
-                if (i != 0)
+                // it is a real line.
+                if (i != 0 || ViewState["FormMode"].ToString() == EditMode)
                 {
                     // Throws if a TransferQty is empty or DBNull.
                     Total += Convert.ToDouble(dt.Rows[i]["TransferQty"].ToString());
@@ -673,7 +674,7 @@ namespace BELLERIO.Inventory
             }
             else
             {
-                ((TextBox)grdTransferExternal.FooterRow.FindControl("txtBrand")).Text = string.Empty;
+                ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtBrand")).Text = string.Empty;
 
                 ((TextBox)grdTransferExternal.FooterRow.FindControl("txtUnitPrice")).Text = string.Empty;
                 ((TextBox)grdTransferExternal.FooterRow.FindControl("txtBalanceQty")).Text = string.Empty;

@@ -51,7 +51,7 @@ namespace BELLERIO.Purchase
                         txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                         txtGRNID.Enabled = false;
 
-                        BllCommon.LoadSupplierAndWh(new DropDownList[] { txtWareHouse });
+                        BllCommon.LoadSupplierAndWh(new DropDownList[] { txtWareHouse, new DropDownList() });
 
                         // Every first request starts in Add mode; later requests read the mode
                         // back from view state.
@@ -260,6 +260,7 @@ namespace BELLERIO.Purchase
                     // Qty is written into the session table as the raw text typed; nothing is
                     // persisted until Save/Update.
                     dt.Rows[urowIndex]["Qty"] = qty;
+                    dt.Rows[urowIndex]["BatchNo"] = ((TextBox)grd.Rows[urowIndex].FindControl("txtBatchNo")).Text;
                     grd.DataSource = dt;
                     grd.EditIndex = -1;
                     grd.DataBind();
@@ -437,9 +438,7 @@ namespace BELLERIO.Purchase
                                 if (bllGoodsReceiptNote.SaveGRN(SetValues(), "Update"))
                                 {
                                     ClearForm();
-                                    // Reads the next number from the POID column, unlike the GRNID
-                                    // column used elsewhere.
-                                    txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "POID");
+                                    txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                                     txtGRNID.Enabled = false;
                                     DropDownList djobdiscription = (DropDownList)grd.FooterRow.FindControl("txtName");
                                     djobdiscription.DataSource = (DataTable)BllCommon.LoadProducts("1=1");
@@ -449,8 +448,8 @@ namespace BELLERIO.Purchase
                                     djobdiscription.Items.Insert(0, String.Empty);
 
                                     // A single row bound here is hidden, and the table is kept in
-                                    // session as the current lines.
-                                    if (((DataTable)grd.DataSource).Rows.Count == 1)
+                                    // session as the current lines; nothing is bound after an update.
+                                    if (grd.DataSource != null && ((DataTable)grd.DataSource).Rows.Count == 1)
                                     {
                                         grd.Rows[0].Visible = false;
 

@@ -4,6 +4,7 @@ namespace BELLERIO.Purchase
     {
         protected global::System.Web.UI.WebControls.LinkButton lblAdd;
         protected global::System.Web.UI.WebControls.LinkButton lblFind;
+        protected global::System.Web.UI.WebControls.LinkButton lblEdit;
         protected global::System.Web.UI.WebControls.LinkButton lblFirst;
         protected global::System.Web.UI.WebControls.LinkButton lblNext;
         protected global::System.Web.UI.WebControls.LinkButton lblPrevious;

@@ -45,12 +45,13 @@ namespace BELLERIO.Purchase
                         grdPurchaseOrder.DataBind();
                         txtPOID.Enabled = false;
                         BllCommon.BindCOACode(txtCOACODE, "");
+                        BllCommon.LoadSupplierAndWh(txtWareHouse, txtSupplier);
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         if (((DataTable)grdPurchaseOrder.DataSource).Rows.Count == 1)
                         {
                             grdPurchaseOrder.Rows[0].Visible = false;
                             dt = (DataTable)grdPurchaseOrder.DataSource;
-                            Session["Dt"] = dt;
+                            Session["DtPO"] = dt;
                         }
                         ViewState["FormMode"] = AddMode;
                         SetFormMode();
@@ -87,15 +88,12 @@ namespace BELLERIO.Purchase
                         double Tax = Common.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text);
                         double Disc = Common.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtDiscount")).Text);
                         string Amount = ((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtAmount")).Text;
-                        DataTable dt = (DataTable)Session["Dt"];
+                        DataTable dt = (DataTable)Session["DtPO"];
                         dt.Rows.Add(txtPOID.Text, Code, Name, UnitPrice, Qty, BatchNo, brand, Tax,
                             Disc, Amount);
-                        grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+                        grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
-                        if (ViewState["FormMode"].ToString() != EditMode)
-                        {
-                            grdPurchaseOrder.Rows[0].Visible = false;
-                        }
+                        grdPurchaseOrder.Rows[0].Visible = false;
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         Calculations();
                         ((DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtBrand")).Focus();
@@ -114,16 +112,15 @@ namespace BELLERIO.Purchase
                         double Tax = Common.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text);
                         double Disc = Common.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtDiscount")).Text);
                         string Amount = ((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtAmount")).Text;
-                        DataTable dt = (DataTable)Session["Dt"];
-                        dt.Rows.Add(txtPOID.Text, Code, Name, UnitPrice, Qty, BatchNo, brand, Tax,
-                            Disc, Amount);
+                        DataTable dt = (DataTable)Session["DtPO"];
+                        // The footer values replace the row being edited.
+                        dt.Rows[grdPurchaseOrder.EditIndex].ItemArray = new object[] { txtPOID.Text, Code, Name, UnitPrice, Qty, BatchNo, brand, Tax,
+                            Disc, Amount };
+                        grdPurchaseOrder.EditIndex = -1;
 
-                        grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+                        grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
-                        if (ViewState["FormMode"].ToString() != EditMode)
-                        {
-                            grdPurchaseOrder.Rows[0].Visible = false;
-                        }
+                        grdPurchaseOrder.Rows[0].Visible = false;
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         Calculations();
                         ((DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtBrand")).Focus();
@@ -134,14 +131,15 @@ namespace BELLERIO.Purchase
                         int index = Int32.Parse(((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex.ToString());
 
                         grdPurchaseOrder.EditIndex = index;
-                        grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+                        grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
                         grdPurchaseOrder.Rows[0].Visible = false;
+                        BllCommon.FillBrandCombo(grdPurchaseOrder);
                         break;
                     }
                 case "DeleteRow":
                     {
-                        DataTable dDataTable = (DataTable)Session["Dt"];
+                        DataTable dDataTable = (DataTable)Session["DtPO"];
                         int dIndex = Int32.Parse(((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex.ToString());
                         dDataTable.Rows.RemoveAt(dIndex);
                         if (dDataTable.Rows.Count == 0)
@@ -153,10 +151,7 @@ namespace BELLERIO.Purchase
                         grdPurchaseOrder.DataSource = dDataTable;
 
                         grdPurchaseOrder.DataBind();
-                        if (ViewState["FormMode"].ToString() != EditMode)
-                        {
-                            grdPurchaseOrder.Rows[0].Visible = false;
-                        }
+                        grdPurchaseOrder.Rows[0].Visible = false;
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         Calculations();
                         DropDownList txt = (DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtBrand");
@@ -170,7 +165,7 @@ namespace BELLERIO.Purchase
                         grdPurchaseOrder.EditIndex = -1;
 
                         // Bind data to the GridView control.
-                        grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+                        grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
                         grdPurchaseOrder.Rows[0].Visible = false;
                         break;
@@ -251,7 +246,7 @@ namespace BELLERIO.Purchase
                     case AddMode:
                         if (Common.CheckUserRights("PurchaseOrder", Common.Permission.CanAdd))
                         {
-                            if (((DataTable)Session["Dt"]).Rows.Count > 1)
+                            if (((DataTable)Session["DtPO"]).Rows.Count > 1)
                             {
                                 if (!FormValidate())
                                 {
@@ -289,7 +284,7 @@ namespace BELLERIO.Purchase
                           .Where(x => x.Field<string>("Name").Trim() == "PurchaseOrder")
                            .SingleOrDefault()[3])
                         {
-                            if (((DataTable)Session["Dt"]).Rows.Count >= 1)
+                            if (((DataTable)Session["DtPO"]).Rows.Count > 1)
                             {
                                 if (bllPurchase.SavePurchaseOrder(SetValues(), "Update"))
                                 {
@@ -308,7 +303,7 @@ namespace BELLERIO.Purchase
                                     {
                                         grdPurchaseOrder.Rows[0].Visible = false;
                                         dt = (DataTable)grdPurchaseOrder.DataSource;
-                                        Session["Dt"] = dt;
+                                        Session["DtPO"] = dt;
                                     }
                                     ViewState["FormMode"] = AddMode;
                                     SetFormMode();
@@ -343,6 +338,7 @@ namespace BELLERIO.Purchase
         {
             txtCOACODE.SelectedIndex = -1;
             txtSupplier.SelectedIndex = -1;
+            txtWareHouse.SelectedIndex = -1;
             txtGrandTotal.Text = string.Empty;
             txtPODate.Text = string.Empty;
             txtTotalTax.Text = string.Empty;
@@ -365,14 +361,16 @@ namespace BELLERIO.Purchase
                 POID = txtPOID.Text,
                 AddUser = Session["UserID"].ToString(),
                 PODate = txtPODate.Text,
-                dtPO = (DataTable)Session["Dt"],
+                dtPO = (DataTable)Session["DtPO"],
                 Status = "Save",
                 SupplierID = txtSupplier.Text,
+                WarehouseID = txtWareHouse.Text,
                 RefNo = txtRefNo.Text,
                 RefDate = Common.ToMDY(txtRefDate.Text),
                 Remarks = txtRemarks.Text,
                 TotalAmount = Common.ToDouble(txtGrandTotal.Text),
-                TotalTax = Common.ToDouble(txtTotalTax.Text)
+                TotalTax = Common.ToDouble(txtTotalTax.Text),
+                TotalDiscount = Common.ToDouble(txtTotalDiscount.Text)
 
             };
             return mdl;
@@ -384,7 +382,7 @@ namespace BELLERIO.Purchase
         }
         protected void grdPurchaseOrder_PageIndexChanging(object sender, GridViewPageEventArgs e)
         {
-            grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+            grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
             var ddlCode = (DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtName");
             ddlCode.Focus();
             grdPurchaseOrder.PageIndex = e.NewPageIndex;
@@ -402,7 +400,7 @@ namespace BELLERIO.Purchase
         protected void grdPurchaseOrder_RowEditing(object sender, GridViewEditEventArgs e)
         {
             grdPurchaseOrder.EditIndex = e.NewEditIndex;
-            grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+            grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
             grdPurchaseOrder.DataBind();
             grdPurchaseOrder.Rows[0].Visible = false;
         }
@@ -445,7 +443,7 @@ namespace BELLERIO.Purchase
             ((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtAmount")).Text =
                 (Convert.ToDouble(UnitPrice) * Convert.ToDouble(Qty)).ToString(CultureInfo.InvariantCulture);
 
-            DataTable dt = (DataTable)Session["Dt"];
+            DataTable dt = (DataTable)Session["DtPO"];
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 if (i != 0)
@@ -472,7 +470,7 @@ namespace BELLERIO.Purchase
             grdPurchaseOrder.EditIndex = -1;
 
             // Bind data to the GridView control.
-            grdPurchaseOrder.DataSource = (DataTable)Session["Dt"];
+            grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
             grdPurchaseOrder.DataBind();
             grdPurchaseOrder.Rows[0].Visible = false;
         }
@@ -542,7 +540,7 @@ namespace BELLERIO.Purchase
                 {
                     grdPurchaseOrder.Rows[0].Visible = false;
                     dt = (DataTable)grdPurchaseOrder.DataSource;
-                    Session["Dt"] = dt;
+                    Session["DtPO"] = dt;
                 }
                 ViewState["FormMode"] = AddMode;
                 SetFormMode();
@@ -631,16 +629,22 @@ namespace BELLERIO.Purchase
 
                     txtPODate.Text = ds.Tables[0].Rows[0]["PODate"].ToString();
                     txtSupplier.Text = ds.Tables[0].Rows[0]["SupplierID"].ToString();
+                    txtWareHouse.Text = ds.Tables[0].Rows[0]["WarehouseID"].ToString();
                     txtRefNo.Text = ds.Tables[0].Rows[0]["RefNo"].ToString();
                     txtRefDate.Text = ds.Tables[0].Rows[0]["RefDate"].ToString();
                     txtRemarks.Text = ds.Tables[0].Rows[0]["Remarks"].ToString();
                     txtCOACODE.Text = ds.Tables[0].Rows[0]["COAID"].ToString();
                     txtTotalTax.Text = ds.Tables[0].Rows[0]["TotalTax"].ToString();
                     txtGrandTotal.Text = ds.Tables[0].Rows[0]["TotalAmount"].ToString();
+                    txtTotalDiscount.Text = ds.Tables[0].Rows[0]["TotalDiscount"].ToString();
                     txtRunningBalance.Text = ((Common.ToDouble(txtGrandTotal.Text) - Common.ToDouble(txtTotalTax.Text)) + Common.ToDouble(txtTotalDiscount.Text)).ToString();
+                    // A placeholder row goes in front of the lines, as in LoadPO's table, so the
+                    // handlers that hide row 0 and skip it in the totals keep every line.
+                    ds.Tables[1].Rows.InsertAt(ds.Tables[1].NewRow(), 0);
                     grdPurchaseOrder.DataSource = ds.Tables[1];
                     grdPurchaseOrder.DataBind();
-                    Session["Dt"] = ds.Tables[1];
+                    grdPurchaseOrder.Rows[0].Visible = false;
+                    Session["DtPO"] = ds.Tables[1];
                     ViewState["FormMode"] = SelectMode;
                     SetFormMode();
                 }
@@ -700,6 +704,7 @@ namespace BELLERIO.Purchase
         {
 
             txtSupplier.Enabled = value;
+            txtWareHouse.Enabled = value;
             grdPurchaseOrder.Enabled = value;
             txtPODate.Enabled = value;
             txtCOACODE.Enabled = value;

@@ -26,6 +26,15 @@ namespace BELLERIO.Purchase {
         protected global::System.Web.UI.WebControls.LinkButton lblFind;
         
         /// <summary>
+        /// lblEdit control.
+        /// </summary>
+        /// <remarks>
+        /// Auto-generated field.
+        /// To modify move field declaration from designer file to code-behind file.
+        /// </remarks>
+        protected global::System.Web.UI.WebControls.LinkButton lblEdit;
+        
+        /// <summary>
         /// lblFirst control.
         /// </summary>
         /// <remarks>
@@ -123,6 +132,15 @@ namespace BELLERIO.Purchase {
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
         protected global::System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator2;
+        
+        /// <summary>
+        /// txtWareHouse control.
+        /// </summary>
+        /// <remarks>
+        /// Auto-generated field.
+        /// To modify move field declaration from designer file to code-behind file.
+        /// </remarks>
+        protected global::System.Web.UI.WebControls.DropDownList txtWareHouse;
         
         /// <summary>
         /// txtRefNo control.

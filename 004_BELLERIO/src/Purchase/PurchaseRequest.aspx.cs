@@ -23,6 +23,7 @@ namespace BELLERIO.Purchase
         protected DropDownList txtSupplier;
         protected RequiredFieldValidator RequiredFieldValidator4;
         protected DropDownList CountryID;
+        protected DropDownList txtWareHouse;
 
         protected RequiredFieldValidator RequiredFieldValidator6;
         protected TextBox txtRefNo;
@@ -174,6 +175,7 @@ namespace BELLERIO.Purchase
             txtRefDate.CssClass = "date-picker myInput";
             txtRemarks.Enabled = value;
             CountryID.Enabled = value;
+            txtWareHouse.Enabled = value;
         }
 
         protected void grdPurchaseRequest_RowCommand(object sender, GridViewCommandEventArgs e)
@@ -196,10 +198,9 @@ namespace BELLERIO.Purchase
                     dtServices.Rows.Add(txtPRID.Text, txtCode, name, Common.ToDouble(unitprice), Common.ToDouble(qty), txtBatchNo, brand, tax, discount, txtAmount);
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    // In edit mode the table came from SearchPR and has no placeholder, so row 0
-                    // is a real line and stays visible.
-                    if (ViewState["FormMode"].ToString() != EditMode)
-                        grdPurchaseRequest.Rows[0].Visible = false;
+                    // Row 0 is the placeholder in every mode (ShowData puts one in front of the
+                    // lines of a loaded request).
+                    grdPurchaseRequest.Rows[0].Visible = false;
 
 
                     Calculations();
@@ -222,13 +223,12 @@ namespace BELLERIO.Purchase
                     string stxt1Amount = ((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtAmount")).Text;
 
                     DataTable dtServices1 = ((DataTable)Session["DtRequest"]);
-                    // The update command also appends the footer values as a new row; it does not
-                    // replace the row being edited.
-                    dtServices1.Rows.Add(txtPRID.Text, txtCode1, name1, Common.ToDouble(unitprice1), Common.ToDouble(qty1), txtBatchNo1, brand1, tax1, discount1, stxt1Amount);
+                    // The footer values replace the row being edited.
+                    dtServices1.Rows[grdPurchaseRequest.EditIndex].ItemArray = new object[] { txtPRID.Text, txtCode1, name1, Common.ToDouble(unitprice1), Common.ToDouble(qty1), txtBatchNo1, brand1, tax1, discount1, stxt1Amount };
+                    grdPurchaseRequest.EditIndex = -1;
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    if (ViewState["FormMode"].ToString() != EditMode)
-                        grdPurchaseRequest.Rows[0].Visible = false;
+                    grdPurchaseRequest.Rows[0].Visible = false;
 
 
                     Calculations();
@@ -244,8 +244,6 @@ namespace BELLERIO.Purchase
                     grdPurchaseRequest.EditIndex = rowindex;
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    // Row 0 is hidden here whatever the form mode, unlike the insert, update and
-                    // delete commands.
                     grdPurchaseRequest.Rows[0].Visible = false;
                     break;
 
@@ -267,8 +265,7 @@ namespace BELLERIO.Purchase
 
                     grdPurchaseRequest.DataSource = dtSales;
                     grdPurchaseRequest.DataBind();
-                    if (ViewState["FormMode"].ToString() != EditMode)
-                        grdPurchaseRequest.Rows[0].Visible = false;
+                    grdPurchaseRequest.Rows[0].Visible = false;
 
                     Calculations();
 
@@ -352,9 +349,8 @@ namespace BELLERIO.Purchase
                     case EditMode:
                         if (Common.CheckUserRights("PurchaseRequest", Common.Permission.CanEdit))
                         {
-                            // In edit mode the table loaded from SearchPR has no placeholder row,
-                            // so a single row already counts as a product line.
-                            if (((DataTable)Session["DtRequest"]).Rows.Count >= 1)
+                            // The table loaded by ShowData starts with a placeholder row too.
+                            if (((DataTable)Session["DtRequest"]).Rows.Count > 1)
                             {
                                 if (bllPurchaseRequest.SavePurchaseRequest(SetValues(), "Update"))
                                 {
@@ -402,6 +398,7 @@ namespace BELLERIO.Purchase
             txtGrandTotal.Text = string.Empty;
             txtPRDate.Text = string.Empty;
             CountryID.SelectedIndex = -1;
+            txtWareHouse.Items.Clear();
             txtRefDate.Text = string.Empty;
             txtRefNo.Text = string.Empty;
             txtRemarks.Text = string.Empty;
@@ -425,6 +422,7 @@ namespace BELLERIO.Purchase
                 dtPR = (DataTable)Session["DtRequest"],
                 Status = "Save",
                 SupplierID = txtSupplier.Text,
+                WarehouseID = txtWareHouse.SelectedValue,
                 CountryID = CountryID.SelectedValue,
                 RefNo = txtRefNo.Text,
                 RefDate = txtRefDate.Text,
@@ -654,6 +652,8 @@ namespace BELLERIO.Purchase
                     txtPRDate.Text = dsQuotation.Tables[0].Rows[0]["PRDate"].ToString();
                     txtSupplier.Text = dsQuotation.Tables[0].Rows[0]["SupplierID"].ToString();
                     CountryID.Text = dsQuotation.Tables[0].Rows[0]["CountryID"].ToString();
+                    BllCommon.BindCountryWH(txtWareHouse, CountryID.SelectedValue);
+                    txtWareHouse.Text = dsQuotation.Tables[0].Rows[0]["WarehouseID"].ToString();
                     txtRefNo.Text = dsQuotation.Tables[0].Rows[0]["RefNo"].ToString();
                     txtRefDate.Text = dsQuotation.Tables[0].Rows[0]["RefDate"].ToString();
                     txtRemarks.Text = dsQuotation.Tables[0].Rows[0]["Remarks"].ToString();
@@ -662,8 +662,12 @@ namespace BELLERIO.Purchase
                     // discount boxes as they are now; for example 295 - 15 + 20 gives 300.
                     txtRunningBalance.Text = (Common.ToDouble(txtGrandTotal.Text) - Common.ToDouble(txtTotalTax.Text) + Common.ToDouble(txtTotalDiscount.Text)).ToString();
 
+                    // A placeholder row goes in front of the lines, as in LoadPR's table, so the
+                    // handlers that hide row 0 and skip it in the totals keep every line.
+                    dsQuotation.Tables[1].Rows.InsertAt(dsQuotation.Tables[1].NewRow(), 0);
                     grdPurchaseRequest.DataSource = dsQuotation.Tables[1];
                     grdPurchaseRequest.DataBind();
+                    grdPurchaseRequest.Rows[0].Visible = false;
                     // The loaded lines become the session table, so edits to the grid apply to
                     // this request's rows.
                     Session["DtRequest"] = dsQuotation.Tables[1];
@@ -706,6 +710,7 @@ namespace BELLERIO.Purchase
         {
             try
             {
+                BllCommon.BindCountryWH(txtWareHouse, CountryID.SelectedValue);
             }
             catch (Exception ex)
             {

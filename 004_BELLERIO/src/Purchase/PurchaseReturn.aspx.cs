@@ -473,6 +473,7 @@ namespace BELLERIO.Purchase
                 POID =txtPOID.Text,
                 AddUser = Session["UserID"].ToString(),  
                 PODate = null,  
+                POReturnDate = Common.ToMDY(txtPOReturnDate.Text),
                 dtPOReturn = ((DataTable)Session["Dt"]), 
                 Status = "Save",  
                 SupplierID = txtSupplier.Text,
@@ -594,7 +595,7 @@ namespace BELLERIO.Purchase
 
         protected void txtQty_OnTextChanged(object sender, EventArgs e)
         {
-          
+            Calculations();
         }
 
         /// <summary>
@@ -637,9 +638,8 @@ namespace BELLERIO.Purchase
                 }
             }
              
-            // What is added here is the footer quantity, not the footer amount. For example, rows
-            // totalling 100 with a footer qty of 3 give a grand total of 103.
-            subTotal  += Convert.ToDouble(Qty );
+            // The footer amount (price x qty) of the line being entered is added too.
+            subTotal  += Convert.ToDouble(UnitPrice) * Convert.ToDouble(Qty);
             
 
             txtGrandTotal.Text = subTotal.ToString(CultureInfo.InvariantCulture);
@@ -803,7 +803,7 @@ namespace BELLERIO.Purchase
 
         /// <summary>
         /// Resets the page to a new return, mirroring Page_Load's first-load setup, including the
-        /// placeholder-row session table. It does not set ViewState["FormMode"].
+        /// placeholder-row session table and the Add mode.
         /// </summary>
         public void Add(object sender, EventArgs e)
         {
@@ -838,6 +838,8 @@ namespace BELLERIO.Purchase
                 txtPODate.Text = string.Empty;
                 txtPODate.Enabled = true;
                 btnAdd.Text = "Save";
+                ViewState["FormMode"] = AddMode;
+                SetFormMode();
 
 
             }
@@ -932,13 +934,21 @@ namespace BELLERIO.Purchase
 
                 if (x.Rows.Count > 0)
             {
+                // A placeholder row goes in front of the loaded lines, as in LoadPO's table, so
+                // the handlers that hide Rows[0] and skip index 0 in totals keep every line.
+                x.Rows.InsertAt(x.NewRow(), 0);
                         grdPurchaseReturn.DataSource = x;
                         grdPurchaseReturn.DataBind();
+                grdPurchaseReturn.Rows[0].Visible = false;
+                var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
+                ddlName.DataSource = BllCommon.LoadProducts("1=1");
+                ddlName.DataTextField = "Name";
+                ddlName.DataValueField = "Code";
+                ddlName.DataBind();
+                ddlName.Items.Insert(0, string.Empty);
 
-
-                // The loaded table has no hidden placeholder row, but the other handlers still
-                // hide Rows[0] and skip index 0 in totals.
                 Session["Dt"] = x;  
+                Calculations();
                         ViewState["FormMode"] = AddMode;
                         SetFormMode();
 

@@ -19,7 +19,8 @@ public partial class Viewer : Page
             return;
         }
         var objdataset = (DataSet)Session[Request.QueryString["GetReport"]];
-        if (objdataset == null)
+        // A postback (Print, PDF, Excel) is left to its button's handler.
+        if (objdataset == null || IsPostBack)
         {
             return;
         }

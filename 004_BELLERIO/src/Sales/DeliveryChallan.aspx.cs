@@ -68,6 +68,11 @@ namespace BELLERIO.Sales
                                 txtPOS.DataValueField = "Code";
                                 txtPOS.DataBind();
                                 txtPOS.Items.Insert(0, string.Empty);
+                                txtCustomer.DataSource = ActivityData.Tables[2];
+                                txtCustomer.DataTextField = "Name";
+                                txtCustomer.DataValueField = "Name";
+                                txtCustomer.DataBind();
+                                txtCustomer.Items.Insert(0, string.Empty);
                                 grdSalesDelivery.DataSource = ActivityData.Tables[1];
                                 grdSalesDelivery.DataBind();
                                 txtDeliveryID.Enabled = false;
@@ -162,7 +167,7 @@ namespace BELLERIO.Sales
                         case EditMode:
                             if (Common.CheckUserRights("DeliveryChallan", Common.Permission.CanEdit))
                             {
-                                if (((DataTable)Session["DtDeliveryChallan"]).Rows.Count > 1)
+                                if (((DataTable)Session["DtDeliveryChallan"]).Rows.Count >= 1)
                                 {
                                     if (BLL.bllDeliveryChallan.SaveDeliveryChallan(SetValues(), "Update"))
                                     {
@@ -185,6 +190,8 @@ namespace BELLERIO.Sales
                                             dt = (DataTable)grdSalesDelivery.DataSource;
                                             Session["DtDeliveryChallan"] = dt;
                                         }
+                                        ViewState["FormMode"] = AddMode;
+                                        SetFormMode();
                                         Common.ShowMessage("Record has been saved successfully!", Common.MessageType.Success, this);
                                     }
                                     else
@@ -318,7 +325,8 @@ namespace BELLERIO.Sales
             grdSalesDelivery.EditIndex = -1;
             grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
             grdSalesDelivery.DataBind();
-            grdSalesDelivery.Rows[0].Visible = false;
+            if (ViewState["FormMode"].ToString() != EditMode)
+                grdSalesDelivery.Rows[0].Visible = false;
         }
 
         #region Show Data
@@ -335,6 +343,7 @@ namespace BELLERIO.Sales
                     txtRefDate.Text = ds.Tables[0].Rows[0]["RefDate"].ToString();
                     txtRemarks.Text = ds.Tables[0].Rows[0]["Remarks"].ToString();
                     txtRefNo.Text = ds.Tables[0].Rows[0]["RefNo"].ToString();
+                    txtPOS.Text = ds.Tables[0].Rows[0]["POSID"].ToString();
                     txtCustomer.Text = ds.Tables[0].Rows[0]["Customer"].ToString();
                     txtTax.Text = ds.Tables[0].Rows[0]["TotalTax"].ToString();
                     txtDiscount.Text = ds.Tables[0].Rows[0]["TotalDiscount"].ToString();
@@ -403,19 +412,15 @@ namespace BELLERIO.Sales
             DataTable dtOrderDetail = (DataTable)Session["DtDeliveryChallan"];
             for (int i = 0; i < dtOrderDetail.Rows.Count; i++)
             {
-                if (i != 0)
+                if (dtOrderDetail.Rows[i]["DeliveryID"].ToString() != "")
                 {
                     totalamount = totalamount + Convert.ToDouble(dtOrderDetail.Rows[i]["Amount"].ToString());
-                    totaltax = totaltax + Convert.ToDouble(dtOrderDetail.Rows[i]["Tax"].ToString());
+                    totaltax = totaltax + Convert.ToDouble(dtOrderDetail.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dtOrderDetail.Rows[i]["Tax"].ToString()) / 100;
                     totaldiscount = totaldiscount + Convert.ToDouble(dtOrderDetail.Rows[i]["Discount"].ToString());
                 }
-                else if (!string.IsNullOrEmpty(((TextBox)grdSalesDelivery.FooterRow.FindControl("txtTax")).Text))
-                {
-                    totaltax = Convert.ToDouble(((TextBox)grdSalesDelivery.FooterRow.FindControl("txtTax")).Text);
-                }
             }
-            totalamount = totalamount + Convert.ToDouble(strQty);
-            txtGrandTotal.Text = totalamount.ToString(CultureInfo.InvariantCulture);
+            txtRunningBalance.Text = totalamount.ToString(CultureInfo.InvariantCulture);
+            txtGrandTotal.Text = (totalamount + totaltax - totaldiscount).ToString(CultureInfo.InvariantCulture);
             txtTax.Text = totaltax.ToString(CultureInfo.InvariantCulture);
             txtDiscount.Text = totaldiscount.ToString(CultureInfo.InvariantCulture);
         }
@@ -441,6 +446,15 @@ namespace BELLERIO.Sales
             {
                 case "InsertRow":
                 case "UpdateRow":
+                    if (e.CommandName == "UpdateRow")
+                    {
+                        DataRow line = ((DataTable)Session["DtDeliveryChallan"]).Rows[((GridViewRow)((Control)e.CommandSource).NamingContainer).RowIndex];
+                        line["Qty"] = ((TextBox)((Control)e.CommandSource).NamingContainer.FindControl("txtQty")).Text;
+                        line["Amount"] = (Common.ToDouble(line["UnitPrice"].ToString()) * Common.ToDouble(line["Qty"].ToString())).ToString(CultureInfo.InvariantCulture);
+                        grdSalesDelivery.EditIndex = -1;
+                    }
+                    else
+                    {
                     string ProductCode = ((DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName")).Text;
                     string ProductName = ((DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName")).SelectedItem.Text;
                     string ProductBrand = ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtBrand")).Text;
@@ -452,10 +466,12 @@ namespace BELLERIO.Sales
                     string TotalAmount = ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtAmount")).Text;
 
                     ((DataTable)Session["DtDeliveryChallan"]).Rows.Add(new object[] { txtDeliveryID.Text, ProductCode, ProductName, BatchNo, ProductBrand, Rate, Quantity, Tax, Discount, TotalAmount });
+                    }
 
                     grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
                     grdSalesDelivery.DataBind();
-                    grdSalesDelivery.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesDelivery.Rows[0].Visible = false;
                     if (grdSalesDelivery.DataSource != null)
                     {
                         DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
@@ -475,7 +491,8 @@ namespace BELLERIO.Sales
                     grdSalesDelivery.EditIndex = i;
                     grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
                     grdSalesDelivery.DataBind();
-                    grdSalesDelivery.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesDelivery.Rows[0].Visible = false;
                     break;
                 case "DeleteRow":
                     GridViewRow gvGrid = (GridViewRow)((Button)e.CommandSource).NamingContainer;
@@ -486,7 +503,8 @@ namespace BELLERIO.Sales
 
                     grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
                     grdSalesDelivery.DataBind();
-                    grdSalesDelivery.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesDelivery.Rows[0].Visible = false;
                     if (grdSalesDelivery.DataSource != null)
                     {
                         DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
@@ -503,7 +521,8 @@ namespace BELLERIO.Sales
                     grdSalesDelivery.EditIndex = -1;
                     grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
                     grdSalesDelivery.DataBind();
-                    grdSalesDelivery.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesDelivery.Rows[0].Visible = false;
                     break;
 
 
@@ -543,6 +562,11 @@ namespace BELLERIO.Sales
                             txtPOS.DataValueField = "Code";
                             txtPOS.DataBind();
                             txtPOS.Items.Insert(0, string.Empty);
+                            txtCustomer.DataSource = ActivityData.Tables[2];
+                            txtCustomer.DataTextField = "Name";
+                            txtCustomer.DataValueField = "Name";
+                            txtCustomer.DataBind();
+                            txtCustomer.Items.Insert(0, string.Empty);
                             grdSalesDelivery.DataSource = ActivityData.Tables[1];
                             grdSalesDelivery.DataBind();
                             txtDeliveryID.Enabled = false;
@@ -577,6 +601,12 @@ namespace BELLERIO.Sales
         {
             if (ViewState["FormMode"].ToString() == SelectMode)
             {
+                DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
+                ddlProducts.DataSource = BllCommon.LoadProducts("1=1");
+                ddlProducts.DataTextField = "Name";
+                ddlProducts.DataValueField = "Code";
+                ddlProducts.DataBind();
+                ddlProducts.Items.Insert(0, string.Empty);
                 ViewState["FormMode"] = EditMode;
                 SetFormMode();
             }

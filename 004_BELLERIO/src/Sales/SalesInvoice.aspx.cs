@@ -259,7 +259,7 @@ namespace BELLERIO.Sales
                                     Common.Permission.CanEdit))
                         {
                             //Check if Bill Qty >0
-                            if (((System.Data.DataTable)Session["DtInvoice"]).Rows.Count > 1)
+                            if (((System.Data.DataTable)Session["DtInvoice"]).Rows.Count >= 1)
                             {
                                 //Resut Save Function True on Sucess Result
                                 if (bllSales.SaveSaleInvoice(SetValues(), "Update"))
@@ -286,6 +286,8 @@ namespace BELLERIO.Sales
                                         dt = (DataTable)grdSalesInvoice.DataSource;
                                         Session["DtInvoice"] = dt;
                                     }
+                                    ViewState["FormMode"] = AddMode;
+                                    SetFormMode();
 
                                     //Success Message
                                     Common.ShowMessage("Record has been saved successfully!",
@@ -393,7 +395,8 @@ namespace BELLERIO.Sales
             grdSalesInvoice.EditIndex = -1;
             grdSalesInvoice.DataSource = (DataTable)Session["DtInvoice"];
             grdSalesInvoice.DataBind();
-            grdSalesInvoice.Rows[0].Visible = false;
+            if (ViewState["FormMode"].ToString() != EditMode)
+                grdSalesInvoice.Rows[0].Visible = false;
         }
         private void ShowData(string ID)
         {
@@ -507,7 +510,7 @@ namespace BELLERIO.Sales
             DataTable dt = (DataTable)(Session["DtInvoice"]);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                if (i != 0)
+                if (dt.Rows[i]["InvoiceID"].ToString() != "")
                 {
                     TotalAmount += Convert.ToDouble(dt.Rows[i]["Amount"].ToString());
                     TotalTax += (Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100);
@@ -555,6 +558,15 @@ namespace BELLERIO.Sales
             {
                 case "InsertRow":
                 case "UpdateRow":
+                    if (cmd == "UpdateRow")
+                    {
+                        DataRow line = ((DataTable)Session["DtInvoice"]).Rows[((GridViewRow)((Control)e.CommandSource).NamingContainer).RowIndex];
+                        line["Qty"] = ((TextBox)((Control)e.CommandSource).NamingContainer.FindControl("txtQty")).Text;
+                        line["Amount"] = (Common.ToDouble(line["UnitPrice"].ToString()) * Common.ToDouble(line["Qty"].ToString())).ToString(CultureInfo.InvariantCulture);
+                        grdSalesInvoice.EditIndex = -1;
+                    }
+                    else
+                    {
                     var code = ((DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName")).Text;
                     var name = ((DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName")).SelectedItem.Text;
                     var WHID = ((DropDownList)grdSalesInvoice.FooterRow.FindControl("txtWHID")).Text;
@@ -567,9 +579,11 @@ namespace BELLERIO.Sales
                     var amount = ((TextBox)grdSalesInvoice.FooterRow.FindControl("txtAmount")).Text;
                     var qtyavailable = ((TextBox)grdSalesInvoice.FooterRow.FindControl("txtAvailableQTy")).Text;
                     ((DataTable)Session["DtInvoice"]).Rows.Add(new object[] { txtInvoiceID.Text, code, name, batchNo, brand, unitPrice, qty, qtyavailable, tax, discount, amount });
+                    }
                     grdSalesInvoice.DataSource = (DataTable)Session["DtInvoice"];
                     grdSalesInvoice.DataBind();
-                    grdSalesInvoice.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesInvoice.Rows[0].Visible = false;
 
                     BllCommon.FillBrandCombo(grdSalesInvoice);
                     Calculations();
@@ -583,7 +597,8 @@ namespace BELLERIO.Sales
                     grdSalesInvoice.EditIndex = rowindex;
                     grdSalesInvoice.DataSource = (DataTable)Session["DtInvoice"];
                     grdSalesInvoice.DataBind();
-                    grdSalesInvoice.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesInvoice.Rows[0].Visible = false;
                     break;
 
                 case "DeleteRow":
@@ -594,7 +609,8 @@ namespace BELLERIO.Sales
                     ((DataTable)Session["DtInvoice"]).Rows.RemoveAt(rwi);
                     grdSalesInvoice.DataSource = (DataTable)Session["DtInvoice"];
                     grdSalesInvoice.DataBind();
-                    grdSalesInvoice.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesInvoice.Rows[0].Visible = false;
                     BllCommon.FillBrandCombo(grdSalesInvoice);
                     Calculations();
                     var txtBrand = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtBrand");
@@ -605,7 +621,8 @@ namespace BELLERIO.Sales
                     grdSalesInvoice.EditIndex = -1;
                     grdSalesInvoice.DataSource = (DataTable)Session["DtInvoice"];
                     grdSalesInvoice.DataBind();
-                    grdSalesInvoice.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesInvoice.Rows[0].Visible = false;
                     break;
             }
         }
@@ -617,7 +634,7 @@ namespace BELLERIO.Sales
             txtInvoiceID.Text = string.Empty;
             txtInvoiceID.Enabled = true;
             btnAdd.Text = FindMode;
-            ViewState["FormMode"] = SelectMode;
+            ViewState["FormMode"] = FindMode;
             SetFormMode();
             txtInvoiceID.Focus();
         }
@@ -699,6 +716,7 @@ namespace BELLERIO.Sales
             {
                 ViewState["FormMode"] = EditMode;
                 SetFormMode();
+                BllCommon.FillBrandCombo(grdSalesInvoice);
             }
             else if (ViewState["FormMode"].ToString() == FindMode)
             {

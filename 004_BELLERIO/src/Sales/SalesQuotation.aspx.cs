@@ -177,6 +177,8 @@ namespace BELLERIO.Sales
                                                 dt = (DataTable)grdSalesQuotation.DataSource;
                                                 Session["DtQuotation"] = dt;
                                             }
+                                            ViewState["FormMode"] = AddMode;
+                                            SetFormMode();
                                             Common.ShowMessage("Record has been updated successfully!", Common.MessageType.Success, this);
                                         }
                                         else
@@ -307,7 +309,8 @@ namespace BELLERIO.Sales
             grdSalesQuotation.EditIndex = -1;
             grdSalesQuotation.DataSource = (DataTable)Session["DtQuotation"];
             grdSalesQuotation.DataBind();
-            grdSalesQuotation.Rows[0].Visible = false;
+            if (ViewState["FormMode"].ToString() != EditMode)
+                grdSalesQuotation.Rows[0].Visible = false;
         }
 
         private void ShowData(string ID)
@@ -421,6 +424,15 @@ namespace BELLERIO.Sales
             {
                 case "InsertRow":
                 case "UpdateRow":
+                    if (e.CommandName == "UpdateRow")
+                    {
+                        DataRow line = ((DataTable)Session["DtQuotation"]).Rows[((GridViewRow)((Control)e.CommandSource).NamingContainer).RowIndex];
+                        line["Qty"] = ((TextBox)((Control)e.CommandSource).NamingContainer.FindControl("txtQty")).Text;
+                        line["Amount"] = (Common.ToDouble(line["UnitPrice"].ToString()) * Common.ToDouble(line["Qty"].ToString())).ToString(CultureInfo.InvariantCulture);
+                        grdSalesQuotation.EditIndex = -1;
+                    }
+                    else
+                    {
                     //Code di to get non-database field values.
                     string strCode = ((DropDownList)grdSalesQuotation.FooterRow.FindControl("txtName")).Text;
                     string strName = ((DropDownList)grdSalesQuotation.FooterRow.FindControl("txtName")).SelectedItem.Text;
@@ -432,6 +444,7 @@ namespace BELLERIO.Sales
                     string strDiscount = ((TextBox)grdSalesQuotation.FooterRow.FindControl("txtDiscount")).Text;
                     string strAmount = ((TextBox)grdSalesQuotation.FooterRow.FindControl("txtAmount")).Text;
                     ((DataTable)Session["DtQuotation"]).Rows.Add(txtQuotationID.Text, strCode, strName, strUnitPrice, strQuantity, strBatchNo, strBrand, strTax, strDiscount, strAmount);
+                    }
                     grdSalesQuotation.DataSource = (DataTable)Session["DtQuotation"];
                     grdSalesQuotation.DataBind();
                     
@@ -454,7 +467,8 @@ namespace BELLERIO.Sales
                     grdSalesQuotation.EditIndex = index;
                     grdSalesQuotation.DataSource = (DataTable)Session["DtQuotation"];
                     grdSalesQuotation.DataBind();
-                    grdSalesQuotation.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesQuotation.Rows[0].Visible = false;
                     break;
 
                 case "DeleteRow":
@@ -486,7 +500,8 @@ namespace BELLERIO.Sales
                     grdSalesQuotation.EditIndex = -1;
                     grdSalesQuotation.DataSource = (DataTable)Session["DtQuotation"];
                     grdSalesQuotation.DataBind();
-                    grdSalesQuotation.Rows[0].Visible = false;
+                    if (ViewState["FormMode"].ToString() != EditMode)
+                        grdSalesQuotation.Rows[0].Visible = false;
                     break;
             }
         }
@@ -518,6 +533,7 @@ namespace BELLERIO.Sales
                     {
                         if (Common.CheckUserRights("SalesQuotation", Common.Permission.CanView))
                         {
+                            ClearForm();
                             txtQuotationID.Text = BllCommon.GetMaxId("M_SaleQuotation", "QuotationID");
 
                             var dsLoad = BLL.bllSalesQuotation.LoadQuotation();
@@ -544,6 +560,8 @@ namespace BELLERIO.Sales
                                 dt = (DataTable)grdSalesQuotation.DataSource;
                                 Session["DtQuotation"] = dt;
                             }
+                            ViewState["FormMode"] = AddMode;
+                            SetFormMode();
                         }
                         else
                         {

@@ -282,7 +282,7 @@ public partial class SalesReturn : Page
                 txtInvoiceNo.DataValueField = "ID";
                 txtInvoiceNo.DataBind();
                 txtInvoiceNo.Items.Insert(0, string.Empty);
-
+                txtInvoiceNo.Text = dsSaleReturn.Tables[0].Rows[0]["RefNo"].ToString();
 
                 grdSalesReturn.DataSource = dsSaleReturn.Tables[1];
                 grdSalesReturn.DataBind();
@@ -393,9 +393,11 @@ public partial class SalesReturn : Page
                 string qty = ((TextBox)grdSalesReturn.Rows[rowIndex].FindControl("txtQty")).Text;
                 DataTable dt = (DataTable)Session["DtReturn"];
                 dt.Rows[rowIndex]["Qty"] = qty;
+                dt.Rows[rowIndex]["Amount"] = (Common.ToDouble(dt.Rows[rowIndex]["UnitPrice"].ToString()) * Common.ToDouble(qty)).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 grdSalesReturn.DataSource = dt;
                 grdSalesReturn.EditIndex = -1;
                 grdSalesReturn.DataBind();
+                Calculations();
                 break;
             case "EditRow":
                 GridViewRow rowEdit = (GridViewRow)((LinkButton)e.CommandSource).NamingContainer;
@@ -411,7 +413,7 @@ public partial class SalesReturn : Page
                 ((DataTable)Session["DtReturn"]).Rows.RemoveAt(rowIndex3);
                 grdSalesReturn.DataSource = (DataTable)Session["DtReturn"];
                 grdSalesReturn.DataBind();
-                grdSalesReturn.Rows[0].Visible = false;
+                Calculations();
                 break;
             case "CancelRow":
                 grdSalesReturn.EditIndex = -1;
@@ -452,11 +454,14 @@ public partial class SalesReturn : Page
                 {
                     if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "SalesReturn").SingleOrDefault()[1])
                     {
+                        ClearForm();
+                        txtInvoiceNo.Items.Clear();
                         txtReturnID.Text = BLL.BllCommon.GetMaxId("M_SaleReturn", "InvoiceID");
                         grdSalesReturn.DataSource = BLL.bllSaleReturn.LoadSaleReturn();
                         grdSalesReturn.DataBind();
                         txtReturnID.Enabled = false;
-                        BLL.BllCommon.LoadSupplierAndWh([txtPOS, txtCOA]);
+                        BLL.BllCommon.LoadPOS(txtPOS);
+                        BLL.BllCommon.BindCOACode(txtCOA, "");
 
                         if (((DataTable)grdSalesReturn.DataSource).Rows.Count == 1)
                         {
@@ -497,6 +502,7 @@ public partial class SalesReturn : Page
 
     protected void Previous(object sender, EventArgs e)
     {
+        if (txtReturnID.Text == "") { Last(sender, e); return; }
         ShowData((Convert.ToInt32(txtReturnID.Text) - 1).ToString());
     }
 
@@ -512,6 +518,7 @@ public partial class SalesReturn : Page
 
     protected void Next(object sender, EventArgs e)
     {
+        if (txtReturnID.Text == "") { Last(sender, e); return; }
         ShowData((Convert.ToInt32(txtReturnID.Text) + 1).ToString());
     }
 

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using BLL;
+using MDL;
+using Xunit;
+
+namespace BELLERIO.Tests
+{
+    // Brands, points of sale, products (with their opening stock) and salesmen over HTTP, as a user does
+    // them; suppliers and warehouses through their BLL calls.
+    public class DefinitionsTests
+    {
+        private static readonly string Tag = (DateTime.Now.Ticks % 1000000000).ToString();
+
+        private static DataTable Query(string sql, params object[] values)
+        {
+            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString))
+            using (var com = new SqlCommand(sql, con))
+            {
+                for (var i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                var dt = new DataTable();
+                new SqlDataAdapter(com).Fill(dt);
+                return dt;
+            }
+        }
+
+        // The cell texts of each data row of a grid (the rows with a Select link).
+        private static List<string[]> Rows(WebClient c, string grid)
+        {
+            var table = Regex.Match(c.Html, "<table[^>]*id=\"[^\"]*" + grid + "\"[^>]*>(.*?)</table>", RegexOptions.Singleline).Groups[1].Value;
+            return Regex.Matches(table, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains("Select$"))
+                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(td => WebUtility.HtmlDecode(Regex.Replace(td.Groups[1].Value, "<[^>]+>", "")).Trim()).ToArray()).ToList();
+        }
+
+        private static int RowOf(WebClient c, string grid, string text) => Rows(c, grid).FindIndex(r => r.Contains(text));
+
+        private static string NewWareHouse()
+        {
+            var id = BllCommon.GetMaxId("M_WareHouse", "PK_WHID");
+            Assert.True(BllWareHouse.SaveUpdateWh(new MdlWareHouse { PkWhid = int.Parse(id), WhName = "WH " + Tag + id, WhLocation = "Dock", AddUser = "admin" }, true));
+            return id;
+        }
+
+        private static double Balance(string product, string batch, string wh) =>
+            Convert.ToDouble(Query("SELECT IFNULL(SUM(BalanceQty), 0) FROM M_ProductBalance WHERE ProductID = @p0 AND BatchNo = @p1 AND WHID = @p2", product, batch, wh).Rows[0][0]);
+
+        [Fact]
+        public void Brand_AddedThenRenamed_OnThePage()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Brands.aspx");
+            var id = c.Value("txtBrandID");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtBrandName"] = "Brand " + Tag });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.NotEqual(id, c.Value("txtBrandID"));
+
+            c.PostBack("grdBrand", "Select$" + RowOf(c, "grdBrand", "Brand " + Tag));
+            Assert.Equal(id, c.Value("txtBrandID"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtBrandName"] = "Brand R&D " + Tag });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal(new[] { "Edit", id, "Brand R&D " + Tag }, Rows(c, "grdBrand")[RowOf(c, "grdBrand", id)]);
+        }
+
+        [Fact]
+        public void Brand_SavedWithAnIdAnotherUserTookFirst_IsRefused()
+        {
+            var first = WebClient.LoggedIn();
+            var second = WebClient.LoggedIn();
+            first.Get("/Definitions/Brands.aspx");
+            second.Get("/Definitions/Brands.aspx");
+            first.Click("btnAdd", new Dictionary<string, string> { ["txtBrandName"] = "First " + Tag });
+            second.Click("btnAdd", new Dictionary<string, string> { ["txtBrandName"] = "Second " + Tag });
+
+            Assert.Equal("Error: A problem has occurred while saving data!", second.Messages);
+            Assert.Empty(BllBrand.LoadGridData().Select("[Brand Name] = 'Second " + Tag + "'"));
+        }
+
+        [Fact]
+        public void DeleteBrand_RemovesIt_AndReturnsTheRest()
+        {
+            var id = BllCommon.GetMaxId("M_Brands", "BrandId");
+            Assert.True(BllBrand.SaveUpdateBrand(id, "Gone " + Tag, true));
+            var rest = BllBrand.DeleteBrand(id);
+            Assert.True(rest.Rows.Count > 0);
+            Assert.Empty(rest.Select("[Brand ID] = " + id));
+        }
+
+        [Fact]
+        public void Pos_AddedEditedAndDeleted_WithCountryAndCity()
+        {
+            var country = BllCommon.GetMaxId("Country", "CountryId");
+            Assert.True(BllCountry.SaveUpdateCountry(country, "Land " + Tag, true));
+            var city = BllCommon.GetMaxId("City", "CityId");
+            Assert.True(BllCity.SaveUpdateCity(city, "Town " + Tag, country, true));
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Pos.aspx");
+            var id = c.Value("txtPosID");
+
+            c.PostBack("txtPosCountry", "", new Dictionary<string, string> { ["txtPosCountry"] = country });
+            Assert.Contains(new KeyValuePair<string, string>(city, "Town " + Tag), c.Options("txtPosCity"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtPosName"] = "Shop " + Tag, ["txtPosCity"] = city });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(new[] { id, "Shop " + Tag, "Land " + Tag, "Town " + Tag, "" }, Rows(c, "GridView1")[RowOf(c, "GridView1", "Shop " + Tag)].Skip(1));
+            Assert.Equal(id, Query("SELECT WHID FROM M_Pos WHERE PK_POSID = @p0", id).Rows[0][0].ToString());
+
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "Shop " + Tag));
+            Assert.Equal(city, c.Value("txtPosCity"));
+            Assert.Equal("", c.Value("txtAddress"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtAddress"] = "1 Main St" });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal("1 Main St", Rows(c, "GridView1")[RowOf(c, "GridView1", "Shop " + Tag)][5]);
+
+            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", "Shop " + Tag));
+            Assert.Equal(-1, RowOf(c, "GridView1", "Shop " + Tag));
+            Assert.Equal(0, Query("SELECT PK_POSID FROM M_Pos WHERE PK_POSID = @p0", id).Rows.Count);
+        }
+
+        [Fact]
+        public void Product_WithTwoOpeningRows_EditedAndDeleted_StockFollows()
+        {
+            var wh = NewWareHouse();
+            var brand = BllCommon.GetMaxId("M_Brands", "BrandId");
+            Assert.True(BllBrand.SaveUpdateBrand(brand, "PBrand " + Tag, true));
+            var code = "P" + Tag;
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Products.aspx");
+            foreach (var row in new[] { ("B1", "3"), ("B2", "2") })
+                c.Click("btnInsertRow", new Dictionary<string, string> { ["txtWareHouseName"] = wh, ["txtBatchNo"] = row.Item1, ["txtProductBalance"] = row.Item2 });
+            c.Click("btnAdd", new Dictionary<string, string>
+            {
+                ["txtProductID"] = code, ["txtProductName"] = "Widget", ["txtBrand"] = brand, ["txtProductOpening"] = "5",
+                ["txtUOMPurchase"] = "Box", ["txtUOMSale"] = "Piece", ["txtMaxLimit"] = "50", ["txtMinLimit"] = ""
+            });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(3, Balance(code, "B1", wh));
+            Assert.Equal(2, Balance(code, "B2", wh));
+
+            // Edit: both opening rows show, and a third can be added from the footer.
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
+            Assert.Equal(brand, c.Value("txtBrand"));
+            Assert.Equal(new[] { "50", "Box", "Piece" }, new[] { c.Value("txtMaxLimit"), c.Value("txtUOMPurchase"), c.Value("txtUOMSale") });
+            var opening = Regex.Replace(c.Html, "\\s+", "");
+            Assert.Contains("<td>B1</td>", opening);
+            Assert.Contains("<td>B2</td>", opening);
+            c.Click("btnInsertRow", new Dictionary<string, string> { ["txtWareHouseName"] = wh, ["txtBatchNo"] = "B3", ["txtProductBalance"] = "4" });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtProductName"] = "Widget Plus" });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal(new[] { 3.0, 2.0, 4.0 }, new[] { Balance(code, "B1", wh), Balance(code, "B2", wh), Balance(code, "B3", wh) });
+            Assert.Equal("Widget Plus", Query("SELECT ProductName FROM M_Products WHERE PK_ProductID = @p0", code).Rows[0][0]);
+
+            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", code));
+            Assert.Equal(-1, RowOf(c, "GridView1", code));
+            Assert.Equal(new[] { 0.0, 0.0, 0.0 }, new[] { Balance(code, "B1", wh), Balance(code, "B2", wh), Balance(code, "B3", wh) });
+        }
+
+        [Fact]
+        public void Product_WhoseOpeningRowsDoNotAddUp_IsNotSaved()
+        {
+            var wh = NewWareHouse();
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Products.aspx");
+            c.Click("btnInsertRow", new Dictionary<string, string> { ["txtWareHouseName"] = wh, ["txtBatchNo"] = "B1", ["txtProductBalance"] = "3" });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtProductID"] = "Q" + Tag, ["txtProductName"] = "Odd", ["txtProductOpening"] = "5" });
+
+            Assert.Equal("Warning: Product balance does not match.", c.Messages);
+            Assert.Equal(0, Query("SELECT PK_ProductID FROM M_Products WHERE PK_ProductID = @p0", "Q" + Tag).Rows.Count);
+        }
+
+        [Fact]
+        public void Salesman_PickedFromTheUsers_AddedEditedAndDeleted()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Saleman.aspx");
+            var id = c.Value("txtSalesmanID");
+            var admin = c.Options("txtSalesmanName").First(o => o.Value == "admin").Key;
+            c.Click("btnAdd", new Dictionary<string, string>
+            {
+                ["txtSalesmanName"] = admin, ["txtFatherName"] = "Father " + Tag, ["txtDOB"] = "05/03/1990", ["txtJoiningDate"] = "01/02/2020"
+            });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "Father " + Tag));
+            Assert.Equal(new[] { id, admin, "05/03/1990", "", "" }, new[] { c.Value("txtSalesmanID"), c.Value("txtSalesmanName"), c.Value("txtDOB"), c.Value("txtLeavingDate"), c.Value("txtEmail") });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtLeavingDate"] = "31/12/2024" });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            var row = Query("SELECT DateofBirth, DateofLeaving, Email FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows[0];
+            Assert.Equal(new object[] { new DateTime(1990, 3, 5), new DateTime(2024, 12, 31), "" }, row.ItemArray);
+
+            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", "Father " + Tag));
+            Assert.Equal(-1, RowOf(c, "GridView1", "Father " + Tag));
+            Assert.Equal(0, Query("SELECT PK_SalemanID FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows.Count);
+        }
+
+        [Fact]
+        public void Suppliers_AndWareHouses_SavedUpdatedListedAndDeleted_ThroughTheirBll()
+        {
+            var sid = BllCommon.GetMaxId("M_Suppliers", "PkSupplierId");
+            var supplier = new MdlSuppliers { PK_SupplierID = int.Parse(sid), SupplierName = "Supp " + Tag, ContactNo = "123", ContractDate = "01/06/2025", ContractExpiry = "", AddUser = "admin" };
+            Assert.True(BllSupplier.SaveUpdateSupplier(supplier, true));
+            supplier.SupplierName = "Supp2 " + Tag;
+            Assert.True(BllSupplier.SaveUpdateSupplier(supplier, false));
+            var listed = BllSupplier.LoadGridData().Select("PkSupplierId = " + sid).Single();
+            Assert.Equal(new object[] { "Supp2 " + Tag, "01/06/2025", "" }, new[] { listed["SupplierName"], listed["ContractDate"], listed["ContractExpiry"] });
+
+            var wh = NewWareHouse();
+            Assert.True(BllWareHouse.SaveUpdateWh(new MdlWareHouse { PkWhid = int.Parse(wh), WhName = "Main " + Tag, AddUser = "admin" }, false));
+            Assert.Equal("Main " + Tag, BllWareHouse.LoadData("").Select("PK_WHID = " + wh).Single()["WHName"]);
+
+            Assert.Empty(BllSupplier.DeleteSupplier(sid).Select("PkSupplierId = " + sid));
+            Assert.Empty(((DataTable)BllWareHouse.DeleteWareHouse(wh)).Select("PK_WHID = " + wh));
+        }
+    }
+}

@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using BLL;
+using MDL;
+using Xunit;
+
+namespace BELLERIO.Tests
+{
+    // The purchase pages over HTTP: request, order, goods receipt note and return, and the stock
+    // balance (M_ProductBalance) that receipts and returns move.
+    public class PurchaseTests
+    {
+        static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+
+        // A country, a warehouse in it, a supplier, a brand and two products of that brand, made once.
+        sealed class Masters
+        {
+            public string Country, Warehouse, Supplier, Brand, P1, P2;
+
+            public static Masters Create()
+            {
+                var n = DateTime.Now.Ticks.ToString();
+                var m = new Masters { Brand = "PurBrand" + n, P1 = "PA" + n, P2 = "PB" + n };
+                Execute("INSERT INTO Country (CountryId, CountryName) SELECT COALESCE(MAX(CountryId), 0) + 1, @p0 FROM Country", "PurLand" + n);
+                m.Country = Scalar("SELECT CountryId FROM Country WHERE CountryName = @p0", "PurLand" + n);
+                Execute("INSERT INTO M_WareHouse (PK_WHID, WHName, WHCountry) SELECT COALESCE(MAX(PK_WHID), 0) + 1, @p0, @p1 FROM M_WareHouse", "PurWH" + n, m.Country);
+                m.Warehouse = Scalar("SELECT PK_WHID FROM M_WareHouse WHERE WHName = @p0", "PurWH" + n);
+                Execute("INSERT INTO M_Suppliers (PkSupplierId, SupplierName) SELECT COALESCE(MAX(PkSupplierId), 0) + 1, @p0 FROM M_Suppliers", "PurSupplier" + n);
+                m.Supplier = Scalar("SELECT PkSupplierId FROM M_Suppliers WHERE SupplierName = @p0", "PurSupplier" + n);
+                Execute("INSERT INTO M_Brands (BrandId, BrandName) SELECT COALESCE(MAX(BrandId), 0) + 1, @p0 FROM M_Brands", m.Brand);
+                var brandId = Scalar("SELECT BrandId FROM M_Brands WHERE BrandName = @p0", m.Brand);
+                // P1: 10 a piece, 5 % tax; P2: 20 a piece, no tax, a discount of 2.
+                Execute("INSERT INTO M_Products (PK_ProductID, ProductName, UnitPrice, TaxPer, Brand, PurchaseDiscPer) VALUES (@p0, @p1, 10, 5, @p2, 0), (@p3, @p4, 20, 0, @p2, 2)",
+                    m.P1, "Pur item A " + n, brandId, m.P2, "Pur item B " + n);
+                return m;
+            }
+        }
+
+        static readonly Lazy<Masters> Lazy = new Lazy<Masters>(Masters.Create);
+        static Masters M => Lazy.Value;
+
+        static SqlConnection Connection() => new SqlConnection(ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString);
+
+        static void Execute(string sql, params object[] values) => CoreDalTests.Execute(sql, values);
+
+        static string Scalar(string sql, params object[] values)
+        {
+            using (var con = Connection())
+            using (var com = new SqlCommand(sql, con))
+            {
+                for (var i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
+                con.Open();
+                return Convert.ToString(com.ExecuteScalar(), CultureInfo.InvariantCulture);
+            }
+        }
+
+        static Dictionary<string, string> D(params string[] kv)
+        {
+            var d = new Dictionary<string, string>();
+            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+            return d;
+        }
+
+        static double Balance(string product, string batch)
+        {
+            return BllCommon.LoadProductBalance(product).Rows.Cast<DataRow>()
+                .Where(r => r["BatchNo"].ToString() == batch && r["WHID"].ToString() == M.Warehouse)
+                .Sum(r => Convert.ToDouble(r["BalanceQty"]));
+        }
+
+        // An image button posts its name with the click position.
+        static void ClickImage(WebClient c, string namePart)
+        {
+            var name = c.Target(namePart);
+            c.PostBack("", "", D(name + ".x", "1", name + ".y", "1"));
+        }
+
+        // ---------------------------------------------------------------- purchase request
+
+        static void AddRequestLine(WebClient c, string code, string qty, string price, string batch)
+        {
+            c.PostBack("txtQty", "", D("txtCode", code, "txtName", "Item " + code, "txtBrand", M.Brand, "txtBatchNo", batch,
+                "txtUnitPrice", price, "txtQty", qty, "txtTax", "5", "txtDiscount", "1"));
+            c.Click("btnInsert");
+        }
+
+        [Fact]
+        public void PurchaseRequest_SavedWithTwoLines_IsFoundAgainByNumber()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/PurchaseRequest.aspx");
+            var id = c.Value("txtPRID");
+            System.IO.File.WriteAllText("/tmp/pur/t0.html", c.Html);
+            c.PostBack("CountryID", "", D("CountryID", M.Country, "txtSupplier", M.Supplier, "txtPRDate", Today,
+                "txtRefNo", "REQ-" + id, "txtRefDate", Today, "txtRemarks", "two lines"));
+            System.IO.File.WriteAllText("/tmp/pur/t1.html", c.Html);
+            AddRequestLine(c, M.P1, "3", "10", "B1");
+            AddRequestLine(c, M.P2, "2", "20", "B2");
+            System.IO.File.WriteAllText("/tmp/pur/t.html", c.Html);
+            Assert.Equal("71.5", c.Value("txtGrandTotal"));   // 30 + 40 + 5 % tax 3.5 - discounts 2
+
+            c.Click("btnAdd", D("txtWareHouse", M.Warehouse));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+
+            c.PostBack("lblFind");
+            c.PostBack("txtPRID", "", D("txtPRID", id));
+            Assert.Equal("REQ-" + id, c.Value("txtRefNo"));
+            Assert.Equal(M.Supplier, c.Value("txtSupplier"));
+            Assert.Equal(M.Warehouse, c.Value("txtWareHouse"));
+            Assert.Equal("71.5", c.Value("txtGrandTotal"));
+            Assert.Contains(M.P1, c.Html);
+            Assert.Contains(M.P2, c.Html);
+            Assert.Equal(2, bllPurchaseRequest.SearchPR(id).Tables[1].Rows.Count);
+        }
+
+        [Fact]
+        public void PurchaseRequest_EditedLine_IsReplacedOnUpdate()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/PurchaseRequest.aspx");
+            var id = c.Value("txtPRID");
+            c.PostBack("CountryID", "", D("CountryID", M.Country, "txtSupplier", M.Supplier, "txtPRDate", Today,
+                "txtRefNo", "REQ-" + id, "txtRefDate", Today));
+            AddRequestLine(c, M.P1, "3", "10", "B1");
+            AddRequestLine(c, M.P2, "2", "20", "B2");
+            c.Click("btnAdd", D("txtWareHouse", M.Warehouse));
+
+            c.PostBack("lblFind");
+            c.PostBack("txtPRID", "", D("txtPRID", id));
+            c.PostBack("lblEdit");
+            Assert.Contains(M.P1, c.Html);                 // the first line is shown in edit mode
+            ClickImage(c, "btnEdit");                      // edit the first line
+            c.PostBack("txtQty", "", D("txtCode", M.P1, "txtName", "Item A", "txtBrand", M.Brand, "txtBatchNo", "B1",
+                "txtUnitPrice", "10", "txtQty", "7", "txtTax", "5", "txtDiscount", "1"));
+            c.Click("btnUpdate");
+            Assert.Equal("110", c.Value("txtRunningBalance"));   // 70 + 40: the line was replaced
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+
+            var lines = bllPurchaseRequest.SearchPR(id).Tables[1];
+            Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
+        }
+
+        [Fact]
+        public void PurchaseRequest_WithNoLines_IsNotSaved()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/PurchaseRequest.aspx");
+            var id = c.Value("txtPRID");
+            c.Click("btnAdd", D("txtSupplier", M.Supplier, "txtPRDate", Today, "txtRefNo", "none", "txtRefDate", Today));
+            Assert.Equal("Error: No products in purchase Request. Please add atleast one product!", c.Messages);
+            Assert.Equal(0, bllPurchaseRequest.SearchPR(id).Tables[0].Rows.Count);
+        }
+
+        // ---------------------------------------------------------------- purchase order
+
+        // Picks brand, then product (price, batch, tax and discount follow), then the quantity.
+        static void FillOrderLine(WebClient c, string code, string qty)
+        {
+            c.PostBack("txtBrand", "", D("txtBrand", M.Brand));
+            c.PostBack("txtName", "", D("txtName", code));
+            c.PostBack("txtQty", "", D("txtQty", qty));
+        }
+
+        // Saves an order of P1 x qty1 and P2 x qty2 on the order page and returns its number.
+        static string SaveOrder(WebClient c, string date, string qty1, string qty2)
+        {
+            c.Get("/Purchase/PurchaseOrder.aspx");
+            var id = c.Value("txtPOID");
+            c.PostBack("txtBrand", "", D("txtBrand", M.Brand, "txtPODate", date, "txtSupplier", M.Supplier,
+                "txtWareHouse", M.Warehouse, "txtRefNo", "ORD-" + id, "txtRefDate", Today, "txtRemarks", "order"));
+            FillOrderLine(c, M.P1, qty1);
+            c.Click("lblSave");
+            if (qty2 != null)
+            {
+                FillOrderLine(c, M.P2, qty2);
+                c.Click("lblSave");
+            }
+            c.Click("btnAdd");
+            return id;
+        }
+
+        [Fact]
+        public void PurchaseOrder_SavedWithTwoLines_ShowsItsTotals()
+        {
+            var c = WebClient.LoggedIn();
+            var id = SaveOrder(c, Today, "3", "2");
+
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(id, c.Value("txtPOID"));
+            Assert.Equal("70", c.Value("txtRunningBalance"));     // 3 x 10 + 2 x 20
+            Assert.Equal("1.5", c.Value("txtTotalTax"));          // 5 % of 30
+            Assert.Equal("2", c.Value("txtTotalDiscount"));
+            Assert.Equal("69.5", c.Value("txtGrandTotal"));
+            var header = bllPurchase.SearchPO(id).Tables[0].Rows[0];
+            Assert.Equal(M.Warehouse, header["WarehouseID"].ToString());
+            Assert.Equal(2.0, Convert.ToDouble(header["TotalDiscount"]));
+        }
+
+        [Fact]
+        public void PurchaseOrder_EditedLine_IsReplacedOnUpdate()
+        {
+            var c = WebClient.LoggedIn();
+            var id = SaveOrder(c, Today, "3", "2");
+            c.PostBack("lblFind");
+            c.PostBack("txtPOID", "", D("txtPOID", id));
+            c.PostBack("lblEdit");
+            ClickImage(c, "btnEdit");
+            FillOrderLine(c, M.P1, "4");
+            c.Click("btnUpdate");
+            Assert.Equal("80", c.Value("txtRunningBalance"));
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+
+            var ds = bllPurchase.SearchPO(id);
+            Assert.Equal(new[] { "4", "2" }, ds.Tables[1].Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
+            Assert.Equal(80.0, Convert.ToDouble(ds.Tables[0].Rows[0]["TotalAmount"]));   // 80 + tax 2 - discount 2
+        }
+
+        [Fact]
+        public void PurchaseOrder_DatedFiveDaysBack_IsRefusedForAUserWhoIsNoAdministrator()
+        {
+            var user = "purclerk" + DateTime.Now.Ticks;
+            Assert.True(BllUser.AddUser(new mdlUser { Username = user, Password = Common.Encrypt("clerk123"), FirstName = "Clerk", UserCategoryID = 2 }, true));
+            var users = BllUser.LoadUserRightsData("0");
+            var userId = users.Tables[0].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == user)["Code"].ToString();
+            var rights = new DataTable();
+            foreach (var col in new[] { "ModuleID", "CanView", "CanAdd", "CanEdit", "CanDelete", "CanPost" }) rights.Columns.Add(col);
+            var module = users.Tables[1].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == "PurchaseOrder")["ModuleID"].ToString();
+            rights.Rows.Add(module, "True", "True", "True", "False", "False");
+            Assert.True(BllUser.SaveUserRights(rights, userId, WebClient.AdminUser));
+
+            var c = WebClient.LoggedIn(user, "clerk123");
+            var id = SaveOrder(c, DateTime.Today.AddDays(-5).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "1", null);
+
+            Assert.Equal("Error: Record can not be saved because Doc Date is more then 4 days old", c.Messages);
+            Assert.Equal(0, bllPurchase.SearchPO(id).Tables[0].Rows.Count);
+        }
+
+        [Fact]
+        public void PurchaseOrder_WithNoLines_IsNotSaved()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/PurchaseOrder.aspx");
+            c.Click("btnAdd", D("txtPODate", Today, "txtSupplier", M.Supplier));
+            Assert.Equal("Warning: No products in purchase order. Please add atleast one product!", c.Messages);
+        }
+
+        // ---------------------------------------------------------------- goods receipt note
+
+        // Opens the GRN page on order po (type PO) in Add mode.
+        static WebClient OpenReceipt(string po)
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/GRN.aspx");
+            c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
+            c.PostBack("txtPORefNo", "", D("txtPORefNo", po));
+            return c;
+        }
+
+        // Receives order po in full, the first line under batch batch1; returns the GRN number.
+        static string Receive(string po, string batch1)
+        {
+            var c = OpenReceipt(po);
+            var id = c.Value("txtGRNID");
+            c.PostBack(c.Target("btnEdit"));
+            c.PostBack(c.Target("btnUpdate"), "", D("txtBatchNo", batch1));
+            c.Click("btnAdd", D("txtGRNDate", Today, "txtRemarks", "received"));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            return id;
+        }
+
+        [Fact]
+        public void GRN_ReceivingAnOrder_RaisesTheStockOfItsWarehouseByProductAndBatch()
+        {
+            var po = SaveOrder(WebClient.LoggedIn(), Today, "3", "2");
+            var batch = "G" + po;
+            var before1 = Balance(M.P1, batch);
+            var before2 = Balance(M.P2, "");
+
+            var c = OpenReceipt(po);
+            Assert.Equal(M.Warehouse, c.Value("txtWareHouse"));
+            Assert.Equal("69.5", c.Value("txtTotalAmount"));
+            c.PostBack(c.Target("btnEdit"));
+            c.PostBack(c.Target("btnUpdate"), "", D("txtBatchNo", batch));
+            c.Click("btnAdd", D("txtGRNDate", Today));
+
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(before1 + 3, Balance(M.P1, batch));
+            Assert.Equal(before2 + 2, Balance(M.P2, ""));
+        }
+
+        [Fact]
+        public void GRN_Update_ReversesTheOldLinesAndTheBalanceFollows()
+        {
+            var po = SaveOrder(WebClient.LoggedIn(), Today, "3", "2");
+            var batch = "U" + po;
+            var before = Balance(M.P1, batch);
+            var id = Receive(po, batch);
+            Assert.Equal(before + 3, Balance(M.P1, batch));
+
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/GRN.aspx");
+            c.PostBack("lblFind");
+            c.PostBack("txtGRNID", "", D("txtGRNID", id));
+            c.PostBack("lblEdit");
+            c.PostBack(c.Target("btnEdit"));
+            c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "1"));
+            c.Click("btnAdd");
+
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal(before + 1, Balance(M.P1, batch));
+            Assert.Equal(2, bllGoodsReceiptNote.SearchGRN(id).Tables[1].Rows.Count);
+        }
+
+        [Fact]
+        public void GRN_OrderIsPendingUntilFullyReceived()
+        {
+            var po = SaveOrder(WebClient.LoggedIn(), Today, "3", null);
+            var c = OpenReceipt(po);
+            c.PostBack(c.Target("btnEdit"));
+            c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "2"));
+            c.Click("btnAdd", D("txtGRNDate", Today));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+
+            c = OpenReceipt(po);                            // 1 of 3 still to receive
+            Assert.Contains(">1<", c.Html);
+            c.Click("btnAdd", D("txtGRNDate", Today));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+
+            c.Get("/Purchase/GRN.aspx");
+            c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
+            Assert.DoesNotContain(c.Options("txtPORefNo"), o => o.Key == po);
+        }
+
+        [Fact]
+        public void GRN_UnknownNumber_ShowsTheMessage()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/GRN.aspx");
+            c.PostBack("lblFind");
+            c.PostBack("txtGRNID", "", D("txtGRNID", "987654321"));
+            Assert.Equal("Error: No GRN found against PO No. 987654321 !", c.Messages);
+        }
+
+        // ---------------------------------------------------------------- purchase return
+
+        [Fact]
+        public void PurchaseReturn_PartOfAReceivedLine_LowersTheBalance()
+        {
+            var po = SaveOrder(WebClient.LoggedIn(), Today, "5", "2");
+            var batch = "R" + po;
+            var grn = Receive(po, batch);
+            var before = Balance(M.P1, batch);
+
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/PurchaseReturn.aspx");
+            var id = c.Value("txtPRID");
+            c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
+            c.PostBack("txtPOID", "", D("txtPOID", grn));
+            Assert.Contains(M.P1, c.Html);                   // both received lines are listed
+            Assert.Contains(M.P2, c.Html);
+            c.Click(c.Target("$ctl04$btnDelete"));          // drop P2's line
+            c.Click(c.Target("$ctl03$btnDelete"));          // and return only part of P1's
+            c.PostBack("txtName", "", D("txtName", M.P1));
+            c.PostBack("txtQty", "", D("txtQty", "2", "txtBatchNo", batch));
+            c.Click("btnInsert");
+            Assert.Equal("20", c.Value("txtGrandTotal"));
+            c.Click("btnAdd", D("txtSupplier", M.Supplier, "txtWareHouse", M.Warehouse, "txtPOReturnDate", Today));
+
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(before - 2, Balance(M.P1, batch));
+            var saved = bllPurchaseReturn.ShowData(id);
+            Assert.Equal(Today, saved.Tables[0].Rows[0]["POReturnDate"].ToString());
+            Assert.Equal(new[] { M.P1 }, saved.Tables[1].Rows.Cast<DataRow>().Select(r => r["ProductCode"].ToString()));
+        }
+
+        [Fact]
+        public void PurchaseReturn_NoSourceDocument_ShowsTheMessage()
+        {
+            var grn = Receive(SaveOrder(WebClient.LoggedIn(), Today, "1", null), "N1");
+            var c = WebClient.LoggedIn();
+            c.Get("/Purchase/PurchaseReturn.aspx");
+            c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
+            c.PostBack("txtPOID", "", D("txtPOID", grn));
+            c.PostBack("txtPOID", "", D("txtPOID", ""));
+            Assert.Equal("Error: Please enter purchase Order number !", c.Messages);
+        }
+    }
+}
