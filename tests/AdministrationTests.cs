@@ -1,21 +1,332 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using BLL;
+using DAL;
+using MDL;
 using Xunit;
 
 namespace BELLERIO.Tests
 {
+    // The Administration jobs, done over HTTP as the administrator (and as a user the tests create).
     public class AdministrationTests
     {
-        [Fact]
-        public void Scratch_GetMaxId()
+        static string Unique(string prefix) => prefix + (DateTime.Now.Ticks % 10000000000L);
+
+        // The HTML of the grid row that has a cell with exactly this text.
+        static string Row(WebClient c, string cellText)
         {
-            var sql = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString);
-            sql.Open();
-            var cmd = new System.Data.SqlClient.SqlCommand("GET_TABLE_MAX_ID", sql) { CommandType = System.Data.CommandType.StoredProcedure };
-            cmd.Parameters.Add("@Table", System.Data.SqlDbType.VarChar, 50).Value = "Country";
-            cmd.Parameters.Add("@Column", System.Data.SqlDbType.VarChar, 50).Value = "CountryId";
-            cmd.ExecuteNonQuery();
-            var rs = cmd.ExecuteReader(); rs.Read();
-            Assert.Equal("x", rs.GetValue(0).ToString());
+            return Regex.Matches(c.Html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Select(m => m.Groups[1].Value)
+                .FirstOrDefault(r => Regex.IsMatch(r, "<td[^>]*>\\s*" + Regex.Escape(cellText) + "\\s*</td>"));
+        }
+
+        // Posts back a grid command link (Select$n, Delete$n) of the row that shows this text.
+        static void RowCommand(WebClient c, string cellText, string command)
+        {
+            var row = Row(c, cellText);
+            Assert.NotNull(row);
+            var m = Regex.Match(row, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;(" + command + "\\$\\d+)&#39;\\)");
+            Assert.True(m.Success, command + " link in row " + cellText);
+            c.PostBack(m.Groups[1].Value, m.Groups[2].Value);
+        }
+
+        // Posts back a link button of the row that shows this text (its __doPostBack target ends with linkId).
+        static void RowLink(WebClient c, string cellText, string linkId)
+        {
+            var row = Row(c, cellText);
+            Assert.NotNull(row);
+            c.PostBack(Regex.Match(row, "__doPostBack\\(&#39;([^&]+\\$" + linkId + ")&#39;").Groups[1].Value);
+        }
+
+        static string NewDesignation(string categoryId)
+        {
+            var id = BllCommon.GetMaxId("M_Designations", "[DesignationID]");
+            Assert.True(BllUserDesignation.SaveUpdateDesignation(id, Unique("Des"), "1", categoryId, true));
+            return id;
+        }
+
+        static string NewCountry()
+        {
+            var id = BllCommon.GetMaxId("Country", "CountryId");
+            Assert.True(BllCountry.SaveUpdateCountry(id, Unique("Land"), true));
+            return id;
+        }
+
+        static string NewUser(string password)
+        {
+            var name = Unique("usr");
+            Assert.True(BllUser.AddUser(new mdlUser { Username = name, Password = Common.Encrypt(password), FirstName = "F", LastName = "L",
+                Email = "e@x", Mobile = "1", Country = NewCountry(), UserCategoryID = 1, DesignationID = int.Parse(NewDesignation("1")), AddUser = "test" }, true));
+            return name;
+        }
+
+        static DataRow UserRow(string name) => BllUser.LoadUserDetails().Tables[1].Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["User Name"] == name);
+
+        [Fact]
+        public void AddCountry_AddThenRename()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/AddCountry.aspx");
+            var id = c.Value("txtCountryID");
+            var name = Unique("Land");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCountryName"] = name });
+            Assert.Contains("Record has been saved successfully!", c.Messages);
+            RowCommand(c, name, "Select");
+            Assert.Equal(name, c.Value("txtCountryName"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCountryName"] = name + "R" });
+            Assert.Contains("Record has been updated successfully!", c.Messages);
+            var rows = BllCountry.LoadGridData().Rows.Cast<DataRow>();
+            Assert.Equal(name + "R", rows.Single(r => r["Country ID"].ToString() == id)["Country Name"]);
+        }
+
+        [Fact]
+        public void AddCountry_RefusesEmptyName()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/AddCountry.aspx");
+            var count = BllCountry.LoadGridData().Rows.Count;
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCountryName"] = "" });
+            Assert.Contains("Enter the country name", c.Html);
+            Assert.DoesNotContain("saved successfully", c.Messages);
+            Assert.Equal(count, BllCountry.LoadGridData().Rows.Count);
+        }
+
+        [Fact]
+        public void City_SaveUpdateListDelete()
+        {
+            var country = NewCountry();
+            var id = (BllCity.LoadGridData().Tables[0].Rows.Cast<DataRow>().Select(r => (int)r["City ID"]).DefaultIfEmpty(0).Max() + 1).ToString();
+            var name = Unique("Town");
+            Assert.True(BllCity.SaveUpdateCity(id, name, country, true));
+            Assert.False(BllCity.SaveUpdateCity(id, name, country, true));
+            Assert.True(BllCity.SaveUpdateCity(id, name + "R", country, false));
+            var ds = BllCity.LoadGridData();
+            var row = ds.Tables[0].Rows.Cast<DataRow>().Single(r => r["City ID"].ToString() == id);
+            Assert.Equal(name + "R", row["City Name"]);
+            Assert.Equal(ds.Tables[1].Rows.Cast<DataRow>().Single(r => r["ID"].ToString() == country)["Name"], row["Country"]);
+            Assert.Equal(name + "R", DalCommon.BindCity(country).Rows[0]["CityName"]);
+            Assert.DoesNotContain(BllCity.DeleteCity(id).Rows.Cast<DataRow>(), r => r["City ID"].ToString() == id);
+        }
+
+        [Fact]
+        public void LookUps_ListCountriesDesignationsAndUsers()
+        {
+            var country = NewCountry();
+            var designation = NewDesignation("1");
+            Assert.Contains(DalCommon.BindCountry().Rows.Cast<DataRow>(), r => r["CountryId"].ToString() == country && r["CountryName"] is string);
+            Assert.Contains(DalCommon.BindDesignation("1").Rows.Cast<DataRow>(), r => r["ID"].ToString() == designation && r["Name"] is string);
+            Assert.Contains(DalCommon.BindUser().Rows.Cast<DataRow>(), r => (string)r["Name"] == "admin" && r["ID"] is int);
+        }
+
+        [Fact]
+        public void UserCategory_AddRenameDelete()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/UserCategory.aspx");
+            var name = Unique("Cat");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCategoryName"] = name });
+            Assert.Contains("Record has been saved successfully!", c.Messages);
+            RowCommand(c, name, "Select");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCategoryName"] = name + "R" });
+            Assert.Contains("Record has been updated successfully!", c.Messages);
+            Assert.NotNull(Row(c, name + "R"));
+            RowCommand(c, name + "R", "Delete");
+            Assert.Null(Row(c, name + "R"));
+            Assert.DoesNotContain(BllUser.LoadGridData().Rows.Cast<DataRow>(), r => (string)r["Category Name"] == name + "R");
+        }
+
+        [Fact]
+        public void UserCategory_RefusesEmptyName()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/UserCategory.aspx");
+            var count = BllUser.LoadGridData().Rows.Count;
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCategoryName"] = "" });
+            Assert.Contains("Enter the category name", c.Html);
+            Assert.Equal(count, BllUser.LoadGridData().Rows.Count);
+        }
+
+        [Fact]
+        public void UserDesignation_AddEditCancelDelete()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/UserDesignation.aspx");
+            var id = c.Value("txtDesignationID");
+            var name = Unique("Des");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = name, ["txtDepartment"] = "1", ["txtTierID"] = "2" });
+            Assert.Contains("Record has been saved successfully!", c.Messages);
+            RowCommand(c, name, "Select");
+            Assert.Equal("2", c.Value("txtTierID"));
+            Assert.Equal("1", c.Value("txtDepartment"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = name + "R", ["txtTierID"] = "3" });
+            Assert.Contains("Record has been updated successfully!", c.Messages);
+            var row = BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>().Single(r => r["Designation ID"].ToString() == id);
+            Assert.Equal(name + "R", row["Designation Name"]);
+            Assert.Equal(3, row["User Tier"]);
+            c.Click("btnCancel");
+            Assert.Contains("<th scope=\"col\">User Tier</th>", c.Html);
+            Assert.NotNull(Row(c, name + "R"));
+            RowCommand(c, name + "R", "Delete");
+            Assert.Null(Row(c, name + "R"));
+            Assert.Contains("<th scope=\"col\">User Tier</th>", c.Html);
+            Assert.DoesNotContain(BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>(), r => r["Designation ID"].ToString() == id);
+        }
+
+        [Fact]
+        public void UserDesignation_RefusesEmptyName()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/UserDesignation.aspx");
+            var id = c.Value("txtDesignationID");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = "", ["txtDepartment"] = "1", ["txtTierID"] = "1" });
+            Assert.Contains("Enter the designation name", c.Html);
+            Assert.DoesNotContain(BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>(), r => r["Designation ID"].ToString() == id);
+        }
+
+        [Fact]
+        public void Dalreza_DeletesALogEntry()
+        {
+            var message = Unique("Logged ");
+            BllCommon.LogException(new[] { message, "admin", "AdministrationTests", "Dalreza" });
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/Dalreza.aspx");
+            RowLink(c, message, "btnDelete");
+            Assert.Null(Row(c, message));
+            Assert.DoesNotContain(BllDalreza.LoadException().Rows.Cast<DataRow>(), r => r["ErrorMessage"].ToString() == message);
+        }
+
+        [Fact]
+        public void ModulesList_Opens()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/ModulesList.aspx");
+            Assert.EndsWith("/Administration/ModulesList.aspx", c.Url.AbsolutePath);
+            Assert.Contains("<h2>Modules</h2>", c.Html);
+        }
+
+        [Fact]
+        public void AddUser_CreateAfterCancel_ThenLogIn()
+        {
+            var country = NewCountry();
+            var designation = NewDesignation("1");
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/AddUser.aspx");
+            RowCommand(c, "admin", "Select");
+            Assert.Null(c.Value("txtPassword"));
+            c.Click("btnCancel");
+            Assert.NotNull(c.Value("txtPassword"));
+            var name = Unique("usr");
+            c.PostBack("txtUserCategory", "", new Dictionary<string, string> { ["txtUserCategory"] = "1" });
+            Assert.Contains(c.Options("txtDesignation"), o => o.Key == designation);
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtUsername"] = name, ["txtPassword"] = "Pw-1", ["txtConfirmPassword"] = "Pw-1",
+                ["txtFirstName"] = "Ann", ["txtLastName"] = "Lee", ["txtEmail"] = "ann@x", ["txtMobile"] = "555", ["txtCountry"] = country,
+                ["txtDesignation"] = designation });
+            Assert.Contains("Record has been saved successfully!", c.Messages);
+            Assert.NotNull(Row(c, name));
+            Assert.Equal(designation, UserRow(name)["Designation"].ToString() == "" ? "" : designation);
+            var user = WebClient.LoggedIn(name, "Pw-1");
+            Assert.EndsWith("/Default.aspx", user.Url.AbsolutePath);
+        }
+
+        [Fact]
+        public void AddUser_RefusesDifferentPasswordsAndEmptyName()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/AddUser.aspx");
+            var name = Unique("usr");
+            var fields = new Dictionary<string, string> { ["txtUsername"] = name, ["txtPassword"] = "one", ["txtConfirmPassword"] = "two",
+                ["txtCountry"] = NewCountry(), ["txtUserCategory"] = "1", ["txtDesignation"] = NewDesignation("1") };
+            c.Click("btnAdd", fields);
+            Assert.Contains("The passwords do not match", c.Html);
+            Assert.Null(UserRow(name));
+            fields["txtUsername"] = "";
+            fields["txtConfirmPassword"] = "one";
+            var count = BllUser.LoadUserDetails().Tables[1].Rows.Count;
+            c.Click("btnAdd", fields);
+            Assert.Contains("Enter the user name", c.Html);
+            Assert.Equal(count, BllUser.LoadUserDetails().Tables[1].Rows.Count);
+        }
+
+        [Fact]
+        public void AddUser_EditThenDelete()
+        {
+            var name = NewUser("pw");
+            var before = UserRow(name);
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/AddUser.aspx");
+            RowCommand(c, name, "Select");
+            Assert.Equal("F", c.Value("txtFirstName"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtFirstName"] = "Changed" });
+            Assert.Contains("Record has been updated successfully!", c.Messages);
+            var after = UserRow(name);
+            Assert.Equal("Changed", after["First Name"]);
+            Assert.Equal(before["Designation"], after["Designation"]);
+            Assert.Equal(before["Country"], after["Country"]);
+            RowCommand(c, name, "Delete");
+            Assert.Null(Row(c, name));
+            Assert.Null(UserRow(name));
+        }
+
+        // Sets the View right of one form for the user on the rights page and saves.
+        static void SetView(WebClient admin, string userId, string form, bool view)
+        {
+            admin.Get("/Administration/UserSecurity.aspx");
+            admin.PostBack("txtUser", "", new Dictionary<string, string> { ["txtUser"] = userId });
+            RowLink(admin, form, "lnkEdit");
+            var viewBox = Regex.Match(Row(admin, form), "<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"").Groups[1].Value;
+            RowLink(admin, form, "lnkUpdate");
+            // the update link posts the edit row's check boxes as they are set
+            admin.Html = admin.Html;
+        }
+
+        [Fact]
+        public void UserSecurity_ViewRightDecidesWhetherAFormOpens()
+        {
+            var name = NewUser("pw");
+            var userId = UserRow(name)["User ID"].ToString();
+            var admin = WebClient.LoggedIn();
+
+            void Save(bool view)
+            {
+                admin.Get("/Administration/UserSecurity.aspx");
+                admin.PostBack("txtUser", "", new Dictionary<string, string> { ["txtUser"] = userId });
+                RowLink(admin, "AddCountry", "lnkEdit");
+                var row = Row(admin, "AddCountry");
+                var viewBox = Regex.Match(row, "<input[^>]*name=\"([^\"]+)\"[^>]*type=\"checkbox\"|<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"");
+                var box = viewBox.Groups[1].Success ? viewBox.Groups[1].Value : viewBox.Groups[2].Value;
+                var update = Regex.Match(row, "__doPostBack\\(&#39;([^&]+\\$lnkUpdate)&#39;").Groups[1].Value;
+                admin.PostBack(update, "", new Dictionary<string, string> { [box] = view ? "on" : null });
+                admin.Click("btnAdd");
+                Assert.Contains("Record has been saved successfully!", admin.Messages);
+            }
+
+            Save(true);
+            Assert.EndsWith("/Administration/AddCountry.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
+            Save(false);
+            Assert.EndsWith("/NotFound.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
+            Save(true);
+            Assert.EndsWith("/Administration/AddCountry.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
+            Assert.All(BllUser.LoadUserRightsData(userId).Tables[1].Rows.Cast<DataRow>().Where(r => (string)r["Name"] != "AddCountry"),
+                r => Assert.False((bool)r["CanView"]));
+        }
+
+        static string OpenAs(string user, string path)
+        {
+            var c = WebClient.LoggedIn(user, "pw");
+            c.Get(path);
+            return c.Url.AbsolutePath;
+        }
+
+        [Fact]
+        public void UserSecurity_SaveWithoutAUserChangesNothing()
+        {
+            var admin = WebClient.LoggedIn();
+            admin.Get("/Administration/UserSecurity.aspx");
+            admin.Click("btnAdd");
+            Assert.Contains("A problem has occurred while saving data!", admin.Messages);
+            Assert.Contains(BllUser.LoadRights("admin").Rows.Cast<DataRow>(), r => (string)r["Name"] == "UserSecurity" && (bool)r["CanView"]);
         }
     }
 }

@@ -44,6 +44,13 @@ namespace BELLERIO.Tests
         static readonly Lazy<Masters> Lazy = new Lazy<Masters>(Masters.Create);
         static Masters M => Lazy.Value;
 
+        // The master data is made before a page lists it.
+        static WebClient Client(string user = WebClient.AdminUser, string password = WebClient.AdminPassword)
+        {
+            var masters = M;
+            return WebClient.LoggedIn(user, password);
+        }
+
         static SqlConnection Connection() => new SqlConnection(ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString);
 
         static void Execute(string sql, params object[] values) => CoreDalTests.Execute(sql, values);
@@ -92,16 +99,13 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseRequest_SavedWithTwoLines_IsFoundAgainByNumber()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/PurchaseRequest.aspx");
             var id = c.Value("txtPRID");
-            System.IO.File.WriteAllText("/tmp/pur/t0.html", c.Html);
             c.PostBack("CountryID", "", D("CountryID", M.Country, "txtSupplier", M.Supplier, "txtPRDate", Today,
                 "txtRefNo", "REQ-" + id, "txtRefDate", Today, "txtRemarks", "two lines"));
-            System.IO.File.WriteAllText("/tmp/pur/t1.html", c.Html);
             AddRequestLine(c, M.P1, "3", "10", "B1");
             AddRequestLine(c, M.P2, "2", "20", "B2");
-            System.IO.File.WriteAllText("/tmp/pur/t.html", c.Html);
             Assert.Equal("71.5", c.Value("txtGrandTotal"));   // 30 + 40 + 5 % tax 3.5 - discounts 2
 
             c.Click("btnAdd", D("txtWareHouse", M.Warehouse));
@@ -121,7 +125,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseRequest_EditedLine_IsReplacedOnUpdate()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/PurchaseRequest.aspx");
             var id = c.Value("txtPRID");
             c.PostBack("CountryID", "", D("CountryID", M.Country, "txtSupplier", M.Supplier, "txtPRDate", Today,
@@ -149,7 +153,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseRequest_WithNoLines_IsNotSaved()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/PurchaseRequest.aspx");
             var id = c.Value("txtPRID");
             c.Click("btnAdd", D("txtSupplier", M.Supplier, "txtPRDate", Today, "txtRefNo", "none", "txtRefDate", Today));
@@ -188,7 +192,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseOrder_SavedWithTwoLines_ShowsItsTotals()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             var id = SaveOrder(c, Today, "3", "2");
 
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
@@ -205,7 +209,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseOrder_EditedLine_IsReplacedOnUpdate()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             var id = SaveOrder(c, Today, "3", "2");
             c.PostBack("lblFind");
             c.PostBack("txtPOID", "", D("txtPOID", id));
@@ -235,7 +239,7 @@ namespace BELLERIO.Tests
             rights.Rows.Add(module, "True", "True", "True", "False", "False");
             Assert.True(BllUser.SaveUserRights(rights, userId, WebClient.AdminUser));
 
-            var c = WebClient.LoggedIn(user, "clerk123");
+            var c = Client(user, "clerk123");
             var id = SaveOrder(c, DateTime.Today.AddDays(-5).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "1", null);
 
             Assert.Equal("Error: Record can not be saved because Doc Date is more then 4 days old", c.Messages);
@@ -245,7 +249,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseOrder_WithNoLines_IsNotSaved()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/PurchaseOrder.aspx");
             c.Click("btnAdd", D("txtPODate", Today, "txtSupplier", M.Supplier));
             Assert.Equal("Warning: No products in purchase order. Please add atleast one product!", c.Messages);
@@ -256,7 +260,7 @@ namespace BELLERIO.Tests
         // Opens the GRN page on order po (type PO) in Add mode.
         static WebClient OpenReceipt(string po)
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
             c.PostBack("txtPORefNo", "", D("txtPORefNo", po));
@@ -278,7 +282,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void GRN_ReceivingAnOrder_RaisesTheStockOfItsWarehouseByProductAndBatch()
         {
-            var po = SaveOrder(WebClient.LoggedIn(), Today, "3", "2");
+            var po = SaveOrder(Client(), Today, "3", "2");
             var batch = "G" + po;
             var before1 = Balance(M.P1, batch);
             var before2 = Balance(M.P2, "");
@@ -298,13 +302,13 @@ namespace BELLERIO.Tests
         [Fact]
         public void GRN_Update_ReversesTheOldLinesAndTheBalanceFollows()
         {
-            var po = SaveOrder(WebClient.LoggedIn(), Today, "3", "2");
+            var po = SaveOrder(Client(), Today, "3", "2");
             var batch = "U" + po;
             var before = Balance(M.P1, batch);
             var id = Receive(po, batch);
             Assert.Equal(before + 3, Balance(M.P1, batch));
 
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("lblFind");
             c.PostBack("txtGRNID", "", D("txtGRNID", id));
@@ -321,7 +325,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void GRN_OrderIsPendingUntilFullyReceived()
         {
-            var po = SaveOrder(WebClient.LoggedIn(), Today, "3", null);
+            var po = SaveOrder(Client(), Today, "3", null);
             var c = OpenReceipt(po);
             c.PostBack(c.Target("btnEdit"));
             c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "2"));
@@ -341,7 +345,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void GRN_UnknownNumber_ShowsTheMessage()
         {
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("lblFind");
             c.PostBack("txtGRNID", "", D("txtGRNID", "987654321"));
@@ -353,12 +357,12 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseReturn_PartOfAReceivedLine_LowersTheBalance()
         {
-            var po = SaveOrder(WebClient.LoggedIn(), Today, "5", "2");
+            var po = SaveOrder(Client(), Today, "5", "2");
             var batch = "R" + po;
             var grn = Receive(po, batch);
             var before = Balance(M.P1, batch);
 
-            var c = WebClient.LoggedIn();
+            var c = Client();
             c.Get("/Purchase/PurchaseReturn.aspx");
             var id = c.Value("txtPRID");
             c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
@@ -383,8 +387,8 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseReturn_NoSourceDocument_ShowsTheMessage()
         {
-            var grn = Receive(SaveOrder(WebClient.LoggedIn(), Today, "1", null), "N1");
-            var c = WebClient.LoggedIn();
+            var grn = Receive(SaveOrder(Client(), Today, "1", null), "N1");
+            var c = Client();
             c.Get("/Purchase/PurchaseReturn.aspx");
             c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
             c.PostBack("txtPOID", "", D("txtPOID", grn));

@@ -57,6 +57,11 @@ namespace BELLERIO.Tests
         static readonly Lazy<Masters> Lazy = new Lazy<Masters>(Masters.Create);
         static Masters M => Lazy.Value;
 
+        public SalesTests()
+        {
+            Assert.NotNull(M.Pos);   // made before any page lists them
+        }
+
         static Dictionary<string, string> D(params string[] kv)
         {
             var d = new Dictionary<string, string>();
@@ -73,6 +78,10 @@ namespace BELLERIO.Tests
 
         // The page-level (not grid) control with this ID, e.g. the header's txtTax beside the footer's.
         static string Header(WebClient c, string id) => c.Value("ctl00$ContentPlaceHolder1$" + id);
+
+        // The caption of a button (Save, Update or Find, as the form's mode sets it).
+        static string Caption(WebClient c, string id) =>
+            System.Text.RegularExpressions.Regex.Match(c.Html, "<input[^>]*name=\"[^\"]*\\$" + id + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
 
         // An image button posts its name with the click position.
         static void ClickImage(WebClient c, string namePart)
@@ -145,7 +154,7 @@ namespace BELLERIO.Tests
             Assert.Equal("110", Header(c, "txtRunningBalance"));   // 70 + 40: changed, not added
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal("Save", c.Value("btnAdd"));
+            Assert.Equal("Save", Caption(c, "btnAdd"));
 
             var lines = bllSalesQuotation.SearchSaleQuotation(id).Tables[1];
             Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
@@ -234,7 +243,7 @@ namespace BELLERIO.Tests
             Assert.Equal("2.5", c.Value("txtTotalTax"));
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.Equal("Save", c.Value("btnAdd"));
+            Assert.Equal("Save", Caption(c, "btnAdd"));
 
             Assert.Equal(b1 - 5, Balance(M.P1, "B1"));
             Assert.Equal(b2 - 2, Balance(M.P2, "B2"));
@@ -277,10 +286,12 @@ namespace BELLERIO.Tests
             var user = "salclerk" + DateTime.Now.Ticks;
             var hash = string.Concat(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("clerk123")).Select(b => b.ToString("X2")));
             Assert.True(BllUser.AddUser(new mdlUser { Username = user, Password = hash, FirstName = "Sales", LastName = "Clerk",
-                Email = "", Mobile = "", Country = "", UserCategoryID = 2, AddUser = "admin" }, true));
+                Email = "", Mobile = "", Country = "0", UserCategoryID = 2, AddUser = "admin" }, true));
             var userId = BllUser.LoadUserRightsData("0").Tables[0].Rows.Cast<DataRow>().First(r => r["Name"].ToString() == user)["Code"].ToString();
-            var rights = BllUser.LoadUserRightsData(userId).Tables[1];
-            foreach (DataRow r in rights.Rows) r["CanView"] = r["CanAdd"] = r["Name"].ToString() == "SalesInvoice";
+            var rights = new DataTable();
+            foreach (var col in new[] { "ModuleID", "CanView", "CanAdd", "CanEdit", "CanDelete", "CanPost" }) rights.Columns.Add(col);
+            var module = BllUser.LoadUserRightsData(userId).Tables[1].Rows.Cast<DataRow>().First(r => r["Name"].ToString() == "SalesInvoice");
+            rights.Rows.Add(module["ModuleID"].ToString(), "True", "True", "True", "False", "False");
             Assert.True(BllUser.SaveUserRights(rights, userId, "admin"));
 
             var c = WebClient.LoggedIn(user, "clerk123");
@@ -359,7 +370,7 @@ namespace BELLERIO.Tests
             Assert.Equal("113.5", Header(c, "txtGrandTotal"));   // 70 + 40 + 3.5 tax
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.Equal("Save", c.Value("btnAdd"));
+            Assert.Equal("Save", Caption(c, "btnAdd"));
             var lines = bllDeliveryChallan.SearchDeliveryChallan(id).Tables[1];
             Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
             Assert.Equal(M.Pos, bllDeliveryChallan.SearchDeliveryChallan(id).Tables[0].Rows[0]["POSID"].ToString());

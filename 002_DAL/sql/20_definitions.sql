@@ -178,7 +178,7 @@ END $$
 
 -- Products. Save/Update write the product (and reverse its old opening rows, which the DAL then
 -- deletes and re-sends as 'Detail' rows); Detail adds one opening row and its stock balance.
--- LoadBrandWHAndSUP: [0] suppliers, [1] product list, [2] warehouses, [3] @ProductID's opening rows,
+-- LoadBrandWHAndSUP: [0] suppliers, [1] product list (newest first), [2] warehouses, [3] @ProductID's opening rows,
 -- [4] brands. Delete reverses the opening stock, removes the product and returns the list first.
 DROP PROCEDURE IF EXISTS stp_Products_CRUD $$
 CREATE PROCEDURE stp_Products_CRUD(IN p_PK_ProductID VARCHAR(30), IN p_ProductName VARCHAR(150),

@@ -545,7 +545,8 @@ BEGIN
 END $$
 
 -- Purchase return (dalPurchaseReturn). LoadFromPO (@POID, @RefNo = return type): the lines that
--- can still be returned (received less returned from the same document), in LoadPO's column order.
+-- can still be returned (received less returned from the same document; for an order also less what
+-- was returned from its receipts), in LoadPO's column order.
 -- Save/Update: the header (Update puts the old lines' quantities back into stock and deletes them);
 -- no return date means today. Detail: one line, taken out of stock at @WarehouseID.
 -- ShowData: header, then lines. GetReport: header joined with its lines.
@@ -567,8 +568,10 @@ BEGIN
     FROM (SELECT v_Doc AS Doc, g.ProductCode, g.BatchNo, MAX(g.Brand) AS Brand, MAX(g.UnitPrice) AS UnitPrice,
                  MAX(COALESCE(g.Tax, 0)) AS Tax, SUM(g.Qty) AS Qty, MIN(g.LineID) AS LineID,
                  COALESCE((SELECT SUM(r.Qty) FROM D_PurchaseReturn r JOIN M_PurchaseReturn h ON h.POReturnID = r.POReturnID
-                           WHERE h.RefNo = p_RefNo AND r.POID = v_Doc AND r.ProductCode = g.ProductCode
-                             AND r.BatchNo = g.BatchNo), 0) AS Returned
+                           WHERE r.ProductCode = g.ProductCode AND r.BatchNo = g.BatchNo
+                             AND ((h.RefNo = p_RefNo AND r.POID = v_Doc)
+                               OR (p_RefNo = 'PO' AND h.RefNo = 'GRN' AND r.POID IN
+                                   (SELECT GRNID FROM M_GoodsReceiptNote WHERE GRNType = 'PO' AND POID = v_Doc)))), 0) AS Returned
           FROM D_GoodsReceiptNote g
           WHERE g.GRNType = 'PO' AND ((p_RefNo = 'GRN' AND g.GRNID = v_Doc) OR (p_RefNo = 'PO' AND g.POID = v_Doc))
           GROUP BY g.ProductCode, g.BatchNo) x

@@ -74,9 +74,7 @@ namespace DAL
             {
                 try
                 {
-                    // rs is still null if the failure came before ExecuteReader; the resulting
-                    // exception skips the close and the logging and lands in the empty catch.
-                    rs.Close();
+                    rs?.Close();
                     Con.Close();
                     // The operation is logged as "GetMaxId", not this method's name, so log
                     // entries from here cannot be told apart from GetMaxId by that field.
@@ -499,7 +497,7 @@ namespace DAL
             {
                 try
                 {
-                    rs.Close();
+                    rs?.Close();
                     Con.Close();
                     // The table name goes into the form name field, so log entries are grouped by
                     // table.
@@ -548,7 +546,7 @@ namespace DAL
 	        {
 		        try
 		        {
-			        rs.Close();
+			        rs?.Close();
 			        Con.Close();
 			        // The batch number is logged in the form name field.
 			        string[] errorDetails = { ex.Message, "", BatchNo, "LaodAvailableBalance" };
@@ -926,7 +924,7 @@ namespace DAL
 	        {
 		        try
 		        {
-			        rs.Close();
+			        rs?.Close();
 			        Con.Close();
 			        string[] errorDetails = { ex.Message, "", "dalCommon", "LoadRefNo" };
 			        LogException(errorDetails);

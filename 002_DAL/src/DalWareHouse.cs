@@ -108,9 +108,7 @@ namespace DAL
                 try
                 {
                     Con.Close();
-                    // This logs under the "Products"/"DeleteProduct" source tags, not warehouse
-                    // ones.
-                    DalCommon.LogException(new[] { ex.Message, "", "Products", "DeleteProduct" });
+                    DalCommon.LogException(new[] { ex.Message, "", "WareHouse", "DeleteWareHouse" });
                 }
                 catch (Exception) { }
             }

@@ -245,7 +245,7 @@ namespace BELLERIO.Accounts
             try
             {
                 this.txtCOAID.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text;
-                this.txtCOAName.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text;
+                this.txtCOAName.Text = HttpUtility.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text);
                 //========CoA Category==========
                 if (!string.IsNullOrEmpty(GridView1.Rows[GridView1.SelectedIndex].Cells[4].Text) && GridView1.Rows[GridView1.SelectedIndex].Cells[4].Text != "&nbsp;")
                 {
@@ -283,7 +283,8 @@ namespace BELLERIO.Accounts
                 this.txtCreditDebit.Items.FindByText(GridView1.Rows[GridView1.SelectedIndex].Cells[8].Text).Selected = true;
 
                 this.txtCOAOpening.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[9].Text;
-                this.txtRemarks.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text;
+                // Cell text is HTML: an empty cell reads "&nbsp;", which must not become the remarks.
+                this.txtRemarks.Text = HttpUtility.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text).Trim();
 
                 DataSet ds = BLL.bllCOA.LoadCOA();
                 this.txtCOAID.Enabled = false;

@@ -473,10 +473,6 @@ namespace BELLERIO.Accounts
                         // Insert adds the footer values as a new row; update changes the amounts of
                         // the row being edited, whose account stays.
                         GridViewRow amountRow = command == "UpdateRow" ? grdJV.Rows[grdJV.EditIndex] : grdJV.FooterRow;
-                        string txtItemno = ((TextBox)grdJV.FooterRow.FindControl("txtCode")).Text;
-                        // SelectedItem is the blank first item if no account was picked, so the
-                        // name may be empty.
-                        string txtItemnoName = ((DropDownList)grdJV.FooterRow.FindControl("txtName")).SelectedItem.Text;
                         string txtQty = ((TextBox)amountRow.FindControl("txtDebit")).Text;
                         string txtrate = ((TextBox)amountRow.FindControl("txtCredit")).Text;
                         if (string.IsNullOrEmpty(txtrate))
@@ -497,6 +493,10 @@ namespace BELLERIO.Accounts
                         }
                         else
                         {
+                            string txtItemno = ((TextBox)grdJV.FooterRow.FindControl("txtCode")).Text;
+                            // SelectedItem is the blank first item if no account was picked, so the
+                            // name may be empty.
+                            string txtItemnoName = ((DropDownList)grdJV.FooterRow.FindControl("txtName")).SelectedItem.Text;
                             ((DataTable)ViewState["DtJournalVoucher"]).Rows.Add( txtJVID.Text,txtItemno, txtItemnoName, txtQty, txtrate);
                         }
                         grdJV.DataSource = (DataTable)ViewState["DtJournalVoucher"];
@@ -589,6 +589,12 @@ namespace BELLERIO.Accounts
                         {
                             grdJV.Rows[0].Visible = false;
                         }
+                        DropDownList ddlAccount = (DropDownList)grdJV.FooterRow.FindControl("txtName");
+                        ddlAccount.DataSource = BLL.bllJournalVoucher.LoadCOA();
+                        ddlAccount.DataTextField = "Name";
+                        ddlAccount.DataValueField = "Code";
+                        ddlAccount.DataBind();
+                        ddlAccount.Items.Insert(0, string.Empty);
                         break;
 
                 }

@@ -281,7 +281,6 @@ namespace BELLERIO.Administration
                 if (e.CommandName == "Delete")
                 {
                     grdUsers.DataSource = BllUser.DeleteUser(grdUsers.Rows[(Convert.ToInt16(e.CommandArgument))].Cells[2].Text);
-                    grdUsers.DataBind();
                 }
             }
             catch (Exception ex)
@@ -291,7 +290,8 @@ namespace BELLERIO.Administration
         }
         protected void grdUsers_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-
+            // Rebound here, after RowCommand: Mono's GridView reads the deleted row by its index once RowCommand returns.
+            grdUsers.DataBind();
         }
         protected void grdUsers_PageIndexChanging(object sender, GridViewPageEventArgs e)
         {

@@ -6,7 +6,7 @@
         <Columns>
             <asp:TemplateField>
                 <ItemTemplate>
-                    <asp:LinkButton ID="btnDelete" runat="server" CommandName="Delete" CommandArgument='<%# Eval("MessageID") %>' CausesValidation="false" Text="Delete" />
+                    <asp:LinkButton ID="btnDelete" runat="server" CommandName="DeleteLog" CommandArgument='<%# Eval("MessageID") %>' CausesValidation="false" Text="Delete" />
                 </ItemTemplate>
             </asp:TemplateField>
         </Columns>

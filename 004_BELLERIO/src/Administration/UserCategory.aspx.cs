@@ -103,7 +103,6 @@ namespace BELLERIO.Administration
                 if (e.CommandName == "Delete")
                 {
                     grdCategory.DataSource = BLL.BllUser.DeleteCategory(grdCategory.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
-                    grdCategory.DataBind();
                 }
             }
             catch (Exception ex)
@@ -119,6 +118,8 @@ namespace BELLERIO.Administration
 
         protected void grdCategory_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {
+            // Rebound here, after RowCommand: Mono's GridView reads the deleted row by its index once RowCommand returns.
+            grdCategory.DataBind();
         }
 
         protected void grdCategory_PageIndexChanging(Object sender, GridViewPageEventArgs e)

@@ -111,7 +111,6 @@ namespace BELLERIO.Administration
 
                         grdDesignation.DataSource = BLL.BllUserDesignation.DeleteDesignation(
                             grdDesignation.Rows[(Convert.ToInt16(e.CommandArgument))].Cells[1].Text);
-                        grdDesignation.DataBind();
                     }
             }
 
@@ -127,7 +126,8 @@ namespace BELLERIO.Administration
         #region GridView RowDeleting Event
         protected void grdDesignation_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            
+            // Rebound here, after RowCommand: Mono's GridView reads the deleted row by its index once RowCommand returns.
+            grdDesignation.DataBind();
         }
 
         #endregion

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using BLL;
+using MDL;
+using Xunit;
+
+namespace BELLERIO.Tests
+{
+    // The chart of accounts over HTTP, as a user keeps it: the four levels, each under a parent picked
+    // from the level above, and the posting accounts under their four levels; the level deletes through
+    // their BLL calls.
+    public class AccountsTests
+    {
+        private static readonly string Tag = (DateTime.Now.Ticks % 1000000000).ToString();
+
+        // Every test may use the level chain "b" (made once).
+        public AccountsTests()
+        {
+            if (!BllCoaCategory.LoadGridData().AsEnumerable().Any(r => r["CategoryName"].ToString() == "L1 " + Tag + "b")) NewLevels(Tag + "b");
+        }
+
+        // The cell texts of each data row of a grid (the rows with a Select link).
+        internal static List<string[]> Rows(WebClient c, string grid)
+        {
+            var table = Regex.Match(c.Html, "<table[^>]*id=\"[^\"]*" + grid + "\"[^>]*>(.*?)</table>", RegexOptions.Singleline).Groups[1].Value;
+            return Regex.Matches(table, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains("Select$"))
+                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(td => WebUtility.HtmlDecode(Regex.Replace(td.Groups[1].Value, "<[^>]+>", "")).Trim()).ToArray()).ToList();
+        }
+
+        private static int RowOf(WebClient c, string grid, string text) => Rows(c, grid).FindIndex(r => r.Contains(text));
+
+        private static string Option(WebClient c, string list, string text) => c.Options(list).First(o => o.Value == text).Key;
+
+        // A level-1 to level-4 chain made through the BLL; returns the four IDs.
+        internal static string[] NewLevels(string name)
+        {
+            var ids = new[] { BllCommon.GetMaxId("M_CoaCategory", "CategoryID"), "", "", "" };
+            Assert.True(BllCoaCategory.SaveUpdateCategory(ids[0], "L1 " + name, true));
+            ids[1] = BllCommon.GetMaxId("m_coasubcategory", "SubCategoryID");
+            Assert.True(BllCoaSubCategory.SaveUpdateCoaSubCategory(ids[1], "L2 " + name, ids[0], true));
+            ids[2] = BllCommon.GetMaxId("m_ThirdLevelCOA", "ThirdLevelCOAID");
+            Assert.True(BllThirdLevelCOA.SaveUpdateThirdLevelCOA(ids[2], "L3 " + name, ids[1], true));
+            ids[3] = BllCommon.GetMaxId("M_FourthLevelCOA", "FourthLevelCOAID");
+            Assert.True(BllFourthLevelCOA.SaveUpdateCoaSubCategory(ids[3], "L4 " + name, ids[2], true));
+            return ids;
+        }
+
+        // Adds a row on a level page (picking the parent by name when there is one), then renames it.
+        private static void AddAndRename(string page, string grid, string nameBox, string parentList, string parent)
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Accounts/" + page + ".aspx");
+            var changes = new Dictionary<string, string> { [nameBox] = page + " " + Tag };
+            if (parentList != null) changes[parentList] = Option(c, parentList, parent);
+            c.Click("btnAdd", changes);
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            var row = Rows(c, grid)[RowOf(c, grid, page + " " + Tag)];
+            if (parentList != null) Assert.Equal(parent, row[3]);
+
+            c.PostBack(grid, "Select$" + RowOf(c, grid, page + " " + Tag));
+            if (parentList != null) Assert.Equal(parent, c.Options(parentList).First(o => o.Key == c.Value(parentList)).Value);
+            c.Click("btnAdd", new Dictionary<string, string> { [nameBox] = page + " R&D " + Tag });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal(row[1], Rows(c, grid)[RowOf(c, grid, page + " R&D " + Tag)][1]);
+        }
+
+        [Fact]
+        public void FirstLevel_AddedThenRenamed_OnThePage() => AddAndRename("FirstLevelCOA", "grdCategory", "txtCategoryName", null, null);
+
+        [Fact]
+        public void SecondLevel_AddedUnderItsParentThenRenamed_OnThePage() =>
+            AddAndRename("SecondLevelCOA", "grdSubCategory", "txtSubCategoryName", "txtCOACategory", "L1 " + Tag + "b");
+
+        [Fact]
+        public void ThirdLevel_AddedUnderItsParentThenRenamed_OnThePage() =>
+            AddAndRename("ThirdLevelCOA", "grdThirdLevelCOA", "txtThirdLevelCOAName", "txtSecondLevelCOA", "L2 " + Tag + "b");
+
+        [Fact]
+        public void FourthLevel_AddedUnderItsParentThenRenamed_OnThePage() =>
+            AddAndRename("FourthLevelCOA", "grdFourthLevelCOA", "txtFourthLeveCOAName", "txtCOACategory", "L3 " + Tag + "b");
+
+        [Theory]
+        [InlineData("FirstLevelCOA", "grdCategory", "txtCategoryID", "txtCategoryName", null)]
+        [InlineData("SecondLevelCOA", "grdSubCategory", "txtSubCategoryID", "txtSubCategoryName", "txtCOACategory")]
+        [InlineData("ThirdLevelCOA", "grdThirdLevelCOA", "txtThirdLevelCOAID", "txtThirdLevelCOAName", "txtSecondLevelCOA")]
+        [InlineData("FourthLevelCOA", "grdFourthLevelCOA", "txtFourthLeveCOAID", "txtFourthLeveCOAName", "txtCOACategory")]
+        public void Level_SavedWithoutName_IsRefused(string page, string grid, string idBox, string nameBox, string parentList)
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Accounts/" + page + ".aspx");
+            var id = c.Value(idBox);
+            var changes = new Dictionary<string, string> { [nameBox] = "  " };
+            if (parentList != null) changes[parentList] = c.Options(parentList).Last().Key;
+            c.Click("btnAdd", changes);
+            Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
+            Assert.DoesNotContain(Rows(c, grid), r => r[1] == id);
+        }
+
+        [Fact]
+        public void SecondLevel_SavedWithoutParent_IsRefused()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Accounts/SecondLevelCOA.aspx");
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtSubCategoryName"] = "Orphan " + Tag, ["txtCOACategory"] = "" });
+            Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
+            Assert.Equal(-1, RowOf(c, "grdSubCategory", "Orphan " + Tag));
+        }
+
+        [Fact]
+        public void LevelDeletes_RemoveTheRow_AndReturnTheRest()
+        {
+            var ids = NewLevels(Tag + "d");
+            var fourth = BllFourthLevelCOA.DeleteCoaSubCategory(ids[3]);
+            var third = BllThirdLevelCOA.DeleteCoaSubCategory(ids[2]);
+            var second = BllCoaSubCategory.DeleteCoaSubCategory(ids[1]);
+            var first = BllCoaCategory.DeleteCategory(ids[0]);
+
+            Assert.Contains("L3 " + Tag + "b", fourth.AsEnumerable().Select(r => r["Category"].ToString()));
+            Assert.DoesNotContain(ids[3], fourth.AsEnumerable().Select(r => r["FourthLevelCOAID"].ToString()));
+            Assert.Contains("L2 " + Tag + "b", third.AsEnumerable().Select(r => r["SecondLevelCOA"].ToString()));
+            Assert.DoesNotContain(ids[2], third.AsEnumerable().Select(r => r["ThirdLevelCOAID"].ToString()));
+            Assert.Contains("L1 " + Tag + "b", second.AsEnumerable().Select(r => r["Category"].ToString()));
+            Assert.DoesNotContain(ids[1], second.AsEnumerable().Select(r => r["SubCategoryID"].ToString()));
+            Assert.Contains("L1 " + Tag + "b", first.AsEnumerable().Select(r => r["CategoryName"].ToString()));
+            Assert.DoesNotContain(ids[0], first.AsEnumerable().Select(r => r["CategoryID"].ToString()));
+        }
+
+        // Opens the COA page and picks the four levels of the "b" chain through the chained lists.
+        private static WebClient CoaPageWithLevels()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Accounts/COA.aspx");
+            c.PostBack("txtCoaCategory", "", new Dictionary<string, string> { ["txtCoaCategory"] = Option(c, "txtCoaCategory", "L1 " + Tag + "b") });
+            c.PostBack("txtCoaSubCategory", "", new Dictionary<string, string> { ["txtCoaSubCategory"] = Option(c, "txtCoaSubCategory", "L2 " + Tag + "b") });
+            c.PostBack("txtThirdLevelCOA", "", new Dictionary<string, string> { ["txtThirdLevelCOA"] = Option(c, "txtThirdLevelCOA", "L3 " + Tag + "b") });
+            return c;
+        }
+
+        [Fact]
+        public void Account_AddedUnderFourLevels_OpeningEdited_ThenDeleted_OnThePage()
+        {
+            var c = CoaPageWithLevels();
+            var code = "A" + Tag;
+            c.Click("btnAdd", new Dictionary<string, string>
+            {
+                ["txtCOAID"] = code, ["txtCOAName"] = "Cash & Bank " + Tag, ["txtFourthLevelCOA"] = Option(c, "txtFourthLevelCOA", "L4 " + Tag + "b"),
+                ["txtCOAOpening"] = "1500", ["txtCreditDebit"] = "Debit"
+            });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(new[] { code, "Cash & Bank " + Tag, "", "L1 " + Tag + "b", "L2 " + Tag + "b", "L3 " + Tag + "b", "L4 " + Tag + "b", "Debit", "1500.00", "", "" },
+                Rows(c, "GridView1")[RowOf(c, "GridView1", code)].Skip(1));
+
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
+            Assert.Equal("Cash & Bank " + Tag, c.Value("txtCOAName"));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAOpening"] = "2500.5", ["txtCreditDebit"] = "Credit" });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            var row = bllCOA.LoadCOA().Tables[0].AsEnumerable().Single(r => r["PK_COAID"].ToString() == code);
+            Assert.Equal(new object[] { "Cash & Bank " + Tag, "L4 " + Tag + "b", "Credit", 2500.50m, "" },
+                new[] { row["COAName"], row["FourthLevelCOAName"], row["CreditDebit"], row["COAOpening"], row["Remarks"] });
+
+            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", code));
+            Assert.Equal(-1, RowOf(c, "GridView1", code));
+            Assert.DoesNotContain(code, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
+        }
+
+        [Fact]
+        public void Account_WithACodeAlreadyUsed_IsRefused()
+        {
+            var c = CoaPageWithLevels();
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "D" + Tag, ["txtCOAName"] = "First " + Tag });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "D" + Tag, ["txtCOAName"] = "Second " + Tag });
+            Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
+            Assert.Equal("First " + Tag, Rows(c, "GridView1")[RowOf(c, "GridView1", "D" + Tag)][2]);
+        }
+
+        [Fact]
+        public void Account_AddedAfterAnEditIsCancelled_TakesItsTypedCode()
+        {
+            var c = CoaPageWithLevels();
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "E" + Tag, ["txtCOAName"] = "Edited " + Tag });
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "E" + Tag));
+            Assert.Contains("disabled", Regex.Match(c.Html, "<input[^>]*txtCOAID[^>]*>").Value);
+            c.Click("btnCancel");
+            Assert.DoesNotContain("disabled", Regex.Match(c.Html, "<input[^>]*txtCOAID[^>]*>").Value);
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "F" + Tag, ["txtCOAName"] = "After cancel " + Tag });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.NotEqual(-1, RowOf(c, "GridView1", "F" + Tag));
+        }
+
+        [Fact]
+        public void LevelAndCodeLookups_ListLevelsAndTheirRows()
+        {
+            Assert.True(bllCOA.SaveCOA(new mdlCOA { PK_COAID = "L" + Tag, COAName = "Lookup " + Tag, CreditDebit = " ", AddUser = "admin", Operation = "Add" }, true));
+            Assert.Contains("L" + Tag, BllCommon.COACODE("").AsEnumerable().Select(r => r["ID"].ToString()));
+            Assert.Contains("L1 " + Tag + "b", BllCommon.COACODE("1").AsEnumerable().Select(r => r["Name"].ToString()));
+            Assert.Contains("L4 " + Tag + "b", BllCommon.COACODE("4").AsEnumerable().Select(r => r["Name"].ToString()));
+        }
+
+        [Theory]
+        [InlineData("CashCollection", "Cash Collection")]
+        [InlineData("CashSummary", "Cash Summary")]
+        public void CashPage_Opens(string page, string title)
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Accounts/" + page + ".aspx");
+            Assert.Contains("<h2>" + title + "</h2>", c.Html);
+        }
+    }
+}
