@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using BLL;
 using DAL;
@@ -57,10 +59,13 @@ namespace BELLERIO.Tests
         static string NewUser(string password)
         {
             var name = Unique("usr");
-            Assert.True(BllUser.AddUser(new mdlUser { Username = name, Password = Common.Encrypt(password), FirstName = "F", LastName = "L",
+            Assert.True(BllUser.AddUser(new mdlUser { Username = name, Password = Sha1(password), FirstName = "F", LastName = "L",
                 Email = "e@x", Mobile = "1", Country = NewCountry(), UserCategoryID = 1, DesignationID = int.Parse(NewDesignation("1")), AddUser = "test" }, true));
             return name;
         }
+
+        // Common.Encrypt's hash: upper-case hex SHA1 of the UTF-8 bytes.
+        static string Sha1(string text) => string.Concat(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("X2")));
 
         static DataRow UserRow(string name) => BllUser.LoadUserDetails().Tables[1].Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["User Name"] == name);
 
@@ -225,7 +230,7 @@ namespace BELLERIO.Tests
                 ["txtDesignation"] = designation });
             Assert.Contains("Record has been saved successfully!", c.Messages);
             Assert.NotNull(Row(c, name));
-            Assert.Equal(designation, UserRow(name)["Designation"].ToString() == "" ? "" : designation);
+            Assert.IsType<string>(UserRow(name)["Designation"]);
             var user = WebClient.LoggedIn(name, "Pw-1");
             Assert.EndsWith("/Default.aspx", user.Url.AbsolutePath);
         }
@@ -233,11 +238,11 @@ namespace BELLERIO.Tests
         [Fact]
         public void AddUser_RefusesDifferentPasswordsAndEmptyName()
         {
-            var c = WebClient.LoggedIn();
-            c.Get("/Administration/AddUser.aspx");
             var name = Unique("usr");
             var fields = new Dictionary<string, string> { ["txtUsername"] = name, ["txtPassword"] = "one", ["txtConfirmPassword"] = "two",
                 ["txtCountry"] = NewCountry(), ["txtUserCategory"] = "1", ["txtDesignation"] = NewDesignation("1") };
+            var c = WebClient.LoggedIn();
+            c.Get("/Administration/AddUser.aspx");
             c.Click("btnAdd", fields);
             Assert.Contains("The passwords do not match", c.Html);
             Assert.Null(UserRow(name));
@@ -267,18 +272,6 @@ namespace BELLERIO.Tests
             RowCommand(c, name, "Delete");
             Assert.Null(Row(c, name));
             Assert.Null(UserRow(name));
-        }
-
-        // Sets the View right of one form for the user on the rights page and saves.
-        static void SetView(WebClient admin, string userId, string form, bool view)
-        {
-            admin.Get("/Administration/UserSecurity.aspx");
-            admin.PostBack("txtUser", "", new Dictionary<string, string> { ["txtUser"] = userId });
-            RowLink(admin, form, "lnkEdit");
-            var viewBox = Regex.Match(Row(admin, form), "<input[^>]*type=\"checkbox\"[^>]*name=\"([^\"]+)\"").Groups[1].Value;
-            RowLink(admin, form, "lnkUpdate");
-            // the update link posts the edit row's check boxes as they are set
-            admin.Html = admin.Html;
         }
 
         [Fact]

@@ -139,6 +139,9 @@ namespace BELLERIO.Tests
             c.PostBack("lblPrevious");
             c.PostBack("lblNext");
             Assert.Equal(id, c.Value("txtQuotationID"));
+            c.PostBack("lblAdd");                                  // Add starts a new quotation
+            Assert.Equal("Save", Caption(c, "btnAdd"));
+            Assert.Equal("", c.Value("txtCustomer"));
         }
 
         [Fact]
@@ -225,7 +228,9 @@ namespace BELLERIO.Tests
             Assert.Equal(b2 - 2, Balance(M.P2, "B2"));
 
             c.PostBack("lblFind");
+            Assert.DoesNotContain("btnPrint", c.Html);             // Find mode: nothing to print yet
             c.PostBack("txtInvoiceID", "", D("txtInvoiceID", id));
+            Assert.Contains("btnPrint", c.Html);
             Assert.Equal("Invoice customer " + id, c.Value("txtCustomer"));
             Assert.Equal(Today, c.Value("txtInvoiceDate"));
             Assert.Equal(2, bllSales.SearchSaleInvoice(id).Tables[1].Rows.Count);
@@ -398,6 +403,9 @@ namespace BELLERIO.Tests
             double b1 = Balance(M.P1, "B1"), b2 = Balance(M.P2, "B2");
 
             c.Get("/Sales/SalesReturn.aspx");
+            c.PostBack("lblAdd");                                  // Add lists points of sale and accounts
+            Assert.Contains(c.Options("txtPOS"), o => o.Key == M.Pos);
+            Assert.Contains(c.Options("txtCOA"), o => o.Key == M.Account);
             var id = c.Value("txtReturnID");
             c.PostBack("txtPOS", "", D("txtPOS", M.Pos, "txtReturnDate", Today, "txtInvoiceDate", Today));
             Assert.Contains(c.Options("txtInvoiceNo"), o => o.Key == invoice);

@@ -98,10 +98,16 @@ DROP PROCEDURE IF EXISTS stp_LoadUserRightsData $$
 CREATE PROCEDURE stp_LoadUserRightsData(IN p_UserID VARCHAR(50))
 BEGIN
   SELECT UserID AS Code, Username AS Name FROM M_Users ORDER BY Username;
-  SELECT m.ModuleID, m.Name, IFNULL(s.CanView, FALSE) AS CanView, IFNULL(s.CanAdd, FALSE) AS CanAdd,
-    IFNULL(s.CanEdit, FALSE) AS CanEdit, IFNULL(s.CanDelete, FALSE) AS CanDelete, IFNULL(s.CanPost, FALSE) AS CanPost
-  FROM M_Modules m LEFT JOIN D_UserSecurity s ON s.ModuleID = m.ModuleID AND s.UserID = p_UserID
-  ORDER BY m.ModuleID;
+  -- Through a table of BOOLEAN columns, so that the flags go back as booleans (IFNULL would make them integers).
+  DROP TEMPORARY TABLE IF EXISTS tmp_UserRights;
+  CREATE TEMPORARY TABLE tmp_UserRights (ModuleID INT NOT NULL, Name VARCHAR(100) NOT NULL, CanView BOOLEAN NOT NULL,
+    CanAdd BOOLEAN NOT NULL, CanEdit BOOLEAN NOT NULL, CanDelete BOOLEAN NOT NULL, CanPost BOOLEAN NOT NULL);
+  INSERT INTO tmp_UserRights
+  SELECT m.ModuleID, m.Name, IFNULL(s.CanView, FALSE), IFNULL(s.CanAdd, FALSE), IFNULL(s.CanEdit, FALSE),
+    IFNULL(s.CanDelete, FALSE), IFNULL(s.CanPost, FALSE)
+  FROM M_Modules m LEFT JOIN D_UserSecurity s ON s.ModuleID = m.ModuleID AND s.UserID = p_UserID;
+  SELECT ModuleID, Name, CanView, CanAdd, CanEdit, CanDelete, CanPost FROM tmp_UserRights ORDER BY ModuleID;
+  DROP TEMPORARY TABLE tmp_UserRights;
 END $$
 
 -- One rights row; the flags arrive as the text True / False.
