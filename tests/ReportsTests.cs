@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using BLL;
+using MDL;
+using Xunit;
+
+namespace BELLERIO.Tests
+{
+    // Report pages over HTTP on documents entered first through the BLL: the viewer shows the figures computed
+    // from them; document prints; the viewer's Print and an empty viewer.
+    public class ReportsTests
+    {
+        static readonly string Today = InventoryTests.Today;
+        static readonly string Mdy = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+
+        // A warehouse with a point of sale, a brand, a product (10 a piece) with opening stock B1 x 20, a GRN of type PO
+        // receiving 5 (batch G1, 8 a piece) and an invoice selling 3 of B1; a first-level account category with two
+        // accounts and a voucher of 75 between them; a purchase request of 4.
+        sealed class Masters
+        {
+            public string Tag, Warehouse, Pos, Brand, Product, Category, Cash, Bank, Voucher, Grn, Invoice, Request;
+
+            public static Masters Create()
+            {
+                var n = DateTime.Now.Ticks.ToString();
+                var m = new Masters { Tag = n, Brand = "RptBrand" + n, Product = "RP" + n, Cash = "RC" + n, Bank = "RB" + n };
+                m.Warehouse = InventoryTests.Warehouse("RptWH" + n);
+                m.Pos = BllCommon.GetMaxId("M_Pos", "[PK_POSID]");
+                Assert.True(BllPOS.SaveUpdatePos(new MdlPOS { PK_POSID = int.Parse(m.Pos), POSName = "RptPOS" + n, City = "", Country = "",
+                    Address = "", AddUser = "admin", WHID = int.Parse(m.Warehouse) }, true));
+                var brandId = BllCommon.GetMaxId("M_Brands", "BrandId");
+                Assert.True(BllBrand.SaveUpdateBrand(brandId, m.Brand, true));
+                var opening = new DataTable();
+                opening.Columns.Add("warehouseid"); opening.Columns.Add("productbalance"); opening.Columns.Add("BatchNo");
+                opening.Rows.Add(m.Warehouse, "20", "B1");
+                Assert.True(BllProducts.SaveUpdateProduct(new MdlProducts { PkProductId = m.Product, ProductName = "Rpt item " + n, UnitPrice = 10,
+                    FkSupplier = int.Parse(brandId), Brand = brandId, UOMPurchase = "", UOMSale = "", AddUser = "admin", ProductOpening = 20,
+                    dtProductBalance = opening }, true));
+
+                m.Grn = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
+                var grn = Table("POID", "ProductCode", "UnitPrice", "Qty", "BatchNo", "Brand", "Tax", "Discount", "Amount");
+                grn.Rows.Add("0", m.Product, "8", "5", "G1", m.Brand, "0", "0", "40");
+                Assert.True(bllGoodsReceiptNote.SaveGRN(new mdlGoodsReceiptNote { GRNID = m.Grn, POID = "0", GRNDate = Mdy, BaseDocDate = Mdy,
+                    Status = "Save", WarehouseID = m.Warehouse, GRNType = "PO", AddUser = "admin", TotalAmount = 40, dtGRN = grn }, "Save"));
+
+                m.Invoice = BllCommon.GetMaxId("M_SaleInvoice", "InvoiceID");
+                var sale = Table("InvoiceID", "ProductCode", "UnitPrice", "BatchNo", "Qty", "Brand", "Tax", "Discount", "Amount");
+                sale.Rows.Add(m.Invoice, m.Product, "10", "B1", "3", m.Brand, "0", "0", "30");
+                Assert.True(bllSales.SaveSaleInvoice(new mdlSaleInvoice { InvoiceID = m.Invoice, InvoiceDate = Today, RefDate = Today, POSID = m.Pos,
+                    Customer = "Walk-in", Status = "Save", AddUser = "admin", TotalAmount = 30, dtSaleInvoice = sale }, "SaveMaster"));
+
+                m.Category = BllCommon.GetMaxId("M_CoaCategory", "CategoryID");
+                Assert.True(BllCoaCategory.SaveUpdateCategory(m.Category, "RptCat" + n, true));
+                foreach (var code in new[] { m.Cash, m.Bank })
+                    Assert.True(bllCOA.SaveCOA(new mdlCOA { PK_COAID = code, COAName = "Rpt " + code, Category = int.Parse(m.Category), CreditDebit = " ",
+                        AddUser = "admin", Operation = "Add" }, true));
+                m.Voucher = BllCommon.GetMaxId("M_JournalVoucher", "VoucherID");
+                var lines = Table("VoucherID", "Code", "DebitAmount", "CreditAmount");
+                lines.Rows.Add(m.Voucher, m.Cash, "75", "0");
+                lines.Rows.Add(m.Voucher, m.Bank, "0", "75");
+                Assert.True(bllJournalVoucher.SaveJV(new mdlJournalVoucher { VoucherID = m.Voucher, VoucherDate = Mdy, VoucherType = "1",
+                    Narration = "Rpt " + n, TotalDebit = 75, TotalCredit = 75, AddUser = "admin", dtJournalVoucher = lines }, true));
+
+                m.Request = BllCommon.GetMaxId("M_purchaseRequest", "PRID");
+                var request = Table("PRID", "ProductCode", "UnitPrice", "Qty", "BatchNo", "Name", "Brand", "Tax", "Discount", "Amount");
+                request.Rows.Add(m.Request, m.Product, "8", "4", "", "Rpt item " + n, m.Brand, "0", "0", "32");
+                Assert.True(bllPurchaseRequest.SavePurchaseRequest(new mdlPurchaseRequest { PRID = m.Request, PRDate = DateTime.Today.ToString("yyyy-MM-dd"),
+                    RefDate = DateTime.Today.ToString("yyyy-MM-dd"), Status = "Save", WarehouseID = m.Warehouse, AddUser = "admin", dtPR = request }, "SaveMaster"));
+                return m;
+            }
+
+            static DataTable Table(params string[] columns)
+            {
+                var t = new DataTable();
+                foreach (var column in columns) t.Columns.Add(column);
+                return t;
+            }
+        }
+
+        static readonly Lazy<Masters> Lazy = new Lazy<Masters>(Masters.Create);
+        static Masters M => Lazy.Value;
+
+        static Dictionary<string, string> D(params string[] kv)
+        {
+            var d = new Dictionary<string, string>();
+            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+            return d;
+        }
+
+        // The rows of the report table the viewer wrote, each as column name -> text.
+        static List<Dictionary<string, string>> Report(WebClient c)
+        {
+            var table = Regex.Match(c.Html, "<table border=\"1\">(.*?)</table>", RegexOptions.Singleline).Groups[1].Value;
+            var rows = Regex.Matches(table, "<tr>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>()
+                .Select(r => Regex.Matches(r.Groups[1].Value, "<t[hd]>(.*?)</t[hd]>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(td => WebUtility.HtmlDecode(td.Groups[1].Value)).ToList()).ToList();
+            return rows.Skip(1).Select(r => rows[0].Zip(r, (k, v) => new { k, v }).ToDictionary(x => x.k, x => x.v)).ToList();
+        }
+
+        // Opens a report page, posts its filters and follows the redirect to the viewer.
+        static List<Dictionary<string, string>> View(string page, Dictionary<string, string> filters, string brandList = null)
+        {
+            var c = WebClient.LoggedIn();
+            c.Get(page);
+            if (brandList != null) c.PostBack(brandList, "", D(brandList, M.Brand));
+            c.Click("btnViewReport", filters);
+            Assert.Contains("/Reports/Viewer.aspx?GetReport=", c.Url.ToString());
+            return Report(c);
+        }
+
+        static decimal N(string text) => decimal.Parse(text, CultureInfo.InvariantCulture);
+
+        [Fact]
+        public void TrialBalance_AfterAVoucher_Balances()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Reports/Accounts/TrialBalance.aspx");
+            c.PostBack("txtCOALevel", "", D("txtCOALevel", "1"));
+            c.Click("btnViewReport", D("txtCOACode", M.Category, "txtFromDate", Today, "txtToDate", Today));
+            var rows = Report(c);
+
+            Assert.Contains("COA Level:\t1", WebUtility.HtmlDecode(c.Html));
+            Assert.Equal(new[] { M.Bank, M.Cash }, rows.Select(r => r["COACode"]));
+            Assert.Equal(new[] { "0.00", "75.00", "0.00", "75.00" }, new[] { "PeriodDebit", "PeriodCredit", "ClosingDebit", "ClosingCredit" }.Select(k => rows[0][k]));
+            Assert.Equal(rows.Sum(r => N(r["ClosingDebit"])), rows.Sum(r => N(r["ClosingCredit"])));
+        }
+
+        [Fact]
+        public void AccountsLedger_ShowsTheOpeningAndTheVoucherWithItsRunningBalance()
+        {
+            var rows = View("/Reports/Accounts/AccountsLedger.aspx", D("txtCOACODE", M.Cash, "txtFromDate", Today, "txtToDate", Today));
+
+            Assert.Equal(new[] { "Opening", "Journal Voucher" }.Length, rows.Count);
+            Assert.Equal(new[] { M.Voucher, "75.00", "75.00" }, new[] { rows[1]["VoucherID"], rows[1]["Debit"], rows[1]["Balance"] });
+        }
+
+        [Fact]
+        public void StockPosition_AfterAReceiptAndAnInvoice_ShowsInOutAndClosing()
+        {
+            var rows = View("/Reports/Inventory/StockPosition.aspx", D("txtProductID", M.Product, "txtWHID", M.Warehouse, "txtToDate", Today), "txtBrand");
+
+            var row = rows.Single();
+            Assert.Equal(new[] { "25", "3", "22" }, new[] { "InQty", "OutQty", "ClosingQty" }.Select(k => N(row[k]).ToString("0.##", CultureInfo.InvariantCulture)));
+        }
+
+        [Fact]
+        public void SalesAnalysis_TotalsTheInvoicedQuantityAndAmount()
+        {
+            var rows = View("/Reports/Sales/SalesAnalysis.aspx", D("txtProductID", M.Product, "txtReportType", "Monthly", "txtFromDate", Today));
+
+            var row = rows.Single();
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM"), row["Period"]);
+            Assert.Equal(new[] { 3m, 30m }, new[] { N(row["Qty"]), N(row["GrossAmount"]) });
+        }
+
+        [Fact]
+        public void StockLedgerMovementPurchaseAndPendingReports_ShowTheDocumentsFigures()
+        {
+            var ledger = View("/Reports/Inventory/ProductStockLedger.aspx", D("txtProductID", M.Product, "txtTillDate", Today), "txtBrand");
+            Assert.Equal(new[] { "Opening 20", "Sale 17" }, ledger.Where(r => r["BatchNo"] == "B1").Select(r => r["DocType"] + " " + N(r["BalanceQty"]).ToString("0.##")));
+
+            var movement = View("/Reports/Inventory/InventoryinWH.aspx", D("txtProductID", M.Product, "txtWHID", M.Warehouse), "txtBrand");
+            Assert.Equal(new[] { 20m, 3m, 17m }, new[] { "ReceivedQty", "SoldQty", "ClosingQty" }.Select(k => N(movement.Single(r => r["BatchNo"] == "B1")[k])));
+
+            var purchases = View("/Reports/Purchase/PurchaseAnalysis.aspx", D("txtProductID", M.Product, "txtReportType", "Default", "txtDocument", "Product Wise"));
+            Assert.Equal(new[] { 5m, 40m }, new[] { N(purchases.Single()["Qty"]), N(purchases.Single()["GrossAmount"]) });
+
+            var requests = View("/Reports/Purchase/PurchaeRequestAnalysis.aspx", D("txtFromDate", Today, "txtToDate", Today));
+            Assert.Equal(4m, N(requests.Single(r => r["PRID"] == M.Request)["Qty"]));
+
+            var other = InventoryTests.Warehouse("RptDst" + M.Tag);
+            var transfer = InventoryTests.SaveTransfer(M.Warehouse, other, M.Product, ("B1", "2"));
+            var pending = View("/Reports/Purchase/PendingGRN.aspx", D("txtGRNType", "Inventory", "txtWHID", other));
+            Assert.Equal(new[] { "Inventory", transfer, "2" }, new[] { pending.Single()["GRNType"], pending.Single()["DocID"], N(pending.Single()["Qty"]).ToString("0.##") });
+        }
+
+        [Fact]
+        public void DocumentPrint_ShowsItsLines_AndPrintSaysThereIsNoPrinter()
+        {
+            var id = InventoryTests.SaveTransfer(M.Warehouse, M.Warehouse, M.Product, ("B1", "1"), ("G1", "1"));
+            var c = WebClient.LoggedIn();
+            c.Get("/Inventory/ExternalTransfer.aspx");
+            c.PostBack("lblFind");
+            c.PostBack("txtTransferID", "", D("txtTransferID", id));
+            c.Click("btnPrint");
+
+            Assert.Equal(new[] { "B1", "G1" }, Report(c).Select(r => r["BatchNo"]));
+            c.Click("btnPrint");
+            Assert.Equal("Warning: No printer installed.", c.Messages);
+            Assert.Equal(2, Report(c).Count);
+        }
+
+        [Fact]
+        public void Viewer_WithNothingInTheSession_AnswersWithAnEmptyViewer()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Reports/Viewer.aspx?GetReport=SI");
+            c.Click("btnExcel");
+
+            Assert.Contains("btnPrint", c.Html);
+            Assert.Empty(Report(c));
+        }
+
+        [Fact]
+        public void EveryDocumentProcedure_AnswersItsGetReportOperation()
+        {
+            foreach (var proc in new[] { "stp_SaleQuotation_CRUD", "stp_SaleInvoice_CRUD", "stp_DeliveryChallan_CRUD", "stp_SaleReturn_CRUD",
+                "stp_PurchaseRequest_CRUD", "stp_PurchaseOrder_CRUD", "stp_GRN_CRUD", "stp_POReturn_CRUD", "stp_TransferExternal_CRUD" })
+                Assert.True(BllCommon.ShowReport("0", "GetReport", proc).Tables.Count == 1, proc);
+        }
+    }
+}
