@@ -44,6 +44,11 @@ namespace BELLERIO.Tests
         static readonly Lazy<Masters> Lazy = new Lazy<Masters>(Masters.Create);
         static Masters M => Lazy.Value;
 
+        public InventoryTests()
+        {
+            Assert.NotNull(M.Product);   // made before any page lists them
+        }
+
         internal static string Warehouse(string name)
         {
             var id = BllCommon.GetMaxId("M_WareHouse", "PK_WHID");
@@ -153,6 +158,7 @@ namespace BELLERIO.Tests
             var c = Open();
             c.PostBack("txtBrand", "", D("txtBrand", M.Brand));
             c.PostBack("txtName", "", D("txtName", M.Product));
+            c.PostBack("txtBatchNo", "", D("txtBatchNo", "B1"));
             c.PostBack("txtBatchNo", "", D("txtBatchNo", ""));
 
             Assert.Contains("External Transfer", c.Html);

@@ -332,8 +332,8 @@ namespace BELLERIO.Tests
             c.Click("btnAdd", D("txtGRNDate", Today));
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
 
-            c = OpenReceipt(po);                            // 1 of 3 still to receive
-            Assert.Contains(">1<", c.Html);
+            c = OpenReceipt(po);
+            Assert.Equal("10.5", c.Value("txtTotalAmount"));   // 1 of 3 still to receive: 10 + 5 % tax
             c.Click("btnAdd", D("txtGRNDate", Today));
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
 

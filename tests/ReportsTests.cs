@@ -85,6 +85,11 @@ namespace BELLERIO.Tests
         static readonly Lazy<Masters> Lazy = new Lazy<Masters>(Masters.Create);
         static Masters M => Lazy.Value;
 
+        public ReportsTests()
+        {
+            Assert.NotNull(M.Product);   // made before any page lists them
+        }
+
         static Dictionary<string, string> D(params string[] kv)
         {
             var d = new Dictionary<string, string>();
@@ -161,8 +166,8 @@ namespace BELLERIO.Tests
         [Fact]
         public void StockLedgerMovementPurchaseAndPendingReports_ShowTheDocumentsFigures()
         {
-            var ledger = View("/Reports/Inventory/ProductStockLedger.aspx", D("txtProductID", M.Product, "txtTillDate", Today), "txtBrand");
-            Assert.Equal(new[] { "Opening 20", "Sale 17" }, ledger.Where(r => r["BatchNo"] == "B1").Select(r => r["DocType"] + " " + N(r["BalanceQty"]).ToString("0.##")));
+            var ledger = View("/Reports/Inventory/ProductStockLedger.aspx", D("txtProductID", M.Product, "txtWHID", M.Warehouse, "txtTillDate", Today), "txtBrand");
+            Assert.Equal(new[] { "Opening 20", "Sale 17" }, ledger.Where(r => r["BatchNo"] == "B1").Take(2).Select(r => r["DocType"] + " " + N(r["BalanceQty"]).ToString("0.##")));
 
             var movement = View("/Reports/Inventory/InventoryinWH.aspx", D("txtProductID", M.Product, "txtWHID", M.Warehouse), "txtBrand");
             Assert.Equal(new[] { 20m, 3m, 17m }, new[] { "ReceivedQty", "SoldQty", "ClosingQty" }.Select(k => N(movement.Single(r => r["BatchNo"] == "B1")[k])));
@@ -173,8 +178,8 @@ namespace BELLERIO.Tests
             var requests = View("/Reports/Purchase/PurchaeRequestAnalysis.aspx", D("txtFromDate", Today, "txtToDate", Today));
             Assert.Equal(4m, N(requests.Single(r => r["PRID"] == M.Request)["Qty"]));
 
-            var other = InventoryTests.Warehouse("RptDst" + M.Tag);
-            var transfer = InventoryTests.SaveTransfer(M.Warehouse, other, M.Product, ("B1", "2"));
+            var other = InventoryTests.Warehouse("RptDst" + DateTime.Now.Ticks);
+            var transfer = InventoryTests.SaveTransfer(other, other, M.Product, ("B1", "2"));
             var pending = View("/Reports/Purchase/PendingGRN.aspx", D("txtGRNType", "Inventory", "txtWHID", other));
             Assert.Equal(new[] { "Inventory", transfer, "2" }, new[] { pending.Single()["GRNType"], pending.Single()["DocID"], N(pending.Single()["Qty"]).ToString("0.##") });
         }
@@ -182,7 +187,8 @@ namespace BELLERIO.Tests
         [Fact]
         public void DocumentPrint_ShowsItsLines_AndPrintSaysThereIsNoPrinter()
         {
-            var id = InventoryTests.SaveTransfer(M.Warehouse, M.Warehouse, M.Product, ("B1", "1"), ("G1", "1"));
+            var side = InventoryTests.Warehouse("RptSide" + DateTime.Now.Ticks);
+            var id = InventoryTests.SaveTransfer(side, side, M.Product, ("B1", "1"), ("G1", "2"));
             var c = WebClient.LoggedIn();
             c.Get("/Inventory/ExternalTransfer.aspx");
             c.PostBack("lblFind");

@@ -286,6 +286,18 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
+        public void SalesInvoice_DatedFiveDaysBack_IsSavedForAnAdministrator()
+        {
+            var c = WebClient.LoggedIn();
+            var id = OpenInvoice(c, DateTime.Today.AddDays(-5).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
+            FillInvoiceLine(c, M.P2, "B2", "1");
+            c.Click("lblSave");
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Single(bllSales.SearchSaleInvoice(id).Tables[1].Rows.Cast<DataRow>());
+        }
+
+        [Fact]
         public void SalesInvoice_DatedFiveDaysBack_IsRefusedForANonAdministrator()
         {
             var user = "salclerk" + DateTime.Now.Ticks;

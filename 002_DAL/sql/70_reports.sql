@@ -175,7 +175,7 @@ BEGIN
 END $$
 
 -- Product stock ledger: every movement up to @TillDate with the running balance per product, batch and
--- warehouse. @SupplierID keeps the products of that supplier.
+-- warehouse, day by day (a day's product opening first). @SupplierID keeps the products of that supplier.
 DROP PROCEDURE IF EXISTS stp_ERP_Reports_ProductStockLedgerReport $$
 CREATE PROCEDURE stp_ERP_Reports_ProductStockLedgerReport(IN p_ProductID VARCHAR(50), IN p_SupplierID VARCHAR(50),
   IN p_TillDate VARCHAR(50), IN p_BatchNo VARCHAR(50), IN p_WarehouseID VARCHAR(50))
@@ -184,7 +184,7 @@ BEGIN
 
   SELECT DATE_FORMAT(s.TransDate, '%d/%m/%Y') AS TransDate, s.DocType, s.DocID, s.WHID, w.WHName, s.ProductID,
     p.ProductName, s.BatchNo, p.FK_Supplier AS SupplierID, sp.SupplierName, s.QtyIn, s.QtyOut,
-    SUM(s.QtyIn - s.QtyOut) OVER (PARTITION BY s.ProductID, s.BatchNo, s.WHID ORDER BY s.TransDate, s.DocType, s.DocID
+    SUM(s.QtyIn - s.QtyOut) OVER (PARTITION BY s.ProductID, s.BatchNo, s.WHID ORDER BY DATE(s.TransDate), s.DocType <> 'Opening', s.DocType, s.DocID
       ROWS UNBOUNDED PRECEDING) AS BalanceQty
   FROM vw_StockMovement s
   LEFT JOIN M_WareHouse w ON w.PK_WHID = s.WHID
@@ -193,7 +193,7 @@ BEGIN
   WHERE rpt_Match(p_ProductID, s.ProductID) AND rpt_Match(p_SupplierID, CAST(p.FK_Supplier AS CHAR))
     AND rpt_Match(p_BatchNo, s.BatchNo) AND rpt_Match(p_WarehouseID, CAST(s.WHID AS CHAR))
     AND (v_Till IS NULL OR DATE(s.TransDate) <= v_Till)
-  ORDER BY s.ProductID, s.BatchNo, w.WHName, s.TransDate, s.DocType, s.DocID;
+  ORDER BY s.ProductID, s.BatchNo, w.WHName, DATE(s.TransDate), s.DocType <> 'Opening', s.DocType, s.DocID;
 END $$
 
 -- Inventory movement per warehouse, product and batch over the period: opening, received (product opening

@@ -120,7 +120,7 @@
             <asp:TemplateField HeaderText="Transfer Qty">
                 <ItemTemplate><asp:TextBox ID="txtTransferQty" runat="server" Text='<%# Eval("TransferQty") %>' ReadOnly="true" OnTextChanged="txtTransferQty_TextChanged"></asp:TextBox></ItemTemplate>
             </asp:TemplateField>
-            <asp:TemplateField HeaderText="From Warehouse">
+            <asp:TemplateField HeaderText="To Warehouse">
                 <ItemTemplate><%# Eval("WHID") %></ItemTemplate>
             </asp:TemplateField>
         </Columns>
