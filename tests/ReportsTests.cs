@@ -185,6 +185,17 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
+        public void StockAging_PageIsClosed_ButItsBllAnswersWithTheBatchAge()
+        {
+            var c = WebClient.LoggedIn();
+            c.Get("/Reports/Inventory/StockAging.aspx");
+            Assert.EndsWith("/NotFound.aspx", c.Url.AbsolutePath);
+
+            var row = bllInventoryReports.LoadStockAging(Today, M.Product, "", "B1", M.Warehouse).Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { Today, 0, 17m }, new[] { row["FirstInDate"], row["AgeDays"], row["BalanceQty"] });
+        }
+
+        [Fact]
         public void DocumentPrint_ShowsItsLines_AndPrintSaysThereIsNoPrinter()
         {
             var side = InventoryTests.Warehouse("RptSide" + DateTime.Now.Ticks);

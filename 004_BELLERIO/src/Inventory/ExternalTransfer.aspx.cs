@@ -571,8 +571,8 @@ namespace BELLERIO.Inventory
 
         /// <summary>
         /// Total quantity is the sum of TransferQty over every row except the add-mode placeholder
-        /// at index 0, plus the quantity still typed in the footer. For example, rows 0, 5 and 3 with a footer of 2
-        /// give 10. The invariant culture keeps the decimal point as ".".
+        /// at index 0, plus the quantity still typed in the footer. For example, rows 0, 5 and 3
+        /// with a footer of 2 give 10. The invariant culture keeps the decimal point as ".".
         /// </summary>
         private void Calculations()
         {
