@@ -97,7 +97,6 @@ create_database() {
 
 start_standin() {
   if answers "$TDS_PORT"; then return 0; fi
-  if [ ! -f "$STANDIN/Program.cs" ]; then log "no stubs/SqlServer/Program.cs yet: stand-in not started"; return 0; fi
   if [ ! -f "$STANDIN_DLL" ] || [ -n "$(find "$STANDIN" -maxdepth 1 \( -name '*.cs' -o -name '*.csproj' \) -newer "$STANDIN_DLL")" ]; then
     log "building the SQL Server stand-in"
     dotnet build "$STANDIN/SqlServerStandIn.csproj" -c Release -nologo -v q > "$RUN/standin-build.log" 2>&1 \
@@ -176,9 +175,16 @@ stop_all() {
   stop_pid mariadb
 }
 
+install_packages() { # the Debian packages the program runs on, when one is missing
+  { command -v mono && command -v fastcgi-mono-server4 && command -v nginx && command -v mariadbd; } > /dev/null && return 0
+  log "installing mono-complete mono-fastcgi-server4 nginx-light mariadb-server"
+  { apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete mono-fastcgi-server4 \
+      nginx-light mariadb-server; } > "$RUN/apt.log" 2>&1 || { log "install failed, see .run/apt.log"; return 1; }
+}
+
 start_all() {
   mkdir -p "$RUN"
-  start_mariadb && create_database && start_standin && start_fastcgi && start_nginx && wait_login
+  install_packages && start_mariadb && create_database && start_standin && start_fastcgi && start_nginx && wait_login
 }
 
 case "$1" in
