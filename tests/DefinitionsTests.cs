@@ -161,6 +161,29 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
+        public void Product_OpeningRowEditedInPlace_StockFollows()
+        {
+            var wh = NewWareHouse();
+            var code = "E" + Tag;
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Products.aspx");
+            foreach (var row in new[] { ("B1", "3"), ("B2", "2") })
+                c.Click("btnInsertRow", new Dictionary<string, string> { ["txtWareHouseName"] = wh, ["txtBatchNo"] = row.Item1, ["txtProductBalance"] = row.Item2 });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtProductID"] = code, ["txtProductName"] = "Gadget", ["txtProductOpening"] = "5" });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+
+            // Edit the second opening row (B2) in place, then update the product.
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
+            var edit = Regex.Matches(c.Html, "name=\"([^\"]*btnEditRow)\"").Cast<Match>().Select(m => m.Groups[1].Value).ElementAt(1);
+            c.Click(edit, new Dictionary<string, string> { [edit + ".x"] = "1", [edit + ".y"] = "1" });
+            c.Click("btnUpdateRow", new Dictionary<string, string> { ["txtProductBalance"] = "6" });
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal(new[] { 3.0, 6.0 }, new[] { Balance(code, "B1", wh), Balance(code, "B2", wh) });
+            Assert.Equal(2, Query("SELECT ProductID FROM d_productopening WHERE ProductID = @p0", code).Rows.Count);
+        }
+
+        [Fact]
         public void Product_WhoseOpeningRowsDoNotAddUp_IsNotSaved()
         {
             var wh = NewWareHouse();

@@ -47,12 +47,18 @@
                         </asp:TemplateField>
                         <asp:TemplateField HeaderText="Batch No">
                             <ItemTemplate><%# Eval("BatchNo") %></ItemTemplate>
+                            <EditItemTemplate>
+                                <asp:TextBox ID="txtBatchNo" runat="server" MaxLength="50" Text='<%# Eval("BatchNo") %>' />
+                            </EditItemTemplate>
                             <FooterTemplate>
                                 <asp:TextBox ID="txtBatchNo" runat="server" MaxLength="50" />
                             </FooterTemplate>
                         </asp:TemplateField>
                         <asp:TemplateField HeaderText="Quantity">
                             <ItemTemplate><%# Eval("ProductBalance") %></ItemTemplate>
+                            <EditItemTemplate>
+                                <asp:TextBox ID="txtProductBalance" runat="server" Text='<%# Eval("ProductBalance") %>' />
+                            </EditItemTemplate>
                             <FooterTemplate>
                                 <asp:TextBox ID="txtProductBalance" runat="server" OnTextChanged="txtProductBalance_TextChanged" />
                             </FooterTemplate>

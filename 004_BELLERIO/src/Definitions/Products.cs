@@ -434,12 +434,25 @@ namespace BELLERIO.Definitions
             {
                 case "InsertRow":
                 case "UpdateRow":
+                    // Insert adds the footer values as a new row; update changes the batch and quantity
+                    // of the row being edited, whose warehouse stays.
+                    GridViewRow valueRow = strCommandName == "UpdateRow" ? grdProductOpening.Rows[grdProductOpening.EditIndex] : grdProductOpening.FooterRow;
                     string warehousecode = ((DropDownList)grdProductOpening.FooterRow.FindControl("txtWareHouseName")).Text;
                     string warehousename = ((DropDownList)grdProductOpening.FooterRow.FindControl("txtWareHouseName")).SelectedItem.Text;
-                    string productbalance = ((TextBox)grdProductOpening.FooterRow.FindControl("txtProductBalance")).Text;
-                    string batchno = ((TextBox)grdProductOpening.FooterRow.FindControl("txtBatchNo")).Text;
+                    string productbalance = ((TextBox)valueRow.FindControl("txtProductBalance")).Text;
+                    string batchno = ((TextBox)valueRow.FindControl("txtBatchNo")).Text;
 
-                    ((DataTable)ViewState["DtProductopening"]).Rows.Add(new object[] { warehousecode, warehousename, batchno, productbalance });
+                    if (strCommandName == "UpdateRow")
+                    {
+                        DataRow editedRow = ((DataTable)ViewState["DtProductopening"]).Rows[grdProductOpening.EditIndex];
+                        editedRow["BatchNo"] = batchno;
+                        editedRow["ProductBalance"] = productbalance;
+                        grdProductOpening.EditIndex = -1;
+                    }
+                    else
+                    {
+                        ((DataTable)ViewState["DtProductopening"]).Rows.Add(new object[] { warehousecode, warehousename, batchno, productbalance });
+                    }
 
                     grdProductOpening.DataSource = (DataTable)ViewState["DtProductopening"];
                     grdProductOpening.DataBind();
