@@ -145,6 +145,7 @@ namespace BELLERIO.Tests
             Assert.Equal("110", c.Value("txtRunningBalance"));   // 70 + 40: the line was replaced
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Matches("btnAdd\" value=\"Save\"", c.Html);   // back in Add mode for the next request
 
             var lines = bllPurchaseRequest.SearchPR(id).Tables[1];
             Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
@@ -315,9 +316,11 @@ namespace BELLERIO.Tests
             c.PostBack("lblEdit");
             c.PostBack(c.Target("btnEdit"));
             c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "1"));
+            Assert.Equal("48.5", c.Value("txtTotalAmount"));   // 10 + 40 + 5 % tax 0.5 - discount 2
             c.Click("btnAdd");
 
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Matches("btnAdd\" value=\"Save\"", c.Html);
             Assert.Equal(before + 1, Balance(M.P1, batch));
             Assert.Equal(2, bllGoodsReceiptNote.SearchGRN(id).Tables[1].Rows.Count);
         }
@@ -382,6 +385,40 @@ namespace BELLERIO.Tests
             var saved = bllPurchaseReturn.ShowData(id);
             Assert.Equal(Today, saved.Tables[0].Rows[0]["POReturnDate"].ToString());
             Assert.Equal(new[] { M.P1 }, saved.Tables[1].Rows.Cast<DataRow>().Select(r => r["ProductCode"].ToString()));
+        }
+
+        [Fact]
+        public void PurchaseReturn_Saved_IsShownAgainWithItsLines()
+        {
+            var grn = Receive(SaveOrder(Client(), Today, "5", "2"), "S1");
+            var c = Client();
+            c.Get("/Purchase/PurchaseReturn.aspx");
+            var id = c.Value("txtPRID");
+            c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
+            c.PostBack("txtPOID", "", D("txtPOID", grn));
+            Assert.Equal("2.5", c.Value("ctl00$ContentPlaceHolder1$txtTotalTax"));   // 5 % of P1's 50; P2 has no tax
+            c.Click("btnAdd", D("txtSupplier", M.Supplier, "txtWareHouse", M.Warehouse, "txtPOReturnDate", Today, "txtRemarks", "back " + id));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+
+            c.PostBack("lblLast");
+            Assert.Equal(id, c.Value("txtPRID"));
+            Assert.Equal(grn, c.Value("txtPOID"));
+            Assert.Equal(M.Supplier, c.Value("txtSupplier"));
+            Assert.Equal("back " + id, c.Value("txtRemarks"));
+            Assert.Equal("2.5", c.Value("ctl00$ContentPlaceHolder1$txtTotalTax"));
+            Assert.Contains(M.P1, c.Html);
+            Assert.Contains(M.P2, c.Html);
+            Assert.Contains("btnPrint", c.Html);              // Select mode: the shown return can be printed
+        }
+
+        [Fact]
+        public void PurchaseReturn_UnknownNumber_ShowsTheMessage()
+        {
+            var c = Client();
+            c.Get("/Purchase/PurchaseReturn.aspx");
+            c.PostBack("lblFind");
+            c.PostBack("txtPRID", "", D("txtPRID", "987654321"));
+            Assert.Equal("Error: No purchase return found against Return No. 987654321 !", c.Messages);
         }
 
         [Fact]

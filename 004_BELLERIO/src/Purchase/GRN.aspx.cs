@@ -165,12 +165,9 @@ namespace BELLERIO.Purchase
                         txtWareHouse.Text = ds.Tables[0].Rows[0]["WHName"].ToString();
                         txtWareHouse.Enabled = false;
                     }
-                    // Session DtGRN is replaced only when lines came back; an empty result keeps
-                    // the earlier table, which the save check then counts.
-                    if (((DataTable)grdINV.DataSource).Rows.Count >= 1)
-                    {
-                        Session["DtGRN"] = (DataTable)grdINV.DataSource;
-                    }
+                    // Session DtGRN always takes the loaded lines, so an empty result (Add) leaves
+                    // no earlier document's lines for the save check to count.
+                    Session["DtGRN"] = (DataTable)grdINV.DataSource;
 
                 }
                 if (GRNType == "PO")
@@ -195,10 +192,7 @@ namespace BELLERIO.Purchase
 
                     }
 
-                    if (((DataTable)grd.DataSource).Rows.Count >= 1)
-                    {
-                        Session["DtGRN"] = (DataTable)grd.DataSource;
-                    }
+                    Session["DtGRN"] = (DataTable)grd.DataSource;
 
                 }
                 
@@ -261,6 +255,18 @@ namespace BELLERIO.Purchase
                     // persisted until Save/Update.
                     dt.Rows[urowIndex]["Qty"] = qty;
                     dt.Rows[urowIndex]["BatchNo"] = ((TextBox)grd.Rows[urowIndex].FindControl("txtBatchNo")).Text;
+                    // The line amount and the header totals follow the quantity received.
+                    dt.Rows[urowIndex]["Amount"] = (Common.ToDouble(qty) * Common.ToDouble(dt.Rows[urowIndex]["UnitPrice"].ToString())).ToString();
+                    double amount = 0, tax = 0, disc = 0;
+                    foreach (DataRow r in dt.Rows)
+                    {
+                        amount += Common.ToDouble(r["Amount"].ToString());
+                        tax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
+                        disc += Common.ToDouble(r["Discount"].ToString());
+                    }
+                    txtTotalTax.Text = tax.ToString();
+                    txtDiscount.Text = disc.ToString();
+                    txtTotalAmount.Text = (amount + tax - disc).ToString();
                     grd.DataSource = dt;
                     grd.EditIndex = -1;
                     grd.DataBind();
@@ -437,6 +443,7 @@ namespace BELLERIO.Purchase
 
                                 if (bllGoodsReceiptNote.SaveGRN(SetValues(), "Update"))
                                 {
+                                    string grnType = txtGRNType.Text;
                                     ClearForm();
                                     txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                                     txtGRNID.Enabled = false;
@@ -456,7 +463,11 @@ namespace BELLERIO.Purchase
                                         dt = (DataTable)grd.DataSource;
                                         Session["DtGRN"] = dt;
                                     }
-                                    
+                                    // Back to Add mode as after Add: no line of the updated GRN is
+                                    // left in the grid or in session for the next save.
+                                    BindGrid("", grnType);
+                                    ViewState["FormMode"] = AddMode;
+                                    SetFormMode();
                                     Common.ShowMessage("Record has been updated successfully!", Common.MessageType.Success, this);
 
                                 }

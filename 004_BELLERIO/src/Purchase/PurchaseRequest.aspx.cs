@@ -366,6 +366,8 @@ namespace BELLERIO.Purchase
                                         dt = (DataTable)grdPurchaseRequest.DataSource;
                                         Session["DtRequest"] = dt;
                                     }
+                                    ViewState["FormMode"] = AddMode;
+                                    SetFormMode();
                                     Common.ShowMessage("Record has been updated successfully!", Common.MessageType.Success, this);
                                 }
                                 else

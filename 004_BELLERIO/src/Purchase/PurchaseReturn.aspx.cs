@@ -625,7 +625,7 @@ namespace BELLERIO.Purchase
                     // Amount and Tax are stored as text, so each row is parsed here with the
                     // current culture, while the results are written with the invariant culture.
                     subTotal += Convert.ToDouble(dt.Rows[i]["Amount"].ToString());
-                    subTotal1 += Convert.ToDouble(dt.Rows[i]["Tax"].ToString());
+                    subTotal1 += Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100;
                      
                 }
                 else
@@ -916,6 +916,44 @@ namespace BELLERIO.Purchase
 
         private void ShowData(string ID)
         {
+            if (!string.IsNullOrEmpty(ID))
+            {
+                DataSet ds = bllPurchaseReturn.ShowData(ID);
+                if (ds.Tables[0].Rows.Count > 0)
+                {
+                    txtPRID.Text = ID;
+                    txtPOReturnDate.Text = ds.Tables[0].Rows[0]["POReturnDate"].ToString();
+                    txtReturnType.Text = ds.Tables[0].Rows[0]["RefNo"].ToString();
+                    BllCommon.BindReturnType(txtPOID, txtReturnType.SelectedValue);
+                    txtPOID.Text = ds.Tables[0].Rows[0]["POID"].ToString();
+                    txtSupplier.Text = ds.Tables[0].Rows[0]["SupplierID"].ToString();
+                    txtWareHouse.Text = ds.Tables[0].Rows[0]["WarehouseID"].ToString();
+                    txtRemarks.Text = ds.Tables[0].Rows[0]["Remarks"].ToString();
+                    txtTotalTax.Text = ds.Tables[0].Rows[0]["TotalTax"].ToString();
+                    txtTotalDiscount.Text = ds.Tables[0].Rows[0]["TotalDiscount"].ToString();
+                    txtGrandTotal.Text = ds.Tables[0].Rows[0]["TotalAmount"].ToString();
+                    // A placeholder row goes in front of the lines, as in LoadPO's table, so the
+                    // handlers that hide row 0 and skip it in the totals keep every line.
+                    ds.Tables[1].Rows.InsertAt(ds.Tables[1].NewRow(), 0);
+                    grdPurchaseReturn.DataSource = ds.Tables[1];
+                    grdPurchaseReturn.DataBind();
+                    grdPurchaseReturn.Rows[0].Visible = false;
+                    Session["Dt"] = ds.Tables[1];
+                    ViewState["FormMode"] = SelectMode;
+                    SetFormMode();
+                }
+                else
+                {
+                    Common.ShowMessage("No purchase return found against Return No. " + ID + " !", Common.MessageType.Error, this);
+                    ClearForm();
+                    ViewState["FormMode"] = FindMode;
+                    SetFormMode();
+                }
+            }
+            else
+            {
+                Common.ShowMessage("Please enter purchase return number !", Common.MessageType.Error, this);
+            }
         }
 
        
