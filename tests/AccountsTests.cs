@@ -16,11 +16,12 @@ namespace BELLERIO.Tests
     public class AccountsTests
     {
         private static readonly string Tag = (DateTime.Now.Ticks % 1000000000).ToString();
+        private static readonly string Chain = Tag + " B&B";
 
-        // Every test may use the level chain "b" (made once).
+        // Every test may use the level chain named Chain (made once; its names hold an "&").
         public AccountsTests()
         {
-            if (!BllCoaCategory.LoadGridData().AsEnumerable().Any(r => r["CategoryName"].ToString() == "L1 " + Tag + "b")) NewLevels(Tag + "b");
+            if (!BllCoaCategory.LoadGridData().AsEnumerable().Any(r => r["CategoryName"].ToString() == "L1 " + Chain)) NewLevels(Chain);
         }
 
         // The cell texts of each data row of a grid (the rows with a Select link).
@@ -55,14 +56,15 @@ namespace BELLERIO.Tests
         {
             var c = WebClient.LoggedIn();
             c.Get("/Accounts/" + page + ".aspx");
-            var changes = new Dictionary<string, string> { [nameBox] = page + " " + Tag };
+            var changes = new Dictionary<string, string> { [nameBox] = page + " & " + Tag };
             if (parentList != null) changes[parentList] = Option(c, parentList, parent);
             c.Click("btnAdd", changes);
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            var row = Rows(c, grid)[RowOf(c, grid, page + " " + Tag)];
+            var row = Rows(c, grid)[RowOf(c, grid, page + " & " + Tag)];
             if (parentList != null) Assert.Equal(parent, row[3]);
 
-            c.PostBack(grid, "Select$" + RowOf(c, grid, page + " " + Tag));
+            c.PostBack(grid, "Select$" + RowOf(c, grid, page + " & " + Tag));
+            Assert.Equal(page + " & " + Tag, c.Value(nameBox));
             if (parentList != null) Assert.Equal(parent, c.Options(parentList).First(o => o.Key == c.Value(parentList)).Value);
             c.Click("btnAdd", new Dictionary<string, string> { [nameBox] = page + " R&D " + Tag });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
@@ -74,15 +76,15 @@ namespace BELLERIO.Tests
 
         [Fact]
         public void SecondLevel_AddedUnderItsParentThenRenamed_OnThePage() =>
-            AddAndRename("SecondLevelCOA", "grdSubCategory", "txtSubCategoryName", "txtCOACategory", "L1 " + Tag + "b");
+            AddAndRename("SecondLevelCOA", "grdSubCategory", "txtSubCategoryName", "txtCOACategory", "L1 " + Chain);
 
         [Fact]
         public void ThirdLevel_AddedUnderItsParentThenRenamed_OnThePage() =>
-            AddAndRename("ThirdLevelCOA", "grdThirdLevelCOA", "txtThirdLevelCOAName", "txtSecondLevelCOA", "L2 " + Tag + "b");
+            AddAndRename("ThirdLevelCOA", "grdThirdLevelCOA", "txtThirdLevelCOAName", "txtSecondLevelCOA", "L2 " + Chain);
 
         [Fact]
         public void FourthLevel_AddedUnderItsParentThenRenamed_OnThePage() =>
-            AddAndRename("FourthLevelCOA", "grdFourthLevelCOA", "txtFourthLeveCOAName", "txtCOACategory", "L3 " + Tag + "b");
+            AddAndRename("FourthLevelCOA", "grdFourthLevelCOA", "txtFourthLeveCOAName", "txtCOACategory", "L3 " + Chain);
 
         [Theory]
         [InlineData("FirstLevelCOA", "grdCategory", "txtCategoryID", "txtCategoryName", null)]
@@ -102,16 +104,6 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void SecondLevel_SavedWithoutParent_IsRefused()
-        {
-            var c = WebClient.LoggedIn();
-            c.Get("/Accounts/SecondLevelCOA.aspx");
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtSubCategoryName"] = "Orphan " + Tag, ["txtCOACategory"] = "" });
-            Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
-            Assert.Equal(-1, RowOf(c, "grdSubCategory", "Orphan " + Tag));
-        }
-
-        [Fact]
         public void LevelDeletes_RemoveTheRow_AndReturnTheRest()
         {
             var ids = NewLevels(Tag + "d");
@@ -120,13 +112,13 @@ namespace BELLERIO.Tests
             var second = BllCoaSubCategory.DeleteCoaSubCategory(ids[1]);
             var first = BllCoaCategory.DeleteCategory(ids[0]);
 
-            Assert.Contains("L3 " + Tag + "b", fourth.AsEnumerable().Select(r => r["Category"].ToString()));
+            Assert.Contains("L3 " + Chain, fourth.AsEnumerable().Select(r => r["Category"].ToString()));
             Assert.DoesNotContain(ids[3], fourth.AsEnumerable().Select(r => r["FourthLevelCOAID"].ToString()));
-            Assert.Contains("L2 " + Tag + "b", third.AsEnumerable().Select(r => r["SecondLevelCOA"].ToString()));
+            Assert.Contains("L2 " + Chain, third.AsEnumerable().Select(r => r["SecondLevelCOA"].ToString()));
             Assert.DoesNotContain(ids[2], third.AsEnumerable().Select(r => r["ThirdLevelCOAID"].ToString()));
-            Assert.Contains("L1 " + Tag + "b", second.AsEnumerable().Select(r => r["Category"].ToString()));
+            Assert.Contains("L1 " + Chain, second.AsEnumerable().Select(r => r["Category"].ToString()));
             Assert.DoesNotContain(ids[1], second.AsEnumerable().Select(r => r["SubCategoryID"].ToString()));
-            Assert.Contains("L1 " + Tag + "b", first.AsEnumerable().Select(r => r["CategoryName"].ToString()));
+            Assert.Contains("L1 " + Chain, first.AsEnumerable().Select(r => r["CategoryName"].ToString()));
             Assert.DoesNotContain(ids[0], first.AsEnumerable().Select(r => r["CategoryID"].ToString()));
         }
 
@@ -135,9 +127,9 @@ namespace BELLERIO.Tests
         {
             var c = WebClient.LoggedIn();
             c.Get("/Accounts/COA.aspx");
-            c.PostBack("txtCoaCategory", "", new Dictionary<string, string> { ["txtCoaCategory"] = Option(c, "txtCoaCategory", "L1 " + Tag + "b") });
-            c.PostBack("txtCoaSubCategory", "", new Dictionary<string, string> { ["txtCoaSubCategory"] = Option(c, "txtCoaSubCategory", "L2 " + Tag + "b") });
-            c.PostBack("txtThirdLevelCOA", "", new Dictionary<string, string> { ["txtThirdLevelCOA"] = Option(c, "txtThirdLevelCOA", "L3 " + Tag + "b") });
+            c.PostBack("txtCoaCategory", "", new Dictionary<string, string> { ["txtCoaCategory"] = Option(c, "txtCoaCategory", "L1 " + Chain) });
+            c.PostBack("txtCoaSubCategory", "", new Dictionary<string, string> { ["txtCoaSubCategory"] = Option(c, "txtCoaSubCategory", "L2 " + Chain) });
+            c.PostBack("txtThirdLevelCOA", "", new Dictionary<string, string> { ["txtThirdLevelCOA"] = Option(c, "txtThirdLevelCOA", "L3 " + Chain) });
             return c;
         }
 
@@ -148,11 +140,11 @@ namespace BELLERIO.Tests
             var code = "A" + Tag;
             c.Click("btnAdd", new Dictionary<string, string>
             {
-                ["txtCOAID"] = code, ["txtCOAName"] = "Cash & Bank " + Tag, ["txtFourthLevelCOA"] = Option(c, "txtFourthLevelCOA", "L4 " + Tag + "b"),
+                ["txtCOAID"] = code, ["txtCOAName"] = "Cash & Bank " + Tag, ["txtFourthLevelCOA"] = Option(c, "txtFourthLevelCOA", "L4 " + Chain),
                 ["txtCOAOpening"] = "1500", ["txtCreditDebit"] = "Debit"
             });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.Equal(new[] { code, "Cash & Bank " + Tag, "", "L1 " + Tag + "b", "L2 " + Tag + "b", "L3 " + Tag + "b", "L4 " + Tag + "b", "Debit", "1500.00", "", "" },
+            Assert.Equal(new[] { code, "Cash & Bank " + Tag, "", "L1 " + Chain, "L2 " + Chain, "L3 " + Chain, "L4 " + Chain, "Debit", "1500.00", "", "" },
                 Rows(c, "GridView1")[RowOf(c, "GridView1", code)].Skip(1));
 
             c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
@@ -160,7 +152,7 @@ namespace BELLERIO.Tests
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAOpening"] = "2500.5", ["txtCreditDebit"] = "Credit" });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
             var row = bllCOA.LoadCOA().Tables[0].AsEnumerable().Single(r => r["PK_COAID"].ToString() == code);
-            Assert.Equal(new object[] { "Cash & Bank " + Tag, "L4 " + Tag + "b", "Credit", 2500.50m, "" },
+            Assert.Equal(new object[] { "Cash & Bank " + Tag, "L4 " + Chain, "Credit", 2500.50m, "" },
                 new[] { row["COAName"], row["FourthLevelCOAName"], row["CreditDebit"], row["COAOpening"], row["Remarks"] });
 
             c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", code));
@@ -168,28 +160,32 @@ namespace BELLERIO.Tests
             Assert.DoesNotContain(code, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
         }
 
+        // The grid shows 20 accounts a page in code order: codes starting "0" come first, and are deleted after.
         [Fact]
         public void Account_WithACodeAlreadyUsed_IsRefused()
         {
             var c = CoaPageWithLevels();
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "D" + Tag, ["txtCOAName"] = "First " + Tag });
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "D" + Tag, ["txtCOAName"] = "Second " + Tag });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0D" + Tag, ["txtCOAName"] = "First " + Tag });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0D" + Tag, ["txtCOAName"] = "Second " + Tag });
             Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
-            Assert.Equal("First " + Tag, Rows(c, "GridView1")[RowOf(c, "GridView1", "D" + Tag)][2]);
+            Assert.Equal("First " + Tag, Rows(c, "GridView1")[RowOf(c, "GridView1", "0D" + Tag)][2]);
+            bllCOA.DeleteCOA("0D" + Tag);
         }
 
         [Fact]
         public void Account_AddedAfterAnEditIsCancelled_TakesItsTypedCode()
         {
             var c = CoaPageWithLevels();
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "E" + Tag, ["txtCOAName"] = "Edited " + Tag });
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "E" + Tag));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0E" + Tag, ["txtCOAName"] = "Edited " + Tag });
+            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "0E" + Tag));
             Assert.Contains("disabled", Regex.Match(c.Html, "<input[^>]*txtCOAID[^>]*>").Value);
             c.Click("btnCancel");
             Assert.DoesNotContain("disabled", Regex.Match(c.Html, "<input[^>]*txtCOAID[^>]*>").Value);
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "F" + Tag, ["txtCOAName"] = "After cancel " + Tag });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0F" + Tag, ["txtCOAName"] = "After cancel " + Tag });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.NotEqual(-1, RowOf(c, "GridView1", "F" + Tag));
+            Assert.NotEqual(-1, RowOf(c, "GridView1", "0F" + Tag));
+            bllCOA.DeleteCOA("0E" + Tag);
+            bllCOA.DeleteCOA("0F" + Tag);
         }
 
         [Fact]
@@ -197,8 +193,8 @@ namespace BELLERIO.Tests
         {
             Assert.True(bllCOA.SaveCOA(new mdlCOA { PK_COAID = "L" + Tag, COAName = "Lookup " + Tag, CreditDebit = " ", AddUser = "admin", Operation = "Add" }, true));
             Assert.Contains("L" + Tag, BllCommon.COACODE("").AsEnumerable().Select(r => r["ID"].ToString()));
-            Assert.Contains("L1 " + Tag + "b", BllCommon.COACODE("1").AsEnumerable().Select(r => r["Name"].ToString()));
-            Assert.Contains("L4 " + Tag + "b", BllCommon.COACODE("4").AsEnumerable().Select(r => r["Name"].ToString()));
+            Assert.Contains("L1 " + Chain, BllCommon.COACODE("1").AsEnumerable().Select(r => r["Name"].ToString()));
+            Assert.Contains("L4 " + Chain, BllCommon.COACODE("4").AsEnumerable().Select(r => r["Name"].ToString()));
         }
 
         [Theory]

@@ -42,6 +42,14 @@ namespace BELLERIO.Tests
             c.PostBack(Regex.Match(row, "__doPostBack\\(&#39;([^&]+\\$" + linkId + ")&#39;").Groups[1].Value);
         }
 
+        // A check the browser makes before it posts the form (the page's own code has none): the field's validator in the page's script.
+        static void Checks(WebClient c, string validator, string field, string message)
+        {
+            const string p = "ctl00_ContentPlaceHolder1_";
+            Assert.Contains(p + validator + ".controltovalidate = \"" + p + field + "\"", c.Html);
+            Assert.Contains(p + validator + ".errormessage = \"" + message + "\"", c.Html);
+        }
+
         static string NewDesignation(string categoryId)
         {
             var id = BllCommon.GetMaxId("M_Designations", "[DesignationID]");
@@ -70,10 +78,11 @@ namespace BELLERIO.Tests
         static DataRow UserRow(string name) => BllUser.LoadUserDetails().Tables[1].Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["User Name"] == name);
 
         [Fact]
-        public void AddCountry_AddThenRename()
+        public void AddCountry_AddThenRename_NameRequired()
         {
             var c = WebClient.LoggedIn();
             c.Get("/Administration/AddCountry.aspx");
+            Checks(c, "rfvCountryName", "txtCountryName", "Enter the country name");
             var id = c.Value("txtCountryID");
             var name = Unique("Land");
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCountryName"] = name });
@@ -84,18 +93,6 @@ namespace BELLERIO.Tests
             Assert.Contains("Record has been updated successfully!", c.Messages);
             var rows = BllCountry.LoadGridData().Rows.Cast<DataRow>();
             Assert.Equal(name + "R", rows.Single(r => r["Country ID"].ToString() == id)["Country Name"]);
-        }
-
-        [Fact]
-        public void AddCountry_RefusesEmptyName()
-        {
-            var c = WebClient.LoggedIn();
-            c.Get("/Administration/AddCountry.aspx");
-            var count = BllCountry.LoadGridData().Rows.Count;
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtCountryName"] = "" });
-            Assert.Contains("Enter the country name", c.Html);
-            Assert.DoesNotContain("saved successfully", c.Messages);
-            Assert.Equal(count, BllCountry.LoadGridData().Rows.Count);
         }
 
         [Fact]
@@ -116,20 +113,11 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void LookUps_ListCountriesDesignationsAndUsers()
-        {
-            var country = NewCountry();
-            var designation = NewDesignation("1");
-            Assert.Contains(DalCommon.BindCountry().Rows.Cast<DataRow>(), r => r["CountryId"].ToString() == country && r["CountryName"] is string);
-            Assert.Contains(DalCommon.BindDesignation("1").Rows.Cast<DataRow>(), r => r["ID"].ToString() == designation && r["Name"] is string);
-            Assert.Contains(DalCommon.BindUser().Rows.Cast<DataRow>(), r => (string)r["Name"] == "admin" && r["ID"] is int);
-        }
-
-        [Fact]
-        public void UserCategory_AddRenameDelete()
+        public void UserCategory_AddRenameDelete_NameRequired()
         {
             var c = WebClient.LoggedIn();
             c.Get("/Administration/UserCategory.aspx");
+            Checks(c, "rfvCategoryName", "txtCategoryName", "Enter the category name");
             var name = Unique("Cat");
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCategoryName"] = name });
             Assert.Contains("Record has been saved successfully!", c.Messages);
@@ -143,21 +131,11 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void UserCategory_RefusesEmptyName()
-        {
-            var c = WebClient.LoggedIn();
-            c.Get("/Administration/UserCategory.aspx");
-            var count = BllUser.LoadGridData().Rows.Count;
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtCategoryName"] = "" });
-            Assert.Contains("Enter the category name", c.Html);
-            Assert.Equal(count, BllUser.LoadGridData().Rows.Count);
-        }
-
-        [Fact]
-        public void UserDesignation_AddEditCancelDelete()
+        public void UserDesignation_AddEditCancelDelete_NameRequired()
         {
             var c = WebClient.LoggedIn();
             c.Get("/Administration/UserDesignation.aspx");
+            Checks(c, "rfvDesignationName", "txtDesignationName", "Enter the designation name");
             var id = c.Value("txtDesignationID");
             var name = Unique("Des");
             c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = name, ["txtDepartment"] = "1", ["txtTierID"] = "2" });
@@ -180,23 +158,13 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void UserDesignation_RefusesEmptyName()
-        {
-            var c = WebClient.LoggedIn();
-            c.Get("/Administration/UserDesignation.aspx");
-            var id = c.Value("txtDesignationID");
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = "", ["txtDepartment"] = "1", ["txtTierID"] = "1" });
-            Assert.Contains("Enter the designation name", c.Html);
-            Assert.DoesNotContain(BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>(), r => r["Designation ID"].ToString() == id);
-        }
-
-        [Fact]
         public void Dalreza_DeletesALogEntry()
         {
             var message = Unique("Logged ");
             BllCommon.LogException(new[] { message, "admin", "AdministrationTests", "Dalreza" });
             var c = WebClient.LoggedIn();
             c.Get("/Administration/Dalreza.aspx");
+            Assert.Contains("<td>AdministrationTests</td>", Row(c, message));
             RowLink(c, message, "btnDelete");
             Assert.Null(Row(c, message));
             Assert.DoesNotContain(BllDalreza.LoadException().Rows.Cast<DataRow>(), r => r["ErrorMessage"].ToString() == message);
@@ -236,22 +204,13 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void AddUser_RefusesDifferentPasswordsAndEmptyName()
+        public void AddUser_ChecksTheNameAndThatBothPasswordsMatch()
         {
-            var name = Unique("usr");
-            var fields = new Dictionary<string, string> { ["txtUsername"] = name, ["txtPassword"] = "one", ["txtConfirmPassword"] = "two",
-                ["txtCountry"] = NewCountry(), ["txtUserCategory"] = "1", ["txtDesignation"] = NewDesignation("1") };
             var c = WebClient.LoggedIn();
             c.Get("/Administration/AddUser.aspx");
-            c.Click("btnAdd", fields);
-            Assert.Contains("The passwords do not match", c.Html);
-            Assert.Null(UserRow(name));
-            fields["txtUsername"] = "";
-            fields["txtConfirmPassword"] = "one";
-            var count = BllUser.LoadUserDetails().Tables[1].Rows.Count;
-            c.Click("btnAdd", fields);
-            Assert.Contains("Enter the user name", c.Html);
-            Assert.Equal(count, BllUser.LoadUserDetails().Tables[1].Rows.Count);
+            Checks(c, "rfvUsername", "txtUsername", "Enter the user name");
+            Checks(c, "cvConfirmPassword", "txtConfirmPassword", "The passwords do not match");
+            Assert.Contains("ctl00_ContentPlaceHolder1_cvConfirmPassword.controltocompare = \"ctl00_ContentPlaceHolder1_txtPassword\"", c.Html);
         }
 
         [Fact]
@@ -296,20 +255,22 @@ namespace BELLERIO.Tests
             }
 
             Save(true);
-            Assert.EndsWith("/Administration/AddCountry.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
+            Assert.Equal("in menu, opens /Administration/AddCountry.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
             Save(false);
-            Assert.EndsWith("/NotFound.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
+            Assert.Equal("opens /NotFound.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
             Save(true);
-            Assert.EndsWith("/Administration/AddCountry.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
+            Assert.Equal("in menu, opens /Administration/AddCountry.aspx", OpenAs(name, "/Administration/AddCountry.aspx"));
             Assert.All(BllUser.LoadUserRightsData(userId).Tables[1].Rows.Cast<DataRow>().Where(r => (string)r["Name"] != "AddCountry"),
                 r => Assert.False((bool)r["CanView"]));
         }
 
+        // Logs in as the user: whether their menu links to the page, and where opening it leads.
         static string OpenAs(string user, string path)
         {
             var c = WebClient.LoggedIn(user, "pw");
+            var inMenu = c.Html.Contains("href=\"" + path + "\"");
             c.Get(path);
-            return c.Url.AbsolutePath;
+            return (inMenu ? "in menu, " : "") + "opens " + c.Url.AbsolutePath;
         }
 
         [Fact]

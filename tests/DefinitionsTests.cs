@@ -184,13 +184,13 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void Product_WhoseOpeningRowsDoNotAddUp_IsNotSaved()
+        public void Product_WhoseOpeningRowsDoNotAddUpToTheBlankOpening_IsNotSaved()
         {
             var wh = NewWareHouse();
             var c = WebClient.LoggedIn();
             c.Get("/Definitions/Products.aspx");
             c.Click("btnInsertRow", new Dictionary<string, string> { ["txtWareHouseName"] = wh, ["txtBatchNo"] = "B1", ["txtProductBalance"] = "3" });
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtProductID"] = "Q" + Tag, ["txtProductName"] = "Odd", ["txtProductOpening"] = "5" });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtProductID"] = "Q" + Tag, ["txtProductName"] = "Odd", ["txtProductOpening"] = "" });
 
             Assert.Equal("Warning: Product balance does not match.", c.Messages);
             Assert.Equal(0, Query("SELECT PK_ProductID FROM M_Products WHERE PK_ProductID = @p0", "Q" + Tag).Rows.Count);

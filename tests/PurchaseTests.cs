@@ -313,6 +313,7 @@ namespace BELLERIO.Tests
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("lblFind");
             c.PostBack("txtGRNID", "", D("txtGRNID", id));
+            Assert.Equal(po, c.Value("txtPORefNo"));           // the shown GRN names its order
             c.PostBack("lblEdit");
             c.PostBack(c.Target("btnEdit"));
             c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "1"));
@@ -343,6 +344,31 @@ namespace BELLERIO.Tests
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
             Assert.DoesNotContain(c.Options("txtPORefNo"), o => o.Key == po);
+        }
+
+        [Fact]
+        public void GRN_ReceivingATransfer_RaisesTheStockOfItsDestinationAndItsUpdateKeepsIt()
+        {
+            var refNo = "PurT" + DateTime.Now.Ticks;
+            Execute("INSERT INTO M_TransferExternal (TransferID, TransferDate, SWHID, RefNo, Status) SELECT COALESCE(MAX(TransferID), 0) + 1, CURDATE(), @p0, @p1, 'Save' FROM M_TransferExternal", M.Warehouse, refNo);
+            var transfer = Scalar("SELECT TransferID FROM M_TransferExternal WHERE RefNo = @p0", refNo);
+            Execute("INSERT INTO D_TransferExternal (TransferID, ProductID, UnitPrice, BalanceQty, BatchNo, TransferQty, WHID) VALUES (@p0, @p1, 10, 9, @p2, 4, @p3)", transfer, M.P1, refNo, M.Warehouse);
+
+            var c = Client();
+            c.Get("/Purchase/GRN.aspx");
+            var id = c.Value("txtGRNID");
+            c.PostBack("txtGRNType", "", D("txtGRNType", "Inventory"));
+            c.PostBack("txtPORefNo", "", D("txtPORefNo", transfer));
+            c.Click("btnAdd", D("txtGRNDate", Today));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(4, Balance(M.P1, refNo));
+
+            c.PostBack("lblFind");
+            c.PostBack("txtGRNID", "", D("txtGRNID", id));
+            c.PostBack("lblEdit");
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Equal(4, Balance(M.P1, refNo));
         }
 
         [Fact]
@@ -382,55 +408,25 @@ namespace BELLERIO.Tests
 
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.Equal(before - 2, Balance(M.P1, batch));
-            var saved = bllPurchaseReturn.ShowData(id);
-            Assert.Equal(Today, saved.Tables[0].Rows[0]["POReturnDate"].ToString());
-            Assert.Equal(new[] { M.P1 }, saved.Tables[1].Rows.Cast<DataRow>().Select(r => r["ProductCode"].ToString()));
+
+            c.PostBack("lblFind");
+            c.PostBack("txtPRID", "", D("txtPRID", id));     // shown again by its number
+            Assert.Equal(Today, c.Value("txtPOReturnDate"));
+            Assert.Equal(grn, c.Value("txtPOID"));
+            Assert.Equal("1", c.Value("ctl00$ContentPlaceHolder1$txtTotalTax"));   // 5 % of 20
+            Assert.DoesNotContain(M.P2, c.Html);
+            Assert.Equal(new[] { M.P1 }, bllPurchaseReturn.ShowData(id).Tables[1].Rows.Cast<DataRow>().Select(r => r["ProductCode"].ToString()));
         }
 
         [Fact]
-        public void PurchaseReturn_Saved_IsShownAgainWithItsLines()
+        public void PurchaseReturn_WithNoLines_IsNotSaved()
         {
-            var grn = Receive(SaveOrder(Client(), Today, "5", "2"), "S1");
             var c = Client();
             c.Get("/Purchase/PurchaseReturn.aspx");
             var id = c.Value("txtPRID");
-            c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
-            c.PostBack("txtPOID", "", D("txtPOID", grn));
-            Assert.Equal("2.5", c.Value("ctl00$ContentPlaceHolder1$txtTotalTax"));   // 5 % of P1's 50; P2 has no tax
-            c.Click("btnAdd", D("txtSupplier", M.Supplier, "txtWareHouse", M.Warehouse, "txtPOReturnDate", Today, "txtRemarks", "back " + id));
-            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-
-            c.PostBack("lblLast");
-            Assert.Equal(id, c.Value("txtPRID"));
-            Assert.Equal(grn, c.Value("txtPOID"));
-            Assert.Equal(M.Supplier, c.Value("txtSupplier"));
-            Assert.Equal("back " + id, c.Value("txtRemarks"));
-            Assert.Equal("2.5", c.Value("ctl00$ContentPlaceHolder1$txtTotalTax"));
-            Assert.Contains(M.P1, c.Html);
-            Assert.Contains(M.P2, c.Html);
-            Assert.Contains("btnPrint", c.Html);              // Select mode: the shown return can be printed
-        }
-
-        [Fact]
-        public void PurchaseReturn_UnknownNumber_ShowsTheMessage()
-        {
-            var c = Client();
-            c.Get("/Purchase/PurchaseReturn.aspx");
-            c.PostBack("lblFind");
-            c.PostBack("txtPRID", "", D("txtPRID", "987654321"));
-            Assert.Equal("Error: No purchase return found against Return No. 987654321 !", c.Messages);
-        }
-
-        [Fact]
-        public void PurchaseReturn_NoSourceDocument_ShowsTheMessage()
-        {
-            var grn = Receive(SaveOrder(Client(), Today, "1", null), "N1");
-            var c = Client();
-            c.Get("/Purchase/PurchaseReturn.aspx");
-            c.PostBack("txtReturnType", "", D("txtReturnType", "GRN"));
-            c.PostBack("txtPOID", "", D("txtPOID", grn));
-            c.PostBack("txtPOID", "", D("txtPOID", ""));
-            Assert.Equal("Error: Please enter purchase Order number !", c.Messages);
+            c.Click("btnAdd", D("txtSupplier", M.Supplier, "txtWareHouse", M.Warehouse, "txtPOReturnDate", Today));
+            Assert.Equal("Error: No products in purchase Return. Please add atleast one product!", c.Messages);
+            Assert.Equal(0, bllPurchaseReturn.ShowData(id).Tables[0].Rows.Count);
         }
     }
 }

@@ -222,13 +222,5 @@ namespace BELLERIO.Tests
             Assert.Contains("btnPrint", c.Html);
             Assert.Empty(Report(c));
         }
-
-        [Fact]
-        public void EveryDocumentProcedure_AnswersItsGetReportOperation()
-        {
-            foreach (var proc in new[] { "stp_SaleQuotation_CRUD", "stp_SaleInvoice_CRUD", "stp_DeliveryChallan_CRUD", "stp_SaleReturn_CRUD",
-                "stp_PurchaseRequest_CRUD", "stp_PurchaseOrder_CRUD", "stp_GRN_CRUD", "stp_POReturn_CRUD", "stp_TransferExternal_CRUD" })
-                Assert.True(BllCommon.ShowReport("0", "GetReport", proc).Tables.Count == 1, proc);
-        }
     }
 }

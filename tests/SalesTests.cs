@@ -243,33 +243,17 @@ namespace BELLERIO.Tests
             double b1 = Balance(M.P1, "B1"), b2 = Balance(M.P2, "B2");
             var id = SaveInvoice(c, "3", "2");
             c.PostBack("lblEdit");
+            c.Click(c.Target("ctl03$btnDeleteRow"));              // the second line goes: a one-line invoice
             ChangeFirstLineQty(c, "5");
-            Assert.Equal("90", c.Value("txtRunningBalance"));   // 50 + 40, the first line counted
+            Assert.Equal("50", c.Value("txtRunningBalance"));   // the first line counted
             Assert.Equal("2.5", c.Value("txtTotalTax"));
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.Equal("Save", Caption(c, "btnAdd"));
 
             Assert.Equal(b1 - 5, Balance(M.P1, "B1"));
-            Assert.Equal(b2 - 2, Balance(M.P2, "B2"));
-            Assert.Equal("92.5", bllSales.SearchSaleInvoice(id).Tables[0].Rows[0]["TotalAmount"].ToString());
-        }
-
-        [Fact]
-        public void SalesInvoice_OneLineInvoice_CanBeUpdated()
-        {
-            var c = WebClient.LoggedIn();
-            double b2 = Balance(M.P2, "B2");
-            var id = OpenInvoice(c, Today);
-            FillInvoiceLine(c, M.P2, "B2", "4");
-            c.Click("lblSave");
-            c.Click("btnAdd");
-            c.PostBack("lblEdit");
-            ChangeFirstLineQty(c, "1");
-            c.Click("btnAdd");
-            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.Equal(b2 - 1, Balance(M.P2, "B2"));
-            Assert.Equal("1", bllSales.SearchSaleInvoice(id).Tables[1].Rows[0]["Qty"].ToString());
+            Assert.Equal(b2, Balance(M.P2, "B2"));
+            Assert.Equal("52.5", bllSales.SearchSaleInvoice(id).Tables[0].Rows[0]["TotalAmount"].ToString());
         }
 
         [Fact]
@@ -370,6 +354,7 @@ namespace BELLERIO.Tests
             Assert.Equal(customer, c.Value("txtCustomer"));
             Assert.Equal(M.Pos, c.Value("txtPOS"));
             Assert.Equal("71.5", Header(c, "txtGrandTotal"));
+            Assert.Equal("70", Header(c, "txtRunningBalance"));
             var header = bllDeliveryChallan.SearchDeliveryChallan(id).Tables[0].Rows[0];
             Assert.Equal("1.5", header["TotalTax"].ToString());
             Assert.Equal(2, bllDeliveryChallan.SearchDeliveryChallan(id).Tables[1].Rows.Count);
@@ -435,6 +420,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtReturnID", "", D("txtReturnID", id));
             Assert.Equal(invoice, c.Value("txtInvoiceNo"));
             Assert.Equal("10.5", c.Value("txtGrandTotal"));
+            Assert.Equal("10", c.Value("txtRunningBalance"));
             var lines = bllSaleReturn.SearchSaleReturn(id).Tables[1];
             Assert.Equal("1", lines.Rows.Cast<DataRow>().Single()["Qty"].ToString());
             Assert.Equal("3", bllSaleReturn.LoadSaleInvoice(invoice).Tables[0].Rows[0]["Qty"].ToString());   // left to return

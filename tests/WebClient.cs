@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 namespace BELLERIO.Tests
 {
     /// <summary>
-    /// Drives the started program as a browser does: keeps the session cookie, reads the form of the
+    /// Drives the started program as a browser does (with a browser's user agent): keeps the session cookie, reads the form of the
     /// page it has open (view state and every field's current value) and posts it back with changes.
     /// Fields are named by control ID; the client finds their full names (ctl00$ContentPlaceHolder1$...).
     /// </summary>
@@ -24,6 +24,7 @@ namespace BELLERIO.Tests
         public WebClient()
         {
             http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }) { BaseAddress = new Uri(BaseUrl) };
+            http.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/131.0 Safari/537.36");
         }
 
         public static WebClient LoggedIn(string user = AdminUser, string password = AdminPassword)

@@ -8,15 +8,12 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using CrystalDecisions.Shared;
 
 namespace CrystalDecisions.CrystalReports.Engine
 {
     public class ReportObject
     {
-        public string Name { get; internal set; }
     }
 
     public class TextObject : ReportObject
@@ -35,7 +32,7 @@ namespace CrystalDecisions.CrystalReports.Engine
             {
                 if (!Items.TryGetValue(name, out var item))
                 {
-                    item = new TextObject { Name = name };
+                    item = new TextObject();
                     Items[name] = item;
                 }
                 return item;
@@ -101,15 +98,14 @@ namespace CrystalDecisions.CrystalReports.Engine
                 {
                     response.AddHeader("Content-Disposition", "attachment; filename=" + attachmentName + ".html");
                 }
-                response.Write("<html><head><title>" + HttpUtility.HtmlEncode(attachmentName) + "</title></head><body>");
                 response.Write(Html(attachmentName));
-                if (!asAttachment && HttpContext.Current?.CurrentHandler is Page page)
-                {
-                    response.Write(Toolbar(page));
-                }
-                response.Write("</body></html>");
             }
-            response.End();
+            // A download is the whole response; an inline report is shown above the page that exported
+            // it, so that the page's own buttons (Print, PDF, Excel) follow it.
+            if (asAttachment)
+            {
+                response.End();
+            }
         }
 
         /// <summary>The report as HTML: its title, its text objects and the data table.</summary>
@@ -128,26 +124,6 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
             html.Append("</table>");
             return html.ToString();
-        }
-
-        // What a browser's PDF viewer offers beside an inline report: the page's own buttons (Print, PDF,
-        // Excel), posted back to the page that exported it.
-        private static string Toolbar(Page page)
-        {
-            var buttons = new List<Button>();
-            var stack = new Stack<Control>(new Control[] { page });
-            while (stack.Count > 0)
-            {
-                var control = stack.Pop();
-                if (control is Button button && button.Visible) buttons.Add(button);
-                foreach (Control child in control.Controls) stack.Push(child);
-            }
-            if (buttons.Count == 0) return "";
-            var url = HttpContext.Current.Request.RawUrl;
-            return "<form method=\"post\" action=\"" + HttpUtility.HtmlAttributeEncode(url) + "\">"
-                + "<input type=\"hidden\" name=\"__EVENTTARGET\" value=\"\" /><input type=\"hidden\" name=\"__EVENTARGUMENT\" value=\"\" />"
-                + string.Concat(buttons.OrderBy(b => b.UniqueID).Select(b => "<input type=\"submit\" name=\"" + HttpUtility.HtmlAttributeEncode(b.UniqueID) + "\" value=\"" + HttpUtility.HtmlAttributeEncode(b.Text) + "\" />"))
-                + "</form>";
         }
 
         public void Close()

@@ -14,7 +14,7 @@
     </table>
     <asp:Button ID="btnAdd" runat="server" Text="Save" OnClick="btnAdd_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-    <p>Search: <asp:TextBox ID="search_textbox" runat="server" onkeyup="filterGrid(this)"></asp:TextBox></p>
+    <p>Search: <asp:TextBox ID="search_textbox" runat="server"></asp:TextBox></p>
     <asp:GridView ID="grdCategory" runat="server" AutoGenerateColumns="false" AllowPaging="false"
         OnSelectedIndexChanged="grdCategory_SelectedIndexChanged" OnRowCommand="grdCategory_RowCommand"
         OnRowDeleting="grdCategory_RowDeleting" OnPageIndexChanging="grdCategory_PageIndexChanging">
@@ -24,11 +24,4 @@
             <asp:BoundField DataField="CategoryName" HeaderText="Name" />
         </Columns>
     </asp:GridView>
-    <script>
-        // Shows only the grid rows whose text contains what is typed in the search box.
-        function filterGrid(box) {
-            var rows = document.getElementById('<%= grdCategory.ClientID %>').rows, text = box.value.toLowerCase();
-            for (var i = 1; i < rows.length; i++) rows[i].style.display = rows[i].innerText.toLowerCase().indexOf(text) < 0 ? 'none' : '';
-        }
-    </script>
 </asp:Content>

@@ -92,10 +92,8 @@ namespace BELLERIO.Accounts
         {
             try
             {
-                // Cell Text is the rendered HTML, so a name with special characters arrives
-                // HTML-encoded in the text box.
                 this.txtCategoryID.Text = grdCategory.Rows[grdCategory.SelectedIndex].Cells[1].Text;
-                txtCategoryName.Text = grdCategory.Rows[grdCategory.SelectedIndex].Cells[2].Text;
+                txtCategoryName.Text = Server.HtmlDecode(grdCategory.Rows[grdCategory.SelectedIndex].Cells[2].Text);
                 txtCategoryID.Enabled = false;
 
                 ViewState["FormMode"] = EditMode;

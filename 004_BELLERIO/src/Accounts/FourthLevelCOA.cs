@@ -215,7 +215,7 @@ namespace BELLERIO.Accounts
             try
             {
                 this.txtFourthLeveCOAID.Text = grdFourthLevelCOA.Rows[grdFourthLevelCOA.SelectedIndex].Cells[1].Text;
-                txtFourthLeveCOAName.Text = grdFourthLevelCOA.Rows[grdFourthLevelCOA.SelectedIndex].Cells[2].Text;
+                txtFourthLeveCOAName.Text = Server.HtmlDecode(grdFourthLevelCOA.Rows[grdFourthLevelCOA.SelectedIndex].Cells[2].Text);
 
                 // The parent list is rebound before selecting, so the item found matches current
                 // data rather than the list from the first page load.
@@ -227,7 +227,7 @@ namespace BELLERIO.Accounts
                 txtCOACategory.Items.Insert(0, string.Empty);
                 // The parent is matched by display text. If two parents share a name, the first
                 // one is picked, and if none matches, the null result throws and is only logged.
-                txtCOACategory.Items.FindByText(grdFourthLevelCOA.Rows[grdFourthLevelCOA.SelectedIndex].Cells[3].Text).Selected = true;
+                txtCOACategory.Items.FindByText(Server.HtmlDecode(grdFourthLevelCOA.Rows[grdFourthLevelCOA.SelectedIndex].Cells[3].Text)).Selected = true;
 
                 txtFourthLeveCOAID.Enabled = false;
                 ViewState["FormMode"] = EditMode;

@@ -18,7 +18,7 @@
     </table>
     <asp:Button ID="btnAdd" runat="server" Text="Save" OnClick="btnAdd_Click" />
     <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-    <p>Search: <asp:TextBox ID="search_textbox" runat="server" onkeyup="filterGrid(this)"></asp:TextBox></p>
+    <p>Search: <asp:TextBox ID="search_textbox" runat="server"></asp:TextBox></p>
     <asp:GridView ID="grdSubCategory" runat="server" AutoGenerateColumns="false" AllowPaging="false"
         OnSelectedIndexChanged="grdSubCategory_SelectedIndexChanged" OnRowCommand="grdSubCategory_RowCommand"
         OnRowDeleting="grdSubCategory_RowDeleting" OnPageIndexChanging="grdSubCategory_PageIndexChanging">
@@ -29,11 +29,4 @@
             <asp:BoundField DataField="Category" HeaderText="First Level" />
         </Columns>
     </asp:GridView>
-    <script>
-        // Shows only the grid rows whose text contains what is typed in the search box.
-        function filterGrid(box) {
-            var rows = document.getElementById('<%= grdSubCategory.ClientID %>').rows, text = box.value.toLowerCase();
-            for (var i = 1; i < rows.length; i++) rows[i].style.display = rows[i].innerText.toLowerCase().indexOf(text) < 0 ? 'none' : '';
-        }
-    </script>
 </asp:Content>

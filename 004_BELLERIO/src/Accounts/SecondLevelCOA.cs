@@ -218,7 +218,7 @@ namespace BELLERIO.Accounts
             try
             {
                 this.txtSubCategoryID.Text = grdSubCategory.Rows[grdSubCategory.SelectedIndex].Cells[1].Text;
-                txtSubCategoryName.Text = grdSubCategory.Rows[grdSubCategory.SelectedIndex].Cells[2].Text;
+                txtSubCategoryName.Text = Server.HtmlDecode(grdSubCategory.Rows[grdSubCategory.SelectedIndex].Cells[2].Text);
 
                 // The parent list is rebound from a fresh load, so categories added since the page
                 // opened can be selected.
@@ -231,7 +231,7 @@ namespace BELLERIO.Accounts
                 // The parent is matched by display text, not by ID. If no item has that text,
                 // FindByText returns null, the assignment throws, and the catch only logs the
                 // error, leaving the form in its previous mode.
-                txtCOACategory.Items.FindByText(grdSubCategory.Rows[grdSubCategory.SelectedIndex].Cells[3].Text).Selected = true;
+                txtCOACategory.Items.FindByText(Server.HtmlDecode(grdSubCategory.Rows[grdSubCategory.SelectedIndex].Cells[3].Text)).Selected = true;
 
                 txtSubCategoryID.Enabled = false;
                 ViewState["FormMode"] = EditMode;

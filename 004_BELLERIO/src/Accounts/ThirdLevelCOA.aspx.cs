@@ -201,7 +201,7 @@ namespace BELLERIO.Accounts
                 // Cells 1, 2 and 3 hold ID, name and second-level name; changing the grid columns
                 // changes these indexes.
                 txtThirdLevelCOAID.Text = grdThirdLevelCOA.Rows[grdThirdLevelCOA.SelectedIndex].Cells[1].Text;
-                txtThirdLevelCOAName.Text = grdThirdLevelCOA.Rows[grdThirdLevelCOA.SelectedIndex].Cells[2].Text;
+                txtThirdLevelCOAName.Text = Server.HtmlDecode(grdThirdLevelCOA.Rows[grdThirdLevelCOA.SelectedIndex].Cells[2].Text);
                 DataSet dsGrid = BllThirdLevelCOA.LoadGridData();
                 // FORM COMBO DATA
                 txtSecondLevelCOA.DataSource = dsGrid.Tables[1];
@@ -213,7 +213,7 @@ namespace BELLERIO.Accounts
                 txtSecondLevelCOA.Items.Insert(0, string.Empty);
                 // The match is by display text, not by ID; if no item has that text, FindByText
                 // returns null and the exception is logged, leaving the form partly filled.
-                txtSecondLevelCOA.Items.FindByText(grdThirdLevelCOA.Rows[grdThirdLevelCOA.SelectedIndex].Cells[3].Text).Selected = true;
+                txtSecondLevelCOA.Items.FindByText(Server.HtmlDecode(grdThirdLevelCOA.Rows[grdThirdLevelCOA.SelectedIndex].Cells[3].Text)).Selected = true;
                 // The ID stays locked in edit mode so the update applies to the row that was
                 // picked.
                 txtThirdLevelCOAID.Enabled = false;

@@ -88,7 +88,6 @@ namespace BELLERIO.Administration
         #region "Save Button Click Event"
         protected void btnSignup_Click(object sender, System.EventArgs e)
         {
-            if (!IsValid) return;
             btnAdd.Enabled = false;
             if (Session[SessionManager.UserID] == null)
             {

@@ -130,7 +130,6 @@ namespace BELLERIO.Administration
         #region Button Events
         protected void btnAdd_Click(object sender, EventArgs e)
         {
-            if (!IsValid) return;
             this.btnAdd.Enabled = false;
             if (Session[SessionManager.UserID] == null)
             {

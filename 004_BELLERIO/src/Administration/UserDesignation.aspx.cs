@@ -145,7 +145,6 @@ namespace BELLERIO.Administration
         #region Save Button Click Event
         protected void btnAdd_Click(object sender, EventArgs e)
         {
-            if (!IsValid) return;
             btnAdd.Enabled = false;
             if (Session[SessionManager.UserID] == null)
             {

@@ -180,7 +180,7 @@ namespace BELLERIO.Definitions
                     case AddMode:
                         if (Common.CheckUserRights("Products", Common.Permission.CanAdd))
                         {
-                            if (Convert.ToInt32(txtProductOpening.Text) == Calculations())
+                            if (Common.ToInt(txtProductOpening.Text) == Calculations())
                             {
                                 if (BllProducts.SaveUpdateProduct(SetValues(), true))
                                 {

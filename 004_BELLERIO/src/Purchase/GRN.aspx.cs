@@ -447,7 +447,8 @@ namespace BELLERIO.Purchase
                                     ClearForm();
                                     txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                                     txtGRNID.Enabled = false;
-                                    DropDownList djobdiscription = (DropDownList)grd.FooterRow.FindControl("txtName");
+                                    // An Inventory GRN never binds grd, so it has no footer row then.
+                                    DropDownList djobdiscription = (DropDownList)grd.FooterRow?.FindControl("txtName") ?? new DropDownList();
                                     djobdiscription.DataSource = (DataTable)BllCommon.LoadProducts("1=1");
                                     djobdiscription.DataTextField = "Name";
                                     djobdiscription.DataValueField = "Code";
@@ -614,6 +615,8 @@ namespace BELLERIO.Purchase
                     txtTotalTax.Text = ds.Tables[0].Rows[0]["TotalTax"].ToString();
                     txtDiscount.Text = ds.Tables[0].Rows[0]["TotalDiscount"].ToString();
                     BllCommon.BindGRNType(txtPORefNo, txtGRNType.SelectedValue, ViewState["FormMode"].ToString());
+                    txtPORefNo.Text = ds.Tables[0].Rows[0]["POID"].ToString();
+                    txtBaseDocDate.Text = ds.Tables[0].Rows[0]["BaseDocDate"].ToString();
                     if (txtGRNType.Text == "PO")
                     {
                         grd.DataSource = ds.Tables[1];

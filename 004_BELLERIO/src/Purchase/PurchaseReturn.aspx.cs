@@ -307,10 +307,9 @@ namespace BELLERIO.Purchase
 
                             if (Common.CheckUserRights("PurchaseReturn", Common.Permission.CanAdd))
                             {
-                                // In Add mode one row is enough. Edit mode below requires more
-                                // than one, so the hidden placeholder is counted differently in
-                                // the two branches.
-                                if (((DataTable)Session["Dt"]).Rows.Count >= 1)
+                                // The count includes the hidden placeholder row, so more than
+                                // one row means at least one real product line.
+                                if (((DataTable)Session["Dt"]).Rows.Count > 1)
                                 {
                                     if (bllPurchaseReturn.SavePurchaseReturn(SetValues(), "Save"))
                                     {

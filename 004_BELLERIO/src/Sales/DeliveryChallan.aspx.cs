@@ -348,6 +348,7 @@ namespace BELLERIO.Sales
                     txtTax.Text = ds.Tables[0].Rows[0]["TotalTax"].ToString();
                     txtDiscount.Text = ds.Tables[0].Rows[0]["TotalDiscount"].ToString();
                     txtGrandTotal.Text = ds.Tables[0].Rows[0]["TotalAmount"].ToString();
+                    txtRunningBalance.Text = (Common.ToDouble(txtGrandTotal.Text) - Common.ToDouble(txtTax.Text) + Common.ToDouble(txtDiscount.Text)).ToString();
                     grdSalesDelivery.DataSource = ds.Tables[1];
                     grdSalesDelivery.DataBind();
                     Session["DtDeliveryChallan"] = ds.Tables[1];

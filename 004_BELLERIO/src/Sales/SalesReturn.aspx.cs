@@ -276,6 +276,7 @@ public partial class SalesReturn : Page
                 txtTax.Text = dsSaleReturn.Tables[0].Rows[0]["TotalTax"].ToString();
                 txtDiscount.Text = dsSaleReturn.Tables[0].Rows[0]["TotalDiscount"].ToString();
                 txtGrandTotal.Text = dsSaleReturn.Tables[0].Rows[0]["TotalAmount"].ToString();
+                txtRunningBalance.Text = (Common.ToDouble(txtGrandTotal.Text) - Common.ToDouble(txtTax.Text) + Common.ToDouble(txtDiscount.Text)).ToString();
                 txtInvoiceNo.Items.Clear();
                 txtInvoiceNo.DataSource = BLL.bllSaleReturn.LoadSaleInvoiceID(txtPOS.Text, ViewState["FormMode"].ToString());
                 txtInvoiceNo.DataTextField = "ID";
