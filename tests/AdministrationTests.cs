@@ -140,6 +140,8 @@ namespace BELLERIO.Tests
             var name = Unique("Des");
             c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = name, ["txtDepartment"] = "1", ["txtTierID"] = "2" });
             Assert.Contains("Record has been saved successfully!", c.Messages);
+            // A second designation, so that the grid still has a row to show after the delete.
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtDesignationName"] = name + "K", ["txtDepartment"] = "1", ["txtTierID"] = "2" });
             RowCommand(c, name, "Select");
             Assert.Equal("2", c.Value("txtTierID"));
             Assert.Equal("1", c.Value("txtDepartment"));
@@ -153,7 +155,7 @@ namespace BELLERIO.Tests
             Assert.NotNull(Row(c, name + "R"));
             RowCommand(c, name + "R", "Delete");
             Assert.Null(Row(c, name + "R"));
-            Assert.Contains("<th scope=\"col\">User Tier</th>", c.Html);
+            Assert.NotNull(Row(c, name + "K"));
             Assert.DoesNotContain(BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>(), r => r["Designation ID"].ToString() == id);
         }
 
