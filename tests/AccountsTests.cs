@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Net;
 using System.Text.RegularExpressions;
 using BLL;
 using MDL;
@@ -23,17 +22,6 @@ namespace BELLERIO.Tests
         {
             if (!BllCoaCategory.LoadGridData().AsEnumerable().Any(r => r["CategoryName"].ToString() == "L1 " + Chain)) NewLevels(Chain);
         }
-
-        // The cell texts of each data row of a grid (the rows with a Select link).
-        internal static List<string[]> Rows(WebClient c, string grid)
-        {
-            var table = Regex.Match(c.Html, "<table[^>]*id=\"[^\"]*" + grid + "\"[^>]*>(.*?)</table>", RegexOptions.Singleline).Groups[1].Value;
-            return Regex.Matches(table, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains("Select$"))
-                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
-                    .Select(td => WebUtility.HtmlDecode(Regex.Replace(td.Groups[1].Value, "<[^>]+>", "")).Trim()).ToArray()).ToList();
-        }
-
-        private static int RowOf(WebClient c, string grid, string text) => Rows(c, grid).FindIndex(r => r.Contains(text));
 
         private static string Option(WebClient c, string list, string text) => c.Options(list).First(o => o.Value == text).Key;
 
@@ -60,15 +48,15 @@ namespace BELLERIO.Tests
             if (parentList != null) changes[parentList] = Option(c, parentList, parent);
             c.Click("btnAdd", changes);
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            var row = Rows(c, grid)[RowOf(c, grid, page + " & " + Tag)];
+            var row = c.Rows(grid)[c.RowOf(grid, page + " & " + Tag)];
             if (parentList != null) Assert.Equal(parent, row[3]);
 
-            c.PostBack(grid, "Select$" + RowOf(c, grid, page + " & " + Tag));
+            c.PostBack(grid, "Select$" + c.RowOf(grid, page + " & " + Tag));
             Assert.Equal(page + " & " + Tag, c.Value(nameBox));
             if (parentList != null) Assert.Equal(parent, c.Options(parentList).First(o => o.Key == c.Value(parentList)).Value);
             c.Click("btnAdd", new Dictionary<string, string> { [nameBox] = page + " R&D " + Tag });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal(row[1], Rows(c, grid)[RowOf(c, grid, page + " R&D " + Tag)][1]);
+            Assert.Equal(row[1], c.Rows(grid)[c.RowOf(grid, page + " R&D " + Tag)][1]);
         }
 
         [Fact]
@@ -100,7 +88,7 @@ namespace BELLERIO.Tests
             if (parentList != null) changes[parentList] = c.Options(parentList).Last().Key;
             c.Click("btnAdd", changes);
             Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
-            Assert.DoesNotContain(Rows(c, grid), r => r[1] == id);
+            Assert.DoesNotContain(c.Rows(grid), r => r[1] == id);
         }
 
         [Fact]
@@ -145,9 +133,9 @@ namespace BELLERIO.Tests
             });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.Equal(new[] { code, "Cash & Bank " + Tag, "", "L1 " + Chain, "L2 " + Chain, "L3 " + Chain, "L4 " + Chain, "Debit", "1500.00", "", "" },
-                Rows(c, "GridView1")[RowOf(c, "GridView1", code)].Skip(1));
+                c.Rows("GridView1")[c.RowOf("GridView1", code)].Skip(1));
 
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", code));
             Assert.Equal("Cash & Bank " + Tag, c.Value("txtCOAName"));
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAOpening"] = "2500.5", ["txtCreditDebit"] = "Credit" });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
@@ -155,8 +143,8 @@ namespace BELLERIO.Tests
             Assert.Equal(new object[] { "Cash & Bank " + Tag, "L4 " + Chain, "Credit", 2500.50m, "" },
                 new[] { row["COAName"], row["FourthLevelCOAName"], row["CreditDebit"], row["COAOpening"], row["Remarks"] });
 
-            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", code));
-            Assert.Equal(-1, RowOf(c, "GridView1", code));
+            c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", code));
+            Assert.Equal(-1, c.RowOf("GridView1", code));
             Assert.DoesNotContain(code, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
         }
 
@@ -168,7 +156,7 @@ namespace BELLERIO.Tests
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0D" + Tag, ["txtCOAName"] = "First " + Tag });
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0D" + Tag, ["txtCOAName"] = "Second " + Tag });
             Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
-            Assert.Equal("First " + Tag, Rows(c, "GridView1")[RowOf(c, "GridView1", "0D" + Tag)][2]);
+            Assert.Equal("First " + Tag, c.Rows("GridView1")[c.RowOf("GridView1", "0D" + Tag)][2]);
             bllCOA.DeleteCOA("0D" + Tag);
         }
 
@@ -177,13 +165,13 @@ namespace BELLERIO.Tests
         {
             var c = CoaPageWithLevels();
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0E" + Tag, ["txtCOAName"] = "Edited " + Tag });
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "0E" + Tag));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", "0E" + Tag));
             Assert.Contains("disabled", Regex.Match(c.Html, "<input[^>]*txtCOAID[^>]*>").Value);
             c.Click("btnCancel");
             Assert.DoesNotContain("disabled", Regex.Match(c.Html, "<input[^>]*txtCOAID[^>]*>").Value);
             c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "0F" + Tag, ["txtCOAName"] = "After cancel " + Tag });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.NotEqual(-1, RowOf(c, "GridView1", "0F" + Tag));
+            Assert.NotEqual(-1, c.RowOf("GridView1", "0F" + Tag));
             bllCOA.DeleteCOA("0E" + Tag);
             bllCOA.DeleteCOA("0F" + Tag);
         }

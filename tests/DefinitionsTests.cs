@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
-using System.Net;
 using System.Text.RegularExpressions;
 using BLL;
 using MDL;
@@ -18,38 +15,12 @@ namespace BELLERIO.Tests
     {
         private static readonly string Tag = (DateTime.Now.Ticks % 1000000000).ToString();
 
-        private static DataTable Query(string sql, params object[] values)
-        {
-            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString))
-            using (var com = new SqlCommand(sql, con))
-            {
-                for (var i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
-                var dt = new DataTable();
-                new SqlDataAdapter(com).Fill(dt);
-                return dt;
-            }
-        }
-
-        // The cell texts of each data row of a grid (the rows with a Select link).
-        private static List<string[]> Rows(WebClient c, string grid)
-        {
-            var table = Regex.Match(c.Html, "<table[^>]*id=\"[^\"]*" + grid + "\"[^>]*>(.*?)</table>", RegexOptions.Singleline).Groups[1].Value;
-            return Regex.Matches(table, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains("Select$"))
-                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
-                    .Select(td => WebUtility.HtmlDecode(Regex.Replace(td.Groups[1].Value, "<[^>]+>", "")).Trim()).ToArray()).ToList();
-        }
-
-        private static int RowOf(WebClient c, string grid, string text) => Rows(c, grid).FindIndex(r => r.Contains(text));
-
         private static string NewWareHouse()
         {
             var id = BllCommon.GetMaxId("M_WareHouse", "PK_WHID");
             Assert.True(BllWareHouse.SaveUpdateWh(new MdlWareHouse { PkWhid = int.Parse(id), WhName = "WH " + Tag + id, WhLocation = "Dock", AddUser = "admin" }, true));
             return id;
         }
-
-        private static double Balance(string product, string batch, string wh) =>
-            Convert.ToDouble(Query("SELECT IFNULL(SUM(BalanceQty), 0) FROM M_ProductBalance WHERE ProductID = @p0 AND BatchNo = @p1 AND WHID = @p2", product, batch, wh).Rows[0][0]);
 
         [Fact]
         public void Brand_AddedThenRenamed_OnThePage()
@@ -61,11 +32,11 @@ namespace BELLERIO.Tests
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.NotEqual(id, c.Value("txtBrandID"));
 
-            c.PostBack("grdBrand", "Select$" + RowOf(c, "grdBrand", "Brand " + Tag));
+            c.PostBack("grdBrand", "Select$" + c.RowOf("grdBrand", "Brand " + Tag));
             Assert.Equal(id, c.Value("txtBrandID"));
             c.Click("btnAdd", new Dictionary<string, string> { ["txtBrandName"] = "Brand R&D " + Tag });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal(new[] { "Edit", id, "Brand R&D " + Tag }, Rows(c, "grdBrand")[RowOf(c, "grdBrand", id)]);
+            Assert.Equal(new[] { "Edit", id, "Brand R&D " + Tag }, c.Rows("grdBrand")[c.RowOf("grdBrand", id)]);
         }
 
         [Fact]
@@ -107,19 +78,19 @@ namespace BELLERIO.Tests
             Assert.Contains(new KeyValuePair<string, string>(city, "Town " + Tag), c.Options("txtPosCity"));
             c.Click("btnAdd", new Dictionary<string, string> { ["txtPosName"] = "Shop " + Tag, ["txtPosCity"] = city });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.Equal(new[] { id, "Shop " + Tag, "Land " + Tag, "Town " + Tag, "" }, Rows(c, "GridView1")[RowOf(c, "GridView1", "Shop " + Tag)].Skip(1));
-            Assert.Equal(id, Query("SELECT WHID FROM M_Pos WHERE PK_POSID = @p0", id).Rows[0][0].ToString());
+            Assert.Equal(new[] { id, "Shop " + Tag, "Land " + Tag, "Town " + Tag, "" }, c.Rows("GridView1")[c.RowOf("GridView1", "Shop " + Tag)].Skip(1));
+            Assert.Equal(id, Db.Query("SELECT WHID FROM M_Pos WHERE PK_POSID = @p0", id).Rows[0][0].ToString());
 
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "Shop " + Tag));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", "Shop " + Tag));
             Assert.Equal(city, c.Value("txtPosCity"));
             Assert.Equal("", c.Value("txtAddress"));
             c.Click("btnAdd", new Dictionary<string, string> { ["txtAddress"] = "1 Main St" });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal("1 Main St", Rows(c, "GridView1")[RowOf(c, "GridView1", "Shop " + Tag)][5]);
+            Assert.Equal("1 Main St", c.Rows("GridView1")[c.RowOf("GridView1", "Shop " + Tag)][5]);
 
-            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", "Shop " + Tag));
-            Assert.Equal(-1, RowOf(c, "GridView1", "Shop " + Tag));
-            Assert.Equal(0, Query("SELECT PK_POSID FROM M_Pos WHERE PK_POSID = @p0", id).Rows.Count);
+            c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", "Shop " + Tag));
+            Assert.Equal(-1, c.RowOf("GridView1", "Shop " + Tag));
+            Assert.Equal(0, Db.Query("SELECT PK_POSID FROM M_Pos WHERE PK_POSID = @p0", id).Rows.Count);
         }
 
         [Fact]
@@ -139,11 +110,11 @@ namespace BELLERIO.Tests
                 ["txtUOMPurchase"] = "Box", ["txtUOMSale"] = "Piece", ["txtMaxLimit"] = "50", ["txtMinLimit"] = ""
             });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
-            Assert.Equal(3, Balance(code, "B1", wh));
-            Assert.Equal(2, Balance(code, "B2", wh));
+            Assert.Equal(3, Db.Balance(code, "B1", wh));
+            Assert.Equal(2, Db.Balance(code, "B2", wh));
 
             // Edit: both opening rows show, and a third can be added from the footer.
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", code));
             Assert.Equal(brand, c.Value("txtBrand"));
             Assert.Equal(new[] { "50", "Box", "Piece" }, new[] { c.Value("txtMaxLimit"), c.Value("txtUOMPurchase"), c.Value("txtUOMSale") });
             var opening = Regex.Replace(c.Html, "\\s+", "");
@@ -152,12 +123,12 @@ namespace BELLERIO.Tests
             c.Click("btnInsertRow", new Dictionary<string, string> { ["txtWareHouseName"] = wh, ["txtBatchNo"] = "B3", ["txtProductBalance"] = "4" });
             c.Click("btnAdd", new Dictionary<string, string> { ["txtProductName"] = "Widget Plus" });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal(new[] { 3.0, 2.0, 4.0 }, new[] { Balance(code, "B1", wh), Balance(code, "B2", wh), Balance(code, "B3", wh) });
-            Assert.Equal("Widget Plus", Query("SELECT ProductName FROM M_Products WHERE PK_ProductID = @p0", code).Rows[0][0]);
+            Assert.Equal(new[] { 3.0, 2.0, 4.0 }, new[] { Db.Balance(code, "B1", wh), Db.Balance(code, "B2", wh), Db.Balance(code, "B3", wh) });
+            Assert.Equal("Widget Plus", Db.Query("SELECT ProductName FROM M_Products WHERE PK_ProductID = @p0", code).Rows[0][0]);
 
-            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", code));
-            Assert.Equal(-1, RowOf(c, "GridView1", code));
-            Assert.Equal(new[] { 0.0, 0.0, 0.0 }, new[] { Balance(code, "B1", wh), Balance(code, "B2", wh), Balance(code, "B3", wh) });
+            c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", code));
+            Assert.Equal(-1, c.RowOf("GridView1", code));
+            Assert.Equal(new[] { 0.0, 0.0, 0.0 }, new[] { Db.Balance(code, "B1", wh), Db.Balance(code, "B2", wh), Db.Balance(code, "B3", wh) });
         }
 
         [Fact]
@@ -173,14 +144,14 @@ namespace BELLERIO.Tests
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
 
             // Edit the second opening row (B2) in place, then update the product.
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", code));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", code));
             var edit = Regex.Matches(c.Html, "name=\"([^\"]*btnEditRow)\"").Cast<Match>().Select(m => m.Groups[1].Value).ElementAt(1);
             c.Click(edit, new Dictionary<string, string> { [edit + ".x"] = "1", [edit + ".y"] = "1" });
             c.Click("btnUpdateRow", new Dictionary<string, string> { ["txtProductBalance"] = "6" });
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal(new[] { 3.0, 6.0 }, new[] { Balance(code, "B1", wh), Balance(code, "B2", wh) });
-            Assert.Equal(2, Query("SELECT ProductID FROM d_productopening WHERE ProductID = @p0", code).Rows.Count);
+            Assert.Equal(new[] { 3.0, 6.0 }, new[] { Db.Balance(code, "B1", wh), Db.Balance(code, "B2", wh) });
+            Assert.Equal(2, Db.Query("SELECT ProductID FROM d_productopening WHERE ProductID = @p0", code).Rows.Count);
         }
 
         [Fact]
@@ -193,7 +164,7 @@ namespace BELLERIO.Tests
             c.Click("btnAdd", new Dictionary<string, string> { ["txtProductID"] = "Q" + Tag, ["txtProductName"] = "Odd", ["txtProductOpening"] = "" });
 
             Assert.Equal("Warning: Product balance does not match.", c.Messages);
-            Assert.Equal(0, Query("SELECT PK_ProductID FROM M_Products WHERE PK_ProductID = @p0", "Q" + Tag).Rows.Count);
+            Assert.Equal(0, Db.Query("SELECT PK_ProductID FROM M_Products WHERE PK_ProductID = @p0", "Q" + Tag).Rows.Count);
         }
 
         [Fact]
@@ -209,16 +180,16 @@ namespace BELLERIO.Tests
             });
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
 
-            c.PostBack("GridView1", "Select$" + RowOf(c, "GridView1", "Father " + Tag));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", "Father " + Tag));
             Assert.Equal(new[] { id, admin, "05/03/1990", "", "" }, new[] { c.Value("txtSalesmanID"), c.Value("txtSalesmanName"), c.Value("txtDOB"), c.Value("txtLeavingDate"), c.Value("txtEmail") });
             c.Click("btnAdd", new Dictionary<string, string> { ["txtLeavingDate"] = "31/12/2024" });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            var row = Query("SELECT DateofBirth, DateofLeaving, Email FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows[0];
+            var row = Db.Query("SELECT DateofBirth, DateofLeaving, Email FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows[0];
             Assert.Equal(new object[] { new DateTime(1990, 3, 5), new DateTime(2024, 12, 31), "" }, row.ItemArray);
 
-            c.PostBack("GridView1", "Delete$" + RowOf(c, "GridView1", "Father " + Tag));
-            Assert.Equal(-1, RowOf(c, "GridView1", "Father " + Tag));
-            Assert.Equal(0, Query("SELECT PK_SalemanID FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows.Count);
+            c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", "Father " + Tag));
+            Assert.Equal(-1, c.RowOf("GridView1", "Father " + Tag));
+            Assert.Equal(0, Db.Query("SELECT PK_SalemanID FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows.Count);
         }
 
         [Fact]

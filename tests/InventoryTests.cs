@@ -1,13 +1,11 @@
 using System;
-using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using BLL;
 using MDL;
 using Xunit;
+using static BELLERIO.Tests.WebClient;
 
 namespace BELLERIO.Tests
 {
@@ -56,28 +54,6 @@ namespace BELLERIO.Tests
             return id;
         }
 
-        internal static DataTable Query(string sql, params object[] values)
-        {
-            using (var con = new SqlConnection(ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString))
-            using (var com = new SqlCommand(sql, con))
-            {
-                for (var i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
-                var dt = new DataTable();
-                new SqlDataAdapter(com).Fill(dt);
-                return dt;
-            }
-        }
-
-        internal static double Balance(string product, string batch, string wh) =>
-            Convert.ToDouble(Query("SELECT IFNULL(SUM(BalanceQty), 0) FROM M_ProductBalance WHERE ProductID = @p0 AND BatchNo = @p1 AND WHID = @p2", product, batch, wh).Rows[0][0]);
-
-        static Dictionary<string, string> D(params string[] kv)
-        {
-            var d = new Dictionary<string, string>();
-            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-            return d;
-        }
-
         // The transfer page in Add mode with the source warehouse chosen.
         static WebClient Open()
         {
@@ -93,7 +69,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtBrand", "", D("txtBrand", M.Brand));
             c.PostBack("txtName", "", D("txtName", M.Product));
             c.PostBack("txtBatchNo", "", D("txtBatchNo", batch));
-            Assert.Equal(Balance(M.Product, batch, M.Source).ToString(CultureInfo.InvariantCulture), c.Value("txtBalanceQty"));
+            Assert.Equal(Db.Balance(M.Product, batch, M.Source).ToString(CultureInfo.InvariantCulture), c.Value("txtBalanceQty"));
             c.Click("btnInsert", D("txtQty", qty, "txtWHID", M.Destination));
         }
 
@@ -111,7 +87,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void Transfer_TwoLines_LowerTheSource_AndTheInventoryGRNRaisesTheDestination()
         {
-            var before = new[] { Balance(M.Product, "B1", M.Source), Balance(M.Product, "B2", M.Source) };
+            var before = new[] { Db.Balance(M.Product, "B1", M.Source), Db.Balance(M.Product, "B2", M.Source) };
             var c = Open();
             Assert.StartsWith("IET-" + M.Source + "-", c.Value("txtRefNo"));
             AddLine(c, "B1", "4");
@@ -121,7 +97,7 @@ namespace BELLERIO.Tests
 
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             var id = c.Value("txtTransferID");
-            Assert.Equal(new[] { before[0] - 4, before[1] - 1 }, new[] { Balance(M.Product, "B1", M.Source), Balance(M.Product, "B2", M.Source) });
+            Assert.Equal(new[] { before[0] - 4, before[1] - 1 }, new[] { Db.Balance(M.Product, "B1", M.Source), Db.Balance(M.Product, "B2", M.Source) });
 
             var g = WebClient.LoggedIn();
             g.Get("/Purchase/GRN.aspx");
@@ -129,13 +105,13 @@ namespace BELLERIO.Tests
             g.PostBack("txtPORefNo", "", D("txtPORefNo", id));
             g.Click("btnAdd", D("txtGRNDate", Today));
             Assert.Equal("Success: Record has been saved successfully!", g.Messages);
-            Assert.Equal(new[] { 4.0, 1.0 }, new[] { Balance(M.Product, "B1", M.Destination), Balance(M.Product, "B2", M.Destination) });
+            Assert.Equal(new[] { 4.0, 1.0 }, new[] { Db.Balance(M.Product, "B1", M.Destination), Db.Balance(M.Product, "B2", M.Destination) });
         }
 
         [Fact]
         public void Transfer_EditedWithALineDeleted_TotalCountsTheFirstLine_AndTheBalanceFollows()
         {
-            var before = new[] { Balance(M.Product, "B1", M.Source), Balance(M.Product, "B2", M.Source) };
+            var before = new[] { Db.Balance(M.Product, "B1", M.Source), Db.Balance(M.Product, "B2", M.Source) };
             var id = SaveTransfer(M.Source, M.Destination, M.Product, ("B1", "2"), ("B2", "3"));
             var c = WebClient.LoggedIn();
             c.Get("/Inventory/ExternalTransfer.aspx");
@@ -148,7 +124,7 @@ namespace BELLERIO.Tests
             c.Click("btnAdd");
 
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
-            Assert.Equal(new[] { before[0] - 2, before[1] }, new[] { Balance(M.Product, "B1", M.Source), Balance(M.Product, "B2", M.Source) });
+            Assert.Equal(new[] { before[0] - 2, before[1] }, new[] { Db.Balance(M.Product, "B1", M.Source), Db.Balance(M.Product, "B2", M.Source) });
             Assert.Single(bllTransferExternal.SearchTransfer(id).Tables[1].Rows);
         }
 
@@ -188,15 +164,15 @@ namespace BELLERIO.Tests
             Assert.Contains("<h2>Internal Transfer</h2>", c.Html);
 
             var to = Warehouse("InvInt" + DateTime.Now.Ticks);
-            var before = Balance(M.Product, "B1", M.Source);
+            var before = Db.Balance(M.Product, "B1", M.Source);
             var id = BllCommon.GetMaxId("M_TransferInternal", "TransferID");
             var lines = bllTransferInternal.LoadTransferInternal();
             lines.Rows.Add(id, M.Product, "", M.Brand, "7", before.ToString(CultureInfo.InvariantCulture), "3", M.Source, to);
             Assert.True(bllTransferInternal.SaveTransferInternal(new mdlTransferInternal { TransferID = id, TransferDate = Today, RefNo = "INT",
                 Status = "Save", AddUser = "admin", TotalQty = 3, dtTransferInternal = lines }, "SaveMaster"));
 
-            Assert.Equal(before - 3, Balance(M.Product, "B1", M.Source));
-            Assert.Equal(3, Balance(M.Product, "B1", to));
+            Assert.Equal(before - 3, Db.Balance(M.Product, "B1", M.Source));
+            Assert.Equal(3, Db.Balance(M.Product, "B1", to));
             var found = bllTransferInternal.SearchTransferInternal(id);
             Assert.Equal(Today, found.Tables[0].Rows[0]["TransferDate"]);
             Assert.Equal("3", found.Tables[1].Rows[0]["TransferQty"]);

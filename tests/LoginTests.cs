@@ -6,16 +6,8 @@ namespace BELLERIO.Tests
     // Log-in, landing page, return to a protected page, and log-out, over HTTP.
     public class LoginTests
     {
-        private static long LoginCount()
-        {
-            using (var con = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString))
-            using (var com = new System.Data.SqlClient.SqlCommand("SELECT COUNT(*) FROM M_LogUser WHERE UserID = @u AND Description = 'Logged In'", con))
-            {
-                com.Parameters.AddWithValue("@u", WebClient.AdminUser);
-                con.Open();
-                return Convert.ToInt64(com.ExecuteScalar());
-            }
-        }
+        private static long LoginCount() =>
+            long.Parse(Db.Scalar("SELECT COUNT(*) FROM M_LogUser WHERE UserID = @p0 AND Description = 'Logged In'", WebClient.AdminUser));
 
         [Fact]
         public void Administrator_LogsIn_SeesNameAndMenu_AndTheLoginIsRecorded()

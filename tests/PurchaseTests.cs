@@ -1,13 +1,11 @@
 using System;
-using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using BLL;
 using MDL;
 using Xunit;
+using static BELLERIO.Tests.WebClient;
 
 namespace BELLERIO.Tests
 {
@@ -15,7 +13,7 @@ namespace BELLERIO.Tests
     // balance (M_ProductBalance) that receipts and returns move.
     public class PurchaseTests
     {
-        static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+        static readonly string Today = InventoryTests.Today;
 
         // A country, a warehouse in it, a supplier, a brand and two products of that brand, made once.
         sealed class Masters
@@ -26,16 +24,16 @@ namespace BELLERIO.Tests
             {
                 var n = DateTime.Now.Ticks.ToString();
                 var m = new Masters { Brand = "PurBrand" + n, P1 = "PA" + n, P2 = "PB" + n };
-                Execute("INSERT INTO Country (CountryId, CountryName) SELECT COALESCE(MAX(CountryId), 0) + 1, @p0 FROM Country", "PurLand" + n);
-                m.Country = Scalar("SELECT CountryId FROM Country WHERE CountryName = @p0", "PurLand" + n);
-                Execute("INSERT INTO M_WareHouse (PK_WHID, WHName, WHCountry) SELECT COALESCE(MAX(PK_WHID), 0) + 1, @p0, @p1 FROM M_WareHouse", "PurWH" + n, m.Country);
-                m.Warehouse = Scalar("SELECT PK_WHID FROM M_WareHouse WHERE WHName = @p0", "PurWH" + n);
-                Execute("INSERT INTO M_Suppliers (PkSupplierId, SupplierName) SELECT COALESCE(MAX(PkSupplierId), 0) + 1, @p0 FROM M_Suppliers", "PurSupplier" + n);
-                m.Supplier = Scalar("SELECT PkSupplierId FROM M_Suppliers WHERE SupplierName = @p0", "PurSupplier" + n);
-                Execute("INSERT INTO M_Brands (BrandId, BrandName) SELECT COALESCE(MAX(BrandId), 0) + 1, @p0 FROM M_Brands", m.Brand);
-                var brandId = Scalar("SELECT BrandId FROM M_Brands WHERE BrandName = @p0", m.Brand);
+                Db.Execute("INSERT INTO Country (CountryId, CountryName) SELECT COALESCE(MAX(CountryId), 0) + 1, @p0 FROM Country", "PurLand" + n);
+                m.Country = Db.Scalar("SELECT CountryId FROM Country WHERE CountryName = @p0", "PurLand" + n);
+                Db.Execute("INSERT INTO M_WareHouse (PK_WHID, WHName, WHCountry) SELECT COALESCE(MAX(PK_WHID), 0) + 1, @p0, @p1 FROM M_WareHouse", "PurWH" + n, m.Country);
+                m.Warehouse = Db.Scalar("SELECT PK_WHID FROM M_WareHouse WHERE WHName = @p0", "PurWH" + n);
+                Db.Execute("INSERT INTO M_Suppliers (PkSupplierId, SupplierName) SELECT COALESCE(MAX(PkSupplierId), 0) + 1, @p0 FROM M_Suppliers", "PurSupplier" + n);
+                m.Supplier = Db.Scalar("SELECT PkSupplierId FROM M_Suppliers WHERE SupplierName = @p0", "PurSupplier" + n);
+                Db.Execute("INSERT INTO M_Brands (BrandId, BrandName) SELECT COALESCE(MAX(BrandId), 0) + 1, @p0 FROM M_Brands", m.Brand);
+                var brandId = Db.Scalar("SELECT BrandId FROM M_Brands WHERE BrandName = @p0", m.Brand);
                 // P1: 10 a piece, 5 % tax; P2: 20 a piece, no tax, a discount of 2.
-                Execute("INSERT INTO M_Products (PK_ProductID, ProductName, UnitPrice, TaxPer, Brand, PurchaseDiscPer) VALUES (@p0, @p1, 10, 5, @p2, 0), (@p3, @p4, 20, 0, @p2, 2)",
+                Db.Execute("INSERT INTO M_Products (PK_ProductID, ProductName, UnitPrice, TaxPer, Brand, PurchaseDiscPer) VALUES (@p0, @p1, 10, 5, @p2, 0), (@p3, @p4, 20, 0, @p2, 2)",
                     m.P1, "Pur item A " + n, brandId, m.P2, "Pur item B " + n);
                 return m;
             }
@@ -51,40 +49,11 @@ namespace BELLERIO.Tests
             return WebClient.LoggedIn(user, password);
         }
 
-        static SqlConnection Connection() => new SqlConnection(ConfigurationManager.ConnectionStrings["ERPConnString"].ConnectionString);
-
-        static void Execute(string sql, params object[] values) => CoreDalTests.Execute(sql, values);
-
-        static string Scalar(string sql, params object[] values)
-        {
-            using (var con = Connection())
-            using (var com = new SqlCommand(sql, con))
-            {
-                for (var i = 0; i < values.Length; i++) com.Parameters.AddWithValue("@p" + i, values[i]);
-                con.Open();
-                return Convert.ToString(com.ExecuteScalar(), CultureInfo.InvariantCulture);
-            }
-        }
-
-        static Dictionary<string, string> D(params string[] kv)
-        {
-            var d = new Dictionary<string, string>();
-            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-            return d;
-        }
-
         static double Balance(string product, string batch)
         {
             return BllCommon.LoadProductBalance(product).Rows.Cast<DataRow>()
                 .Where(r => r["BatchNo"].ToString() == batch && r["WHID"].ToString() == M.Warehouse)
                 .Sum(r => Convert.ToDouble(r["BalanceQty"]));
-        }
-
-        // An image button posts its name with the click position.
-        static void ClickImage(WebClient c, string namePart)
-        {
-            var name = c.Target(namePart);
-            c.PostBack("", "", D(name + ".x", "1", name + ".y", "1"));
         }
 
         // ---------------------------------------------------------------- purchase request
@@ -138,7 +107,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtPRID", "", D("txtPRID", id));
             c.PostBack("lblEdit");
             Assert.Contains(M.P1, c.Html);                 // the first line is shown in edit mode
-            ClickImage(c, "btnEdit");                      // edit the first line
+            c.ClickImage("btnEdit");                       // edit the first line
             c.PostBack("txtQty", "", D("txtCode", M.P1, "txtName", "Item A", "txtBrand", M.Brand, "txtBatchNo", "B1",
                 "txtUnitPrice", "10", "txtQty", "7", "txtTax", "5", "txtDiscount", "1"));
             c.Click("btnUpdate");
@@ -215,7 +184,7 @@ namespace BELLERIO.Tests
             c.PostBack("lblFind");
             c.PostBack("txtPOID", "", D("txtPOID", id));
             c.PostBack("lblEdit");
-            ClickImage(c, "btnEdit");
+            c.ClickImage("btnEdit");
             FillOrderLine(c, M.P1, "4");
             c.Click("btnUpdate");
             Assert.Equal("80", c.Value("txtRunningBalance"));
@@ -350,9 +319,9 @@ namespace BELLERIO.Tests
         public void GRN_ReceivingATransfer_RaisesTheStockOfItsDestinationAndItsUpdateKeepsIt()
         {
             var refNo = "PurT" + DateTime.Now.Ticks;
-            Execute("INSERT INTO M_TransferExternal (TransferID, TransferDate, SWHID, RefNo, Status) SELECT COALESCE(MAX(TransferID), 0) + 1, CURDATE(), @p0, @p1, 'Save' FROM M_TransferExternal", M.Warehouse, refNo);
-            var transfer = Scalar("SELECT TransferID FROM M_TransferExternal WHERE RefNo = @p0", refNo);
-            Execute("INSERT INTO D_TransferExternal (TransferID, ProductID, UnitPrice, BalanceQty, BatchNo, TransferQty, WHID) VALUES (@p0, @p1, 10, 9, @p2, 4, @p3)", transfer, M.P1, refNo, M.Warehouse);
+            Db.Execute("INSERT INTO M_TransferExternal (TransferID, TransferDate, SWHID, RefNo, Status) SELECT COALESCE(MAX(TransferID), 0) + 1, CURDATE(), @p0, @p1, 'Save' FROM M_TransferExternal", M.Warehouse, refNo);
+            var transfer = Db.Scalar("SELECT TransferID FROM M_TransferExternal WHERE RefNo = @p0", refNo);
+            Db.Execute("INSERT INTO D_TransferExternal (TransferID, ProductID, UnitPrice, BalanceQty, BatchNo, TransferQty, WHID) VALUES (@p0, @p1, 10, 9, @p2, 4, @p3)", transfer, M.P1, refNo, M.Warehouse);
 
             var c = Client();
             c.Get("/Purchase/GRN.aspx");

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using BLL;
 using MDL;
 using Xunit;
+using static BELLERIO.Tests.WebClient;
 
 namespace BELLERIO.Tests
 {
@@ -88,13 +89,6 @@ namespace BELLERIO.Tests
         public ReportsTests()
         {
             Assert.NotNull(M.Product);   // made before any page lists them
-        }
-
-        static Dictionary<string, string> D(params string[] kv)
-        {
-            var d = new Dictionary<string, string>();
-            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-            return d;
         }
 
         // The rows of the report table the viewer wrote, each as column name -> text.

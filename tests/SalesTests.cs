@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
@@ -10,6 +7,7 @@ using System.Text;
 using BLL;
 using MDL;
 using Xunit;
+using static BELLERIO.Tests.WebClient;
 
 namespace BELLERIO.Tests
 {
@@ -17,7 +15,7 @@ namespace BELLERIO.Tests
     // (M_ProductBalance at the point of sale's warehouse) that invoices and returns move.
     public class SalesTests
     {
-        static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+        static readonly string Today = InventoryTests.Today;
 
         // A warehouse, a point of sale drawing on it, a brand, two products with opening stock there
         // (P1: 10 a piece, 5 % tax, batch B1 x 50; P2: 20 a piece, no tax, batch B2 x 30), an account.
@@ -39,7 +37,7 @@ namespace BELLERIO.Tests
                 Assert.True(BllBrand.SaveUpdateBrand(brandId, m.Brand, true));
                 Product(m.P1, "Sal item A " + n, 10, 5, brandId, m.Warehouse, "B1", 50);
                 Product(m.P2, "Sal item B " + n, 20, 0, brandId, m.Warehouse, "B2", 30);
-                CoreDalTests.Execute("INSERT INTO M_COA (PK_COAID, COAName) VALUES (@p0, @p1)", m.Account, "Sal customer " + n);
+                Db.Execute("INSERT INTO M_COA (PK_COAID, COAName) VALUES (@p0, @p1)", m.Account, "Sal customer " + n);
                 return m;
             }
 
@@ -62,13 +60,6 @@ namespace BELLERIO.Tests
             Assert.NotNull(M.Pos);   // made before any page lists them
         }
 
-        static Dictionary<string, string> D(params string[] kv)
-        {
-            var d = new Dictionary<string, string>();
-            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-            return d;
-        }
-
         static double Balance(string product, string batch)
         {
             return BllCommon.LoadProductBalance(product).Rows.Cast<DataRow>()
@@ -83,17 +74,10 @@ namespace BELLERIO.Tests
         static string Caption(WebClient c, string id) =>
             System.Text.RegularExpressions.Regex.Match(c.Html, "<input[^>]*name=\"[^\"]*\\$" + id + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
 
-        // An image button posts its name with the click position.
-        static void ClickImage(WebClient c, string namePart)
-        {
-            var name = c.Target(namePart);
-            c.PostBack("", "", D(name + ".x", "1", name + ".y", "1"));
-        }
-
         // Edits the first line's quantity through the grid's Edit and Update commands.
         static void ChangeFirstLineQty(WebClient c, string qty, bool image = true)
         {
-            if (image) ClickImage(c, "ctl02$btnEditRow"); else c.PostBack(c.Target("ctl02$btnEditRow"));
+            if (image) c.ClickImage("ctl02$btnEditRow"); else c.PostBack(c.Target("ctl02$btnEditRow"));
             c.PostBack(c.Target("btnUpdateRow"), "", D(c.Target("ctl02$txtQty"), qty));
         }
 

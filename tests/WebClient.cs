@@ -69,6 +69,33 @@ namespace BELLERIO.Tests
         /// <summary>The text of the messages that Common.ShowMessage put on the page.</summary>
         public string Messages => string.Join("\n", Regex.Matches(Html, @"ShowMessage\('([^']*)','(\w+)'\)").Cast<Match>().Select(m => m.Groups[2].Value + ": " + Regex.Unescape(m.Groups[1].Value)));
 
+        /// <summary>The form changes as name, value pairs: D("txtQty", "2", "txtBatchNo", "B1").</summary>
+        public static Dictionary<string, string> D(params string[] kv)
+        {
+            var d = new Dictionary<string, string>();
+            for (var i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+            return d;
+        }
+
+        /// <summary>Posts the open form back as a click on the image button whose name contains this part (with the click position).</summary>
+        public string ClickImage(string namePart)
+        {
+            var name = Target(namePart);
+            return PostBack("", "", D(name + ".x", "1", name + ".y", "1"));
+        }
+
+        /// <summary>The cell texts of each data row of a grid (the rows with a Select link).</summary>
+        public List<string[]> Rows(string gridId)
+        {
+            var table = Regex.Match(Html, "<table[^>]*id=\"[^\"]*" + gridId + "\"[^>]*>(.*?)</table>", RegexOptions.Singleline).Groups[1].Value;
+            return Regex.Matches(table, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Cast<Match>().Where(r => r.Value.Contains("Select$"))
+                .Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>", RegexOptions.Singleline).Cast<Match>()
+                    .Select(td => WebUtility.HtmlDecode(Regex.Replace(td.Groups[1].Value, "<[^>]+>", "")).Trim()).ToArray()).ToList();
+        }
+
+        /// <summary>The index of the grid's first data row with a cell of this text (-1 if none).</summary>
+        public int RowOf(string gridId, string text) => Rows(gridId).FindIndex(r => r.Contains(text));
+
         public string Value(string id) => Fields(null).TryGetValue(FullName(id), out var v) ? v : null;
 
         /// <summary>The options (value, text) of a drop-down list.</summary>
