@@ -5,7 +5,8 @@ cd "$(dirname "$0")" || exit 1
 export MONO_IOMAP=all
 ./build.sh || { echo "0 passed, 1 failed"; exit 1; }
 if [ -x ./start.sh ]; then ./start.sh || { echo "0 passed, 1 failed"; exit 1; }; fi
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+packages=$(dotnet nuget locals global-packages -l | sed "s/^global-packages: //")
+runner=${packages%/}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 filter=()
 [ -n "$1" ] && filter=(-method "*$1*")
 out=$(mktemp)
