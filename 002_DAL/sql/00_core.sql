@@ -1,4 +1,5 @@
--- Core objects used by DalCommon and DalDalreza: next-ID lookup, exception log, report names.
+-- Core objects used by DalCommon and DalDalreza: next-ID lookup, exception log, report names; and the
+-- functions every document's procedures use to read the numbers and dates the pages send as text.
 -- Re-runnable: tables CREATE TABLE IF NOT EXISTS, procedures dropped and created again.
 
 -- Exception log written by stp_LogException (DalCommon.LogException) and read by Administration/Dalreza.
@@ -49,6 +50,55 @@ BEGIN
   END IF;
   SELECT MessageID, ErrorMessage, FormName, Operation, AddUser, AddDate
   FROM M_ExceptionLog ORDER BY MessageID DESC;
+END $$
+
+-- A number sent as text ('12.5', '', NULL): its value, 0 when empty or not a number.
+DROP FUNCTION IF EXISTS fn_Num $$
+CREATE FUNCTION fn_Num(p VARCHAR(100)) RETURNS DOUBLE DETERMINISTIC
+BEGIN
+  DECLARE t VARCHAR(100) DEFAULT REPLACE(TRIM(COALESCE(p, '')), ',', '');
+  IF t REGEXP '^[-+]?([0-9]+[.]?[0-9]*|[.][0-9]+)([eE][-+]?[0-9]+)?$' THEN
+    RETURN CAST(t AS DOUBLE);
+  END IF;
+  RETURN 0;
+END $$
+
+-- A date sent as text: 'yyyy-mm-dd[ ...]' (a DATETIME parameter), or 'a/b/yyyy[ time]' read
+-- day first (p_DayFirst = 1: as typed, dd/MM/yyyy) or month first (0: Common.ToMDY's MM/dd/yyyy).
+-- NULL when empty, unreadable or before 1900 (ToMDY gives 01/01/0001 for no date).
+DROP FUNCTION IF EXISTS fn_Date $$
+CREATE FUNCTION fn_Date(p VARCHAR(60), p_DayFirst TINYINT) RETURNS DATETIME DETERMINISTIC
+BEGIN
+  DECLARE t VARCHAR(60) DEFAULT TRIM(COALESCE(p, ''));
+  DECLARE a INT; DECLARE b INT; DECLARE y INT; DECLARE d INT; DECLARE m INT;
+  IF t REGEXP '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
+    SET y = CAST(SUBSTRING_INDEX(t, '-', 1) AS SIGNED);
+    SET m = CAST(SUBSTRING_INDEX(SUBSTRING_INDEX(t, '-', 2), '-', -1) AS SIGNED);
+    SET d = CAST(LEFT(SUBSTRING_INDEX(SUBSTRING_INDEX(t, '-', 3), '-', -1), 2) AS SIGNED);
+  ELSEIF t REGEXP '^[0-9]{1,2}[/.-][0-9]{1,2}[/.-][0-9]{4}' THEN
+    SET t = REPLACE(REPLACE(SUBSTRING_INDEX(t, ' ', 1), '-', '/'), '.', '/');
+    SET a = CAST(SUBSTRING_INDEX(t, '/', 1) AS SIGNED);
+    SET b = CAST(SUBSTRING_INDEX(SUBSTRING_INDEX(t, '/', 2), '/', -1) AS SIGNED);
+    SET y = CAST(SUBSTRING_INDEX(t, '/', -1) AS SIGNED);
+    SET d = IF(p_DayFirst = 1, a, b);
+    SET m = IF(p_DayFirst = 1, b, a);
+  ELSE
+    RETURN NULL;
+  END IF;
+  IF y < 1900 OR m < 1 OR m > 12 OR d < 1 OR d > 31 THEN
+    RETURN NULL;
+  END IF;
+  RETURN CAST(MAKEDATE(y, 1) + INTERVAL (m - 1) MONTH + INTERVAL (d - 1) DAY AS DATETIME);
+END $$
+
+-- A stored number as the pages' grids hold it: text with no trailing zeros (5.0000 -> '5'); NULL stays NULL.
+DROP FUNCTION IF EXISTS fn_Text $$
+CREATE FUNCTION fn_Text(p DOUBLE) RETURNS VARCHAR(40) DETERMINISTIC
+BEGIN
+  IF p IS NULL THEN
+    RETURN NULL;
+  END IF;
+  RETURN CAST(ROUND(p, 4) + 0e0 AS CHAR);
 END $$
 
 DELIMITER ;

@@ -120,19 +120,6 @@ CREATE TABLE IF NOT EXISTS M_Salesman (
 
 DELIMITER $$
 
--- A date typed on a page: dd/MM/yyyy (Common.ToStringDmy) or yyyy-MM-dd; blank or anything else is NULL.
-DROP FUNCTION IF EXISTS fn_DefDate $$
-CREATE FUNCTION fn_DefDate(p_Text VARCHAR(50)) RETURNS DATE DETERMINISTIC
-BEGIN
-  DECLARE v_Text VARCHAR(50) DEFAULT TRIM(IFNULL(p_Text, ''));
-  IF v_Text REGEXP '^[0-9]{1,2}/[0-9]{1,2}/[0-9]{4}$' THEN
-    RETURN STR_TO_DATE(v_Text, '%d/%m/%Y');
-  ELSEIF v_Text REGEXP '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
-    RETURN STR_TO_DATE(LEFT(v_Text, 10), '%Y-%m-%d');
-  END IF;
-  RETURN NULL;
-END $$
-
 -- Points of sale. Select: [0] salesmen, [1] warehouses, [2] the POS list the page's grid binds
 -- (ID, name, country name, city name, address; newest first). Delete returns the list first.
 DROP PROCEDURE IF EXISTS stp_POS_CRUD $$
@@ -240,13 +227,13 @@ BEGIN
   IF p_Operation = 'Save' THEN
     INSERT INTO M_Salesman (PK_SalemanID, SalemanName, FatherName, DateofBirth, NICNo, ContactNo, DateofJoing,
       DateofLeaving, Email, SupervisorID, Address, BloodGroup, AddUser)
-    VALUES (p_PK_SalemanID, p_SalemanName, p_FatherName, fn_DefDate(p_DateofBirth), p_NICNo, p_ContactNo,
-      fn_DefDate(p_DateofJoing), fn_DefDate(p_DateofLeaving), p_Email, p_SupervisorID, p_Address, p_BloodGroup,
+    VALUES (p_PK_SalemanID, p_SalemanName, p_FatherName, fn_Date(p_DateofBirth, 1), p_NICNo, p_ContactNo,
+      fn_Date(p_DateofJoing, 1), fn_Date(p_DateofLeaving, 1), p_Email, p_SupervisorID, p_Address, p_BloodGroup,
       p_AddUser);
   ELSEIF p_Operation = 'Update' THEN
     UPDATE M_Salesman SET SalemanName = p_SalemanName, FatherName = p_FatherName,
-      DateofBirth = fn_DefDate(p_DateofBirth), NICNo = p_NICNo, ContactNo = p_ContactNo,
-      DateofJoing = fn_DefDate(p_DateofJoing), DateofLeaving = fn_DefDate(p_DateofLeaving), Email = p_Email,
+      DateofBirth = fn_Date(p_DateofBirth, 1), NICNo = p_NICNo, ContactNo = p_ContactNo,
+      DateofJoing = fn_Date(p_DateofJoing, 1), DateofLeaving = fn_Date(p_DateofLeaving, 1), Email = p_Email,
       SupervisorID = p_SupervisorID, Address = p_Address, BloodGroup = p_BloodGroup
     WHERE PK_SalemanID = p_PK_SalemanID;
   ELSEIF p_Operation = 'Select' THEN
@@ -281,13 +268,13 @@ BEGIN
       ContractExpiry, AddUser)
     VALUES (p_PkSupplierId, p_SupplierName, p_Description, p_SupplierRegistrationNo, p_SupplierType, p_SupplierAC,
       p_PaymentMode, NULLIF(TRIM(p_City), ''), NULLIF(TRIM(p_Country), ''), p_ContactPerson, p_Address, p_ContactNo,
-      p_SupplierBank, fn_DefDate(p_ContractDate), fn_DefDate(p_ContractExpiry), p_AddUser);
+      p_SupplierBank, fn_Date(p_ContractDate, 1), fn_Date(p_ContractExpiry, 1), p_AddUser);
   ELSEIF p_Operation = 'Update' THEN
     UPDATE M_Suppliers SET SupplierName = p_SupplierName, Description = p_Description,
       SupplierRegistrationNo = p_SupplierRegistrationNo, SupplierType = p_SupplierType, SupplierAC = p_SupplierAC,
       PaymentMode = p_PaymentMode, City = NULLIF(TRIM(p_City), ''), Country = NULLIF(TRIM(p_Country), ''),
       ContactPerson = p_ContactPerson, Address = p_Address, ContactNo = p_ContactNo, SupplierBank = p_SupplierBank,
-      ContractDate = fn_DefDate(p_ContractDate), ContractExpiry = fn_DefDate(p_ContractExpiry)
+      ContractDate = fn_Date(p_ContractDate, 1), ContractExpiry = fn_Date(p_ContractExpiry, 1)
     WHERE PkSupplierId = p_PkSupplierId;
   ELSEIF p_Operation = 'Delete' THEN
     DELETE FROM M_Suppliers WHERE PkSupplierId = p_PkSupplierId;

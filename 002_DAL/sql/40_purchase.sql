@@ -166,17 +166,6 @@ CREATE TABLE IF NOT EXISTS D_PurchaseReturn (
 
 DELIMITER $$
 
--- A number sent as text ('12.5', '', NULL): its value, 0 when empty or not a number.
-DROP FUNCTION IF EXISTS fn_PurNum $$
-CREATE FUNCTION fn_PurNum(p VARCHAR(100)) RETURNS DOUBLE DETERMINISTIC
-BEGIN
-  DECLARE t VARCHAR(100) DEFAULT REPLACE(TRIM(COALESCE(p, '')), ',', '');
-  IF t REGEXP '^[-+]?([0-9]+[.]?[0-9]*|[.][0-9]+)([eE][-+]?[0-9]+)?$' THEN
-    RETURN CAST(t AS DOUBLE);
-  END IF;
-  RETURN 0;
-END $$
-
 -- An ID sent as text: the integer, NULL when empty or not a whole number.
 DROP FUNCTION IF EXISTS fn_PurInt $$
 CREATE FUNCTION fn_PurInt(p VARCHAR(100)) RETURNS INT DETERMINISTIC
@@ -186,44 +175,6 @@ BEGIN
     RETURN CAST(t AS SIGNED);
   END IF;
   RETURN NULL;
-END $$
-
--- A date sent as text: 'yyyy-mm-dd[ ...]' (a DATETIME parameter), or 'a/b/yyyy[ time]' read
--- day first (p_DayFirst = 1: as typed, dd/MM/yyyy) or month first (0: Common.ToMDY's MM/dd/yyyy).
--- NULL when empty, unreadable or before 1900 (ToMDY gives 01/01/0001 for no date).
-DROP FUNCTION IF EXISTS fn_PurDate $$
-CREATE FUNCTION fn_PurDate(p VARCHAR(60), p_DayFirst TINYINT) RETURNS DATETIME DETERMINISTIC
-BEGIN
-  DECLARE t VARCHAR(60) DEFAULT TRIM(COALESCE(p, ''));
-  DECLARE a INT; DECLARE b INT; DECLARE y INT; DECLARE d INT; DECLARE m INT;
-  IF t REGEXP '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
-    SET y = CAST(SUBSTRING_INDEX(t, '-', 1) AS SIGNED);
-    SET m = CAST(SUBSTRING_INDEX(SUBSTRING_INDEX(t, '-', 2), '-', -1) AS SIGNED);
-    SET d = CAST(LEFT(SUBSTRING_INDEX(SUBSTRING_INDEX(t, '-', 3), '-', -1), 2) AS SIGNED);
-  ELSEIF t REGEXP '^[0-9]{1,2}[/.-][0-9]{1,2}[/.-][0-9]{4}' THEN
-    SET t = REPLACE(REPLACE(SUBSTRING_INDEX(t, ' ', 1), '-', '/'), '.', '/');
-    SET a = CAST(SUBSTRING_INDEX(t, '/', 1) AS SIGNED);
-    SET b = CAST(SUBSTRING_INDEX(SUBSTRING_INDEX(t, '/', 2), '/', -1) AS SIGNED);
-    SET y = CAST(SUBSTRING_INDEX(t, '/', -1) AS SIGNED);
-    SET d = IF(p_DayFirst = 1, a, b);
-    SET m = IF(p_DayFirst = 1, b, a);
-  ELSE
-    RETURN NULL;
-  END IF;
-  IF y < 1900 OR m < 1 OR m > 12 OR d < 1 OR d > 31 THEN
-    RETURN NULL;
-  END IF;
-  RETURN CAST(MAKEDATE(y, 1) + INTERVAL (m - 1) MONTH + INTERVAL (d - 1) DAY AS DATETIME);
-END $$
-
--- A line value as the grids hold it: text, so that values typed into a grid row fit the column.
-DROP FUNCTION IF EXISTS fn_PurText $$
-CREATE FUNCTION fn_PurText(p DOUBLE) RETURNS VARCHAR(40) DETERMINISTIC
-BEGIN
-  IF p IS NULL THEN
-    RETURN NULL;
-  END IF;
-  RETURN CAST(ROUND(p, 4) + 0e0 AS CHAR);
 END $$
 
 -- Purchase request (dalPurchaseRequest). LoadPR: the empty line table (the BLL adds the placeholder
@@ -241,29 +192,29 @@ CREATE PROCEDURE stp_PurchaseRequest_CRUD(
 BEGIN
   DECLARE v_ID INT DEFAULT fn_PurInt(COALESCE(p_PRID, p_DOCID));
   IF p_Operation = 'LoadPR' THEN
-    SELECT CAST(PRID AS CHAR) AS PRID, ProductCode, ProductName AS Name, fn_PurText(UnitPrice) AS UnitPrice,
-           fn_PurText(Qty) AS Qty, BatchNo, Brand, fn_PurText(Tax) AS Tax, fn_PurText(Discount) AS Discount,
-           fn_PurText(Amount) AS Amount
+    SELECT CAST(PRID AS CHAR) AS PRID, ProductCode, ProductName AS Name, fn_Text(UnitPrice) AS UnitPrice,
+           fn_Text(Qty) AS Qty, BatchNo, Brand, fn_Text(Tax) AS Tax, fn_Text(Discount) AS Discount,
+           fn_Text(Amount) AS Amount
     FROM D_PurchaseRequest WHERE 1 = 0;
   ELSEIF p_Operation = 'SaveMaster' THEN
     INSERT INTO M_purchaseRequest (PRID, PRDate, Status, SupplierID, WarehouseID, CountryID, RefNo, RefDate,
                                    Remarks, AddUser, AddDate)
-    VALUES (v_ID, fn_PurDate(p_PRDate, 1), p_Status, fn_PurInt(p_SupplierID), fn_PurInt(p_WarehouseID),
-            fn_PurInt(p_CountryID), p_RefNo, fn_PurDate(p_RefDate, 1), p_Remarks, p_AddUser, NOW());
+    VALUES (v_ID, fn_Date(p_PRDate, 1), p_Status, fn_PurInt(p_SupplierID), fn_PurInt(p_WarehouseID),
+            fn_PurInt(p_CountryID), p_RefNo, fn_Date(p_RefDate, 1), p_Remarks, p_AddUser, NOW());
   ELSEIF p_Operation = 'Update' THEN
     DELETE FROM D_PurchaseRequest WHERE PRID = v_ID;
     UPDATE M_purchaseRequest
-    SET PRDate = fn_PurDate(p_PRDate, 1), Status = p_Status, SupplierID = fn_PurInt(p_SupplierID),
+    SET PRDate = fn_Date(p_PRDate, 1), Status = p_Status, SupplierID = fn_PurInt(p_SupplierID),
         WarehouseID = fn_PurInt(p_WarehouseID), CountryID = fn_PurInt(p_CountryID), RefNo = p_RefNo,
-        RefDate = fn_PurDate(p_RefDate, 1), Remarks = p_Remarks, ModifyUser = p_AddUser, ModifyDate = NOW()
+        RefDate = fn_Date(p_RefDate, 1), Remarks = p_Remarks, ModifyUser = p_AddUser, ModifyDate = NOW()
     WHERE PRID = v_ID;
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_PurchaseRequest (PRID, ProductCode, ProductName, UnitPrice, Qty, BatchNo, Brand, Tax, Discount,
                                    Amount, WarehouseID, SupplierID, PRDate)
-    VALUES (v_ID, p_ProductCode, p_ProductName, fn_PurNum(p_UnitPrice), fn_PurNum(p_Qty), p_BatchNo, p_Brand,
-            fn_PurNum(p_Tax), fn_PurNum(p_Discount), fn_PurNum(p_Amount), fn_PurInt(p_WarehouseID),
+    VALUES (v_ID, p_ProductCode, p_ProductName, fn_Num(p_UnitPrice), fn_Num(p_Qty), p_BatchNo, p_Brand,
+            fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount), fn_PurInt(p_WarehouseID),
             fn_PurInt(p_SupplierID),
-            COALESCE(fn_PurDate(p_PRDate, 1), (SELECT PRDate FROM M_purchaseRequest WHERE PRID = v_ID)));
+            COALESCE(fn_Date(p_PRDate, 1), (SELECT PRDate FROM M_purchaseRequest WHERE PRID = v_ID)));
   ELSEIF p_Operation = 'SearchPR' THEN
     SELECT DATE_FORMAT(m.PRDate, '%d/%m/%Y') AS PRDate, m.SupplierID, m.CountryID, m.RefNo,
            DATE_FORMAT(m.RefDate, '%d/%m/%Y') AS RefDate, m.Remarks,
@@ -271,9 +222,9 @@ BEGIN
               FROM D_PurchaseRequest d WHERE d.PRID = m.PRID) AS `Grand Total`,
            m.WarehouseID
     FROM M_purchaseRequest m WHERE m.PRID = v_ID;
-    SELECT CAST(PRID AS CHAR) AS PRID, ProductCode, ProductName AS Name, fn_PurText(UnitPrice) AS UnitPrice,
-           fn_PurText(Qty) AS Qty, BatchNo, Brand, fn_PurText(Tax) AS Tax, fn_PurText(Discount) AS Discount,
-           fn_PurText(Amount) AS Amount
+    SELECT CAST(PRID AS CHAR) AS PRID, ProductCode, ProductName AS Name, fn_Text(UnitPrice) AS UnitPrice,
+           fn_Text(Qty) AS Qty, BatchNo, Brand, fn_Text(Tax) AS Tax, fn_Text(Discount) AS Discount,
+           fn_Text(Amount) AS Amount
     FROM D_PurchaseRequest WHERE PRID = v_ID ORDER BY LineID;
   ELSEIF p_Operation = 'GetReport' THEN
     SELECT m.PRID, DATE_FORMAT(m.PRDate, '%d/%m/%Y') AS PRDate, m.Status, m.SupplierID, s.SupplierName,
@@ -304,35 +255,35 @@ CREATE PROCEDURE stp_PurchaseOrder_CRUD(
 BEGIN
   DECLARE v_ID INT DEFAULT fn_PurInt(COALESCE(p_POID, p_DOCID));
   IF p_Operation = 'LoadPO' THEN
-    SELECT CAST(POID AS CHAR) AS POID, ProductCode, ProductCode AS Name, fn_PurText(UnitPrice) AS UnitPrice,
-           fn_PurText(Qty) AS Qty, BatchNo, Brand, fn_PurText(Tax) AS Tax, fn_PurText(Discount) AS Discount,
-           fn_PurText(Amount) AS Amount
+    SELECT CAST(POID AS CHAR) AS POID, ProductCode, ProductCode AS Name, fn_Text(UnitPrice) AS UnitPrice,
+           fn_Text(Qty) AS Qty, BatchNo, Brand, fn_Text(Tax) AS Tax, fn_Text(Discount) AS Discount,
+           fn_Text(Amount) AS Amount
     FROM D_PurchaseOrder WHERE 1 = 0;
   ELSEIF p_Operation = 'SaveMaster' THEN
     INSERT INTO M_purchaseOrder (POID, PODate, Status, SupplierID, WarehouseID, RefNo, RefDate, Remarks,
                                  TotalAmount, TotalDiscount, TotalTax, COAID, AddUser, AddDate)
-    VALUES (v_ID, fn_PurDate(p_PODate, 1), p_Status, fn_PurInt(p_SupplierID), fn_PurInt(p_WarehouseID), p_RefNo,
-            fn_PurDate(p_RefDate, 0), p_Remarks, COALESCE(p_TotalAmount, 0), COALESCE(p_TotalDiscount, 0),
+    VALUES (v_ID, fn_Date(p_PODate, 1), p_Status, fn_PurInt(p_SupplierID), fn_PurInt(p_WarehouseID), p_RefNo,
+            fn_Date(p_RefDate, 0), p_Remarks, COALESCE(p_TotalAmount, 0), COALESCE(p_TotalDiscount, 0),
             COALESCE(p_TotalTax, 0), NULLIF(p_COAID, ''), p_AddUser, NOW());
   ELSEIF p_Operation = 'Update' THEN
     DELETE FROM D_PurchaseOrder WHERE POID = v_ID;
     UPDATE M_purchaseOrder
-    SET PODate = fn_PurDate(p_PODate, 1), Status = p_Status, SupplierID = fn_PurInt(p_SupplierID),
-        WarehouseID = fn_PurInt(p_WarehouseID), RefNo = p_RefNo, RefDate = fn_PurDate(p_RefDate, 0),
+    SET PODate = fn_Date(p_PODate, 1), Status = p_Status, SupplierID = fn_PurInt(p_SupplierID),
+        WarehouseID = fn_PurInt(p_WarehouseID), RefNo = p_RefNo, RefDate = fn_Date(p_RefDate, 0),
         Remarks = p_Remarks, TotalAmount = COALESCE(p_TotalAmount, 0), TotalDiscount = COALESCE(p_TotalDiscount, 0),
         TotalTax = COALESCE(p_TotalTax, 0), COAID = NULLIF(p_COAID, ''), ModifyUser = p_AddUser, ModifyDate = NOW()
     WHERE POID = v_ID;
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_PurchaseOrder (POID, ProductCode, UnitPrice, Qty, BatchNo, Brand, Tax, Discount, Amount, COAID)
-    VALUES (v_ID, p_ProductCode, fn_PurNum(p_UnitPrice), fn_PurNum(p_Qty), p_BatchNo, p_Brand, fn_PurNum(p_Tax),
-            fn_PurNum(p_Discount), fn_PurNum(p_Amount), NULLIF(p_COAID, ''));
+    VALUES (v_ID, p_ProductCode, fn_Num(p_UnitPrice), fn_Num(p_Qty), p_BatchNo, p_Brand, fn_Num(p_Tax),
+            fn_Num(p_Discount), fn_Num(p_Amount), NULLIF(p_COAID, ''));
   ELSEIF p_Operation = 'SearchPO' THEN
     SELECT DATE_FORMAT(PODate, '%d/%m/%Y') AS PODate, SupplierID, RefNo, DATE_FORMAT(RefDate, '%d/%m/%Y') AS RefDate,
            Remarks, COAID, TotalTax, TotalAmount, TotalDiscount, WarehouseID
     FROM M_purchaseOrder WHERE POID = v_ID;
     SELECT CAST(d.POID AS CHAR) AS POID, d.ProductCode, COALESCE(p.ProductName, d.ProductCode) AS Name,
-           fn_PurText(d.UnitPrice) AS UnitPrice, fn_PurText(d.Qty) AS Qty, d.BatchNo, d.Brand,
-           fn_PurText(d.Tax) AS Tax, fn_PurText(d.Discount) AS Discount, fn_PurText(d.Amount) AS Amount
+           fn_Text(d.UnitPrice) AS UnitPrice, fn_Text(d.Qty) AS Qty, d.BatchNo, d.Brand,
+           fn_Text(d.Tax) AS Tax, fn_Text(d.Discount) AS Discount, fn_Text(d.Amount) AS Amount
     FROM D_PurchaseOrder d LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductCode
     WHERE d.POID = v_ID ORDER BY d.LineID;
   ELSEIF p_Operation = 'GetReport' THEN
@@ -417,8 +368,8 @@ BEGIN
            (SELECT MIN(d.WHID) FROM D_TransferExternal d WHERE d.TransferID = m.TransferID) AS WHName
     FROM M_TransferExternal m WHERE m.TransferID = v_Doc;
     SELECT CAST(x.TransferID AS CHAR) AS POID, x.ProductID AS ProductCode, COALESCE(p.ProductName, x.ProductID) AS Name,
-           x.Model AS Brand, x.BatchNo, fn_PurText(x.UnitPrice) AS UnitPrice, fn_PurText(x.BalanceQty) AS BalanceQty,
-           fn_PurText(x.Pending) AS TransferQty, CAST(x.WHID AS CHAR) AS WHID
+           x.Model AS Brand, x.BatchNo, fn_Text(x.UnitPrice) AS UnitPrice, fn_Text(x.BalanceQty) AS BalanceQty,
+           fn_Text(x.Pending) AS TransferQty, CAST(x.WHID AS CHAR) AS WHID
     FROM (SELECT y.*, y.Cum - GREATEST(y.Cum - y.TransferQty, LEAST(y.Cum, y.Rec)) AS Pending
           FROM (SELECT d.LineID, d.TransferID, d.ProductID, d.Model, COALESCE(d.BatchNo, '') AS BatchNo, d.UnitPrice,
                        d.BalanceQty, d.TransferQty, d.WHID,
@@ -433,11 +384,11 @@ BEGIN
   ELSEIF p_Operation = 'LoadFromPO' THEN
     SELECT DATE_FORMAT(PODate, '%d/%m/%Y') AS PODate, WarehouseID AS WHName FROM M_purchaseOrder WHERE POID = v_Doc;
     SELECT CAST(x.POID AS CHAR) AS POID, x.ProductCode, COALESCE(p.ProductName, x.ProductCode) AS Name, x.Brand,
-           x.BatchNo, fn_PurText(x.UnitPrice) AS UnitPrice, fn_PurText(x.Pending) AS Qty, fn_PurText(x.Tax) AS Tax,
-           fn_PurText(x.Discount * x.Pending / x.Qty) AS Discount, fn_PurText(x.UnitPrice * x.Pending) AS Amount,
-           fn_PurText(SUM(x.UnitPrice * x.Pending * x.Tax / 100) OVER ()) AS TotalTax,
-           fn_PurText(SUM(x.Discount * x.Pending / x.Qty) OVER ()) AS TotalDiscount,
-           fn_PurText(SUM(x.UnitPrice * x.Pending * (1 + x.Tax / 100) - x.Discount * x.Pending / x.Qty) OVER ()) AS TotalAmount
+           x.BatchNo, fn_Text(x.UnitPrice) AS UnitPrice, fn_Text(x.Pending) AS Qty, fn_Text(x.Tax) AS Tax,
+           fn_Text(x.Discount * x.Pending / x.Qty) AS Discount, fn_Text(x.UnitPrice * x.Pending) AS Amount,
+           fn_Text(SUM(x.UnitPrice * x.Pending * x.Tax / 100) OVER ()) AS TotalTax,
+           fn_Text(SUM(x.Discount * x.Pending / x.Qty) OVER ()) AS TotalDiscount,
+           fn_Text(SUM(x.UnitPrice * x.Pending * (1 + x.Tax / 100) - x.Discount * x.Pending / x.Qty) OVER ()) AS TotalAmount
     FROM (SELECT y.*, y.Cum - GREATEST(y.Cum - y.Qty, LEAST(y.Cum, y.Rec)) AS Pending
           FROM (SELECT d.LineID, d.POID, d.ProductCode, d.Brand, d.BatchNo, d.UnitPrice, d.Qty, d.Tax, d.Discount,
                        SUM(d.Qty) OVER (PARTITION BY d.ProductCode ORDER BY d.LineID) AS Cum,
@@ -450,7 +401,7 @@ BEGIN
   ELSEIF p_Operation = 'Save' THEN
     INSERT INTO M_GoodsReceiptNote (GRNID, GRNType, POID, BaseDocDate, GRNDate, Status, SupplierID, WarehouseID, POSID,
                                     Remarks, TotalAmount, TotalDiscount, TotalTax, AddUser, AddDate)
-    VALUES (v_ID, p_GRNType, v_Doc, fn_PurDate(p_BaseDocDate, 0), fn_PurDate(p_GRNDate, 0), p_Status,
+    VALUES (v_ID, p_GRNType, v_Doc, fn_Date(p_BaseDocDate, 0), fn_Date(p_GRNDate, 0), p_Status,
             COALESCE(fn_PurInt(p_SupplierID),
                      IF(p_GRNType = 'PO', (SELECT SupplierID FROM M_purchaseOrder WHERE POID = v_Doc), NULL)),
             fn_PurInt(p_WarehouseID), fn_PurInt(p_POSID), p_Remarks, COALESCE(p_TotalAmount, 0),
@@ -466,7 +417,7 @@ BEGIN
     DELETE FROM D_GoodsReceiptNote WHERE GRNID = v_ID;
     UPDATE M_GoodsReceiptNote
     SET GRNType = COALESCE(NULLIF(p_GRNType, ''), GRNType), POID = COALESCE(v_Doc, POID),
-        BaseDocDate = COALESCE(fn_PurDate(p_BaseDocDate, 0), BaseDocDate), GRNDate = fn_PurDate(p_GRNDate, 0),
+        BaseDocDate = COALESCE(fn_Date(p_BaseDocDate, 0), BaseDocDate), GRNDate = fn_Date(p_GRNDate, 0),
         Status = p_Status, SupplierID = COALESCE(fn_PurInt(p_SupplierID), SupplierID),
         WarehouseID = fn_PurInt(p_WarehouseID), POSID = COALESCE(fn_PurInt(p_POSID), POSID), Remarks = p_Remarks,
         TotalAmount = COALESCE(p_TotalAmount, 0), TotalDiscount = COALESCE(p_TotalDiscount, 0),
@@ -475,21 +426,21 @@ BEGIN
   ELSEIF p_Operation = 'Detail' AND p_GRNType = 'Inventory' THEN
     INSERT INTO D_GoodsReceiptNote (GRNID, GRNType, POID, ProductCode, UnitPrice, BatchNo, Brand, BalanceQty,
                                     TransferQty, WHID, WarehouseID)
-    VALUES (v_ID, p_GRNType, v_Doc, p_ProductCode, fn_PurNum(p_UnitPrice), COALESCE(p_BatchNo, ''), p_Brand,
-            fn_PurNum(p_BalanceQTY), fn_PurNum(p_TransferQTY), fn_PurInt(p_WHID), fn_PurInt(p_WarehouseID));
+    VALUES (v_ID, p_GRNType, v_Doc, p_ProductCode, fn_Num(p_UnitPrice), COALESCE(p_BatchNo, ''), p_Brand,
+            fn_Num(p_BalanceQTY), fn_Num(p_TransferQTY), fn_PurInt(p_WHID), fn_PurInt(p_WarehouseID));
     INSERT INTO M_ProductBalance (ProductID, BatchNo, WHID, BalanceQty)
     VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), COALESCE(fn_PurInt(p_WHID), fn_PurInt(p_WarehouseID)),
-            fn_PurNum(p_TransferQTY))
+            fn_Num(p_TransferQTY))
     ON DUPLICATE KEY UPDATE BalanceQty = BalanceQty + VALUES(BalanceQty);
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_GoodsReceiptNote (GRNID, GRNType, POID, ProductCode, UnitPrice, Qty, BatchNo, Brand, Tax, Discount,
                                     Amount, WarehouseID, SupplierID, GRNDate)
-    VALUES (v_ID, p_GRNType, v_Doc, p_ProductCode, fn_PurNum(p_UnitPrice), fn_PurNum(p_Qty), COALESCE(p_BatchNo, ''),
-            p_Brand, fn_PurNum(p_Tax), fn_PurNum(p_Discount), fn_PurNum(p_Amount), fn_PurInt(p_WarehouseID),
+    VALUES (v_ID, p_GRNType, v_Doc, p_ProductCode, fn_Num(p_UnitPrice), fn_Num(p_Qty), COALESCE(p_BatchNo, ''),
+            p_Brand, fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount), fn_PurInt(p_WarehouseID),
             COALESCE(fn_PurInt(p_SupplierID), (SELECT SupplierID FROM M_purchaseOrder WHERE POID = v_Doc)),
-            COALESCE(fn_PurDate(p_GRNDate, 0), (SELECT GRNDate FROM M_GoodsReceiptNote WHERE GRNID = v_ID)));
+            COALESCE(fn_Date(p_GRNDate, 0), (SELECT GRNDate FROM M_GoodsReceiptNote WHERE GRNID = v_ID)));
     INSERT INTO M_ProductBalance (ProductID, BatchNo, WHID, BalanceQty)
-    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), fn_PurInt(p_WarehouseID), fn_PurNum(p_Qty))
+    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), fn_PurInt(p_WarehouseID), fn_Num(p_Qty))
     ON DUPLICATE KEY UPDATE BalanceQty = BalanceQty + VALUES(BalanceQty);
   ELSEIF p_Operation = 'SearchGRN' THEN
     SET v_Type = (SELECT GRNType FROM M_GoodsReceiptNote WHERE GRNID = v_ID);
@@ -498,14 +449,14 @@ BEGIN
     FROM M_GoodsReceiptNote WHERE GRNID = v_ID;
     IF v_Type = 'Inventory' THEN
       SELECT CAST(d.POID AS CHAR) AS POID, d.ProductCode, COALESCE(p.ProductName, d.ProductCode) AS Name, d.Brand,
-             d.BatchNo, fn_PurText(d.UnitPrice) AS UnitPrice, fn_PurText(d.BalanceQty) AS BalanceQty,
-             fn_PurText(d.TransferQty) AS TransferQty, CAST(d.WHID AS CHAR) AS WHID
+             d.BatchNo, fn_Text(d.UnitPrice) AS UnitPrice, fn_Text(d.BalanceQty) AS BalanceQty,
+             fn_Text(d.TransferQty) AS TransferQty, CAST(d.WHID AS CHAR) AS WHID
       FROM D_GoodsReceiptNote d LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductCode
       WHERE d.GRNID = v_ID ORDER BY d.LineID;
     ELSE
       SELECT CAST(d.POID AS CHAR) AS POID, d.ProductCode, COALESCE(p.ProductName, d.ProductCode) AS Name, d.Brand,
-             d.BatchNo, fn_PurText(d.UnitPrice) AS UnitPrice, fn_PurText(d.Qty) AS Qty, fn_PurText(d.Tax) AS Tax,
-             fn_PurText(d.Discount) AS Discount, fn_PurText(d.Amount) AS Amount
+             d.BatchNo, fn_Text(d.UnitPrice) AS UnitPrice, fn_Text(d.Qty) AS Qty, fn_Text(d.Tax) AS Tax,
+             fn_Text(d.Discount) AS Discount, fn_Text(d.Amount) AS Amount
       FROM D_GoodsReceiptNote d LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductCode
       WHERE d.GRNID = v_ID ORDER BY d.LineID;
     END IF;
@@ -563,8 +514,8 @@ BEGIN
   DECLARE v_Doc INT DEFAULT fn_PurInt(p_POID);
   IF p_Operation = 'LoadFromPO' THEN
     SELECT CAST(x.Doc AS CHAR) AS POID, x.ProductCode, COALESCE(p.ProductName, x.ProductCode) AS Name,
-           fn_PurText(x.UnitPrice) AS UnitPrice, fn_PurText(x.Qty - x.Returned) AS Qty, x.BatchNo, x.Brand,
-           fn_PurText(x.Tax) AS Tax, '0' AS Discount, fn_PurText(x.UnitPrice * (x.Qty - x.Returned)) AS Amount
+           fn_Text(x.UnitPrice) AS UnitPrice, fn_Text(x.Qty - x.Returned) AS Qty, x.BatchNo, x.Brand,
+           fn_Text(x.Tax) AS Tax, '0' AS Discount, fn_Text(x.UnitPrice * (x.Qty - x.Returned)) AS Amount
     FROM (SELECT v_Doc AS Doc, g.ProductCode, g.BatchNo, MAX(g.Brand) AS Brand, MAX(g.UnitPrice) AS UnitPrice,
                  MAX(COALESCE(g.Tax, 0)) AS Tax, SUM(g.Qty) AS Qty, MIN(g.LineID) AS LineID,
                  COALESCE((SELECT SUM(r.Qty) FROM D_PurchaseReturn r JOIN M_PurchaseReturn h ON h.POReturnID = r.POReturnID
@@ -581,8 +532,8 @@ BEGIN
   ELSEIF p_Operation = 'Save' THEN
     INSERT INTO M_PurchaseReturn (POReturnID, POID, PODate, POReturnDate, Status, SupplierID, WarehouseID, RefNo,
                                   RefDate, TotalAmount, TotalDiscount, TotalTax, Remarks, AddUser, AddDate)
-    VALUES (v_ID, v_Doc, fn_PurDate(p_PODate, 0), COALESCE(fn_PurDate(p_POReturnDate, 0), CURDATE()), p_Status,
-            fn_PurInt(p_SupplierID), fn_PurInt(p_WarehouseID), p_RefNo, fn_PurDate(p_RefDate, 0),
+    VALUES (v_ID, v_Doc, fn_Date(p_PODate, 0), COALESCE(fn_Date(p_POReturnDate, 0), CURDATE()), p_Status,
+            fn_PurInt(p_SupplierID), fn_PurInt(p_WarehouseID), p_RefNo, fn_Date(p_RefDate, 0),
             COALESCE(p_TotalAmount, 0), COALESCE(p_TotalDiscount, 0), COALESCE(p_TotalTax, 0), p_Remarks, p_AddUser, NOW());
   ELSEIF p_Operation = 'Update' THEN
     UPDATE M_ProductBalance b
@@ -592,30 +543,30 @@ BEGIN
     SET b.BalanceQty = b.BalanceQty + o.Q;
     DELETE FROM D_PurchaseReturn WHERE POReturnID = v_ID;
     UPDATE M_PurchaseReturn
-    SET POID = v_Doc, PODate = fn_PurDate(p_PODate, 0),
-        POReturnDate = COALESCE(fn_PurDate(p_POReturnDate, 0), POReturnDate), Status = p_Status,
+    SET POID = v_Doc, PODate = fn_Date(p_PODate, 0),
+        POReturnDate = COALESCE(fn_Date(p_POReturnDate, 0), POReturnDate), Status = p_Status,
         SupplierID = fn_PurInt(p_SupplierID), WarehouseID = fn_PurInt(p_WarehouseID), RefNo = p_RefNo,
-        RefDate = fn_PurDate(p_RefDate, 0), TotalAmount = COALESCE(p_TotalAmount, 0),
+        RefDate = fn_Date(p_RefDate, 0), TotalAmount = COALESCE(p_TotalAmount, 0),
         TotalDiscount = COALESCE(p_TotalDiscount, 0), TotalTax = COALESCE(p_TotalTax, 0), Remarks = p_Remarks,
         ModifyUser = p_AddUser, ModifyDate = NOW()
     WHERE POReturnID = v_ID;
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_PurchaseReturn (POReturnID, POID, ProductCode, UnitPrice, Qty, BatchNo, Model, Tax, Discount, Amount,
                                   WarehouseID, SupplierID, POReturnDate)
-    VALUES (v_ID, v_Doc, p_ProductCode, fn_PurNum(p_UnitPrice), fn_PurNum(p_Qty), COALESCE(p_BatchNo, ''), p_Model,
-            fn_PurNum(p_Tax), fn_PurNum(p_Discount), fn_PurNum(p_Amount), fn_PurInt(p_WarehouseID),
+    VALUES (v_ID, v_Doc, p_ProductCode, fn_Num(p_UnitPrice), fn_Num(p_Qty), COALESCE(p_BatchNo, ''), p_Model,
+            fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount), fn_PurInt(p_WarehouseID),
             fn_PurInt(p_SupplierID),
-            COALESCE(fn_PurDate(p_POReturnDate, 0), (SELECT POReturnDate FROM M_PurchaseReturn WHERE POReturnID = v_ID)));
+            COALESCE(fn_Date(p_POReturnDate, 0), (SELECT POReturnDate FROM M_PurchaseReturn WHERE POReturnID = v_ID)));
     INSERT INTO M_ProductBalance (ProductID, BatchNo, WHID, BalanceQty)
-    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), fn_PurInt(p_WarehouseID), -fn_PurNum(p_Qty))
+    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), fn_PurInt(p_WarehouseID), -fn_Num(p_Qty))
     ON DUPLICATE KEY UPDATE BalanceQty = BalanceQty + VALUES(BalanceQty);
   ELSEIF p_Operation = 'ShowData' THEN
     SELECT POReturnID, POID, DATE_FORMAT(POReturnDate, '%d/%m/%Y') AS POReturnDate, SupplierID, WarehouseID, RefNo,
            Remarks, TotalAmount, TotalDiscount, TotalTax
     FROM M_PurchaseReturn WHERE POReturnID = v_ID;
     SELECT CAST(d.POID AS CHAR) AS POID, d.ProductCode, COALESCE(p.ProductName, d.ProductCode) AS Name,
-           fn_PurText(d.UnitPrice) AS UnitPrice, fn_PurText(d.Qty) AS Qty, d.BatchNo, d.Model AS Brand,
-           fn_PurText(d.Tax) AS Tax, fn_PurText(d.Discount) AS Discount, fn_PurText(d.Amount) AS Amount
+           fn_Text(d.UnitPrice) AS UnitPrice, fn_Text(d.Qty) AS Qty, d.BatchNo, d.Model AS Brand,
+           fn_Text(d.Tax) AS Tax, fn_Text(d.Discount) AS Discount, fn_Text(d.Amount) AS Amount
     FROM D_PurchaseReturn d LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductCode
     WHERE d.POReturnID = v_ID ORDER BY d.LineID;
   ELSEIF p_Operation = 'GetReport' THEN

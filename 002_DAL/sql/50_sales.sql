@@ -158,31 +158,11 @@ CREATE TABLE IF NOT EXISTS D_SaleReturn (
 
 DELIMITER $$
 
--- Text of a line value ('' or NULL: 0).
-DROP FUNCTION IF EXISTS fn_Sales_Dec $$
-CREATE FUNCTION fn_Sales_Dec(p_Text VARCHAR(50)) RETURNS DECIMAL(18,4) DETERMINISTIC
-BEGIN
-  IF p_Text IS NULL OR TRIM(p_Text) = '' THEN RETURN 0; END IF;
-  RETURN CAST(TRIM(p_Text) AS DECIMAL(18,4));
-END $$
-
 -- A stored amount as the pages show it: '12.5', '3', '0'.
 DROP FUNCTION IF EXISTS fn_Sales_Text $$
 CREATE FUNCTION fn_Sales_Text(p_Value DECIMAL(18,4)) RETURNS VARCHAR(40) DETERMINISTIC
 BEGIN
   RETURN TRIM(TRAILING '.' FROM TRIM(TRAILING '0' FROM CAST(COALESCE(p_Value, 0) AS CHAR)));
-END $$
-
--- A date sent as text in the given format; NULL for none, for Common.ToMDY's '01/01/0001' and for any
--- time part after the date.
-DROP FUNCTION IF EXISTS fn_Sales_Date $$
-CREATE FUNCTION fn_Sales_Date(p_Text VARCHAR(50), p_Format VARCHAR(20)) RETURNS DATE DETERMINISTIC
-BEGIN
-  DECLARE v DATE;
-  IF p_Text IS NULL OR TRIM(p_Text) = '' THEN RETURN NULL; END IF;
-  SET v = STR_TO_DATE(SUBSTRING_INDEX(TRIM(p_Text), ' ', 1), p_Format);
-  IF v IS NULL OR YEAR(v) < 1900 THEN RETURN NULL; END IF;
-  RETURN v;
 END $$
 
 -- The warehouse a point of sale sells from.
@@ -216,21 +196,21 @@ BEGIN
   ELSEIF p_Operation = 'SaveMaster' THEN
     INSERT INTO M_SaleQuotation (QuotationID, QuotationDate, RefNo, RefDate, FYear, Customer, POSID,
       TotalAmount, TotalDiscount, TotalTax, Status, Remarks, AddUser)
-    VALUES (CAST(p_QuotationID AS SIGNED), fn_Sales_Date(p_QuotationDate, '%m/%d/%Y'), p_RefNo,
-      fn_Sales_Date(p_RefDate, '%m/%d/%Y'), p_FYear, p_Customer, CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED),
+    VALUES (CAST(p_QuotationID AS SIGNED), fn_Date(p_QuotationDate, 0), p_RefNo,
+      fn_Date(p_RefDate, 0), p_FYear, p_Customer, CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED),
       COALESCE(p_TotalAmount, 0), COALESCE(p_TotalDiscount, 0), COALESCE(p_TotalTax, 0), p_Status, p_Remarks, p_AddUser);
   ELSEIF p_Operation = 'Update' THEN
     DELETE FROM D_SaleQuotation WHERE QuotationID = CAST(p_QuotationID AS SIGNED);
-    UPDATE M_SaleQuotation SET QuotationDate = fn_Sales_Date(p_QuotationDate, '%m/%d/%Y'), RefNo = p_RefNo,
-      RefDate = fn_Sales_Date(p_RefDate, '%m/%d/%Y'), Customer = p_Customer, POSID = CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED),
+    UPDATE M_SaleQuotation SET QuotationDate = fn_Date(p_QuotationDate, 0), RefNo = p_RefNo,
+      RefDate = fn_Date(p_RefDate, 0), Customer = p_Customer, POSID = CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED),
       TotalAmount = COALESCE(p_TotalAmount, 0), TotalDiscount = COALESCE(p_TotalDiscount, 0), TotalTax = COALESCE(p_TotalTax, 0),
       Status = p_Status, Remarks = p_Remarks, ModifyUser = p_AddUser, ModifyDate = NOW()
     WHERE QuotationID = CAST(p_QuotationID AS SIGNED);
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_SaleQuotation (QuotationID, ProductCode, BatchNo, Model, UnitPrice, Qty, Tax, Discount, Amount, POSID, QuotationDate)
-    VALUES (CAST(p_QuotationID AS SIGNED), p_ProductCode, COALESCE(p_BatchNo, ''), p_Model, fn_Sales_Dec(p_UnitPrice),
-      fn_Sales_Dec(p_Qty), fn_Sales_Dec(p_Tax), fn_Sales_Dec(p_Discount), fn_Sales_Dec(p_Amount),
-      CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), fn_Sales_Date(p_QuotationDate, '%m/%d/%Y'));
+    VALUES (CAST(p_QuotationID AS SIGNED), p_ProductCode, COALESCE(p_BatchNo, ''), p_Model, fn_Num(p_UnitPrice),
+      fn_Num(p_Qty), fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount),
+      CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), fn_Date(p_QuotationDate, 0));
   ELSEIF p_Operation = 'SearchQuotation' THEN
     SELECT DATE_FORMAT(QuotationDate, '%d/%m/%Y') AS QuotationDate, RefNo, DATE_FORMAT(RefDate, '%d/%m/%Y') AS RefDate,
       Customer, Remarks, CAST(POSID AS CHAR) AS POSID, CAST(TotalTax AS DOUBLE) AS TotalTax,
@@ -290,8 +270,8 @@ BEGIN
   ELSEIF p_Operation = 'SaveMaster' THEN
     INSERT INTO M_SaleInvoice (InvoiceID, InvoiceDate, RefNo, RefDate, FYear, Customer, POSID, COAID,
       TotalAmount, TotalDiscount, TotalTax, Status, Remarks, AddUser)
-    VALUES (CAST(p_InvoiceID AS SIGNED), fn_Sales_Date(p_InvoiceDate, '%d/%m/%Y'), p_RefNo,
-      fn_Sales_Date(p_RefDate, '%d/%m/%Y'), p_FYear, p_Customer, CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), p_COAID,
+    VALUES (CAST(p_InvoiceID AS SIGNED), fn_Date(p_InvoiceDate, 1), p_RefNo,
+      fn_Date(p_RefDate, 1), p_FYear, p_Customer, CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), p_COAID,
       COALESCE(p_TotalAmount, 0), COALESCE(p_TotalDiscount, 0), COALESCE(p_TotalTax, 0), p_Status, p_Remarks, p_AddUser);
   ELSEIF p_Operation = 'Update' THEN
     INSERT INTO M_ProductBalance (ProductID, BatchNo, WHID, BalanceQty)
@@ -299,8 +279,8 @@ BEGIN
       WHERE InvoiceID = CAST(p_InvoiceID AS SIGNED) AND WHID IS NOT NULL GROUP BY ProductCode, BatchNo, WHID
     ON DUPLICATE KEY UPDATE BalanceQty = BalanceQty + VALUES(BalanceQty);
     DELETE FROM D_SaleInvoice WHERE InvoiceID = CAST(p_InvoiceID AS SIGNED);
-    UPDATE M_SaleInvoice SET InvoiceDate = fn_Sales_Date(p_InvoiceDate, '%d/%m/%Y'), RefNo = p_RefNo,
-      RefDate = fn_Sales_Date(p_RefDate, '%d/%m/%Y'), Customer = p_Customer, POSID = CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED),
+    UPDATE M_SaleInvoice SET InvoiceDate = fn_Date(p_InvoiceDate, 1), RefNo = p_RefNo,
+      RefDate = fn_Date(p_RefDate, 1), Customer = p_Customer, POSID = CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED),
       COAID = p_COAID, TotalAmount = COALESCE(p_TotalAmount, 0), TotalDiscount = COALESCE(p_TotalDiscount, 0),
       TotalTax = COALESCE(p_TotalTax, 0), Status = p_Status, Remarks = p_Remarks,
       ModifyUser = COALESCE(p_ModifyUser, p_AddUser), ModifyDate = NOW()
@@ -308,11 +288,11 @@ BEGIN
   ELSEIF p_Operation = 'Detail' THEN
     SET v_WHID = fn_Sales_POSWH(p_POSID);
     INSERT INTO D_SaleInvoice (InvoiceID, ProductCode, BatchNo, Model, UnitPrice, Qty, Tax, Discount, Amount, POSID, WHID, COAID)
-    VALUES (CAST(p_InvoiceID AS SIGNED), p_ProductCode, COALESCE(p_BatchNo, ''), p_Model, fn_Sales_Dec(p_UnitPrice),
-      fn_Sales_Dec(p_Qty), fn_Sales_Dec(p_Tax), fn_Sales_Dec(p_Discount), fn_Sales_Dec(p_Amount),
+    VALUES (CAST(p_InvoiceID AS SIGNED), p_ProductCode, COALESCE(p_BatchNo, ''), p_Model, fn_Num(p_UnitPrice),
+      fn_Num(p_Qty), fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount),
       CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), v_WHID, p_COAID);
     INSERT INTO M_ProductBalance (ProductID, BatchNo, WHID, BalanceQty)
-    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), v_WHID, -fn_Sales_Dec(p_Qty))
+    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), v_WHID, -fn_Num(p_Qty))
     ON DUPLICATE KEY UPDATE BalanceQty = BalanceQty + VALUES(BalanceQty);
   ELSEIF p_Operation = 'SearchInvoice' THEN
     SELECT DATE_FORMAT(InvoiceDate, '%d/%m/%Y') AS InvoiceDate, DATE_FORMAT(RefDate, '%d/%m/%Y') AS RefDate, RefNo,
@@ -423,8 +403,8 @@ BEGIN
     WHERE DeliveryID = CAST(p_DeliveryID AS SIGNED);
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_DeliveryChallan (DeliveryID, ProductCode, Model, UnitPrice, Qty, Tax, Discount, Amount)
-    VALUES (CAST(p_DeliveryID AS SIGNED), p_ProductCode, p_Model, fn_Sales_Dec(p_UnitPrice), fn_Sales_Dec(p_Qty),
-      fn_Sales_Dec(p_Tax), fn_Sales_Dec(p_Discount), fn_Sales_Dec(p_Amount));
+    VALUES (CAST(p_DeliveryID AS SIGNED), p_ProductCode, p_Model, fn_Num(p_UnitPrice), fn_Num(p_Qty),
+      fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount));
   ELSEIF p_Operation = 'SearchDeliveryChallan' THEN
     SELECT DATE_FORMAT(DeliveryDate, '%d/%m/%Y') AS DeliveryDate, DATE_FORMAT(RefDate, '%d/%m/%Y') AS RefDate, Remarks,
       RefNo, Customer, CAST(TotalTax AS DOUBLE) AS TotalTax, CAST(TotalDiscount AS DOUBLE) AS TotalDiscount,
@@ -510,18 +490,18 @@ BEGIN
   ELSEIF p_Operation = 'SaveMaster' THEN
     INSERT INTO M_SaleReturn (InvoiceID, InvoiceDate, RefNo, RefDate, POSID, COAID, TotalAmount, TotalDiscount,
       TotalTax, Status, Remarks, FYear, AddUser)
-    VALUES (CAST(p_InvoiceID AS SIGNED), fn_Sales_Date(p_InvoiceDate, '%m/%d/%Y'), TRIM(p_RefNo),
-      fn_Sales_Date(p_RefDate, '%m/%d/%Y'), CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), p_COAID,
+    VALUES (CAST(p_InvoiceID AS SIGNED), fn_Date(p_InvoiceDate, 0), TRIM(p_RefNo),
+      fn_Date(p_RefDate, 0), CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), p_COAID,
       COALESCE(p_TotalAmount, 0), COALESCE(p_TotalDiscount, 0), COALESCE(p_TotalTax, 0), p_Status, p_Remarks,
       p_FYear, p_AddUser);
   ELSEIF p_Operation = 'Detail' THEN
     SET v_WHID = fn_Sales_POSWH(p_POSID);
     INSERT INTO D_SaleReturn (InvoiceID, ProductCode, BatchNo, Model, UnitPrice, Qty, Tax, Discount, Amount, POSID, WHID, COAID)
-    VALUES (CAST(p_InvoiceID AS SIGNED), p_ProductCode, COALESCE(p_BatchNo, ''), p_Model, fn_Sales_Dec(p_UnitPrice),
-      fn_Sales_Dec(p_Qty), fn_Sales_Dec(p_Tax), fn_Sales_Dec(p_Discount), fn_Sales_Dec(p_Amount),
+    VALUES (CAST(p_InvoiceID AS SIGNED), p_ProductCode, COALESCE(p_BatchNo, ''), p_Model, fn_Num(p_UnitPrice),
+      fn_Num(p_Qty), fn_Num(p_Tax), fn_Num(p_Discount), fn_Num(p_Amount),
       CAST(NULLIF(TRIM(p_POSID), '') AS SIGNED), v_WHID, p_COAID);
     INSERT INTO M_ProductBalance (ProductID, BatchNo, WHID, BalanceQty)
-    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), v_WHID, fn_Sales_Dec(p_Qty))
+    VALUES (p_ProductCode, COALESCE(p_BatchNo, ''), v_WHID, fn_Num(p_Qty))
     ON DUPLICATE KEY UPDATE BalanceQty = BalanceQty + VALUES(BalanceQty);
   ELSEIF p_Operation = 'SearchSaleReturn' THEN
     SELECT DATE_FORMAT(InvoiceDate, '%d/%m/%Y') AS InvoiceDate, DATE_FORMAT(RefDate, '%d/%m/%Y') AS RefDate, Remarks,

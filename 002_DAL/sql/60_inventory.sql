@@ -67,38 +67,6 @@ CREATE TABLE IF NOT EXISTS D_TransferInternal (
 
 DELIMITER $$
 
--- A date as the pages type it (dd/MM/yyyy; also yyyy-MM-dd); '' or NULL -> NULL.
--- Shared by 60_inventory.sql and 70_reports.sql.
-DROP FUNCTION IF EXISTS inv_ParseDate $$
-CREATE FUNCTION inv_ParseDate(p_Text VARCHAR(50)) RETURNS DATETIME DETERMINISTIC
-BEGIN
-  DECLARE t VARCHAR(50) DEFAULT TRIM(COALESCE(p_Text, ''));
-  IF t REGEXP '^[0-9]{1,2}/[0-9]{1,2}/[0-9]{4}' THEN
-    RETURN STR_TO_DATE(SUBSTRING_INDEX(t, ' ', 1), '%d/%m/%Y');
-  ELSEIF t REGEXP '^[0-9]{4}-[0-9]{1,2}-[0-9]{1,2}' THEN
-    RETURN STR_TO_DATE(SUBSTRING_INDEX(t, ' ', 1), '%Y-%m-%d');
-  END IF;
-  RETURN NULL;
-END $$
-
--- A quantity or price as the pages send it (text); '' or not a number -> 0.
-DROP FUNCTION IF EXISTS inv_Num $$
-CREATE FUNCTION inv_Num(p_Text VARCHAR(50)) RETURNS DECIMAL(18,4) DETERMINISTIC
-BEGIN
-  DECLARE t VARCHAR(50) DEFAULT TRIM(COALESCE(p_Text, ''));
-  IF t REGEXP '^-?[0-9]+(\\.[0-9]*)?$' THEN
-    RETURN CAST(t AS DECIMAL(18,4));
-  END IF;
-  RETURN 0;
-END $$
-
--- A quantity as the grid shows it: no trailing zeros (5.0000 -> '5').
-DROP FUNCTION IF EXISTS inv_Text $$
-CREATE FUNCTION inv_Text(p_Value DECIMAL(18,4)) RETURNS VARCHAR(50) DETERMINISTIC
-BEGIN
-  RETURN CAST(p_Value + 0E0 AS CHAR);
-END $$
-
 -- Adds p_Qty (negative: takes away) to the balance of a product code, batch and warehouse.
 DROP PROCEDURE IF EXISTS inv_AddStock $$
 CREATE PROCEDURE inv_AddStock(IN p_ProductID VARCHAR(30), IN p_BatchNo VARCHAR(50), IN p_WHID INT, IN p_Qty DECIMAL(18,4))
@@ -132,16 +100,16 @@ BEGIN
     SELECT WHName AS Name, PK_WHID AS ID FROM M_WareHouse ORDER BY WHName;
   ELSEIF p_Operation = 'SearchTransfer' THEN
     SELECT DATE_FORMAT(TransferDate, '%d/%m/%Y') AS TransferDate, RefNo, Remarks, CAST(SWHID AS CHAR) AS SWHID,
-      inv_Text(TotalQty) AS TotalQty
+      fn_Text(TotalQty) AS TotalQty
     FROM M_TransferExternal WHERE CAST(TransferID AS CHAR) = TRIM(p_TransferID);
     SELECT CAST(d.TransferID AS CHAR) AS TransferID, d.ProductID, COALESCE(p.ProductName, '') AS ProductName,
-      COALESCE(d.Model, '') AS Brand, inv_Text(d.UnitPrice) AS UnitPrice, d.BatchNo,
-      inv_Text(d.BalanceQty) AS BalanceQty, inv_Text(d.TransferQty) AS TransferQty, CAST(d.WHID AS CHAR) AS WHID
+      COALESCE(d.Model, '') AS Brand, fn_Text(d.UnitPrice) AS UnitPrice, d.BatchNo,
+      fn_Text(d.BalanceQty) AS BalanceQty, fn_Text(d.TransferQty) AS TransferQty, CAST(d.WHID AS CHAR) AS WHID
     FROM D_TransferExternal d LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductID
     WHERE CAST(d.TransferID AS CHAR) = TRIM(p_TransferID) ORDER BY d.LineID;
   ELSEIF p_Operation = 'SaveMaster' THEN
     INSERT INTO M_TransferExternal (TransferID, TransferDate, SupplierID, SWHID, RefNo, Status, Remarks, TotalQty, AddUser)
-    VALUES (CAST(p_TransferID AS UNSIGNED), inv_ParseDate(p_TransferDate), p_SupplierID, CAST(NULLIF(p_SWHID, '') AS UNSIGNED),
+    VALUES (CAST(p_TransferID AS UNSIGNED), fn_Date(p_TransferDate, 1), p_SupplierID, CAST(NULLIF(p_SWHID, '') AS UNSIGNED),
       p_RefNo, p_Status, p_Remarks, p_TotalQty, p_AddUser);
   ELSEIF p_Operation = 'Update' THEN
     UPDATE M_ProductBalance b
@@ -152,14 +120,14 @@ BEGIN
       ON o.ProductID = b.ProductID AND o.BatchNo = b.BatchNo AND o.SWHID = b.WHID
     SET b.BalanceQty = b.BalanceQty + o.Qty;
     DELETE FROM D_TransferExternal WHERE CAST(TransferID AS CHAR) = TRIM(p_TransferID);
-    UPDATE M_TransferExternal SET TransferDate = inv_ParseDate(p_TransferDate), SWHID = CAST(NULLIF(p_SWHID, '') AS UNSIGNED),
+    UPDATE M_TransferExternal SET TransferDate = fn_Date(p_TransferDate, 1), SWHID = CAST(NULLIF(p_SWHID, '') AS UNSIGNED),
       RefNo = p_RefNo, Status = p_Status, Remarks = p_Remarks, TotalQty = p_TotalQty, ModifyUser = p_AddUser, ModifyDate = NOW(6)
     WHERE CAST(TransferID AS CHAR) = TRIM(p_TransferID);
   ELSEIF p_Operation = 'Detail' THEN
     INSERT INTO D_TransferExternal (TransferID, ProductID, UnitPrice, BalanceQty, Model, BatchNo, TransferQty, WHID)
-    VALUES (CAST(p_TransferID AS UNSIGNED), p_ProductID, inv_Num(p_UnitPrice), inv_Num(p_BalanceQty), p_Model,
-      COALESCE(p_BatchNo, ''), inv_Num(p_TransferQty), CAST(NULLIF(p_WHID, '') AS UNSIGNED));
-    CALL inv_AddStock(p_ProductID, p_BatchNo, CAST(NULLIF(p_SWHID, '') AS UNSIGNED), -inv_Num(p_TransferQty));
+    VALUES (CAST(p_TransferID AS UNSIGNED), p_ProductID, fn_Num(p_UnitPrice), fn_Num(p_BalanceQty), p_Model,
+      COALESCE(p_BatchNo, ''), fn_Num(p_TransferQty), CAST(NULLIF(p_WHID, '') AS UNSIGNED));
+    CALL inv_AddStock(p_ProductID, p_BatchNo, CAST(NULLIF(p_SWHID, '') AS UNSIGNED), -fn_Num(p_TransferQty));
   ELSEIF p_Operation = 'GetReport' THEN
     SELECT m.TransferID, DATE_FORMAT(m.TransferDate, '%d/%m/%Y') AS TransferDate, m.RefNo, m.Remarks, m.SWHID,
       sw.WHName AS SWHName, m.TotalQty, d.ProductID, p.ProductName, d.Model AS Brand, d.BatchNo, d.UnitPrice,
@@ -233,13 +201,13 @@ BEGIN
       ON o.ProductID = b.ProductID AND o.BatchNo = b.BatchNo AND o.WHIDTo = b.WHID
     SET b.BalanceQty = b.BalanceQty - o.Qty;
     INSERT INTO M_TransferInternal (TransferID, TransferDate, RefNo, RefDate, SupplierID, Remarks, Status, TotalQty, AddUser)
-    VALUES (CAST(p_InvoiceID AS UNSIGNED), inv_ParseDate(p_InvoiceDate), p_RefNo, inv_ParseDate(p_RefDate), p_SupplierID,
+    VALUES (CAST(p_InvoiceID AS UNSIGNED), fn_Date(p_InvoiceDate, 1), p_RefNo, fn_Date(p_RefDate, 1), p_SupplierID,
       p_Remarks, p_Status, p_TotalQty, p_AddUser)
     ON DUPLICATE KEY UPDATE TransferDate = VALUES(TransferDate), RefNo = VALUES(RefNo), RefDate = VALUES(RefDate),
       SupplierID = VALUES(SupplierID), Remarks = VALUES(Remarks), Status = VALUES(Status), TotalQty = VALUES(TotalQty),
       ModifyUser = VALUES(AddUser), ModifyDate = NOW(6);
   ELSEIF p_Operation = 'Detail' THEN
-    SET v_Left = inv_Num(p_TransferQty);
+    SET v_Left = fn_Num(p_TransferQty);
     SET v_From = CAST(NULLIF(TRIM(p_WHIDFrom), '') AS UNSIGNED);
     SET v_To = CAST(NULLIF(TRIM(p_WHIDTo), '') AS UNSIGNED);
     WHILE v_Left > 0 DO
@@ -255,7 +223,7 @@ BEGIN
       CALL inv_AddStock(p_ProductID, v_Batch, v_From, -v_Take);
       CALL inv_AddStock(p_ProductID, v_Batch, v_To, v_Take);
       INSERT INTO D_TransferInternal (TransferID, ProductID, UnitPrice, BalanceQty, Model, BatchNo, TransferQty, WHIDFrom, WHIDTo)
-      VALUES (CAST(p_TransferID AS UNSIGNED), p_ProductID, inv_Num(p_UnitPrice), inv_Num(p_BalanceQty), p_Model, v_Batch,
+      VALUES (CAST(p_TransferID AS UNSIGNED), p_ProductID, fn_Num(p_UnitPrice), fn_Num(p_BalanceQty), p_Model, v_Batch,
         v_Take, v_From, v_To);
       SET v_Last = v_Batch;
       SET v_Left = v_Left - v_Take;
@@ -265,7 +233,7 @@ BEGIN
       SupplierID, Remarks, Status, TotalQty
     FROM M_TransferInternal WHERE CAST(TransferID AS CHAR) = TRIM(p_TransferID);
     SELECT CAST(d.TransferID AS CHAR) AS TransferID, d.ProductID, COALESCE(p.ProductName, '') AS ProductName, d.Model,
-      inv_Text(d.UnitPrice) AS UnitPrice, inv_Text(d.BalanceQty) AS BalanceQty, d.BatchNo, inv_Text(d.TransferQty) AS TransferQty,
+      fn_Text(d.UnitPrice) AS UnitPrice, fn_Text(d.BalanceQty) AS BalanceQty, d.BatchNo, fn_Text(d.TransferQty) AS TransferQty,
       CAST(d.WHIDFrom AS CHAR) AS WHIDFrom, CAST(d.WHIDTo AS CHAR) AS WHIDTo
     FROM D_TransferInternal d LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductID
     WHERE CAST(d.TransferID AS CHAR) = TRIM(p_TransferID) ORDER BY d.LineID;

@@ -1,6 +1,6 @@
 -- Reports (Reports/* filter pages -> stp_ERP_Reports_*; the viewer binds each procedure's first result set).
 -- Re-runnable: the view is replaced, procedures dropped and created again. Filters arrive as text; '' or NULL
--- means "no filter"; dates as the pages type them (dd/MM/yyyy, inv_ParseDate in 60_inventory.sql).
+-- means "no filter"; dates as the pages type them (dd/MM/yyyy, fn_Date in 00_core.sql).
 -- Figures are computed from the stored documents, product openings, the chart of accounts' openings and
 -- the journal vouchers.
 
@@ -65,8 +65,8 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_TrialBalance $$
 CREATE PROCEDURE stp_ERP_Reports_TrialBalance(IN p_FromDate VARCHAR(50), IN p_ToDate VARCHAR(50),
   IN p_COALevel VARCHAR(30), IN p_COACode VARCHAR(50), IN p_Status VARCHAR(30), IN p_Operation VARCHAR(30))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_FromDate);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_ToDate);
+  DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
   DECLARE v_Level VARCHAR(30) DEFAULT TRIM(COALESCE(p_COALevel, ''));
   DECLARE v_Code VARCHAR(50) DEFAULT TRIM(COALESCE(p_COACode, ''));
 
@@ -116,8 +116,8 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_GeneralLedger $$
 CREATE PROCEDURE stp_ERP_Reports_GeneralLedger(IN p_FromDate VARCHAR(50), IN p_ToDate VARCHAR(50),
   IN p_SupplierID VARCHAR(50), IN p_COACode VARCHAR(50))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_FromDate);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_ToDate);
+  DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
 
   SELECT DATE_FORMAT(l.VoucherDate, '%d/%m/%Y') AS VoucherDate, l.VoucherID, l.DocType, l.COACode, l.COAName,
     l.SupplierID, l.SupplierName, l.Narration, l.Debit, l.Credit,
@@ -156,8 +156,8 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_InventoryPosition $$
 CREATE PROCEDURE stp_ERP_Reports_InventoryPosition(IN p_ProductID VARCHAR(50), IN p_DateFrom VARCHAR(50),
   IN p_DateTo VARCHAR(50), IN p_WHID VARCHAR(50))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_DateFrom);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_DateTo);
+  DECLARE v_From DATE DEFAULT fn_Date(p_DateFrom, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_DateTo, 1);
 
   SELECT s.WHID, w.WHName, s.ProductID, p.ProductName, b.BrandName AS Brand,
     SUM(IF(v_From IS NOT NULL AND DATE(s.TransDate) < v_From, s.QtyIn - s.QtyOut, 0)) AS OpeningQty,
@@ -180,7 +180,7 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_ProductStockLedgerReport $$
 CREATE PROCEDURE stp_ERP_Reports_ProductStockLedgerReport(IN p_ProductID VARCHAR(50), IN p_SupplierID VARCHAR(50),
   IN p_TillDate VARCHAR(50), IN p_BatchNo VARCHAR(50), IN p_WarehouseID VARCHAR(50))
 BEGIN
-  DECLARE v_Till DATE DEFAULT inv_ParseDate(p_TillDate);
+  DECLARE v_Till DATE DEFAULT fn_Date(p_TillDate, 1);
 
   SELECT DATE_FORMAT(s.TransDate, '%d/%m/%Y') AS TransDate, s.DocType, s.DocID, s.WHID, w.WHName, s.ProductID,
     p.ProductName, s.BatchNo, p.FK_Supplier AS SupplierID, sp.SupplierName, s.QtyIn, s.QtyOut,
@@ -203,8 +203,8 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_InventoryMovement $$
 CREATE PROCEDURE stp_ERP_Reports_InventoryMovement(IN p_ProductID VARCHAR(50), IN p_SupplierID VARCHAR(50),
   IN p_DateFrom VARCHAR(50), IN p_DateTo VARCHAR(50), IN p_BatchNo VARCHAR(50), IN p_WHID VARCHAR(50))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_DateFrom);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_DateTo);
+  DECLARE v_From DATE DEFAULT fn_Date(p_DateFrom, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_DateTo, 1);
 
   SELECT s.WHID, w.WHName, s.ProductID, p.ProductName, s.BatchNo, sp.SupplierName,
     SUM(IF(v_From IS NOT NULL AND DATE(s.TransDate) < v_From, s.QtyIn - s.QtyOut, 0)) AS OpeningQty,
@@ -232,7 +232,7 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_StockAging $$
 CREATE PROCEDURE stp_ERP_Reports_StockAging(IN p_SupplierID VARCHAR(50), IN p_ProductID VARCHAR(50),
   IN p_TillDate VARCHAR(50), IN p_BatchNo VARCHAR(50), IN p_WHID VARCHAR(50))
 BEGIN
-  DECLARE v_Till DATE DEFAULT COALESCE(inv_ParseDate(p_TillDate), CURDATE());
+  DECLARE v_Till DATE DEFAULT COALESCE(fn_Date(p_TillDate, 1), CURDATE());
 
   SELECT s.WHID, w.WHName, s.ProductID, p.ProductName, s.BatchNo, sp.SupplierName,
     DATE_FORMAT(MIN(IF(s.QtyIn > 0, s.TransDate, NULL)), '%d/%m/%Y') AS FirstInDate,
@@ -258,8 +258,8 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_PendingGRN $$
 CREATE PROCEDURE stp_ERP_Reports_PendingGRN(IN p_FromDate VARCHAR(50), IN p_ToDate VARCHAR(50),
   IN p_WHID VARCHAR(50), IN p_GRNType VARCHAR(20))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_FromDate);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_ToDate);
+  DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
   DECLARE v_Type VARCHAR(20) DEFAULT TRIM(COALESCE(p_GRNType, ''));
 
   SELECT * FROM (
@@ -299,8 +299,8 @@ DROP PROCEDURE IF EXISTS stp_ERP_Reports_PurchaseRequest $$
 CREATE PROCEDURE stp_ERP_Reports_PurchaseRequest(IN p_CountryID VARCHAR(50), IN p_WarehouseID VARCHAR(50),
   IN p_SupplierID VARCHAR(50), IN p_FromDate VARCHAR(50), IN p_ToDate VARCHAR(50))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_FromDate);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_ToDate);
+  DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
 
   SELECT r.PRID, DATE_FORMAT(r.PRDate, '%d/%m/%Y') AS PRDate, c.CountryName, w.WHName, s.SupplierName,
     d.ProductCode AS ProductID, COALESCE(p.ProductName, d.ProductName) AS ProductName, d.BatchNo, d.Qty, d.UnitPrice,
@@ -324,8 +324,8 @@ CREATE PROCEDURE stp_ERP_Reports_PurchaseAnalysisReport(IN p_ProductId VARCHAR(5
   IN p_FromDate VARCHAR(50), IN p_ToDate VARCHAR(50), IN p_BatchNo VARCHAR(50), IN p_ReportType VARCHAR(30),
   IN p_Document VARCHAR(30))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_FromDate);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_ToDate);
+  DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
   DECLARE v_BySupplier TINYINT(1) DEFAULT TRIM(COALESCE(p_Document, '')) = 'Supplier Wise';
 
   SELECT rpt_Period(m.GRNDate, p_ReportType) AS Period,
@@ -353,8 +353,8 @@ CREATE PROCEDURE stp_ERP_Reports_SaleAnalysisReport(IN p_FromDate VARCHAR(50), I
   IN p_POSID VARCHAR(50), IN p_Brand VARCHAR(100), IN p_ProductId VARCHAR(50), IN p_SalemanID VARCHAR(50),
   IN p_ReportTypeRadio VARCHAR(30))
 BEGIN
-  DECLARE v_From DATE DEFAULT inv_ParseDate(p_FromDate);
-  DECLARE v_To DATE DEFAULT inv_ParseDate(p_ToDate);
+  DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
+  DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
 
   SELECT rpt_Period(m.InvoiceDate, p_ReportTypeRadio) AS Period, ps.POSName, sm.SalemanName, d.ProductCode AS ProductID,
     MAX(p.ProductName) AS ProductName, MAX(COALESCE(b.BrandName, d.Model)) AS Brand,
