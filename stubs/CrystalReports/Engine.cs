@@ -75,13 +75,12 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public void ExportToHttpResponse(ExportFormatType formatType, HttpResponse response, bool asAttachment, string attachmentName)
         {
-            var texts = ReportDefinition.ReportObjects.Items.Values.OfType<TextObject>().Select(t => t.Text ?? "");
             response.Clear();
             if (formatType == ExportFormatType.Excel)
             {
                 response.ContentType = "text/csv";
                 response.AddHeader("Content-Disposition", "attachment; filename=" + attachmentName + ".csv");
-                foreach (var text in texts)
+                foreach (var text in Texts())
                 {
                     response.Write(Csv(text) + "\r\n");
                 }
@@ -113,7 +112,7 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             var html = new StringBuilder();
             html.Append("<h1>" + HttpUtility.HtmlEncode(title) + "</h1>");
-            foreach (var text in ReportDefinition.ReportObjects.Items.Values.OfType<TextObject>().Select(t => t.Text ?? ""))
+            foreach (var text in Texts())
             {
                 html.Append("<p>" + HttpUtility.HtmlEncode(text).Replace("\n", "<br/>") + "</p>");
             }
@@ -130,6 +129,8 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             data = null;
         }
+
+        private IEnumerable<string> Texts() => ReportDefinition.ReportObjects.Items.Values.OfType<TextObject>().Select(t => t.Text ?? "");
 
         private IEnumerable<DataColumn> Columns() => data == null ? Enumerable.Empty<DataColumn>() : data.Columns.Cast<DataColumn>();
 
