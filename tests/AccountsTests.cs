@@ -146,6 +146,24 @@ namespace BELLERIO.Tests
             c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", code));
             Assert.Equal(-1, c.RowOf("GridView1", code));
             Assert.DoesNotContain(code, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
+
+            // A first level changed after the lower ones were picked leaves no lower level of the old branch; the
+            // grid's last row (codes "ZZ" sort last) deletes with the page staying up.
+            var other = NewLevels(Tag + " other");
+            c = CoaPageWithLevels();
+            c.PostBack("txtCoaCategory", "", new Dictionary<string, string> { ["txtCoaCategory"] = other[0] });
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAID"] = "ZZ" + Tag, ["txtCOAName"] = "Moved " + Tag });
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal("L1 " + Tag + " other|0|0|0", Db.Scalar("SELECT CONCAT_WS('|', c.CategoryName, a.SubCategory, a.ThirdLevelCOAID, a.FourthLevelCOAID) FROM M_COA a JOIN M_CoaCategory c ON c.CategoryID = a.Category WHERE a.PK_COAID = @p0", "ZZ" + Tag));
+
+            var last = Regex.Matches(c.Html, @"Page\$(\d+)").Cast<Match>().Select(m => m.Groups[1].Value).LastOrDefault();
+            if (last != null) c.PostBack("GridView1", "Page$" + last);   // the grid's last page, when it has more than one
+            var rows = c.Rows("GridView1").Count;
+            Assert.Equal(rows - 1, c.RowOf("GridView1", "ZZ" + Tag));
+            c.PostBack("GridView1", "Delete$" + (rows - 1));
+            Assert.Equal(-1, c.RowOf("GridView1", "ZZ" + Tag));
+            Assert.NotEmpty(c.Rows("GridView1"));
+            Assert.DoesNotContain("ZZ" + Tag, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
         }
 
         // The grid shows 20 accounts a page in code order: codes starting "0" come first, and are deleted after.

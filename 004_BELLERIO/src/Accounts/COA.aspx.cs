@@ -310,7 +310,6 @@ namespace BELLERIO.Accounts
                 if (e.CommandName == "Delete")
                 {
                     GridView1.DataSource = BLL.bllCOA.DeleteCOA(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
-                    GridView1.DataBind();
                 }
             }
             catch (Exception ex)
@@ -326,6 +325,8 @@ namespace BELLERIO.Accounts
 
         protected void GridView1_RowDeleting(object sender, System.Web.UI.WebControls.GridViewDeleteEventArgs e)
         {
+            // Rebound here, after RowCommand: Mono's GridView reads the deleted row by its index once RowCommand returns.
+            GridView1.DataBind();
         }
 
         protected void GridView1_PageIndexChanging(Object sender, GridViewPageEventArgs e)
@@ -356,6 +357,8 @@ namespace BELLERIO.Accounts
             try
             {
                 BLL.BllCommon.BindCOASubCategory(txtCoaSubCategory, txtCoaCategory.SelectedValue);
+                txtThirdLevelCOA.Items.Clear();
+                txtFourthLevelCOA.Items.Clear();
             }
             catch (Exception ex)
             {
@@ -373,7 +376,7 @@ namespace BELLERIO.Accounts
             try
             {
                 BLL.BllCommon.BindThirdLevelCOA(txtThirdLevelCOA, txtCoaSubCategory.SelectedValue);
-               
+                txtFourthLevelCOA.Items.Clear();
             }
             catch (Exception ex)
             {
