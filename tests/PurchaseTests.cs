@@ -133,26 +133,26 @@ namespace BELLERIO.Tests
 
         // ---------------------------------------------------------------- purchase order
 
-        // Picks brand, then product (price, batch, tax and discount follow), then the quantity.
-        static void FillOrderLine(WebClient c, string code, string qty)
+        // Picks brand, then product (price, batch, tax and discount follow), then the quantity (and the batch when given).
+        static void FillOrderLine(WebClient c, string code, string qty, string batch = null)
         {
             c.PostBack("txtBrand", "", D("txtBrand", M.Brand));
             c.PostBack("txtName", "", D("txtName", code));
-            c.PostBack("txtQty", "", D("txtQty", qty));
+            c.PostBack("txtQty", "", batch == null ? D("txtQty", qty) : D("txtQty", qty, "txtBatchNo", batch));
         }
 
-        // Saves an order of P1 x qty1 and P2 x qty2 on the order page and returns its number.
-        static string SaveOrder(WebClient c, string date, string qty1, string qty2)
+        // Saves an order of P1 x qty1 and P2 (or code2) x qty2 on the order page and returns its number.
+        static string SaveOrder(WebClient c, string date, string qty1, string qty2, string code2 = null, string batch1 = null, string batch2 = null)
         {
             c.Get("/Purchase/PurchaseOrder.aspx");
             var id = c.Value("txtPOID");
             c.PostBack("txtBrand", "", D("txtBrand", M.Brand, "txtPODate", date, "txtSupplier", M.Supplier,
                 "txtWareHouse", M.Warehouse, "txtRefNo", "ORD-" + id, "txtRefDate", Today, "txtRemarks", "order"));
-            FillOrderLine(c, M.P1, qty1);
+            FillOrderLine(c, M.P1, qty1, batch1);
             c.Click("lblSave");
             if (qty2 != null)
             {
-                FillOrderLine(c, M.P2, qty2);
+                FillOrderLine(c, code2 ?? M.P2, qty2, batch2);
                 c.Click("lblSave");
             }
             c.Click("btnAdd");
@@ -313,7 +313,24 @@ namespace BELLERIO.Tests
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
             Assert.DoesNotContain(c.Options("txtPORefNo"), o => o.Key == po);
+
+            // Receipts are matched to the order's lines by product and batch: X 2 is still owed after Y 3 came in.
+            var (x, y) = ("X" + po, "Y" + po);
+            po = SaveOrder(Client(), Today, "2", "3", M.P1, x, y);
+            c = OpenReceipt(po);
+            c.PostBack(c.Target("btnEdit"));
+            c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "0"));   // nothing of the X line comes in
+            c.Click("btnAdd", D("txtGRNDate", Today));
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            c = OpenReceipt(po);
+            Assert.Contains(x, c.Html);
+            Assert.DoesNotContain(y, c.Html);
+            Assert.Equal("21", c.Value("txtTotalAmount"));     // 2 x 10 + 5 % tax
+            var pending = ((DataSet)bllPurchaseReports.LoadPendingGRN("", "", M.Warehouse, "PO")).Tables[0].Rows.Cast<DataRow>().Where(r => r["DocID"].ToString() == po);
+            Assert.Equal(new[] { x + " 2/0" }, pending.Select(r => r["BatchNo"] + " " + N(r["Qty"]) + "/" + N(r["ReceivedQty"])));
         }
+
+        static string N(object number) => Convert.ToDecimal(number).ToString("0.##", CultureInfo.InvariantCulture);
 
         [Fact]
         public void GRN_ReceivingATransfer_RaisesTheStockOfItsDestinationAndItsUpdateKeepsIt()
@@ -341,13 +358,18 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void GRN_UnknownNumber_ShowsTheMessage()
+        public void GRN_UnknownNumber_AndASaveWithNoLines_ShowTheirMessages()
         {
             var c = Client();
             c.Get("/Purchase/GRN.aspx");
             c.PostBack("lblFind");
             c.PostBack("txtGRNID", "", D("txtGRNID", "987654321"));
             Assert.Equal("Error: No GRN found against PO No. 987654321 !", c.Messages);
+
+            c.Get("/Purchase/GRN.aspx");
+            c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
+            c.Click("btnAdd", D("txtGRNDate", Today));
+            Assert.Equal("Error: No products in GRN. Please add atleast one product!", c.Messages);
         }
 
         // ---------------------------------------------------------------- purchase return

@@ -391,9 +391,10 @@ BEGIN
            fn_Text(SUM(x.UnitPrice * x.Pending * (1 + x.Tax / 100) - x.Discount * x.Pending / x.Qty) OVER ()) AS TotalAmount
     FROM (SELECT y.*, y.Cum - GREATEST(y.Cum - y.Qty, LEAST(y.Cum, y.Rec)) AS Pending
           FROM (SELECT d.LineID, d.POID, d.ProductCode, d.Brand, d.BatchNo, d.UnitPrice, d.Qty, d.Tax, d.Discount,
-                       SUM(d.Qty) OVER (PARTITION BY d.ProductCode ORDER BY d.LineID) AS Cum,
+                       SUM(d.Qty) OVER (PARTITION BY d.ProductCode, COALESCE(d.BatchNo, '') ORDER BY d.LineID) AS Cum,
                        COALESCE((SELECT SUM(g.Qty) FROM D_GoodsReceiptNote g
-                                 WHERE g.GRNType = 'PO' AND g.POID = d.POID AND g.ProductCode = d.ProductCode), 0) AS Rec
+                                 WHERE g.GRNType = 'PO' AND g.POID = d.POID AND g.ProductCode = d.ProductCode
+                                   AND g.BatchNo = COALESCE(d.BatchNo, '')), 0) AS Rec
                 FROM D_PurchaseOrder d WHERE d.POID = v_Doc) y) x
     LEFT JOIN M_Products p ON p.PK_ProductID = x.ProductCode
     WHERE x.Pending > 0

@@ -267,7 +267,7 @@ BEGIN
       o.WarehouseID AS WHID, w.WHName, d.ProductCode AS ProductID, p.ProductName, d.BatchNo,
       CAST(SUM(d.Qty) AS DECIMAL(18,4)) AS Qty,
       CAST(COALESCE((SELECT SUM(g.Qty) FROM D_GoodsReceiptNote g WHERE g.GRNType = 'PO' AND g.POID = o.POID
-                     AND g.ProductCode = d.ProductCode), 0) AS DECIMAL(18,4)) AS ReceivedQty
+                     AND g.ProductCode = d.ProductCode AND g.BatchNo = COALESCE(d.BatchNo, '')), 0) AS DECIMAL(18,4)) AS ReceivedQty
     FROM M_purchaseOrder o
     JOIN D_PurchaseOrder d ON d.POID = o.POID
     LEFT JOIN M_Suppliers s ON s.PkSupplierId = o.SupplierID
@@ -332,7 +332,7 @@ BEGIN
     IF(v_BySupplier, CAST(d.SupplierID AS CHAR), d.ProductCode) AS Code,
     IF(v_BySupplier, MAX(s.SupplierName), MAX(p.ProductName)) AS Name,
     CAST(SUM(d.Qty) AS DECIMAL(18,4)) AS Qty, CAST(SUM(d.Qty * d.UnitPrice) AS DECIMAL(18,4)) AS GrossAmount,
-    CAST(SUM(COALESCE(d.Discount, 0)) AS DECIMAL(18,4)) AS Discount, CAST(SUM(COALESCE(d.Tax, 0)) AS DECIMAL(18,4)) AS Tax,
+    CAST(SUM(COALESCE(d.Discount, 0)) AS DECIMAL(18,4)) AS Discount, CAST(SUM(COALESCE(d.Amount * d.Tax / 100, 0)) AS DECIMAL(18,4)) AS Tax,
     CAST(SUM(COALESCE(d.Amount, 0)) AS DECIMAL(18,4)) AS Amount
   FROM D_GoodsReceiptNote d
   JOIN M_GoodsReceiptNote m ON m.GRNID = d.GRNID

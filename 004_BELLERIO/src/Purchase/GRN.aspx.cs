@@ -50,6 +50,7 @@ namespace BELLERIO.Purchase
                         // cannot type a number while adding.
                         txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                         txtGRNID.Enabled = false;
+                        Session["DtGRN"] = new DataTable();
 
                         BllCommon.LoadSupplierAndWh(new DropDownList[] { txtWareHouse, new DropDownList() });
 
@@ -389,7 +390,6 @@ namespace BELLERIO.Purchase
                     case AddMode:
                         if (Common.CheckUserRights("GRN", Common.Permission.CanAdd))
                         {
-                            // Throws when DtGRN was never set in session; the catch below logs it.
                             if (((DataTable)Session["DtGRN"]).Rows.Count >= 1)
                             {
                                 if (!FormValidate())
