@@ -411,10 +411,15 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void SalesReturn_UnknownNumber_IsReported()
+        public void SalesReturn_WithNoLines_OrAnUnknownNumber_IsRefused()
         {
             var c = WebClient.LoggedIn();
             c.Get("/Sales/SalesReturn.aspx");
+            var id = c.Value("txtReturnID");
+            c.Click("btnAdd");                                       // the blank placeholder line is no line
+            Assert.Equal("Error: No products in Sale Return. Please add atleast one product!", c.Messages);
+            Assert.Equal(0, bllSaleReturn.SearchSaleReturn(id).Tables[0].Rows.Count);
+
             c.PostBack("lblFind");
             c.PostBack("lblPrevious");                               // an empty number goes to the last return
             c.PostBack("txtReturnID", "", D("txtReturnID", "999999"));

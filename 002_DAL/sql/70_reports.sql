@@ -356,14 +356,16 @@ BEGIN
   DECLARE v_From DATE DEFAULT fn_Date(p_FromDate, 1);
   DECLARE v_To DATE DEFAULT fn_Date(p_ToDate, 1);
 
-  SELECT rpt_Period(m.InvoiceDate, p_ReportTypeRadio) AS Period, ps.POSName, sm.SalemanName, d.ProductCode AS ProductID,
+  SELECT rpt_Period(m.InvoiceDate, p_ReportTypeRadio) AS Period, ps.POSName, IFNULL(u.Username, sm.SalemanName) AS SalemanName,
+    d.ProductCode AS ProductID,
     MAX(p.ProductName) AS ProductName, MAX(COALESCE(b.BrandName, d.Model)) AS Brand,
-    SUM(d.Qty) AS Qty, SUM(d.Qty * d.UnitPrice) AS GrossAmount, SUM(d.Discount) AS Discount, SUM(d.Tax) AS Tax,
+    SUM(d.Qty) AS Qty, SUM(d.Qty * d.UnitPrice) AS GrossAmount, SUM(d.Discount) AS Discount, SUM(d.Amount * d.Tax / 100) AS Tax,
     SUM(d.Amount) AS Amount
   FROM D_SaleInvoice d
   JOIN M_SaleInvoice m ON m.InvoiceID = d.InvoiceID
   LEFT JOIN M_Pos ps ON ps.PK_POSID = m.POSID
   LEFT JOIN M_Salesman sm ON sm.PK_SalemanID = ps.SalemanID
+  LEFT JOIN M_Users u ON CAST(u.UserID AS CHAR) = sm.SalemanName
   LEFT JOIN M_Products p ON p.PK_ProductID = d.ProductCode
   LEFT JOIN M_Brands b ON b.BrandId = p.Brand
   WHERE rpt_Match(p_POSID, CAST(m.POSID AS CHAR)) AND rpt_Match(p_ProductId, d.ProductCode)

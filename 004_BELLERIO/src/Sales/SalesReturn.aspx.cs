@@ -139,7 +139,7 @@ public partial class SalesReturn : Page
                         case AddMode:
                             if (Common.CheckUserRights("SalesReturn", Common.Permission.CanView))
                             {
-                                if (((DataTable)Session["DtReturn"]).Rows.Count > 0)
+                                if (((DataTable)Session["DtReturn"]).Select("ProductCode <> ''").Length > 0)
                                 {
                                     var result = BLL.bllSaleReturn.SaveSaleReturn(SetValues(), "Save");
                                     if (result)
