@@ -106,6 +106,14 @@ namespace BELLERIO.Tests
             g.Click("btnAdd", D("txtGRNDate", Today));
             Assert.Equal("Success: Record has been saved successfully!", g.Messages);
             Assert.Equal(new[] { 4.0, 1.0 }, new[] { Db.Balance(M.Product, "B1", M.Destination), Db.Balance(M.Product, "B2", M.Destination) });
+
+            // A received transfer is no longer updated: the stock stays as it was.
+            c.PostBack("lblEdit");
+            c.Click(c.Target("ctl03$btnDelete"));
+            c.Click("btnAdd");
+            Assert.Equal("Error: A problem has occurred while updating data!", c.Messages);
+            Assert.Equal(new[] { before[0] - 4, before[1] - 1 }, new[] { Db.Balance(M.Product, "B1", M.Source), Db.Balance(M.Product, "B2", M.Source) });
+            Assert.Equal(2, bllTransferExternal.SearchTransfer(id).Tables[1].Rows.Count);
         }
 
         [Fact]

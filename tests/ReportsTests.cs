@@ -19,8 +19,8 @@ namespace BELLERIO.Tests
         static readonly string Today = InventoryTests.Today;
         static readonly string Mdy = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
-        // A warehouse with a point of sale, a brand, a product (10 a piece) with opening stock B1 x 20, a GRN of type PO
-        // receiving 5 (batch G1, 8 a piece) and an invoice selling 3 of B1; a first-level account category with two
+        // A warehouse with a point of sale (its salesman the user admin), a brand, a product (10 a piece) with opening stock
+        // B1 x 20, a GRN of type PO receiving 5 (batch G1, 8 a piece, 5 % tax) and an invoice selling 3 of B1 (10 % tax); a first-level account category with two
         // accounts and a voucher of 75 between them; a purchase request of 4.
         sealed class Masters
         {
@@ -31,9 +31,12 @@ namespace BELLERIO.Tests
                 var n = DateTime.Now.Ticks.ToString();
                 var m = new Masters { Tag = n, Brand = "RptBrand" + n, Product = "RP" + n, Cash = "RC" + n, Bank = "RB" + n };
                 m.Warehouse = InventoryTests.Warehouse("RptWH" + n);
+                var salesman = BllCommon.GetMaxId("M_Salesman", "PK_SalemanID");
+                Assert.True(BllSalesman.SaveUpdateSalesman(new MdlSalesmane { PK_SalemanID = int.Parse(salesman), AddUser = "admin",
+                    SalemanName = Db.Scalar("SELECT UserID FROM M_Users WHERE Username = @p0", WebClient.AdminUser) }, true));
                 m.Pos = BllCommon.GetMaxId("M_Pos", "[PK_POSID]");
                 Assert.True(BllPOS.SaveUpdatePos(new MdlPOS { PK_POSID = int.Parse(m.Pos), POSName = "RptPOS" + n, City = "", Country = "",
-                    Address = "", AddUser = "admin", WHID = int.Parse(m.Warehouse) }, true));
+                    Address = "", AddUser = "admin", WHID = int.Parse(m.Warehouse), SalemanID = int.Parse(salesman) }, true));
                 var brandId = BllCommon.GetMaxId("M_Brands", "BrandId");
                 Assert.True(BllBrand.SaveUpdateBrand(brandId, m.Brand, true));
                 var opening = new DataTable();
@@ -45,13 +48,13 @@ namespace BELLERIO.Tests
 
                 m.Grn = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                 var grn = Table("POID", "ProductCode", "UnitPrice", "Qty", "BatchNo", "Brand", "Tax", "Discount", "Amount");
-                grn.Rows.Add("0", m.Product, "8", "5", "G1", m.Brand, "0", "0", "40");
+                grn.Rows.Add("0", m.Product, "8", "5", "G1", m.Brand, "5", "0", "40");
                 Assert.True(bllGoodsReceiptNote.SaveGRN(new mdlGoodsReceiptNote { GRNID = m.Grn, POID = "0", GRNDate = Mdy, BaseDocDate = Mdy,
                     Status = "Save", WarehouseID = m.Warehouse, GRNType = "PO", AddUser = "admin", TotalAmount = 40, dtGRN = grn }, "Save"));
 
                 m.Invoice = BllCommon.GetMaxId("M_SaleInvoice", "InvoiceID");
                 var sale = Table("InvoiceID", "ProductCode", "UnitPrice", "BatchNo", "Qty", "Brand", "Tax", "Discount", "Amount");
-                sale.Rows.Add(m.Invoice, m.Product, "10", "B1", "3", m.Brand, "0", "0", "30");
+                sale.Rows.Add(m.Invoice, m.Product, "10", "B1", "3", m.Brand, "10", "0", "30");
                 Assert.True(bllSales.SaveSaleInvoice(new mdlSaleInvoice { InvoiceID = m.Invoice, InvoiceDate = Today, RefDate = Today, POSID = m.Pos,
                     Customer = "Walk-in", Status = "Save", AddUser = "admin", TotalAmount = 30, dtSaleInvoice = sale }, "SaveMaster"));
 
@@ -145,6 +148,20 @@ namespace BELLERIO.Tests
 
             var row = rows.Single();
             Assert.Equal(new[] { "25", "3", "22" }, new[] { "InQty", "OutQty", "ClosingQty" }.Select(k => N(row[k]).ToString("0.##", CultureInfo.InvariantCulture)));
+
+            // An opening is dated by its product's creation (here ten days back), which renaming the product leaves alone.
+            var code = "RE" + M.Tag;
+            var c = WebClient.LoggedIn();
+            c.Get("/Definitions/Products.aspx");
+            c.Click("btnInsertRow", D("txtWareHouseName", M.Warehouse, "txtBatchNo", "E1", "txtProductBalance", "25"));
+            c.Click("btnAdd", D("txtProductID", code, "txtProductName", "Rpt new", "txtBrand", c.Options("txtBrand").First(o => o.Value == M.Brand).Key, "txtProductOpening", "25"));
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", code));
+            Db.Execute("UPDATE M_Products p JOIN d_productopening o ON o.ProductID = p.PK_ProductID SET p.AddDate = p.AddDate - INTERVAL 10 DAY, o.AddDate = o.AddDate - INTERVAL 10 DAY WHERE p.PK_ProductID = @p0", code);
+            c.Click("btnAdd", D("txtProductName", "Rpt renamed"));
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            row = View("/Reports/Inventory/StockPosition.aspx", D("txtProductID", code, "txtWHID", M.Warehouse,
+                "txtFromDate", DateTime.Today.AddDays(-7).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "txtToDate", DateTime.Today.AddDays(-3).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)), "txtBrand").Single();
+            Assert.Equal(new[] { 25m, 0m, 25m }, new[] { "OpeningQty", "InQty", "ClosingQty" }.Select(k => N(row[k])));
         }
 
         [Fact]
@@ -154,7 +171,8 @@ namespace BELLERIO.Tests
 
             var row = rows.Single();
             Assert.Equal(DateTime.Today.ToString("yyyy-MM"), row["Period"]);
-            Assert.Equal(new[] { 3m, 30m }, new[] { N(row["Qty"]), N(row["GrossAmount"]) });
+            Assert.Equal(new[] { 3m, 30m, 3m }, new[] { N(row["Qty"]), N(row["GrossAmount"]), N(row["Tax"]) });
+            Assert.Equal(WebClient.AdminUser, row["SalemanName"]);
         }
 
         [Fact]
@@ -167,7 +185,7 @@ namespace BELLERIO.Tests
             Assert.Equal(new[] { 20m, 3m, 17m }, new[] { "ReceivedQty", "SoldQty", "ClosingQty" }.Select(k => N(movement.Single(r => r["BatchNo"] == "B1")[k])));
 
             var purchases = View("/Reports/Purchase/PurchaseAnalysis.aspx", D("txtProductID", M.Product, "txtReportType", "Default", "txtDocument", "Product Wise"));
-            Assert.Equal(new[] { 5m, 40m }, new[] { N(purchases.Single()["Qty"]), N(purchases.Single()["GrossAmount"]) });
+            Assert.Equal(new[] { 5m, 40m, 2m }, new[] { N(purchases.Single()["Qty"]), N(purchases.Single()["GrossAmount"]), N(purchases.Single()["Tax"]) });
 
             var requests = View("/Reports/Purchase/PurchaeRequestAnalysis.aspx", D("txtFromDate", Today, "txtToDate", Today));
             Assert.Equal(4m, N(requests.Single(r => r["PRID"] == M.Request)["Qty"]));

@@ -78,8 +78,8 @@ END $$
 
 -- External transfer (ExternalTransfer page). LoadTransfer: unused table, source warehouses, empty line
 -- template. LoadWH: destination warehouses. SearchTransfer: header, lines (the grid's 9 columns, as text).
--- SaveMaster/Update: header (Update first puts the old lines' quantities back at the old source and
--- deletes them); Detail: one line, its quantity taken out of the source warehouse @SWHID.
+-- SaveMaster/Update: header (Update refuses a transfer that a GRN has received, else first puts the old lines'
+-- quantities back at the old source and deletes them); Detail: one line, its quantity taken out of the source warehouse @SWHID.
 -- GetReport: the IET print, one row per line.
 DROP PROCEDURE IF EXISTS stp_TransferExternal_CRUD $$
 CREATE PROCEDURE stp_TransferExternal_CRUD(
@@ -112,6 +112,9 @@ BEGIN
     VALUES (CAST(p_TransferID AS UNSIGNED), fn_Date(p_TransferDate, 1), p_SupplierID, CAST(NULLIF(p_SWHID, '') AS UNSIGNED),
       p_RefNo, p_Status, p_Remarks, p_TotalQty, p_AddUser);
   ELSEIF p_Operation = 'Update' THEN
+    IF EXISTS (SELECT 1 FROM D_GoodsReceiptNote WHERE GRNType = 'Inventory' AND CAST(POID AS CHAR) = TRIM(p_TransferID)) THEN
+      SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'This transfer has been received and can not be updated';
+    END IF;
     UPDATE M_ProductBalance b
     JOIN (SELECT d.ProductID, COALESCE(d.BatchNo, '') AS BatchNo, m.SWHID, SUM(d.TransferQty) AS Qty
           FROM D_TransferExternal d JOIN M_TransferExternal m ON m.TransferID = d.TransferID

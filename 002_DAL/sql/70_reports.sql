@@ -4,13 +4,14 @@
 -- Figures are computed from the stored documents, product openings, the chart of accounts' openings and
 -- the journal vouchers.
 
--- Every stock movement, one row per document line (ARCHITECTURE.md, Stock): product opening rows,
+-- Every stock movement, one row per document line (ARCHITECTURE.md, Stock): product opening rows (dated by the
+-- product's creation, which an update of the product leaves alone),
 -- GRN lines (type PO at the GRN's warehouse; type Inventory at the line's destination), external transfers
 -- out of their source, internal transfers (out and in), purchase returns, sales invoices and sales returns.
 CREATE OR REPLACE VIEW vw_StockMovement AS
-  SELECT o.AddDate AS TransDate, 'Opening' AS DocType, o.OpeningID AS DocID, o.WarehouseID AS WHID, o.ProductID,
+  SELECT COALESCE(pr.AddDate, o.AddDate) AS TransDate, 'Opening' AS DocType, o.OpeningID AS DocID, o.WarehouseID AS WHID, o.ProductID,
     o.BatchNo, CAST(o.ProductBalance AS DECIMAL(18,4)) AS QtyIn, CAST(0 AS DECIMAL(18,4)) AS QtyOut
-  FROM d_productopening o
+  FROM d_productopening o LEFT JOIN M_Products pr ON pr.PK_ProductID = o.ProductID
   UNION ALL
   SELECT m.GRNDate, IF(d.GRNType = 'Inventory', 'GRN Inventory', 'GRN'), d.GRNID,
     IF(d.GRNType = 'Inventory', COALESCE(d.WHID, d.WarehouseID), d.WarehouseID), d.ProductCode, d.BatchNo,
