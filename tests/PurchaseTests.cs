@@ -323,8 +323,8 @@ namespace BELLERIO.Tests
             c.Click("btnAdd", D("txtGRNDate", Today));
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             c = OpenReceipt(po);
-            Assert.Contains(x, c.Html);
-            Assert.DoesNotContain(y, c.Html);
+            Assert.Contains("<td>" + x + "</td>", c.Html);
+            Assert.DoesNotContain("<td>" + y + "</td>", c.Html);
             Assert.Equal("21", c.Value("txtTotalAmount"));     // 2 x 10 + 5 % tax
             var pending = ((DataSet)bllPurchaseReports.LoadPendingGRN("", "", M.Warehouse, "PO")).Tables[0].Rows.Cast<DataRow>().Where(r => r["DocID"].ToString() == po);
             Assert.Equal(new[] { x + " 2/0" }, pending.Select(r => r["BatchNo"] + " " + N(r["Qty"]) + "/" + N(r["ReceivedQty"])));
