@@ -162,7 +162,8 @@ namespace BELLERIO.Tests
             Assert.Equal(rows - 1, c.RowOf("GridView1", "ZZ" + Tag));
             c.PostBack("GridView1", "Delete$" + (rows - 1));
             Assert.Equal(-1, c.RowOf("GridView1", "ZZ" + Tag));
-            Assert.NotEmpty(c.Rows("GridView1"));
+            Assert.Contains("txtCOAID", c.Html);                     // the page, not an error
+            Assert.Equal(rows - 1, c.Rows("GridView1").Count);
             Assert.DoesNotContain("ZZ" + Tag, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
         }
 
