@@ -327,10 +327,8 @@ namespace BELLERIO.Tests
             Assert.DoesNotContain("<td>" + y + "</td>", c.Html);
             Assert.Equal("21", c.Value("txtTotalAmount"));     // 2 x 10 + 5 % tax
             var pending = ((DataSet)bllPurchaseReports.LoadPendingGRN("", "", M.Warehouse, "PO")).Tables[0].Rows.Cast<DataRow>().Where(r => r["DocID"].ToString() == po);
-            Assert.Equal(new[] { x + " 2/0" }, pending.Select(r => r["BatchNo"] + " " + N(r["Qty"]) + "/" + N(r["ReceivedQty"])));
+            Assert.Equal(new[] { (x, 2m, 0m) }, pending.Select(r => (r["BatchNo"].ToString(), Convert.ToDecimal(r["Qty"]), Convert.ToDecimal(r["ReceivedQty"]))));
         }
-
-        static string N(object number) => Convert.ToDecimal(number).ToString("0.##", CultureInfo.InvariantCulture);
 
         [Fact]
         public void GRN_ReceivingATransfer_RaisesTheStockOfItsDestinationAndItsUpdateKeepsIt()
