@@ -148,7 +148,9 @@ namespace BELLERIO.Tests
             Assert.DoesNotContain(code, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
 
             // A first level changed after the lower ones were picked leaves no lower level of the old branch; the
-            // grid's last row (codes "ZZ" sort last) deletes with the page staying up.
+            // grid's last row (codes "ZZ" sort last; one an earlier failed run left is cleared, as tags wrap) deletes
+            // with the page staying up.
+            Db.Execute("DELETE FROM M_COA WHERE PK_COAID LIKE @p0", "ZZ%");
             var other = NewLevels(Tag + " other");
             c = CoaPageWithLevels();
             c.PostBack("txtCoaCategory", "", new Dictionary<string, string> { ["txtCoaCategory"] = other[0] });
