@@ -82,7 +82,7 @@ namespace BELLERIO.Accounts
                 }
                 else
                 {
-                    Response.Redirect(AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
         }

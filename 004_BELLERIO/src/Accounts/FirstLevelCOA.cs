@@ -64,7 +64,7 @@ namespace BELLERIO.Accounts
                     // The false argument lets the page lifecycle continue instead of aborting the
                     // thread. Execution therefore still reaches the two control lines below this
                     // try block.
-                    Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
             }
             catch (Exception ex)

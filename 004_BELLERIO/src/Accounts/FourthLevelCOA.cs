@@ -69,7 +69,7 @@ namespace BELLERIO.Accounts
                 }
                 else
                 {
-                    Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
             }
             catch (Exception ex)

@@ -90,7 +90,7 @@ namespace BELLERIO.Accounts
                 }
                 else
                 {
-                    Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
 
             }
@@ -790,7 +790,7 @@ namespace BELLERIO.Accounts
             }
             else
             {
-                Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                Response.Redirect(AppSettings.AppKeys.UrlNotFound);
             }
 
         }

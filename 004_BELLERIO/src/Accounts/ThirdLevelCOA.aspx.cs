@@ -64,9 +64,8 @@ namespace BELLERIO.Accounts
                 }
                 else
                 {
-                    // Passing false skips the thread abort, so the catch below does not log the
-                    // redirect as an error.
-                    Response.Redirect(AppKeys.UrlNotFound,false);
+                    // Ends the request, so no event handler runs for a user without the right.
+                    Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
             catch (Exception expPageLoad)

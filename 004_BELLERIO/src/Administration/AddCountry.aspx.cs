@@ -53,7 +53,7 @@ namespace BELLERIO.Administration
                 }
                 else
                 {
-                    Response.Redirect(AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
             catch (Exception ex)

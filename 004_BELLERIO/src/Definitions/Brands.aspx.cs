@@ -32,7 +32,7 @@ namespace BELLERIO.Definitions
             try
             {
                 if (!Common.CheckUserRights("Brands", Common.Permission.CanView))
-                    Response.Redirect(AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppKeys.UrlNotFound);
                 else
                 {
                     if (IsPostBack) return;

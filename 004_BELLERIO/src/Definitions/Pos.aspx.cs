@@ -34,7 +34,7 @@ namespace BELLERIO.Definitions
             try
             {
                 if (!Common.CheckUserRights("Pos", Common.Permission.CanView))
-                    Response.Redirect(AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppKeys.UrlNotFound);
                 else
                 {
                     if (IsPostBack) return;

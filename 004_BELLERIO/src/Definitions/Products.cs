@@ -88,7 +88,7 @@ namespace BELLERIO.Definitions
                     }
                     else
                     {
-                         Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                         Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception ex)

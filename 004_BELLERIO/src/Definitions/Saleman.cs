@@ -64,7 +64,7 @@ namespace BELLERIO.Definitions
                 }
                 else
                 {
-                    Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
 
             }

@@ -82,7 +82,7 @@ namespace BELLERIO.Inventory
                     }
                     else
                     {
-                        Response.Redirect(AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception Ex)

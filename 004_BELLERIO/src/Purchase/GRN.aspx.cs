@@ -61,7 +61,7 @@ namespace BELLERIO.Purchase
                     }
                     else
                     {
-                        Response.Redirect(AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
 

@@ -59,7 +59,7 @@ namespace BELLERIO.Purchase
                 }
                 else
                 {
-                    Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound, false);
+                    Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound);
                 }
 
             }

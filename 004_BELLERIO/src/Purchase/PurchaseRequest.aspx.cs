@@ -98,7 +98,7 @@ namespace BELLERIO.Purchase
                     SetFormMode();
                 }
                 else
-                    Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound, false);
+                    Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound);
             }
             catch (Exception ex)
             {

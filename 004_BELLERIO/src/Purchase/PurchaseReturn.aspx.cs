@@ -85,8 +85,7 @@ namespace BELLERIO.Purchase
             }
             try
             {
-                // Without view rights the user is redirected with endResponse false. The request
-                // keeps running, but nothing else in the try block runs.
+                // Without view rights the user is redirected and the request ends there.
                 if (Common.CheckUserRights("PurchaseReturn", Common.Permission.CanView))
                 {
                     if (!IsPostBack)
@@ -123,7 +122,7 @@ namespace BELLERIO.Purchase
                     }
                 }
                 else
-                { Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound, false); }
+                { Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound); }
             }
 
             catch (Exception ex)

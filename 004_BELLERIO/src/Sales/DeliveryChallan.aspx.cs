@@ -95,7 +95,7 @@ namespace BELLERIO.Sales
                         }
                         else
                         {
-                            Response.Redirect(AppKeys.UrlNotFound, false);
+                            Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
                     catch (Exception ex)
@@ -588,7 +588,7 @@ namespace BELLERIO.Sales
                         }
                         else
                         {
-                            Response.Redirect(AppKeys.UrlNotFound, false);
+                            Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
                     catch (Exception ex)

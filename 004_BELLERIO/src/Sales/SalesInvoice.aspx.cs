@@ -101,7 +101,7 @@ namespace BELLERIO.Sales
                 }
                 else
                 {
-                    Response.Redirect(AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
             catch (Exception ex)
@@ -683,7 +683,7 @@ namespace BELLERIO.Sales
                 }
                 else
                 {
-                    Response.Redirect(AppKeys.UrlNotFound, false);
+                    Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
             catch (Exception ex)

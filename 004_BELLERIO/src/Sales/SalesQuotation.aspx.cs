@@ -74,7 +74,7 @@ namespace BELLERIO.Sales
                         }
                         else
                         {
-                            Response.Redirect(AppKeys.UrlNotFound, false);
+                            Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
                     catch (Exception ex)
@@ -565,7 +565,7 @@ namespace BELLERIO.Sales
                         }
                         else
                         {
-                            Response.Redirect(AppKeys.UrlNotFound, false);
+                            Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
                     catch (Exception ex)

@@ -32,7 +32,7 @@ public partial class SalesReturn : Page
                 {
                     if (!Common.CheckUserRights("SalesReturn", Common.Permission.CanView))
                     {
-                        Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                         return;
                     }
                     if (IsPostBack)
@@ -476,7 +476,7 @@ public partial class SalesReturn : Page
                     }
                     else
                     {
-                        Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception ex)

@@ -37,7 +37,7 @@ namespace BELLERIO.Reports.Accounts
                     else
                     {
                         //redirect to page read only right not assigned page for the  ID user
-                        Response.Redirect(AppSettings.AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception exc)

@@ -56,7 +56,7 @@ namespace BELLERIO.Reports.Inventory
                     }
                     else
                     {
-                        Response.Redirect(AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception ex)

@@ -22,7 +22,7 @@ namespace BELLERIO.Reports.Inventory
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            Response.Redirect(AppKeys.UrlNotFound, false);
+            Response.Redirect(AppKeys.UrlNotFound);
            
         }
 

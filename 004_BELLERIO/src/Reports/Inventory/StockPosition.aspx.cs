@@ -50,7 +50,7 @@ namespace BELLERIO.Reports.Inventory
                     }
                     else
                     {
-                        Response.Redirect(AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception ex)

@@ -45,7 +45,7 @@ namespace BELLERIO.Reports.Purchase
                     }
                     else
                     {
-                        Response.Redirect(AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception ex)

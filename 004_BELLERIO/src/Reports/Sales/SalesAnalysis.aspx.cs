@@ -60,7 +60,7 @@ namespace BELLERIO.Reports.Sales
                     }
                     else
                     {
-                        Response.Redirect(AppKeys.UrlNotFound, false);
+                        Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
                 catch (Exception ex)
