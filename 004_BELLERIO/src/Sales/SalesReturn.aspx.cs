@@ -137,7 +137,7 @@ public partial class SalesReturn : Page
                     switch (ViewState["FormMode"].ToString())
                     {
                         case AddMode:
-                            if (Common.CheckUserRights("SalesReturn", Common.Permission.CanView))
+                            if (Common.CheckUserRights("SalesReturn", Common.Permission.CanAdd))
                             {
                                 if (((DataTable)Session["DtReturn"]).Select("ProductCode <> ''").Length > 0)
                                 {
