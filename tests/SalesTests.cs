@@ -257,26 +257,34 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void SalesInvoice_LineBeyondTheStock_ShowsTheWarning()
+        public void SalesInvoice_FooterLine_CountsItsTaxPercent_WarnsBeyondTheStock_AndTakesAClearedQuantity()
         {
             var c = WebClient.LoggedIn();
             OpenInvoice(c, Today);
             c.PostBack("txtBrand", "", D("txtBrand", M.Brand));
-            c.PostBack("txtName", "", D("txtName", M.P2));
-            c.PostBack("txtBatchNo", "", D("txtBatchNo", "B2"));
-            Assert.Equal(Balance(M.P2, "B2").ToString(CultureInfo.InvariantCulture), c.Value("txtAvailableQTY"));
+            c.PostBack("txtName", "", D("txtName", M.P1));
+            c.PostBack("txtBatchNo", "", D("txtBatchNo", "B1"));
+            Assert.Equal(Balance(M.P1, "B1").ToString(CultureInfo.InvariantCulture), c.Value("txtAvailableQTY"));
+            c.PostBack("txtQty", "", D("txtQty", "2"));
+            Assert.Equal("1", c.Value("txtTotalTax"));            // 5 % of 20
             c.PostBack("txtQty", "", D("txtQty", "100000"));
             Assert.Equal("Warning: Not Enough Stock for Sale ", c.Messages);
+            c.PostBack("txtQty", "", D("txtQty", ""));
+            Assert.Equal("0", c.Value("txtAmount"));
+            Assert.Equal("0", c.Value("txtTotalTax"));
         }
 
         [Fact]
-        public void SalesInvoice_DatedFiveDaysBack_IsSavedForAnAdministrator()
+        public void SalesInvoice_DatedFiveDaysBack_IsSavedForAnAdministrator_OnceAnEmptyTotalIsFilled()
         {
             var c = WebClient.LoggedIn();
             var id = OpenInvoice(c, DateTime.Today.AddDays(-5).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
             FillInvoiceLine(c, M.P2, "B2", "1");
             c.Click("lblSave");
-            c.Click("btnAdd");
+            c.Click("btnAdd", D("ctl00$ContentPlaceHolder1$txtDiscount", ""));
+            Assert.Equal("Error: A problem has occurred while saving data!", c.Messages);
+            Assert.Equal(0, bllSales.SearchSaleInvoice(id).Tables[0].Rows.Count);
+            c.Click("btnAdd", D("ctl00$ContentPlaceHolder1$txtDiscount", "0"));
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.Single(bllSales.SearchSaleInvoice(id).Tables[1].Rows.Cast<DataRow>());
         }
@@ -368,7 +376,7 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void DeliveryChallan_QuantityBeyondTheStock_IsClearedWithAWarning()
+        public void DeliveryChallan_QuantityBeyondTheStock_IsClearedWithAWarning_AndAClearedOneCountsNothing()
         {
             var c = WebClient.LoggedIn();
             c.Get("/Sales/DeliveryChallan.aspx");
@@ -377,6 +385,10 @@ namespace BELLERIO.Tests
             c.PostBack("txtQty", "", D("txtQty", "100000"));
             Assert.Equal("Warning: Not Enough Stock for Sale ", c.Messages);
             Assert.Equal("", c.Value("txtQty"));
+            c.PostBack("txtQty", "", D("txtQty", "2"));
+            Assert.Equal("40", c.Value("txtAmount"));
+            c.PostBack("txtQty", "", D("txtQty", ""));
+            Assert.Equal("0", c.Value("txtAmount"));
         }
 
         // ---------------------------------------------------------------- sales return

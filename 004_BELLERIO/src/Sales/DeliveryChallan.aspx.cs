@@ -431,7 +431,7 @@ namespace BELLERIO.Sales
                ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtCode")).Text,
                ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtBatchNo")).Text,
                ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtUnitPrice")).Text,
-               txtPOS.SelectedValue, ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtBrand")).Text)) < Convert.ToDouble(((TextBox)grdSalesDelivery.FooterRow.FindControl("txtQty")).Text))
+               txtPOS.SelectedValue, ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtBrand")).Text)) < Common.ToDouble(((TextBox)grdSalesDelivery.FooterRow.FindControl("txtQty")).Text))
             {
                 Common.ShowMessage("Not Enough Stock for Sale ", Common.MessageType.Warning, this);
                 ((TextBox)grdSalesDelivery.FooterRow.FindControl("txtQty")).Text = string.Empty;

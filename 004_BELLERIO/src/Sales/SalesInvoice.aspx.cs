@@ -332,6 +332,7 @@ namespace BELLERIO.Sales
                                 ViewState["FormMode"].ToString()
                             };
                 BllCommon.LogException(l);
+                Common.ShowMessage("A problem has occurred while saving data!", Common.MessageType.Error, this);
             }
             btnAdd.Enabled = true;
         }
@@ -521,7 +522,7 @@ namespace BELLERIO.Sales
                     TextBox txtTax = (TextBox)grdSalesInvoice.FooterRow.FindControl("txtTax");
                     if (!string.IsNullOrEmpty(txtTax.Text))
                     {
-                        TotalTax = Convert.ToDouble(txtTax.Text);
+                        TotalTax = Convert.ToDouble(txtAmount.Text) * Convert.ToDouble(txtTax.Text) / 100;
                     }
                 }
             }
@@ -540,7 +541,7 @@ namespace BELLERIO.Sales
             TextBox txtQty = (TextBox)grdSalesInvoice.FooterRow.FindControl("txtQty");
             string balance = BLL.bllSales.LoadProductBalance(txtCode.Text, txtBatchNo.Text, txtUnitPrice.Text, txtPOS.SelectedValue, txtBrand.Text);
             double Availabelbalance = Convert.ToDouble(balance);
-            double Qty = Convert.ToDouble(txtQty.Text);
+            double Qty = Common.ToDouble(txtQty.Text);
             if (Availabelbalance < Qty)
             {
                 Common.ShowMessage("Not Enough Stock for Sale ",
