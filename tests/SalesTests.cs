@@ -99,11 +99,12 @@ namespace BELLERIO.Tests
 
         // ---------------------------------------------------------------- quotation
 
-        static void AddQuotationLine(WebClient c, string code, string qty)
+        // The line's discount is a percentage, typed into the footer's discount box.
+        static void AddQuotationLine(WebClient c, string code, string qty, string discount = null)
         {
             c.PostBack("txtName", "", D("txtName", code));
             c.PostBack("txtQty", "", D("txtQty", qty));
-            c.Click("lblSave");
+            c.Click("lblSave", discount == null ? null : D("txtDiscount", discount));
         }
 
         static string SaveQuotation(WebClient c)
@@ -113,7 +114,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtPOS", "", D("txtPOS", M.Pos, "txtQuotationDate", Today, "txtCustomer", "Quote customer " + id,
                 "txtRefDate", Today, "txtRemarks", "two lines"));
             AddQuotationLine(c, M.P1, "3");
-            AddQuotationLine(c, M.P2, "2");
+            AddQuotationLine(c, M.P2, "2", "10");
             c.Click("btnAdd");
             return id;
         }
@@ -131,7 +132,7 @@ namespace BELLERIO.Tests
             Assert.Equal(M.Pos, c.Value("txtPOS"));
             Assert.Equal(Today, c.Value("txtQuotationDate"));
             Assert.StartsWith("SQ-" + M.Pos + "-", c.Value("txtRefNo"));
-            Assert.Equal("71.5", Header(c, "txtGrandTotal"));   // 30 + 40 + 5 % tax of 30
+            Assert.Equal("67.5", Header(c, "txtGrandTotal"));   // 30 + 40 + 5 % tax of 30 - 10 % off 40
             Assert.Contains(M.P1, c.Html);
             Assert.Contains(M.P2, c.Html);
             Assert.Equal(2, bllSalesQuotation.SearchSaleQuotation(id).Tables[1].Rows.Count);
@@ -161,7 +162,7 @@ namespace BELLERIO.Tests
 
             var lines = bllSalesQuotation.SearchSaleQuotation(id).Tables[1];
             Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
-            Assert.Equal("113.5", bllSalesQuotation.SearchSaleQuotation(id).Tables[0].Rows[0]["TotalAmount"].ToString());
+            Assert.Equal("109.5", bllSalesQuotation.SearchSaleQuotation(id).Tables[0].Rows[0]["TotalAmount"].ToString());
 
             var next = c.Value("txtQuotationID");                  // after an update a new one saves
             c.PostBack("txtPOS", "", D("txtPOS", M.Pos, "txtQuotationDate", Today, "txtRefDate", Today));
@@ -303,11 +304,12 @@ namespace BELLERIO.Tests
 
         // ---------------------------------------------------------------- delivery challan
 
-        static void AddChallanLine(WebClient c, string code, string qty)
+        // The line's discount is a percentage, typed into the footer's discount box.
+        static void AddChallanLine(WebClient c, string code, string qty, string discount = null)
         {
             c.PostBack("txtName", "", D("txtName", code));
             c.PostBack("txtQty", "", D("txtQty", qty));
-            c.Click("lblSave");
+            c.Click("lblSave", discount == null ? null : D("txtDiscount", discount));
         }
 
         // A quotation for this customer, so that the challan's customer list holds the name.
@@ -329,9 +331,10 @@ namespace BELLERIO.Tests
             c.PostBack("txtPOS", "", D("txtPOS", M.Pos, "txtDeliveryDate", Today, "txtCustomer", customer,
                 "txtRefDate", Today, "txtRemarks", "challan"));
             AddChallanLine(c, M.P1, "3");
-            AddChallanLine(c, M.P2, "2");
-            Assert.Equal("71.5", Header(c, "txtGrandTotal"));    // 30 + 40 + 5 % tax of 30
+            AddChallanLine(c, M.P2, "2", "10");
+            Assert.Equal("67.5", Header(c, "txtGrandTotal"));    // 30 + 40 + 5 % tax of 30 - 10 % off 40
             Assert.Equal("1.5", Header(c, "txtTax"));
+            Assert.Equal("4", Header(c, "txtDiscount"));
             c.Click("btnAdd");
             return id;
         }
@@ -350,7 +353,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtDeliveryID", "", D("txtDeliveryID", id));
             Assert.Equal(customer, c.Value("txtCustomer"));
             Assert.Equal(M.Pos, c.Value("txtPOS"));
-            Assert.Equal("71.5", Header(c, "txtGrandTotal"));
+            Assert.Equal("67.5", Header(c, "txtGrandTotal"));
             Assert.Equal("70", Header(c, "txtRunningBalance"));
             var header = bllDeliveryChallan.SearchDeliveryChallan(id).Tables[0].Rows[0];
             Assert.Equal("1.5", header["TotalTax"].ToString());
@@ -358,7 +361,7 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void DeliveryChallan_EditedLine_IsChangedOnUpdate()
+        public void DeliveryChallan_EditedLine_IsChangedOnUpdate_DownToAOneLineChallan()
         {
             var c = WebClient.LoggedIn();
             var id = SaveChallan(c, "Challan customer " + DateTime.Now.Ticks);
@@ -366,13 +369,22 @@ namespace BELLERIO.Tests
             c.PostBack("txtDeliveryID", "", D("txtDeliveryID", id));
             c.PostBack("lblEdit");
             ChangeFirstLineQty(c, "7");
-            Assert.Equal("113.5", Header(c, "txtGrandTotal"));   // 70 + 40 + 3.5 tax
+            Assert.Equal("109.5", Header(c, "txtGrandTotal"));   // 70 + 40 + 3.5 tax - 4 discount
+            c.Click(c.Target("ctl03$btnDeleteRow"));              // the second line goes: a one-line challan
+            Assert.Equal("73.5", Header(c, "txtGrandTotal"));
             c.Click("btnAdd");
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.Equal("Save", Caption(c, "btnAdd"));
             var lines = bllDeliveryChallan.SearchDeliveryChallan(id).Tables[1];
-            Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
+            Assert.Equal(new[] { "7" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
             Assert.Equal(M.Pos, bllDeliveryChallan.SearchDeliveryChallan(id).Tables[0].Rows[0]["POSID"].ToString());
+
+            // The blank placeholder row that pads a new challan's lines is no line: nothing is stored.
+            var empty = BllCommon.GetMaxId("M_DeliveryChallan", "DeliveryID");
+            Assert.False(bllDeliveryChallan.SaveDeliveryChallan(new mdlDeliveryChallan { DeliveryID = empty, DeliveryDate = "12/01/2026",
+                RefDate = "12/01/2026", POSID = M.Pos, Customer = "", AddUser = "admin", Status = "Save", RefNo = "", Remarks = "",
+                dtDeliveryChallan = bllDeliveryChallan.LoadDeliveryChallan().Tables[1] }, "SaveMaster"));
+            Assert.Equal(0, bllDeliveryChallan.SearchDeliveryChallan(empty).Tables[0].Rows.Count);
         }
 
         [Fact]

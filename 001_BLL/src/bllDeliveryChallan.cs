@@ -24,8 +24,9 @@ namespace BLL
         public static bool SaveDeliveryChallan(mdlDeliveryChallan objmdlDeliveryChallan, string Operation)
         {
 
-            // Saves only when the detail table holds a row; with none it returns false.
-            if (objmdlDeliveryChallan.dtDeliveryChallan.Rows.Count >= 1)
+            // Saves only when the detail table holds an item row (the blank placeholder row that
+            // LoadDeliveryChallan pads it with is none); with none it returns false.
+            if (objmdlDeliveryChallan.dtDeliveryChallan.Select("DeliveryID <> ''").Length >= 1)
             {
                 return dalDeliveryChallan.SaveDeliveryChallan(objmdlDeliveryChallan, Operation);
 

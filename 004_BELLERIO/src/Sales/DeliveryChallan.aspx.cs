@@ -417,7 +417,7 @@ namespace BELLERIO.Sales
                 {
                     totalamount = totalamount + Convert.ToDouble(dtOrderDetail.Rows[i]["Amount"].ToString());
                     totaltax = totaltax + Convert.ToDouble(dtOrderDetail.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dtOrderDetail.Rows[i]["Tax"].ToString()) / 100;
-                    totaldiscount = totaldiscount + Convert.ToDouble(dtOrderDetail.Rows[i]["Discount"].ToString());
+                    totaldiscount = totaldiscount + Convert.ToDouble(dtOrderDetail.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dtOrderDetail.Rows[i]["Discount"].ToString()) / 100;
                 }
             }
             txtRunningBalance.Text = totalamount.ToString(CultureInfo.InvariantCulture);

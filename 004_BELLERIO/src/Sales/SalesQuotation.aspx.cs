@@ -403,7 +403,7 @@ namespace BELLERIO.Sales
             {
                 dblAmount += Common.ToDouble(dt.Rows[i]["Amount"].ToString());
                 dblTax += Common.ToDouble(dt.Rows[i]["Amount"].ToString()) * Common.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100;
-                dblDiscount += Common.ToDouble(dt.Rows[i]["Discount"].ToString());
+                dblDiscount += Common.ToDouble(dt.Rows[i]["Amount"].ToString()) * Common.ToDouble(dt.Rows[i]["Discount"].ToString()) / 100;
             }
             txtRunningBalance.Text = dblAmount.ToString(CultureInfo.InvariantCulture);
             txtTax.Text = dblTax.ToString(CultureInfo.InvariantCulture);
