@@ -174,6 +174,11 @@ namespace BELLERIO.Tests
             var header = bllPurchase.SearchPO(id).Tables[0].Rows[0];
             Assert.Equal(M.Warehouse, header["WarehouseID"].ToString());
             Assert.Equal(2.0, Convert.ToDouble(header["TotalDiscount"]));
+
+            c.Get("/Purchase/PurchaseOrder.aspx");              // shown on a fresh form
+            c.PostBack("lblFind");
+            c.PostBack("txtPOID", "", D("txtPOID", id));
+            Assert.Equal("70", c.Value("txtRunningBalance"));
         }
 
         [Fact]
@@ -186,6 +191,7 @@ namespace BELLERIO.Tests
             c.PostBack("lblEdit");
             c.ClickImage("btnEdit");
             FillOrderLine(c, M.P1, "4");
+            Assert.Equal("3.5", c.Value("txtTotalTax"));        // 1.5 on the lines, 5 % of the footer's 40
             c.Click("btnUpdate");
             Assert.Equal("80", c.Value("txtRunningBalance"));
             c.Click("btnAdd");
@@ -194,6 +200,37 @@ namespace BELLERIO.Tests
             var ds = bllPurchase.SearchPO(id);
             Assert.Equal(new[] { "4", "2" }, ds.Tables[1].Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
             Assert.Equal(80.0, Convert.ToDouble(ds.Tables[0].Rows[0]["TotalAmount"]));   // 80 + tax 2 - discount 2
+        }
+
+        [Fact]
+        public void PurchaseOrder_LinesOnTheSecondGridPage_AreShownEditedAndDeleted()
+        {
+            var c = Client();
+            c.Get("/Purchase/PurchaseOrder.aspx");
+            var id = c.Value("txtPOID");
+            c.PostBack("txtBrand", "", D("txtBrand", M.Brand, "txtPODate", Today, "txtSupplier", M.Supplier,
+                "txtWareHouse", M.Warehouse, "txtRefNo", "ORD-" + id, "txtRefDate", Today));
+            for (var i = 1; i <= 11; i++)                    // page 1: the placeholder and L1 to L9
+            {
+                FillOrderLine(c, M.P1, "1", "L" + i);
+                c.Click("lblSave");
+            }
+            c.Click("btnAdd");
+
+            c.PostBack("lblEdit");
+            c.PostBack("grdPurchaseOrder", "Page$2");
+            Assert.Contains("<td>L10</td>", c.Html);
+            c.ClickImage("btnEdit");                         // L10, the first line of page 2
+            FillOrderLine(c, M.P1, "4", "L10");
+            c.Click("btnUpdate");
+            c.Click(c.Target("$ctl03$btnDelete"));          // L11
+            Assert.Equal("130", c.Value("txtRunningBalance"));   // L1 to L9 and L10 x 4
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+
+            var lines = bllPurchase.SearchPO(id).Tables[1].Rows.Cast<DataRow>();
+            Assert.Equal(Enumerable.Range(1, 10).Select(i => "L" + i), lines.Select(r => r["BatchNo"].ToString()));
+            Assert.Equal("4", lines.Last()["Qty"].ToString());
         }
 
         [Fact]

@@ -93,7 +93,10 @@ namespace BELLERIO.Purchase
                             Disc, Amount);
                         grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
-                        grdPurchaseOrder.Rows[0].Visible = false;
+                        if (grdPurchaseOrder.PageIndex == 0)
+                        {
+                            grdPurchaseOrder.Rows[0].Visible = false;
+                        }
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         Calculations();
                         ((DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtBrand")).Focus();
@@ -114,13 +117,16 @@ namespace BELLERIO.Purchase
                         string Amount = ((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtAmount")).Text;
                         DataTable dt = (DataTable)Session["DtPO"];
                         // The footer values replace the row being edited.
-                        dt.Rows[grdPurchaseOrder.EditIndex].ItemArray = new object[] { txtPOID.Text, Code, Name, UnitPrice, Qty, BatchNo, brand, Tax,
+                        dt.Rows[grdPurchaseOrder.PageIndex * grdPurchaseOrder.PageSize + grdPurchaseOrder.EditIndex].ItemArray = new object[] { txtPOID.Text, Code, Name, UnitPrice, Qty, BatchNo, brand, Tax,
                             Disc, Amount };
                         grdPurchaseOrder.EditIndex = -1;
 
                         grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
-                        grdPurchaseOrder.Rows[0].Visible = false;
+                        if (grdPurchaseOrder.PageIndex == 0)
+                        {
+                            grdPurchaseOrder.Rows[0].Visible = false;
+                        }
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         Calculations();
                         ((DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtBrand")).Focus();
@@ -133,14 +139,17 @@ namespace BELLERIO.Purchase
                         grdPurchaseOrder.EditIndex = index;
                         grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
-                        grdPurchaseOrder.Rows[0].Visible = false;
+                        if (grdPurchaseOrder.PageIndex == 0)
+                        {
+                            grdPurchaseOrder.Rows[0].Visible = false;
+                        }
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         break;
                     }
                 case "DeleteRow":
                     {
                         DataTable dDataTable = (DataTable)Session["DtPO"];
-                        int dIndex = Int32.Parse(((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex.ToString());
+                        int dIndex = grdPurchaseOrder.PageIndex * grdPurchaseOrder.PageSize + Int32.Parse(((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex.ToString());
                         dDataTable.Rows.RemoveAt(dIndex);
                         if (dDataTable.Rows.Count == 0)
                         {
@@ -151,7 +160,10 @@ namespace BELLERIO.Purchase
                         grdPurchaseOrder.DataSource = dDataTable;
 
                         grdPurchaseOrder.DataBind();
-                        grdPurchaseOrder.Rows[0].Visible = false;
+                        if (grdPurchaseOrder.PageIndex == 0)
+                        {
+                            grdPurchaseOrder.Rows[0].Visible = false;
+                        }
                         BllCommon.FillBrandCombo(grdPurchaseOrder);
                         Calculations();
                         DropDownList txt = (DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtBrand");
@@ -167,7 +179,10 @@ namespace BELLERIO.Purchase
                         // Bind data to the GridView control.
                         grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
                         grdPurchaseOrder.DataBind();
-                        grdPurchaseOrder.Rows[0].Visible = false;
+                        if (grdPurchaseOrder.PageIndex == 0)
+                        {
+                            grdPurchaseOrder.Rows[0].Visible = false;
+                        }
                         break;
                     }
             }
@@ -387,7 +402,10 @@ namespace BELLERIO.Purchase
             ddlCode.Focus();
             grdPurchaseOrder.PageIndex = e.NewPageIndex;
             grdPurchaseOrder.DataBind();
-            grdPurchaseOrder.Rows[0].Visible = false;
+            if (grdPurchaseOrder.PageIndex == 0)
+            {
+                grdPurchaseOrder.Rows[0].Visible = false;
+            }
             var ddl = (DropDownList)grdPurchaseOrder.FooterRow.FindControl("txtName");
             ddl.DataSource = BllCommon.LoadProducts("1=1");
             ddl.DataTextField = "Name";
@@ -402,7 +420,10 @@ namespace BELLERIO.Purchase
             grdPurchaseOrder.EditIndex = e.NewEditIndex;
             grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
             grdPurchaseOrder.DataBind();
-            grdPurchaseOrder.Rows[0].Visible = false;
+            if (grdPurchaseOrder.PageIndex == 0)
+            {
+                grdPurchaseOrder.Rows[0].Visible = false;
+            }
         }
 
         protected void grdPurchaseOrder_RowUpdating(object sender, GridViewUpdateEventArgs e)
@@ -455,7 +476,7 @@ namespace BELLERIO.Purchase
                 else
                 {
                     if (!string.IsNullOrEmpty(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text))
-                        TaxTotal = Convert.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text);
+                        TaxTotal = Convert.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtAmount")).Text) * Convert.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text) / 100;
                 }
             }
             txtRunningBalance.Text = Running.ToString(CultureInfo.InvariantCulture);
@@ -472,7 +493,10 @@ namespace BELLERIO.Purchase
             // Bind data to the GridView control.
             grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
             grdPurchaseOrder.DataBind();
-            grdPurchaseOrder.Rows[0].Visible = false;
+            if (grdPurchaseOrder.PageIndex == 0)
+            {
+                grdPurchaseOrder.Rows[0].Visible = false;
+            }
         }
 
         protected void lblEdit_OnClick(object sender, ImageClickEventArgs e)
@@ -488,7 +512,7 @@ namespace BELLERIO.Purchase
                 if (ddlBrand != null)
                 {
                     BllCommon.FillBrandCombo(grdPurchaseOrder);
-                    ddlBrand.SelectedValue = drv[2].ToString();
+                    ddlBrand.SelectedValue = drv["Brand"].ToString();
                 }
 
             }
@@ -643,7 +667,10 @@ namespace BELLERIO.Purchase
                     ds.Tables[1].Rows.InsertAt(ds.Tables[1].NewRow(), 0);
                     grdPurchaseOrder.DataSource = ds.Tables[1];
                     grdPurchaseOrder.DataBind();
-                    grdPurchaseOrder.Rows[0].Visible = false;
+                    if (grdPurchaseOrder.PageIndex == 0)
+                    {
+                        grdPurchaseOrder.Rows[0].Visible = false;
+                    }
                     Session["DtPO"] = ds.Tables[1];
                     ViewState["FormMode"] = SelectMode;
                     SetFormMode();
