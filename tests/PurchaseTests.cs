@@ -89,6 +89,12 @@ namespace BELLERIO.Tests
             Assert.Contains(M.P1, c.Html);
             Assert.Contains(M.P2, c.Html);
             Assert.Equal(2, bllPurchaseRequest.SearchPR(id).Tables[1].Rows.Count);
+
+            c.Get("/Purchase/PurchaseRequest.aspx");            // on a fresh form the totals come from the request's lines
+            c.PostBack("lblFind");
+            c.PostBack("txtPRID", "", D("txtPRID", id));
+            Assert.Equal("70", c.Value("txtRunningBalance"));
+            Assert.Equal("3.5", c.Value("txtTotalTax"));
         }
 
         [Fact]
@@ -110,6 +116,7 @@ namespace BELLERIO.Tests
             c.ClickImage("btnEdit");                       // edit the first line
             c.PostBack("txtQty", "", D("txtCode", M.P1, "txtName", "Item A", "txtBrand", M.Brand, "txtBatchNo", "B1",
                 "txtUnitPrice", "10", "txtQty", "7", "txtTax", "5", "txtDiscount", "1"));
+            Assert.Equal("7", c.Value("txtTotalTax"));           // 1.5 + 2 on the lines, 5 % of the footer's 70
             c.Click("btnUpdate");
             Assert.Equal("110", c.Value("txtRunningBalance"));   // 70 + 40: the line was replaced
             c.Click("btnAdd");
@@ -118,6 +125,36 @@ namespace BELLERIO.Tests
 
             var lines = bllPurchaseRequest.SearchPR(id).Tables[1];
             Assert.Equal(new[] { "7", "2" }, lines.Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
+        }
+
+        [Fact]
+        public void PurchaseRequest_LinesOnTheSecondGridPage_AreShownEditedAndDeleted()
+        {
+            var c = Client();
+            c.Get("/Purchase/PurchaseRequest.aspx");
+            var id = c.Value("txtPRID");
+            c.PostBack("CountryID", "", D("CountryID", M.Country, "txtSupplier", M.Supplier, "txtPRDate", Today,
+                "txtRefNo", "REQ-" + id, "txtRefDate", Today));
+            for (var i = 1; i <= 11; i++) AddRequestLine(c, M.P1, "1", "10", "L" + i);   // page 1: the placeholder and L1 to L9
+            c.Click("btnAdd", D("txtWareHouse", M.Warehouse));
+
+            c.PostBack("lblFind");
+            c.PostBack("txtPRID", "", D("txtPRID", id));
+            c.PostBack("lblEdit");
+            c.PostBack("grdPurchaseRequest", "Page$2");
+            Assert.Contains("<td>L10</td>", c.Html);
+            c.ClickImage("btnEdit");                         // L10, the first line of page 2
+            c.PostBack("txtQty", "", D("txtCode", M.P1, "txtName", "Item A", "txtBrand", M.Brand, "txtBatchNo", "L10",
+                "txtUnitPrice", "10", "txtQty", "4", "txtTax", "5", "txtDiscount", "1"));
+            c.Click("btnUpdate");
+            c.Click(c.Target("$ctl03$btnDelete"));          // L11
+            Assert.Equal("130", c.Value("txtRunningBalance"));   // L1 to L9 and L10 x 4
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+
+            var lines = bllPurchaseRequest.SearchPR(id).Tables[1].Rows.Cast<DataRow>();
+            Assert.Equal(Enumerable.Range(1, 10).Select(i => "L" + i), lines.Select(r => r["BatchNo"].ToString()));
+            Assert.Equal("4", lines.Last()["Qty"].ToString());
         }
 
         [Fact]

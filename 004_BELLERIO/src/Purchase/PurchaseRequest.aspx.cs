@@ -70,8 +70,7 @@ namespace BELLERIO.Purchase
             }
             try
             {
-                // Users without view rights are redirected; passing false lets the request finish
-                // without a thread abort.
+                // Users without view rights are redirected, and the request ends there.
                 if (Common.CheckUserRights("PurchaseRequest", Common.Permission.CanView))
                 {
                     // The first load sets up the form; postbacks keep their state through
@@ -198,9 +197,10 @@ namespace BELLERIO.Purchase
                     dtServices.Rows.Add(txtPRID.Text, txtCode, name, Common.ToDouble(unitprice), Common.ToDouble(qty), txtBatchNo, brand, tax, discount, txtAmount);
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    // Row 0 is the placeholder in every mode (ShowData puts one in front of the
-                    // lines of a loaded request).
-                    grdPurchaseRequest.Rows[0].Visible = false;
+                    // Row 0 of the first page is the placeholder in every mode (ShowData puts one in
+                    // front of the lines of a loaded request).
+                    if (grdPurchaseRequest.PageIndex == 0)
+                        grdPurchaseRequest.Rows[0].Visible = false;
 
 
                     Calculations();
@@ -224,11 +224,12 @@ namespace BELLERIO.Purchase
 
                     DataTable dtServices1 = ((DataTable)Session["DtRequest"]);
                     // The footer values replace the row being edited.
-                    dtServices1.Rows[grdPurchaseRequest.EditIndex].ItemArray = new object[] { txtPRID.Text, txtCode1, name1, Common.ToDouble(unitprice1), Common.ToDouble(qty1), txtBatchNo1, brand1, tax1, discount1, stxt1Amount };
+                    dtServices1.Rows[grdPurchaseRequest.PageIndex * grdPurchaseRequest.PageSize + grdPurchaseRequest.EditIndex].ItemArray = new object[] { txtPRID.Text, txtCode1, name1, Common.ToDouble(unitprice1), Common.ToDouble(qty1), txtBatchNo1, brand1, tax1, discount1, stxt1Amount };
                     grdPurchaseRequest.EditIndex = -1;
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    grdPurchaseRequest.Rows[0].Visible = false;
+                    if (grdPurchaseRequest.PageIndex == 0)
+                        grdPurchaseRequest.Rows[0].Visible = false;
 
 
                     Calculations();
@@ -244,14 +245,15 @@ namespace BELLERIO.Purchase
                     grdPurchaseRequest.EditIndex = rowindex;
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    grdPurchaseRequest.Rows[0].Visible = false;
+                    if (grdPurchaseRequest.PageIndex == 0)
+                        grdPurchaseRequest.Rows[0].Visible = false;
                     break;
 
                 case "DeleteRow":
-                    var ttRows = ((GridViewRow)((System.Web.UI.WebControls.Button)e.CommandSource).NamingContainer).RowIndex;
+                    var ttRows = grdPurchaseRequest.PageIndex * grdPurchaseRequest.PageSize + ((GridViewRow)((System.Web.UI.WebControls.Button)e.CommandSource).NamingContainer).RowIndex;
                     DataTable dtSales = ((DataTable)Session["DtRequest"]);
-                    // The row index comes from the grid row, so it matches the table row only
-                    // while grid and table stay in the same order on the current page.
+                    // The grid row's index is relative to its page, so the rows of the pages
+                    // before it are added to find the table row.
                     dtSales.Rows.RemoveAt(ttRows);
                     // An empty table cannot be bound with its first row hidden, so a blank row is
                     // put back to serve as the placeholder.
@@ -265,7 +267,8 @@ namespace BELLERIO.Purchase
 
                     grdPurchaseRequest.DataSource = dtSales;
                     grdPurchaseRequest.DataBind();
-                    grdPurchaseRequest.Rows[0].Visible = false;
+                    if (grdPurchaseRequest.PageIndex == 0)
+                        grdPurchaseRequest.Rows[0].Visible = false;
 
                     Calculations();
 
@@ -278,7 +281,8 @@ namespace BELLERIO.Purchase
                     grdPurchaseRequest.EditIndex = -1;
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
-                    grdPurchaseRequest.Rows[0].Visible = false;
+                    if (grdPurchaseRequest.PageIndex == 0)
+                        grdPurchaseRequest.Rows[0].Visible = false;
                     break;
             }
         }
@@ -443,8 +447,9 @@ namespace BELLERIO.Purchase
             txtAName.Focus();
             grdPurchaseRequest.PageIndex = e.NewPageIndex;
             grdPurchaseRequest.DataBind();
-            // Row 0 of the newly bound page is hidden, even on pages past the first.
-            grdPurchaseRequest.Rows[0].Visible = false;
+            // Row 0 is the placeholder only on the first page.
+            if (grdPurchaseRequest.PageIndex == 0)
+                grdPurchaseRequest.Rows[0].Visible = false;
             Calculations();
         }
         protected void grdPurchaseRequest_RowEditing(object sender, GridViewEditEventArgs e)
@@ -452,7 +457,8 @@ namespace BELLERIO.Purchase
             grdPurchaseRequest.EditIndex = e.NewEditIndex;
             grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
             grdPurchaseRequest.DataBind();
-            grdPurchaseRequest.Rows[0].Visible = false;
+            if (grdPurchaseRequest.PageIndex == 0)
+                grdPurchaseRequest.Rows[0].Visible = false;
         }
         protected void grdPurchaseRequest_RowUpdating(object sender, GridViewUpdateEventArgs e)
         {
@@ -498,11 +504,11 @@ namespace BELLERIO.Purchase
                 }
                 else
                 {
-                    // For the placeholder row the tax total is taken from the footer Tax box as
-                    // typed, not as a percentage of an amount; a later product row then adds its
-                    // own computed tax on top of this value.
+                    // For the placeholder row the tax total starts with the footer line's tax,
+                    // the footer Tax box as a percentage of the footer amount; a later product row
+                    // then adds its own computed tax on top of this value.
                     if (!string.IsNullOrEmpty(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtTax")).Text))
-                        taxTotal = Convert.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtTax")).Text);
+                        taxTotal = Convert.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtAmount")).Text) * Convert.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtTax")).Text) / 100;
                 }
 
             }
@@ -520,7 +526,8 @@ namespace BELLERIO.Purchase
             grdPurchaseRequest.EditIndex = -1;
             grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
             grdPurchaseRequest.DataBind();
-            grdPurchaseRequest.Rows[0].Visible = false;
+            if (grdPurchaseRequest.PageIndex == 0)
+                grdPurchaseRequest.Rows[0].Visible = false;
         }
         protected void grdPurchaseRequest_OnRowDataBound(Object sender, GridViewRowEventArgs e)
         {
@@ -661,7 +668,8 @@ namespace BELLERIO.Purchase
                     txtRemarks.Text = dsQuotation.Tables[0].Rows[0]["Remarks"].ToString();
                     txtGrandTotal.Text = dsQuotation.Tables[0].Rows[0]["Grand Total"].ToString();
                     // The running balance is worked back from the grand total using the tax and
-                    // discount boxes as they are now; for example 295 - 15 + 20 gives 300.
+                    // discount boxes as they are now; Calculations below sets all the totals again
+                    // from the loaded lines.
                     txtRunningBalance.Text = (Common.ToDouble(txtGrandTotal.Text) - Common.ToDouble(txtTotalTax.Text) + Common.ToDouble(txtTotalDiscount.Text)).ToString();
 
                     // A placeholder row goes in front of the lines, as in LoadPR's table, so the
@@ -669,10 +677,12 @@ namespace BELLERIO.Purchase
                     dsQuotation.Tables[1].Rows.InsertAt(dsQuotation.Tables[1].NewRow(), 0);
                     grdPurchaseRequest.DataSource = dsQuotation.Tables[1];
                     grdPurchaseRequest.DataBind();
-                    grdPurchaseRequest.Rows[0].Visible = false;
+                    if (grdPurchaseRequest.PageIndex == 0)
+                        grdPurchaseRequest.Rows[0].Visible = false;
                     // The loaded lines become the session table, so edits to the grid apply to
                     // this request's rows.
                     Session["DtRequest"] = dsQuotation.Tables[1];
+                    Calculations();
                     ViewState["FormMode"] = SelectMode;
                     SetFormMode();
                 }
