@@ -368,6 +368,27 @@ namespace BELLERIO.Tests
             c.PostBack("txtGRNType", "", D("txtGRNType", "PO"));
             c.Click("btnAdd", D("txtGRNDate", Today));
             Assert.Equal("Error: No products in GRN. Please add atleast one product!", c.Messages);
+
+            c = OpenReceipt(SaveOrder(Client(), Today, "1", null));   // an order's lines, then no order
+            c.PostBack("txtPORefNo", "", D("txtPORefNo", ""));
+            c.Click("btnAdd", D("txtGRNDate", Today));
+            Assert.Equal("Error: No products in GRN. Please add atleast one product!", c.Messages);
+        }
+
+        [Fact]
+        public void GRN_DeletedLine_IsLeftOutOfTheReceipt()
+        {
+            var po = SaveOrder(Client(), Today, "3", "2");
+            var before = Balance(M.P2, "");
+            var c = OpenReceipt(po);
+            var id = c.Value("txtGRNID");
+            c.ClickImage("$ctl03$btnDelete");                  // P2's line
+            Assert.Equal("31.5", c.Value("txtTotalAmount"));   // 3 x 10 + 5 % tax
+            c.Click("btnAdd", D("txtGRNDate", Today));
+
+            Assert.Equal("Success: Record has been saved successfully!", c.Messages);
+            Assert.Equal(before, Balance(M.P2, ""));
+            Assert.Equal(1, bllGoodsReceiptNote.SearchGRN(id).Tables[1].Rows.Count);
         }
 
         // ---------------------------------------------------------------- purchase return

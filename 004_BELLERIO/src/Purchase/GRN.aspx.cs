@@ -274,10 +274,22 @@ namespace BELLERIO.Purchase
 
                     break;
                 case "DeleteRow":
-                    // DeleteRow puts the row into edit mode and removes nothing from DtGRN.
+                    // DeleteRow removes the line from DtGRN; the header totals follow the lines left.
                     int drowIndex = ((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex;
-                    grd.EditIndex = drowIndex;
-                    grd.DataSource = (DataTable)Session["DtGRN"];
+                    DataTable ddt = (DataTable)Session["DtGRN"];
+                    ddt.Rows.RemoveAt(drowIndex);
+                    double damount = 0, dtax = 0, ddisc = 0;
+                    foreach (DataRow r in ddt.Rows)
+                    {
+                        damount += Common.ToDouble(r["Amount"].ToString());
+                        dtax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
+                        ddisc += Common.ToDouble(r["Discount"].ToString());
+                    }
+                    txtTotalTax.Text = dtax.ToString();
+                    txtDiscount.Text = ddisc.ToString();
+                    txtTotalAmount.Text = (damount + dtax - ddisc).ToString();
+                    grd.EditIndex = -1;
+                    grd.DataSource = ddt;
                     grd.DataBind();
 
                     break;
@@ -350,7 +362,7 @@ namespace BELLERIO.Purchase
             bool Flag = false;
 
             // Convert.ToDateTime throws on an empty or unparsable base doc date, and
-            // btnAdd_OnClick catches and logs it.
+            // btnAdd_OnClick catches and logs it and shows its error message.
             double days = (DateTime.Now - Convert.ToDateTime(txtBaseDocDate.Text)).TotalDays;
             if (days > 60 && Common.GetUserCategory() != 1)
             {
@@ -497,6 +509,7 @@ namespace BELLERIO.Purchase
             catch (Exception exc)
             {
                 BllCommon.LogException(new[] { exc.Message, Session[SessionManager.UserID].ToString(), "GRN", "btnAdd_OnClick", Common.FormMode });
+                Common.ShowMessage(ViewState["FormMode"].ToString() == EditMode ? "A problem has occurred while updating data!" : "A problem has occurred while saving data!", Common.MessageType.Error, this);
             }
             // Runs on every path except the login redirects above, which end the response first.
             btnAdd.Enabled = true;
