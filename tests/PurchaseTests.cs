@@ -426,6 +426,31 @@ namespace BELLERIO.Tests
             Assert.Equal("1", c.Value("ctl00$ContentPlaceHolder1$txtTotalTax"));   // 5 % of 20
             Assert.DoesNotContain(M.P2, c.Html);
             Assert.Equal(new[] { M.P1 }, bllPurchaseReturn.ShowData(id).Tables[1].Rows.Cast<DataRow>().Select(r => r["ProductCode"].ToString()));
+
+            c.PostBack("lblEdit");                           // edited: the line returns 1 instead of 2
+            c.ClickImage("btnEdit");
+            c.PostBack("txtName", "", D("txtName", M.P1));
+            c.PostBack("txtQty", "", D("txtQty", "1", "txtBatchNo", batch));
+            c.Click("btnUpdate");
+            Assert.Equal("10", c.Value("txtGrandTotal"));
+            c.Click("btnAdd");
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            Assert.Matches("btnAdd\" value=\"Save\"", c.Html);
+            Assert.Equal(before - 1, Balance(M.P1, batch));
+            Assert.Equal(new[] { "1" }, bllPurchaseReturn.ShowData(id).Tables[1].Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
+        }
+
+        [Fact]
+        public void PurchaseReturn_LineOnTheSecondGridPage_IsTheOneDeleted()
+        {
+            var c = Client();
+            c.Get("/Purchase/PurchaseReturn.aspx");
+            for (var q = 1; q <= 11; q++)                    // q x 10: behind the blank first row, lines 10 and 11 are on page 2
+                c.Click("btnInsert", D("txtName", M.P1, "txtUnitPrice", "10", "txtQty", q.ToString(), "txtTotalTax", "0", "txtDiscount", "0", "txtAmount", (q * 10).ToString()));
+            Assert.Equal("660", c.Value("txtGrandTotal"));
+            c.PostBack("grdPurchaseReturn", "Page$2");
+            c.Click(c.Target("$ctl02$btnDelete"));          // the line of 10
+            Assert.Equal("560", c.Value("txtGrandTotal"));
         }
 
         [Fact]

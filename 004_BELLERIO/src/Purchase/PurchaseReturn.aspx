@@ -96,6 +96,7 @@
                     <asp:Button ID="btnDelete" runat="server" CommandName="DeleteRow" Text="Delete" />
                 </ItemTemplate>
                 <EditItemTemplate>
+                    <asp:Button ID="btnUpdate" runat="server" CommandName="UpdateRow" Text="Update" />
                     <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="lblCancel_OnClick" />
                 </EditItemTemplate>
                 <FooterTemplate>

@@ -108,7 +108,8 @@ namespace BELLERIO.Purchase
                         ddlName.Items.Insert(0, string.Empty);
                         // A one-row source is treated as a placeholder row that keeps the grid and
                         // footer rendered. It is hidden, and only then is the table stored as
-                        // Session["Dt"]. Every later rebind hides Rows[0] on the same assumption.
+                        // Session["Dt"]. Every later rebind hides Rows[0] of the first page on the
+                        // same assumption.
                         if (((DataTable)grdPurchaseReturn.DataSource).Rows.Count == 1)
                         {
                             grdPurchaseReturn.Rows[0].Visible = false;
@@ -142,8 +143,8 @@ namespace BELLERIO.Purchase
             try
             {
                 
-                // InsertRow and UpdateRow share one path, so an update appends a new row from the
-                // footer rather than changing the row being edited.
+                // InsertRow and UpdateRow share one path: an insert appends the footer values as a new
+                // row, an update writes them into the row being edited.
                 switch (e.CommandName)
 
                 {
@@ -162,7 +163,7 @@ namespace BELLERIO.Purchase
                         string txtProductDisc = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtDiscount")).Text;
                         string txtProductAmount = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtAmount")).Text;
  
-                        ((DataTable)Session["Dt"]).Rows.Add(
+                        object[] line = {
                             txtPRID.Text,
                             ddlProductName,
                             ddlProductText,
@@ -172,14 +173,21 @@ namespace BELLERIO.Purchase
                             txtProductBrand, 
                             txtProductTax,
                             txtProductDisc, 
-                            txtProductAmount);
+                            txtProductAmount };
+                        if (e.CommandName == "UpdateRow")
+                        {
+                            ((DataTable)Session["Dt"]).Rows[grdPurchaseReturn.PageIndex * grdPurchaseReturn.PageSize + grdPurchaseReturn.EditIndex].ItemArray = line;
+                            grdPurchaseReturn.EditIndex = -1;
+                        }
+                        else
+                            ((DataTable)Session["Dt"]).Rows.Add(line);
 
                        
 
                         grdPurchaseReturn.DataSource = (DataTable) Session["Dt"];
                         grdPurchaseReturn.DataBind();
-                        // Row 0 is the placeholder, so it stays hidden after every rebind.
-                        grdPurchaseReturn.Rows[0].Visible = false;
+                        // Row 0 of the first page is the placeholder, so it stays hidden after every rebind.
+                        grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
 
                         // Rebinding recreates the footer, so the product list has to be loaded
                         // again or the dropdown would be empty.
@@ -206,18 +214,27 @@ namespace BELLERIO.Purchase
 
                         grdPurchaseReturn.DataSource = (DataTable)Session["Dt"];
                         grdPurchaseReturn.DataBind();
-                        grdPurchaseReturn.Rows[0].Visible = false;
+                        grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
+
+                        // The footer, where the edited line's new values are entered, needs its
+                        // product list again after the rebind.
+                        var ddlName2 = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
+                        ddlName2.DataSource = BllCommon.LoadProducts("1=1");
+                        ddlName2.DataTextField = "Name";
+                        ddlName2.DataValueField = "Code";
+                        ddlName2.DataBind();
+                        ddlName2.Items.Insert(0, string.Empty);
                         break;
 
                     case "DeleteRow":
 
-                        // RowIndex is the index within the current grid page. It only matches the
-                        // DataTable row index on the first page.
+                        // RowIndex is the index within the current grid page, so the rows of the
+                        // earlier pages are added to reach the DataTable row.
                         var rowIndex = ((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex;
-                        ((DataTable)Session["Dt"]).Rows.RemoveAt(rowIndex);
+                        ((DataTable)Session["Dt"]).Rows.RemoveAt(grdPurchaseReturn.PageIndex * grdPurchaseReturn.PageSize + rowIndex);
                         grdPurchaseReturn.DataSource = (DataTable)Session["Dt"];
                         grdPurchaseReturn.DataBind();
-                        grdPurchaseReturn.Rows[0].Visible = false;
+                        grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
 
                         var ddlName1 = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
                         ddlName1.DataSource = BllCommon.LoadProducts("1=1");
@@ -379,7 +396,7 @@ namespace BELLERIO.Purchase
                                     { 
                                         ClearForm();
                                         // After an update the form returns to a new-ID state like
-                                        // Add, but ViewState["FormMode"] is left unchanged.
+                                        // Add, and to Add mode (below).
                                         txtPRID.Text = BllCommon.GetMaxId("M_PurchaseReturn","POReturnID");
                                         txtPRID.Enabled = false;
                                         //IInHnalize Grid
@@ -396,6 +413,8 @@ namespace BELLERIO.Purchase
                                             dt = (DataTable)grdPurchaseReturn.DataSource;
                                             Session["Dt"] = dt;
                                         }
+                                        ViewState["FormMode"] = AddMode;
+                                        SetFormMode();
 
                                         Common.ShowMessage(
                                             "Record has been updated successfully!",
@@ -431,6 +450,8 @@ namespace BELLERIO.Purchase
                     // This logs under "PurchaseOrder" with Common.FormMode, not this page's
                     // ViewState mode.
                     BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "PurchaseOrder", Common.FormMode });
+                    Common.ShowMessage(ViewState["FormMode"].ToString() == EditMode ? "A problem has occurred while updating data!" : "A problem has occurred while saving data!",
+                        Common.MessageType.Error, this);
                 }
 
                 btnAdd.Enabled = true;
@@ -510,7 +531,7 @@ namespace BELLERIO.Purchase
                
                 grdPurchaseReturn.PageIndex = e.NewPageIndex;
                 grdPurchaseReturn.DataBind();
-                grdPurchaseReturn.Rows[0].Visible = false;
+                grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
 
                 var ddlName = (DropDownList) grdPurchaseReturn.FooterRow.FindControl("txtName");
                 ddlName.DataSource = BllCommon.LoadProducts("1=1");
@@ -647,14 +668,21 @@ namespace BELLERIO.Purchase
         
 
         /// <summary>
-        /// EditIndex -1 leaves edit mode, and row 0 is hidden again after the rebind.
+        /// EditIndex -1 leaves edit mode, and row 0 of the first page is hidden again after the
+        /// rebind.
         /// </summary>
         protected void lblCancel_OnClick(object sender, EventArgs e)
         {
             ((GridView)grdPurchaseReturn).EditIndex = -1;
             grdPurchaseReturn.DataSource = (DataTable) Session["Dt"];
             grdPurchaseReturn.DataBind();
-            grdPurchaseReturn.Rows[0].Visible = false;
+            grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
+            var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
+            ddlName.DataSource = BllCommon.LoadProducts("1=1");
+            ddlName.DataTextField = "Name";
+            ddlName.DataValueField = "Code";
+            ddlName.DataBind();
+            ddlName.Items.Insert(0, string.Empty);
         }
 
 
@@ -662,27 +690,26 @@ namespace BELLERIO.Purchase
 
         protected void lblEdit_OnClick(object sender, ImageClickEventArgs e)
         {
-            // This always edits grid row 1, the first row after the hidden placeholder.
-            grdPurchaseReturn.EditIndex = 1;
+            // The row whose image button was clicked is edited.
+            grdPurchaseReturn.EditIndex = ((GridViewRow)((ImageButton)sender).NamingContainer).RowIndex;
 
             grdPurchaseReturn.DataSource = (DataTable)Session["Dt"];
+            // The footer is recreated on bind, so it is filled after binding.
+            grdPurchaseReturn.DataBind();
             var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
             ddlName.DataSource = BllCommon.LoadProducts("1=1");
             ddlName.DataTextField = "Name";
             ddlName.DataValueField = "Code";
             ddlName.DataBind();
             ddlName.Items.Insert(0, string.Empty);
-            // FindByText returns null when no item has that text, and then setting Selected
-            // throws.
-            ddlName.Items.FindByText("Iphone 6s").Selected = true;
-            grdPurchaseReturn.DataBind();
-            grdPurchaseReturn.Rows[0].Visible = false;
+            // The edited row's product is preselected by its code.
+            ddlName.SelectedValue = ((DataTable)Session["Dt"]).Rows[grdPurchaseReturn.PageIndex * grdPurchaseReturn.PageSize + grdPurchaseReturn.EditIndex]["ProductCode"].ToString();
+            grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
         }
 
         /// <summary>
-        /// Each data row in edit state gets its own product dropdown, preselected from column 2 of
-        /// the bound row. By the insert order that is the product name column, while the dropdown
-        /// values are codes.
+        /// Each data row in edit state gets its own product dropdown, preselected from column 1 of
+        /// the bound row, the product code, as the dropdown values are codes.
         /// </summary>
         protected void grdPurchaseReturn_OnRowDataBound(object sender, GridViewRowEventArgs e)
         {
@@ -699,7 +726,7 @@ namespace BELLERIO.Purchase
                     ddlName.DataValueField = "Code";
                     ddlName.DataBind();
                     ddlName.Items.Insert(0, string.Empty);
-                    ddlName.SelectedValue = drv[2].ToString();
+                    ddlName.SelectedValue = drv[1].ToString();
                     
 
                 }
@@ -856,12 +883,22 @@ namespace BELLERIO.Purchase
         }
 
         /// <summary>
-        /// Only sets the per-request field, which is lost on postback, so ViewState's mode is
-        /// unchanged.
+        /// A shown return switches to Edit mode in ViewState, where SetFormMode and
+        /// btnSave_OnClick read it.
         /// </summary>
         public void Edit(object sender, EventArgs e)
         {
-            FormMode = EditMode;
+            if (ViewState["FormMode"].ToString() == SelectMode)
+            {
+                ViewState["FormMode"] = EditMode;
+                SetFormMode();
+                var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
+                ddlName.DataSource = BllCommon.LoadProducts("1=1");
+                ddlName.DataTextField = "Name";
+                ddlName.DataValueField = "Code";
+                ddlName.DataBind();
+                ddlName.Items.Insert(0, string.Empty);
+            }
         }
 
         public void First(object sender, EventArgs e)
@@ -935,7 +972,7 @@ namespace BELLERIO.Purchase
                     ds.Tables[1].Rows.InsertAt(ds.Tables[1].NewRow(), 0);
                     grdPurchaseReturn.DataSource = ds.Tables[1];
                     grdPurchaseReturn.DataBind();
-                    grdPurchaseReturn.Rows[0].Visible = false;
+                    grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
                     Session["Dt"] = ds.Tables[1];
                     ViewState["FormMode"] = SelectMode;
                     SetFormMode();
@@ -975,7 +1012,7 @@ namespace BELLERIO.Purchase
                 x.Rows.InsertAt(x.NewRow(), 0);
                         grdPurchaseReturn.DataSource = x;
                         grdPurchaseReturn.DataBind();
-                grdPurchaseReturn.Rows[0].Visible = false;
+                grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
                 var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
                 ddlName.DataSource = BllCommon.LoadProducts("1=1");
                 ddlName.DataTextField = "Name";
