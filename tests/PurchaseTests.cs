@@ -32,7 +32,7 @@ namespace BELLERIO.Tests
                 m.Supplier = Db.Scalar("SELECT PkSupplierId FROM M_Suppliers WHERE SupplierName = @p0", "PurSupplier" + n);
                 Db.Execute("INSERT INTO M_Brands (BrandId, BrandName) SELECT COALESCE(MAX(BrandId), 0) + 1, @p0 FROM M_Brands", m.Brand);
                 var brandId = Db.Scalar("SELECT BrandId FROM M_Brands WHERE BrandName = @p0", m.Brand);
-                // P1: 10 a piece, 5 % tax; P2: 20 a piece, no tax, a discount of 2.
+                // P1: 10 a piece, 5 % tax; P2: 20 a piece, no tax, a purchase discount of 2 %.
                 Db.Execute("INSERT INTO M_Products (PK_ProductID, ProductName, UnitPrice, TaxPer, Brand, PurchaseDiscPer) VALUES (@p0, @p1, 10, 5, @p2, 0), (@p3, @p4, 20, 0, @p2, 2)",
                     m.P1, "Pur item A " + n, brandId, m.P2, "Pur item B " + n);
                 return m;
@@ -206,11 +206,11 @@ namespace BELLERIO.Tests
             Assert.Equal(id, c.Value("txtPOID"));
             Assert.Equal("70", c.Value("txtRunningBalance"));     // 3 x 10 + 2 x 20
             Assert.Equal("1.5", c.Value("txtTotalTax"));          // 5 % of 30
-            Assert.Equal("2", c.Value("txtTotalDiscount"));
-            Assert.Equal("69.5", c.Value("txtGrandTotal"));
+            Assert.Equal("0.8", c.Value("txtTotalDiscount"));     // 2 % of 40
+            Assert.Equal("70.7", c.Value("txtGrandTotal"));
             var header = bllPurchase.SearchPO(id).Tables[0].Rows[0];
             Assert.Equal(M.Warehouse, header["WarehouseID"].ToString());
-            Assert.Equal(2.0, Convert.ToDouble(header["TotalDiscount"]));
+            Assert.Equal(0.8, Convert.ToDouble(header["TotalDiscount"]));
 
             c.Get("/Purchase/PurchaseOrder.aspx");              // shown on a fresh form
             c.PostBack("lblFind");
@@ -236,7 +236,7 @@ namespace BELLERIO.Tests
 
             var ds = bllPurchase.SearchPO(id);
             Assert.Equal(new[] { "4", "2" }, ds.Tables[1].Rows.Cast<DataRow>().Select(r => r["Qty"].ToString()));
-            Assert.Equal(80.0, Convert.ToDouble(ds.Tables[0].Rows[0]["TotalAmount"]));   // 80 + tax 2 - discount 2
+            Assert.Equal(81.2, Convert.ToDouble(ds.Tables[0].Rows[0]["TotalAmount"]));   // 80 + tax 2 - discount 2 % of 40
         }
 
         [Fact]
@@ -333,7 +333,8 @@ namespace BELLERIO.Tests
 
             var c = OpenReceipt(po);
             Assert.Equal(M.Warehouse, c.Value("txtWareHouse"));
-            Assert.Equal("69.5", c.Value("txtTotalAmount"));
+            Assert.Equal("70.7", c.Value("txtTotalAmount"));     // 70 + 5 % tax of 30 - 2 % off 40
+            Assert.Equal("0.8", c.Value("txtDiscount"));
             c.PostBack(c.Target("btnEdit"));
             c.PostBack(c.Target("btnUpdate"), "", D("txtBatchNo", batch));
             c.Click("btnAdd", D("txtGRNDate", Today));
@@ -341,6 +342,8 @@ namespace BELLERIO.Tests
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
             Assert.Equal(before1 + 3, Balance(M.P1, batch));
             Assert.Equal(before2 + 2, Balance(M.P2, ""));
+            var analysis = bllPurchaseReports.LoadPurchaseAnalysis("", "", M.P2, M.Supplier, "", "Default", "Product Wise").Tables[0].Rows[0];
+            Assert.Equal(Convert.ToDecimal(analysis["GrossAmount"]) * 2 / 100, Convert.ToDecimal(analysis["Discount"]));   // P2's 2 % on what came in
         }
 
         [Fact]
@@ -360,7 +363,7 @@ namespace BELLERIO.Tests
             c.PostBack("lblEdit");
             c.PostBack(c.Target("btnEdit"));
             c.PostBack(c.Target("btnUpdate"), "", D("txtQty", "1"));
-            Assert.Equal("48.5", c.Value("txtTotalAmount"));   // 10 + 40 + 5 % tax 0.5 - discount 2
+            Assert.Equal("49.7", c.Value("txtTotalAmount"));   // 10 + 40 + 5 % tax 0.5 - 2 % off 40
             c.Click("btnAdd");
 
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);

@@ -60,7 +60,7 @@ CREATE TABLE IF NOT EXISTS M_purchaseOrder (
   ModifyDate DATETIME NULL
 );
 
--- Tax is a percent of Amount, Discount an amount (as the pages total them).
+-- Tax and Discount are percents of Amount (as the pages total them).
 CREATE TABLE IF NOT EXISTS D_PurchaseOrder (
   LineID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   POID INT NOT NULL,
@@ -98,9 +98,9 @@ CREATE TABLE IF NOT EXISTS M_GoodsReceiptNote (
   ModifyDate DATETIME NULL
 );
 
--- Lines of type 'PO' carry Qty (received), Tax, Discount, Amount and add Qty at WarehouseID; lines of
--- type 'Inventory' carry BalanceQty, TransferQty (received) and WHID (the transfer line's
--- destination) and add TransferQty at WHID (WarehouseID when WHID is empty).
+-- Lines of type 'PO' carry Qty (received), Tax and Discount (percents of Amount), Amount and add Qty
+-- at WarehouseID; lines of type 'Inventory' carry BalanceQty, TransferQty (received) and WHID (the
+-- transfer line's destination) and add TransferQty at WHID (WarehouseID when WHID is empty).
 CREATE TABLE IF NOT EXISTS D_GoodsReceiptNote (
   LineID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   GRNID INT NOT NULL,
@@ -385,10 +385,10 @@ BEGIN
     SELECT DATE_FORMAT(PODate, '%d/%m/%Y') AS PODate, WarehouseID AS WHName FROM M_purchaseOrder WHERE POID = v_Doc;
     SELECT CAST(x.POID AS CHAR) AS POID, x.ProductCode, COALESCE(p.ProductName, x.ProductCode) AS Name, x.Brand,
            x.BatchNo, fn_Text(x.UnitPrice) AS UnitPrice, fn_Text(x.Pending) AS Qty, fn_Text(x.Tax) AS Tax,
-           fn_Text(x.Discount * x.Pending / x.Qty) AS Discount, fn_Text(x.UnitPrice * x.Pending) AS Amount,
+           fn_Text(x.Discount) AS Discount, fn_Text(x.UnitPrice * x.Pending) AS Amount,
            fn_Text(SUM(x.UnitPrice * x.Pending * x.Tax / 100) OVER ()) AS TotalTax,
-           fn_Text(SUM(x.Discount * x.Pending / x.Qty) OVER ()) AS TotalDiscount,
-           fn_Text(SUM(x.UnitPrice * x.Pending * (1 + x.Tax / 100) - x.Discount * x.Pending / x.Qty) OVER ()) AS TotalAmount
+           fn_Text(SUM(x.UnitPrice * x.Pending * x.Discount / 100) OVER ()) AS TotalDiscount,
+           fn_Text(SUM(x.UnitPrice * x.Pending * (1 + x.Tax / 100 - x.Discount / 100)) OVER ()) AS TotalAmount
     FROM (SELECT y.*, y.Cum - GREATEST(y.Cum - y.Qty, LEAST(y.Cum, y.Rec)) AS Pending
           FROM (SELECT d.LineID, d.POID, d.ProductCode, d.Brand, d.BatchNo, d.UnitPrice, d.Qty, d.Tax, d.Discount,
                        SUM(d.Qty) OVER (PARTITION BY d.ProductCode, COALESCE(d.BatchNo, '') ORDER BY d.LineID) AS Cum,

@@ -333,7 +333,7 @@ BEGIN
     IF(v_BySupplier, CAST(d.SupplierID AS CHAR), d.ProductCode) AS Code,
     IF(v_BySupplier, MAX(s.SupplierName), MAX(p.ProductName)) AS Name,
     CAST(SUM(d.Qty) AS DECIMAL(18,4)) AS Qty, CAST(SUM(d.Qty * d.UnitPrice) AS DECIMAL(18,4)) AS GrossAmount,
-    CAST(SUM(COALESCE(d.Discount, 0)) AS DECIMAL(18,4)) AS Discount, CAST(SUM(COALESCE(d.Amount * d.Tax / 100, 0)) AS DECIMAL(18,4)) AS Tax,
+    CAST(SUM(COALESCE(d.Amount * d.Discount / 100, 0)) AS DECIMAL(18,4)) AS Discount, CAST(SUM(COALESCE(d.Amount * d.Tax / 100, 0)) AS DECIMAL(18,4)) AS Tax,
     CAST(SUM(COALESCE(d.Amount, 0)) AS DECIMAL(18,4)) AS Amount
   FROM D_GoodsReceiptNote d
   JOIN M_GoodsReceiptNote m ON m.GRNID = d.GRNID

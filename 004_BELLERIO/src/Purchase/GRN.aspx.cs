@@ -263,7 +263,7 @@ namespace BELLERIO.Purchase
                     {
                         amount += Common.ToDouble(r["Amount"].ToString());
                         tax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
-                        disc += Common.ToDouble(r["Discount"].ToString());
+                        disc += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Discount"].ToString()) / 100;
                     }
                     txtTotalTax.Text = tax.ToString();
                     txtDiscount.Text = disc.ToString();
@@ -283,7 +283,7 @@ namespace BELLERIO.Purchase
                     {
                         damount += Common.ToDouble(r["Amount"].ToString());
                         dtax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
-                        ddisc += Common.ToDouble(r["Discount"].ToString());
+                        ddisc += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Discount"].ToString()) / 100;
                     }
                     txtTotalTax.Text = dtax.ToString();
                     txtDiscount.Text = ddisc.ToString();

@@ -471,7 +471,7 @@ namespace BELLERIO.Purchase
                 {
                     Running = Running + Convert.ToDouble(dt.Rows[i]["Amount"].ToString());
                     TaxTotal = TaxTotal + (Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100);
-                    DiscTotal = DiscTotal + Convert.ToDouble(dt.Rows[i]["Discount"].ToString());
+                    DiscTotal = DiscTotal + (Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Discount"].ToString()) / 100);
                 }
                 else
                 {
