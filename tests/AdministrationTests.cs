@@ -64,11 +64,11 @@ namespace BELLERIO.Tests
             return id;
         }
 
-        static string NewUser(string password)
+        internal static string NewUser(string password, string email = "e@x", string mobile = "1")
         {
             var name = Unique("usr");
             Assert.True(BllUser.AddUser(new mdlUser { Username = name, Password = Sha1(password), FirstName = "F", LastName = "L",
-                Email = "e@x", Mobile = "1", Country = NewCountry(), UserCategoryID = 1, DesignationID = int.Parse(NewDesignation("1")), AddUser = "test" }, true));
+                Email = email, Mobile = mobile, Country = NewCountry(), UserCategoryID = 1, DesignationID = int.Parse(NewDesignation("1")), AddUser = "test" }, true));
             return name;
         }
 
@@ -76,6 +76,17 @@ namespace BELLERIO.Tests
         static string Sha1(string text) => string.Concat(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("X2")));
 
         static DataRow UserRow(string name) => BllUser.LoadUserDetails().Tables[1].Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["User Name"] == name);
+
+        // A new user (password "pw") who may view, add and edit on these forms, but delete nowhere.
+        internal static string UserWithoutDelete(params string[] forms)
+        {
+            var name = NewUser("pw");
+            var userId = UserRow(name)["User ID"].ToString();
+            var rights = BllUser.LoadUserRightsData(userId).Tables[1];
+            foreach (DataRow r in rights.Rows) r["CanView"] = r["CanAdd"] = r["CanEdit"] = forms.Contains((string)r["Name"]);
+            Assert.True(BllUser.SaveUserRights(rights, userId, "admin"));
+            return name;
+        }
 
         [Fact]
         public void AddCountry_AddThenRename_NameRequired()
@@ -195,9 +206,13 @@ namespace BELLERIO.Tests
             var name = Unique("usr");
             c.PostBack("txtUserCategory", "", new Dictionary<string, string> { ["txtUserCategory"] = "1" });
             Assert.Contains(c.Options("txtDesignation"), o => o.Key == designation);
-            c.Click("btnAdd", new Dictionary<string, string> { ["txtUsername"] = name, ["txtPassword"] = "Pw-1", ["txtConfirmPassword"] = "Pw-1",
+            var form = new Dictionary<string, string> { ["txtUsername"] = name, ["txtPassword"] = "Pw-1", ["txtConfirmPassword"] = "Pw-1",
                 ["txtFirstName"] = "Ann", ["txtLastName"] = "Lee", ["txtEmail"] = "ann@x", ["txtMobile"] = "555", ["txtCountry"] = country,
-                ["txtDesignation"] = designation });
+                ["txtDesignation"] = "" };
+            c.Click("btnAdd", form);                     // no designation chosen: not saved
+            Assert.Null(UserRow(name));
+            form["txtDesignation"] = designation;
+            c.Click("btnAdd", form);
             Assert.Contains("Record has been saved successfully!", c.Messages);
             Assert.NotNull(Row(c, name));
             Assert.IsType<string>(UserRow(name)["Designation"]);
@@ -218,7 +233,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void AddUser_EditThenDelete()
         {
-            var name = NewUser("pw");
+            var name = NewUser("pw", "o'neil & co@x", "");
             var before = UserRow(name);
             var c = WebClient.LoggedIn();
             c.Get("/Administration/AddUser.aspx");
@@ -228,11 +243,33 @@ namespace BELLERIO.Tests
             Assert.Contains("Record has been updated successfully!", c.Messages);
             var after = UserRow(name);
             Assert.Equal("Changed", after["First Name"]);
-            Assert.Equal(before["Designation"], after["Designation"]);
-            Assert.Equal(before["Country"], after["Country"]);
+            Assert.Equal(new[] { before["Last Name"], before["Email"], before["Mobile"], before["Designation"], before["Country"] },
+                new[] { after["Last Name"], after["Email"], after["Mobile"], after["Designation"], after["Country"] });
             RowCommand(c, name, "Delete");
             Assert.Null(Row(c, name));
             Assert.Null(UserRow(name));
+        }
+
+        [Fact]
+        public void Delete_WithoutTheDeleteRight_KeepsTheRow()
+        {
+            var user = UserWithoutDelete("AddUser", "UserCategory", "UserDesignation");
+            var category = Unique("Cat");
+            Assert.True(BllUser.AddUserCategory(BllCommon.GetMaxId("M_UserCategory", "[CategoryID]"), category, true));
+            var id = NewDesignation("1");
+            var designation = BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>().Single(r => r["Designation ID"].ToString() == id)["Designation Name"].ToString();
+            var c = WebClient.LoggedIn(user, "pw");
+
+            foreach (var (page, name) in new[] { ("AddUser", user), ("UserCategory", category), ("UserDesignation", designation) })
+            {
+                c.Get("/Administration/" + page + ".aspx");
+                RowCommand(c, name, "Delete");
+                Assert.Equal("Warning: You are not authorized to perform delete operation", c.Messages);
+                Assert.NotNull(Row(c, name));
+            }
+            Assert.NotNull(UserRow(user));
+            Assert.Contains(BllUser.LoadGridData().Rows.Cast<DataRow>(), r => (string)r["Category Name"] == category);
+            Assert.Contains(BllUserDesignation.LoadGridData().Tables[0].Rows.Cast<DataRow>(), r => r["Designation ID"].ToString() == id);
         }
 
         [Fact]

@@ -62,12 +62,12 @@
         <Columns>
             <asp:CommandField ShowSelectButton="true" ShowDeleteButton="true" CausesValidation="false" />
             <asp:BoundField DataField="User ID" HeaderText="User ID" />
-            <asp:BoundField DataField="User Name" HeaderText="User Name" HtmlEncode="false" />
-            <asp:BoundField DataField="First Name" HeaderText="First Name" HtmlEncode="false" />
-            <asp:BoundField DataField="Last Name" HeaderText="Last Name" HtmlEncode="false" />
-            <asp:BoundField DataField="Email" HeaderText="Email" HtmlEncode="false" />
+            <asp:BoundField DataField="User Name" HeaderText="User Name" />
+            <asp:BoundField DataField="First Name" HeaderText="First Name" />
+            <asp:BoundField DataField="Last Name" HeaderText="Last Name" />
+            <asp:BoundField DataField="Email" HeaderText="Email" />
             <asp:BoundField DataField="User Category" HeaderText="User Category" />
-            <asp:BoundField DataField="Mobile" HeaderText="Mobile" HtmlEncode="false" />
+            <asp:BoundField DataField="Mobile" HeaderText="Mobile" />
             <asp:BoundField DataField="Country" HeaderText="Country" />
             <asp:BoundField DataField="Designation" HeaderText="Designation" />
         </Columns>

@@ -222,6 +222,8 @@ namespace BELLERIO.Administration
             catch (Exception ex)
             {
                 BllCommon.LogException(new string[] { ex.Message, Session[SessionManager.UserID].ToString(), "AddUser", "SetValues" });
+                // A user without a category or designation is not saved.
+                throw;
             }
             return objMdlUser;
         }
@@ -233,9 +235,10 @@ namespace BELLERIO.Administration
             try
             {
 
-                txtUsername.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[2].Text;
-                txtFirstName.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[3].Text;
-                txtLastName.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[4].Text;
+                // Cell text is HTML: decoded, and an empty cell's "&nbsp;" read as empty.
+                txtUsername.Text = HttpUtility.HtmlDecode(grdUsers.Rows[grdUsers.SelectedIndex].Cells[2].Text);
+                txtFirstName.Text = HttpUtility.HtmlDecode(grdUsers.Rows[grdUsers.SelectedIndex].Cells[3].Text.Replace("&nbsp;", ""));
+                txtLastName.Text = HttpUtility.HtmlDecode(grdUsers.Rows[grdUsers.SelectedIndex].Cells[4].Text.Replace("&nbsp;", ""));
                 txtCountry.Items.Clear();
                 txtUserCategory.Items.Clear();
                 BllCommon.BindCountry(txtCountry);
@@ -256,8 +259,8 @@ namespace BELLERIO.Administration
                 BllCommon.BindDesignation(txtDesignation, txtUserCategory.SelectedValue);
                 Common.CheckWhiteSpaceCharacter(grdUsers, 9, txtDesignation);
 
-                txtEmail.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[5].Text;
-                txtMobile.Text = grdUsers.Rows[grdUsers.SelectedIndex].Cells[7].Text;
+                txtEmail.Text = HttpUtility.HtmlDecode(grdUsers.Rows[grdUsers.SelectedIndex].Cells[5].Text.Replace("&nbsp;", ""));
+                txtMobile.Text = HttpUtility.HtmlDecode(grdUsers.Rows[grdUsers.SelectedIndex].Cells[7].Text.Replace("&nbsp;", ""));
                 txtPassword.Visible = false;
                 txtConfirmPassword.Visible = false;
                 lblpassword.Visible = false;
@@ -279,7 +282,16 @@ namespace BELLERIO.Administration
             {
                 if (e.CommandName == "Delete")
                 {
-                    grdUsers.DataSource = BllUser.DeleteUser(grdUsers.Rows[(Convert.ToInt16(e.CommandArgument))].Cells[2].Text);
+                    if (Common.CheckUserRights("AddUser", Common.Permission.CanDelete) == true)
+                    {
+                        grdUsers.DataSource = BllUser.DeleteUser(HttpUtility.HtmlDecode(grdUsers.Rows[(Convert.ToInt16(e.CommandArgument))].Cells[2].Text));
+                    }
+                    else
+                    {
+                        Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                        // RowDeleting binds the grid again: it shows the rows, none deleted.
+                        grdUsers.DataSource = BLL.BllUser.LoadUserDetails().Tables[1];
+                    }
                 }
             }
             catch (Exception ex)

@@ -102,7 +102,16 @@ namespace BELLERIO.Administration
             {
                 if (e.CommandName == "Delete")
                 {
-                    grdCategory.DataSource = BLL.BllUser.DeleteCategory(grdCategory.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                    if (Common.CheckUserRights("UserCategory", Common.Permission.CanDelete))
+                    {
+                        grdCategory.DataSource = BLL.BllUser.DeleteCategory(grdCategory.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                    }
+                    else
+                    {
+                        Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                        // RowDeleting binds the grid again: it shows the rows, none deleted.
+                        grdCategory.DataSource = BLL.BllUser.LoadGridData();
+                    }
                 }
             }
             catch (Exception ex)

@@ -108,9 +108,17 @@ namespace BELLERIO.Administration
                 
                     if (e.CommandName == "Delete")
                     {
-
-                        grdDesignation.DataSource = BLL.BllUserDesignation.DeleteDesignation(
-                            grdDesignation.Rows[(Convert.ToInt16(e.CommandArgument))].Cells[1].Text);
+                        if (Common.CheckUserRights("UserDesignation", Common.Permission.CanDelete)==true)
+                        {
+                            grdDesignation.DataSource = BLL.BllUserDesignation.DeleteDesignation(
+                                grdDesignation.Rows[(Convert.ToInt16(e.CommandArgument))].Cells[1].Text);
+                        }
+                        else
+                        {
+                            Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                            // RowDeleting binds the grid again: it shows the rows, none deleted.
+                            grdDesignation.DataSource = BLL.BllUserDesignation.LoadGridData();
+                        }
                     }
             }
 
