@@ -125,7 +125,7 @@ namespace BELLERIO.Tests
         public void Account_AddedUnderFourLevels_OpeningEdited_ThenDeleted_OnThePage()
         {
             var c = CoaPageWithLevels();
-            var code = "A" + Tag;
+            var code = "A&" + Tag;
             c.Click("btnAdd", new Dictionary<string, string>
             {
                 ["txtCOAID"] = code, ["txtCOAName"] = "Cash & Bank " + Tag, ["txtFourthLevelCOA"] = Option(c, "txtFourthLevelCOA", "L4 " + Chain),
@@ -143,6 +143,12 @@ namespace BELLERIO.Tests
             Assert.Equal(new object[] { "Cash & Bank " + Tag, "L4 " + Chain, "Credit", 2500.50m, "" },
                 new[] { row["COAName"], row["FourthLevelCOAName"], row["CreditDebit"], row["COAOpening"], row["Remarks"] });
 
+            // A user without the delete right is refused; the administrator deletes.
+            var clerk = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete("COA"), "pw");
+            clerk.Get("/Accounts/COA.aspx");
+            clerk.PostBack("GridView1", "Delete$" + clerk.RowOf("GridView1", code));
+            Assert.Equal("Warning: You are not authorized to perform delete operation", clerk.Messages);
+            Assert.NotEqual(-1, clerk.RowOf("GridView1", code));
             c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", code));
             Assert.Equal(-1, c.RowOf("GridView1", code));
             Assert.DoesNotContain(code, bllCOA.LoadCOA().Tables[0].AsEnumerable().Select(r => r["PK_COAID"].ToString()));
@@ -170,6 +176,19 @@ namespace BELLERIO.Tests
         }
 
         // The grid shows 20 accounts a page in code order: codes starting "0" come first, and are deleted after.
+        [Fact]
+        public void Account_WithNoSideAndNoRemarks_IsUpdated()
+        {
+            Assert.True(bllCOA.SaveCOA(new mdlCOA { PK_COAID = "0N" + Tag, COAName = "No side " + Tag, CreditDebit = "", AddUser = "admin", Operation = "Add" }, true));
+            var c = CoaPageWithLevels();
+            c.PostBack("GridView1", "Select$" + c.RowOf("GridView1", "0N" + Tag));
+            c.Click("btnAdd", new Dictionary<string, string> { ["txtCOAName"] = "Renamed " + Tag });
+            Assert.Equal("Success: Record has been updated successfully!", c.Messages);
+            var row = bllCOA.LoadCOA().Tables[0].AsEnumerable().Single(r => r["PK_COAID"].ToString() == "0N" + Tag);
+            Assert.Equal(new[] { "Renamed " + Tag, " ", "", "" }, new[] { row["COAName"], row["CreditDebit"], row["Remarks"], row["CategoryName"] }.Select(v => v.ToString()));
+            bllCOA.DeleteCOA("0N" + Tag);
+        }
+
         [Fact]
         public void Account_WithACodeAlreadyUsed_IsRefused()
         {

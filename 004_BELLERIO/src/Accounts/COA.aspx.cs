@@ -244,7 +244,9 @@ namespace BELLERIO.Accounts
         {
             try
             {
-                this.txtCOAID.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text;
+                // A level the row lacks must not keep the one picked before.
+                this.ClearForm();
+                this.txtCOAID.Text = HttpUtility.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text);
                 this.txtCOAName.Text = HttpUtility.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text);
                 //========CoA Category==========
                 if (!string.IsNullOrEmpty(GridView1.Rows[GridView1.SelectedIndex].Cells[4].Text) && GridView1.Rows[GridView1.SelectedIndex].Cells[4].Text != "&nbsp;")
@@ -280,7 +282,7 @@ namespace BELLERIO.Accounts
                 txtCreditDebit.Items.Add(" ");
                 txtCreditDebit.Items.Add("Credit");
                 txtCreditDebit.Items.Add("Debit");
-                this.txtCreditDebit.Items.FindByText(GridView1.Rows[GridView1.SelectedIndex].Cells[8].Text).Selected = true;
+                Common.CheckWhiteSpaceCharacter(GridView1, 8, txtCreditDebit);
 
                 this.txtCOAOpening.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[9].Text;
                 // Cell text is HTML: an empty cell reads "&nbsp;", which must not become the remarks.
@@ -309,7 +311,16 @@ namespace BELLERIO.Accounts
             {
                 if (e.CommandName == "Delete")
                 {
-                    GridView1.DataSource = BLL.bllCOA.DeleteCOA(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                    if (Common.CheckUserRights("COA", Common.Permission.CanDelete))
+                    {
+                        GridView1.DataSource = BLL.bllCOA.DeleteCOA(HttpUtility.HtmlDecode(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text));
+                    }
+                    else
+                    {
+                        Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                        // RowDeleting binds the grid again: it shows the rows, none deleted.
+                        GridView1.DataSource = BLL.bllCOA.LoadCOA().Tables[0];
+                    }
                 }
             }
             catch (Exception ex)
