@@ -99,7 +99,8 @@ namespace BELLERIO.Administration
                         
                         DataTable dtSecurity = (DataTable)this.ViewState["DtUserSecurity"];
                         DataRow dr;
-                        dr = dtSecurity.Rows[rowIndex];
+                        // The grid's row index counts from the top of its page; the table's from its first row.
+                        dr = dtSecurity.Rows[this.grdUserRights.PageIndex * this.grdUserRights.PageSize + rowIndex];
                         dr[2] = isView;
                         dr[3] = isAdd;
                         dr[4] = isEdit;
