@@ -103,11 +103,17 @@ namespace BELLERIO.Tests
             Assert.Equal("Error: Please enter a valid Doc Date.", c.Messages);
         }
 
-        // Edits one line's amounts through the line grid: the edit image button, then the row's Update.
-        private static void ChangeLine(WebClient c, int line, string debit, string credit)
+        // Opens one line for editing through the line grid's edit image button.
+        private static void EditLine(WebClient c, int line)
         {
             var edit = Regex.Matches(c.Html, "name=\"([^\"]*btnEditRow)\"").Cast<Match>().ElementAt(line).Groups[1].Value;
             c.PostBack("", "", new Dictionary<string, string> { [edit + ".x"] = "4", [edit + ".y"] = "4" });
+        }
+
+        // Edits one line's amounts: the edit image button, then the row's Update.
+        private static void ChangeLine(WebClient c, int line, string debit, string credit)
+        {
+            EditLine(c, line);
             c.Click("btnUpdateRow", new Dictionary<string, string> { ["txtDebit"] = debit, ["txtCredit"] = credit });
         }
 
@@ -117,6 +123,9 @@ namespace BELLERIO.Tests
             var id = SaveVoucher("Changed " + Tag, "40");
             var c = Find(id);
             c.PostBack("lblEdit");
+            EditLine(c, 0);
+            c.Click("btnCancelRow");
+            Assert.Equal(new[] { Cash, Bank }, Lines(c).Select(l => l[0]));
             ChangeLine(c, 0, "75", "0");
             ChangeLine(c, 1, "0", "75");
             Assert.Equal(new[] { new[] { Cash, "Cash " + Tag, "75", "0" }, new[] { Bank, "Bank " + Tag, "0", "75" } }, Lines(c));
