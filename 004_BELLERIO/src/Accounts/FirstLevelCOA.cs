@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
@@ -67,7 +68,7 @@ namespace BELLERIO.Accounts
                     Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 // The log entry holds the message, user ID, page name and the step that failed.
                 // Session UserID was checked as non-null above, so ToString is reached with a

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
@@ -72,7 +73,7 @@ namespace BELLERIO.Accounts
                     Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 BLL.BllCommon.LogException(new List<string>()
                         {

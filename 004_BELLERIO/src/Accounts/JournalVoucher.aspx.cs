@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Web;
 using System.Web.Security;
@@ -94,7 +95,7 @@ namespace BELLERIO.Accounts
                 }
 
             }
-            catch (Exception er)
+            catch (Exception er) when (!(er is ThreadAbortException))
             {
                 // Any failure is logged and then swallowed, so the page still renders whatever
                 // state it had reached.

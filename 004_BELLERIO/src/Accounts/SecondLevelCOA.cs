@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
@@ -71,7 +72,7 @@ namespace BELLERIO.Accounts
                     Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 // Unlike the first-level page, setting the ID box to read-only and focusing happen
                 // only inside the try block on a successful first load.

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Web.UI.WebControls;
 using BLL;
@@ -68,7 +69,7 @@ namespace BELLERIO.Accounts
                     Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception expPageLoad)
+            catch (Exception expPageLoad) when (!(expPageLoad is ThreadAbortException))
             {
                 BllCommon.LogException(new[]
                                            {

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Web;
 using System.Web.UI;
@@ -78,7 +79,7 @@ namespace BELLERIO.Administration
                     Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 BllCommon.LogException(new string[] { ex.Message, Session[SessionManager.UserID].ToString(), "AddUser", "PageLoad" });
             }

@@ -1,6 +1,7 @@
 namespace BELLERIO.Administration
 {
     using System;
+using System.Threading;
     using System.Collections.Generic;
     using System.Web;
     using System.Web.Security;
@@ -59,7 +60,7 @@ namespace BELLERIO.Administration
                         Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     List<string> Parameter = new List<string>();
                     Parameter.Add(ex.Message);

@@ -1,6 +1,7 @@
 namespace BELLERIO.Administration
 {
     using System;
+using System.Threading;
     using System.Collections.Generic;
     using System.Data;
     using System.Web;
@@ -58,7 +59,7 @@ namespace BELLERIO.Administration
                         Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     List<string> Parameter = new List<string>();
                     Parameter.Add(ex.Message);

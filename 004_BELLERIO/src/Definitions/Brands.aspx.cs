@@ -2,6 +2,7 @@ using System.Web.Services;
 using BELLERIO.AppSettings;
 #region Import Namespaces
 using System;
+using System.Threading;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
@@ -45,7 +46,7 @@ namespace BELLERIO.Definitions
                     ViewState["FormMode"] = AddMode;
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 BLL.BllCommon.LogException(new List<string>() { ex.Message, Session[SessionManager.UserID].ToString(), "AddBrand", "PageLoad" });
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Web.UI.WebControls;
 using BLL;
@@ -91,7 +92,7 @@ namespace BELLERIO.Definitions
                          Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     BllCommon.LogException(new[] { ex.Message, Session[SessionManager.UserID].ToString(), "Products", "PageLoad" });
                 }

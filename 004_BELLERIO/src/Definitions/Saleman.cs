@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Web.UI.WebControls;
 using BLL;
 
@@ -68,7 +69,7 @@ namespace BELLERIO.Definitions
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 BllCommon.LogException(new[] { ex.Message, Session[SessionManager.UserID].ToString(), "Saleman", "PageLoad" });
             }

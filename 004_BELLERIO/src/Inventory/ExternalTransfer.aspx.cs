@@ -1,6 +1,7 @@
 using BLL;
 using MDL;
 using System;
+using System.Threading;
 using System.Data;
 using System.Globalization;
 using System.Web.UI;
@@ -85,7 +86,7 @@ namespace BELLERIO.Inventory
                         Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception Ex)
+                catch (Exception Ex) when (!(Ex is ThreadAbortException))
                 {
                     // Exceptions are logged and not shown to the user, so a failed first load
                     // leaves a page with nothing bound to it.

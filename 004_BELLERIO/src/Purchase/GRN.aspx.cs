@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Web.UI.WebControls;
 using BELLERIO.AppSettings;
@@ -65,7 +66,7 @@ namespace BELLERIO.Purchase
                     }
                 }
 
-                catch (Exception exc)
+                catch (Exception exc) when (!(exc is ThreadAbortException))
                 {
                     BllCommon.LogException(new[] { exc.Message, Session[SessionManager.UserID].ToString(), "GRN", "PageLoad" });
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -63,7 +64,7 @@ namespace BELLERIO.Purchase
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "PO", "PageLoad" });
             }

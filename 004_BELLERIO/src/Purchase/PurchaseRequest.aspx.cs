@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Globalization;
 using System.Web.UI;
@@ -99,7 +100,7 @@ namespace BELLERIO.Purchase
                 else
                     Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 // Logging reads Session["UserID"], which the redirect above has already checked,
                 // so it is not null here.

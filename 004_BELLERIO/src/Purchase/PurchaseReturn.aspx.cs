@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Globalization;
 using System.Web.UI;
@@ -126,7 +127,7 @@ namespace BELLERIO.Purchase
                 { Response.Redirect(BELLERIO.AppSettings.AppKeys.UrlNotFound); }
             }
 
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 // This handler reads Session["UserID"] again, so it assumes the session still
                 // holds the user. A lost session would throw inside the catch.

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -98,7 +99,7 @@ namespace BELLERIO.Sales
                             Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!(ex is ThreadAbortException))
                     {
                         BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "DeliveryChallan", "PageLoad" });
                     }
@@ -591,7 +592,7 @@ namespace BELLERIO.Sales
                             Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!(ex is ThreadAbortException))
                     {
                         BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "DeliveryChallan", "PageLoad" });
                     }

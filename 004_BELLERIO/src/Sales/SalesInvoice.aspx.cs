@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -104,7 +105,7 @@ namespace BELLERIO.Sales
                     Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 var l = new List<string>
                              {
@@ -687,7 +688,7 @@ namespace BELLERIO.Sales
                     Response.Redirect(AppKeys.UrlNotFound);
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 var l = new List<string>
                             {

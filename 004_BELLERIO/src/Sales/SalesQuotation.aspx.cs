@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Globalization;
 using System.Web;
@@ -77,7 +78,7 @@ namespace BELLERIO.Sales
                             Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!(ex is ThreadAbortException))
                     {
                         BLL.BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "SalesQuotation", "PageLoad" });
                     }
@@ -568,7 +569,7 @@ namespace BELLERIO.Sales
                             Response.Redirect(AppKeys.UrlNotFound);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!(ex is ThreadAbortException))
                     {
                         BLL.BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "SalesQuotation", "PageLoad" });
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Data;
 using System.Linq;
 using System.Web;
@@ -57,7 +58,7 @@ public partial class SalesReturn : Page
                     ViewState["FormMode"] = AddMode;
                     SetFormMode();
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     BLL.BllCommon.LogException([ex.Message, Session["UserID"].ToString(), "SalesReturn", "PageLoad"]);
                 }
@@ -479,7 +480,7 @@ public partial class SalesReturn : Page
                         Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     BLL.BllCommon.LogException([ex.Message, Session["UserID"].ToString(), "SalesReturn", "PageLoad"]);
                 }

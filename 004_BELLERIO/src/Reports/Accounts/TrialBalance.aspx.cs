@@ -1,5 +1,6 @@
 using BLL;
 using System;
+using System.Threading;
 
 namespace BELLERIO.Reports.Accounts
 {
@@ -40,7 +41,7 @@ namespace BELLERIO.Reports.Accounts
                         Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception exc)
+                catch (Exception exc) when (!(exc is ThreadAbortException))
                 {
                     BllCommon.LogException(new[] { exc.Message, Session[SessionManager.UserID].ToString(), "TrialBalance" ,  "PageLoad" });
                    

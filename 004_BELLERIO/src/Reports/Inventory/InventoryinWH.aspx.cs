@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
@@ -59,7 +60,7 @@ namespace BELLERIO.Reports.Inventory
                         Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     BllCommon.LogException(new List<string>() { ex.Message, Session[SessionManager.UserID].ToString(), "InventoryMovement", "PageLoad" });
                 }

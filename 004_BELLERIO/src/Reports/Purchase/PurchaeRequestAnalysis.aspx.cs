@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
@@ -48,7 +49,7 @@ namespace BELLERIO.Reports.Purchase
                         Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     // The user id is known to be non-null on this branch, so the ToString call on
                     // it cannot fail.

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
@@ -63,7 +64,7 @@ namespace BELLERIO.Reports.Sales
                         Response.Redirect(AppKeys.UrlNotFound);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is ThreadAbortException))
                 {
                     BllCommon.LogException(new List<string>() { ex.Message, Session[SessionManager.UserID].ToString(), "Sales Analysis", "PageLoad" });
                 }
