@@ -6,10 +6,9 @@ namespace DAL
 {
     public static class DALBrand
     {
-        private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         public static DataTable LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dtCategories = new DataTable();
 	        try
 	        {
@@ -39,6 +38,7 @@ namespace DAL
         /// </summary>
         public static Boolean SaveUpdateBrand(string CID, string CName, bool isSave)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        try
 	        {
 		        // This instance is always replaced by one of the branches below.
@@ -84,6 +84,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteBrand(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dtCategories = new DataTable();
 	        try
 	        {

@@ -10,14 +10,13 @@ namespace DAL
     /// </summary>
     public static class DALCoaSubCategory
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Table 0 holds subcategories with their category name, and table 1 holds ID/Name pairs of
         /// categories for a picker.
         /// </summary>
         public static DataSet LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var result = new DataSet();
             try
             {
@@ -47,6 +46,7 @@ namespace DAL
         /// </summary>
         public static bool SaveUpdateCoaSubCategory(string CID, string CName, string CtryID, bool isSave)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var objCommand = new SqlCommand();
@@ -102,6 +102,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteCoaSubCategory(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
             try
             {

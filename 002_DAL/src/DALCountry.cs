@@ -10,17 +10,12 @@ namespace DAL
 	public static class DALCountry
 	{
 		/// <summary>
-		/// One connection shared by all calls of this class; Fill opens and closes it when it is
-		/// closed.
-		/// </summary>
-		private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-		
-		/// <summary>
 		/// loads country list
 		/// </summary>
 		/// <returns></returns>
 		public static DataTable LoadGridData()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dTab = new DataTable();
 			try
 			{
@@ -50,6 +45,7 @@ namespace DAL
 		/// <returns></returns>
 		public static bool SaveUpdateCountry(string CID, string CName, bool isSave)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			try
 			{
 				var comm = new SqlCommand();
@@ -94,6 +90,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable DeleteCountry(string p)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtable = new DataTable();
 			try
 			{

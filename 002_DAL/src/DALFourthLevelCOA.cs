@@ -9,14 +9,13 @@ namespace DAL
     /// </summary>
     public static class DALFourthLevelCOA
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Table 0 holds fourth-level rows with the parent name shown as Category, and table 1
         /// holds ID/Name pairs of third-level accounts.
         /// </summary>
         public static DataSet LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var result = new DataSet();
             try
             {
@@ -48,6 +47,7 @@ namespace DAL
         /// </summary>
         public static bool SaveUpdateCoaSubCategory(string CID, string CName, string CtryID, bool isSave)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var objCommand = new SqlCommand();
@@ -105,6 +105,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteCoaSubCategory(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
             try
             {

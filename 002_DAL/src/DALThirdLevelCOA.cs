@@ -9,14 +9,13 @@ namespace DAL
     /// </summary>
     public static class DALThirdLevelCOA
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Table 0 holds third-level rows with the subcategory name, and table 1 holds ID/Name
         /// pairs of subcategories for a picker.
         /// </summary>
         public static DataSet LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var result = new DataSet();
             try
             {
@@ -47,6 +46,7 @@ namespace DAL
         /// </summary>
         public static bool SaveUpdateThirdLevelCOA(string CID, string CName, string CtryID, bool isSave)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var objCommand = new SqlCommand();
@@ -105,6 +105,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteThirdLevelCOA(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
             try
             {

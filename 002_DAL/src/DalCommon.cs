@@ -6,17 +6,10 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Every method here shares the one static connection, so two calls running at once can open,
-    /// close or read on the same connection; callers must not overlap calls.
+    /// Every method here works on a connection of its own, made for that call.
     /// </summary>
     public static class DalCommon
     {
-        /// <summary>
-        /// Built once when the class is first touched; each method opens it on demand and closes it
-        /// again before returning on the normal path.
-        /// </summary>
-        private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Expects at least four entries in this order: message, user, form name, operation. A
         /// shorter list throws before anything is sent.
@@ -25,13 +18,12 @@ namespace DAL
 
         public static void LogException(IReadOnlyList<string> errorDetails)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             SqlCommand com = new SqlCommand("stp_LogException", Con) {CommandType = CommandType.StoredProcedure};
             com.Parameters.AddWithValue("@ErrorMessage", errorDetails[0]);
             com.Parameters.AddWithValue("@AddUser",errorDetails[1]);
             com.Parameters.AddWithValue("@FormName", errorDetails[2]);
             com.Parameters.AddWithValue("@Operation", errorDetails[3]);
-            // Opens only if closed, so a call made from inside another method's catch block reuses
-            // whatever state that method left.
             if (Con.State==ConnectionState.Closed)Con.Open();
             // Any failure here propagates; every caller wraps this call in an empty catch, so a
             // failed log is silently dropped.
@@ -46,6 +38,7 @@ namespace DAL
         /// </summary>
         public static string GetReportName(string title)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             string strMaxID = "";
             SqlDataReader rs = null;
             try
@@ -96,6 +89,7 @@ namespace DAL
         /// </summary>
         public static object LoadWHID()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable biLevel = new DataTable();
 	        try
 	        {
@@ -126,6 +120,7 @@ namespace DAL
 	  
         public static DataTable LoadBrand()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable dtBrand = new DataTable();
 	        try
 	        {
@@ -157,6 +152,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadProducts(string productID)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable dtBrand = new DataTable();
 	        try
 	        {
@@ -189,6 +185,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadProductsWithBatchNoCombo(string productID,string POSID)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataSet dtBrand = new DataSet();
 	        try
 	        {
@@ -220,6 +217,7 @@ namespace DAL
 
         public static DataTable LoadProductBalance(string productID)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable dtBrand = new DataTable();
 	        try
 	        {
@@ -247,6 +245,7 @@ namespace DAL
 	  
         public static DataSet ShowReport(string SearchID, string Operation, string STPName)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet biLevel = new DataSet();
 	        try
 	        {
@@ -262,7 +261,6 @@ namespace DAL
 	        {
 		        try
 		        {
-			        // Closes even if another method had the shared connection open.
 			        Con.Close();
 			        string[] errorDetails = {ex.Message, "", "DalCommon", "ShowReport"};
 			        LogException(errorDetails);
@@ -278,6 +276,7 @@ namespace DAL
 
         public static DataSet LoadWHAndSupplier()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataSet dsWHandSupplier = new DataSet();
 	        try
 	        {
@@ -303,6 +302,7 @@ namespace DAL
         
 		public static DataSet LoadSupplier()
 		{
+		    using var Con = new SqlConnection(DbConnect.DbConnectionString());
 		    DataSet dsWHandSupplier = new DataSet();
 		    try
 		    {
@@ -328,6 +328,7 @@ namespace DAL
 
         public static DataSet LoadSalemanID()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataSet dsWHandSupplier = new DataSet();
 	        try
 	        {
@@ -356,6 +357,7 @@ namespace DAL
 		/// </summary>
 		public static DataTable BindReturnType(string pRType)
 		{
+			 using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			 DataTable dtGrnType=new DataTable();
 			 try
 			 {
@@ -383,6 +385,7 @@ namespace DAL
 		}
 		public static DataTable BindGRNType(string gRNType, string FormMode)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable dtGrnType=new DataTable();
 			try
 			{
@@ -411,6 +414,7 @@ namespace DAL
 
 		public static DataTable LoadProductsBrandWise(string brand)
 		{
+		    using var Con = new SqlConnection(DbConnect.DbConnectionString());
 		    DataTable dtProduct = new DataTable();
 			try
 			{
@@ -439,6 +443,7 @@ namespace DAL
 
         public static DataTable BindCountryWH(string CountryID)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable dtWareHouse = new DataTable();
 	        try
 	        {
@@ -470,6 +475,7 @@ namespace DAL
         /// </summary>
         public static string GetMaxId(string tableName, string columnName)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             string strMaxID = "";
             SqlDataReader rs = null;
             try
@@ -519,6 +525,7 @@ namespace DAL
         /// </summary>
         public static string LaodAvailableBalance(string BatchNo, string ProductID,string POSID)
         { 
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        string strMaxID = "";
 	        SqlDataReader rs = null;
 	        try
@@ -564,6 +571,7 @@ namespace DAL
 
         public static DataTable BindCOACategory()
 		{
+			 using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			 DataTable dtCOAType=new DataTable();
 			 try
 			 {
@@ -591,6 +599,7 @@ namespace DAL
 
 		public static DataTable LoadBatchNo()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable dtCOAType = new DataTable();
 	        try
 	        {
@@ -619,6 +628,7 @@ namespace DAL
 
         public static DataTable BindSubCategory(string CategoryID)
 		{
+			 using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			 DataTable dtSubCOAType=new DataTable();
 			 try
 			 {
@@ -646,6 +656,7 @@ namespace DAL
 	  
 		public static DataTable BindThirdLevelCOA(string SecondLevelCOAID)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable bindCoa = new DataTable();
 			try
 			{
@@ -673,6 +684,7 @@ namespace DAL
 
 		public static DataTable BindFourthLevelCOA(string ThirdLevelCOAID)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable bindCoa = new DataTable();
 			try
 			{
@@ -702,6 +714,7 @@ namespace DAL
 		  
 		public static DataTable BindCountry()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable dtCountries=new DataTable();
 			try
 			{
@@ -730,6 +743,7 @@ namespace DAL
 		
 		public static DataTable BindDesignation(string DepartmentID)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable dtDesignation=new DataTable();
 			try
 			{
@@ -757,6 +771,7 @@ namespace DAL
 
         public static DataTable BindCity(string countryID)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable dtCity = new DataTable();
 			try
 			{
@@ -784,6 +799,7 @@ namespace DAL
 		}
 		public static DataTable BindUser()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			DataTable dtbiBranch = new DataTable();
 			try
 			{
@@ -815,6 +831,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadPOS()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable biLevel = new DataTable();
 	        try
 	        {
@@ -842,6 +859,7 @@ namespace DAL
 
         public static DataTable LoadCOALevel()
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable biLevel=new DataTable();
 	        try
 	        {
@@ -870,6 +888,7 @@ namespace DAL
 
         public static DataTable BindCOACode(string CategoryID)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable biLevel=new DataTable();
 	        try
 	        {
@@ -898,6 +917,7 @@ namespace DAL
 
         public static string LoadRefNo(string ID, string ProcedureName)
         {
+	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        string strMaxID = "";
 	        SqlDataReader rs = null;
 	        try

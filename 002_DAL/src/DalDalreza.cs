@@ -10,18 +10,13 @@ namespace DAL
 	public static class DalDalreza
 	{
 		/// <summary>
-		/// One connection shared by all calls of this class; Fill opens and closes it when it is
-		/// closed.
-		/// </summary>
-		private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-		
-		/// <summary>
 		/// deletes exception
 		/// </summary>
 		/// <param name="p"> </param>
 		/// <returns></returns>
 		public static DataTable DeleteException(string p)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtException = new DataTable();
 			try
 			{
@@ -53,6 +48,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable LoadException()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtException = new DataTable();
 			try
 			{

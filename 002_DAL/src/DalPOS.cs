@@ -6,18 +6,18 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Static data access for sales points through stp_POS_CRUD, on a connection shared by every
-    /// method.
+    /// Static data access for sales points through stp_POS_CRUD, each call on a connection of its
+    /// own.
     /// </summary>
     public static class DalPOS
     {
-        static SqlConnection Con = new SqlConnection(global::DAL.DbConnect.DbConnectionString());
         /// <summary>
         /// value true means "Save" and false means "Update". The sales point carries its salesman
         /// and warehouse ids as foreign values. Returns false only on an exception.
         /// </summary>
         public static bool SaveUpdatePOS(MdlPOS objMdlPos, bool value)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var cmd = new SqlCommand("stp_POS_CRUD", Con)
@@ -33,7 +33,7 @@ namespace DAL
                 cmd.Parameters.AddWithValue("@SalemanID", objMdlPos.SalemanID);
                 cmd.Parameters.AddWithValue("@WHID", objMdlPos.WHID);
                 cmd.Parameters.AddWithValue("@Operation", value ? "Save" : "Update");
-                // Opened and closed around a single command, so the shared connection is closed
+                // Opened and closed around a single command, so the connection is closed
                 // again after a success.
                 Con.Open();
                 cmd.ExecuteNonQuery();
@@ -60,6 +60,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -89,6 +90,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeletePos(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {

@@ -6,24 +6,18 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Static data-access helpers for products and their opening stock rows. Every method shares
-    /// the one static connection below, so calls from different threads would contend for it.
+    /// Static data-access helpers for products and their opening stock rows. Every method works on
+    /// a connection of its own, made for that call.
     /// </summary>
     public static class DalProducts
     {
-        /// <summary>
-        /// One connection per class, created when the class is first used and reused by every
-        /// method. Methods open and close it themselves instead of holding it open.
-        /// </summary>
-        static SqlConnection Con = new SqlConnection(global::DAL.DbConnect.DbConnectionString());
         /// <summary>
         /// value true sends Operation "Save" and false sends "Update". The product row and its
         /// balance rows are written in one transaction, so either both land or neither does.
         /// </summary>
         public static bool SaveUpdateProduct(MdlProducts objMdlProducts, bool value)
         {
-            // Closing first resets a connection that an earlier call left open, so Open does not
-            // throw on an already open connection.
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == ConnectionState.Open) Con.Close();
             Con.Open();
             var transaction = Con.BeginTransaction();
@@ -86,7 +80,7 @@ namespace DAL
             {
                 // Existing opening rows are deleted before the rows are inserted again, so an
                 // Update replaces them rather than adding duplicates.
-                SqlCommand delcmd = new SqlCommand("Delete from d_productopening where ProductID = @ProductID", Con, transaction)
+                SqlCommand delcmd = new SqlCommand("Delete from d_productopening where ProductID = @ProductID", transaction.Connection, transaction)
                 {
                     CommandType = CommandType.Text
                 };
@@ -95,7 +89,7 @@ namespace DAL
             }
             if (objMdlProducts.dtProductBalance.Rows.Count > 0)
             {
-                SqlCommand cmd = new SqlCommand("stp_Products_CRUD", Con, transaction)
+                SqlCommand cmd = new SqlCommand("stp_Products_CRUD", transaction.Connection, transaction)
                 {
                     CommandType = CommandType.StoredProcedure//pass proc
 
@@ -136,6 +130,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadWhAndSupplier(string ProductID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -171,6 +166,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteProduct(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {

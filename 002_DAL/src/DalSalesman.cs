@@ -6,12 +6,11 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Static data access for salesmen through stp_Salesman_CRUD, using one shared static
-    /// connection.
+    /// Static data access for salesmen through stp_Salesman_CRUD, each call on a connection of its
+    /// own.
     /// </summary>
     public static class DalSalesman
     {
-        static SqlConnection Con = new SqlConnection(global::DAL.DbConnect.DbConnectionString());
         /// <summary>
         /// value true means "Save" and false means "Update". Date fields such as the leaving date
         /// are passed as they are, so their type and range are decided by the model and the
@@ -19,6 +18,7 @@ namespace DAL
         /// </summary>
         public static bool SaveUpdateSalesman(MdlSalesmane objMdlSalesmane, bool value)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var cmd = new SqlCommand("stp_Salesman_CRUD", Con)
@@ -68,6 +68,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadGrid()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -98,6 +99,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteSaleman(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {

@@ -6,17 +6,17 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Static data access for suppliers through stp_Suppliers_CRUD, sharing one static connection.
+    /// Static data access for suppliers through stp_Suppliers_CRUD, each call on a connection of its own.
     /// </summary>
     public static class DalSuppliers
     {
-        static SqlConnection Con = new SqlConnection(global::DAL.DbConnect.DbConnectionString());
         /// <summary>
         /// value true means "Save" and false means "Update". Success means only that no exception
         /// was thrown; the number of affected rows is not checked.
         /// </summary>
         public static bool SaveUpdateSupplier(MdlSuppliers objMdlSuppliers, bool value)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var cmd = new SqlCommand("stp_Suppliers_CRUD", Con)
@@ -54,8 +54,6 @@ namespace DAL
             {
                 try
                 {
-                    // Close is called before logging so the shared connection is not left open for
-                    // the next call, even if logging throws.
                     Con.Close();
                     DalCommon.LogException(new[] { ex.Message, objMdlSuppliers.AddUser, "Suppliers", value ? "Save" : "Update" });
                 }
@@ -70,6 +68,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
             try
             {
@@ -100,6 +99,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteSupplier(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {

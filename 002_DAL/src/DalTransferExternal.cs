@@ -7,18 +7,17 @@ namespace DAL
 {
     /// <summary>
     /// Data access for stock transfers out to suppliers. Unlike the other classes it is not static,
-    /// but every member is, and they all share one static connection.
+    /// but every member is, and each call works on a connection of its own.
     /// </summary>
     public class dalTransferExternal
     {
-        static SqlConnection Con = new SqlConnection(global::DAL.DbConnect.DbConnectionString());
-
         /// <summary>
         /// Loads the "LoadTransfer" operation into a DataSet. Errors are logged under the tag
         /// "LoadWhAndSupplier".
         /// </summary>
         public static DataSet LoadTransferExternal()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -42,11 +41,11 @@ namespace DAL
         }
 
         /// <summary>
-        /// Opens the connection itself only when it is closed, so it also works when the connection
-        /// is already open, and closes it afterwards.
+        /// Opens the connection itself and closes it afterwards.
         /// </summary>
         public static DataSet LoadInventoryTransferProducts(string productID, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -79,6 +78,7 @@ namespace DAL
         /// </summary>
         public static string LoadRefNo(string wHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             string RefNo = "";
             SqlDataReader dr = null;
             try
@@ -106,10 +106,7 @@ namespace DAL
             {
                 try
                 {
-                    // If the failure happened before the reader was created, dr is null and Close
-                    // throws. The inner catch then swallows that, so the connection is not closed
-                    // and the error is not logged.
-                    dr.Close();
+                    dr?.Close();
                     Con.Close();
                     DalCommon.LogException(new[] { ex.Message, "", "dalTransferExternal", "LoadRefNo" });
                 }
@@ -124,6 +121,7 @@ namespace DAL
         /// </summary>
         public static string LoadBalance(string productID, string batchNo, string whid)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {
@@ -159,6 +157,7 @@ namespace DAL
         /// </summary>
         public static Boolean SaveTransferExternal(mdlTransferExternal objMdlTransferExternal, string Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == ConnectionState.Open)
                 Con.Close();
             Con.Open();
@@ -215,7 +214,7 @@ namespace DAL
             bool flag = false;
             if (objMdlTransferExternal.dtTransferExternal.Rows.Count > 0)
             {
-                SqlCommand cmd = new SqlCommand("stp_TransferExternal_CRUD", Con, transaction);
+                SqlCommand cmd = new SqlCommand("stp_TransferExternal_CRUD", transaction.Connection, transaction);
                 cmd.CommandType = CommandType.StoredProcedure;//pass proc
                 for (int i = 0; i <= objMdlTransferExternal.dtTransferExternal.Rows.Count - 1; i++)
                 {
@@ -256,6 +255,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchTransferExternal(string TransferID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
 
             DataSet dt = new DataSet();
             try
@@ -283,6 +283,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadWH()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {
@@ -310,6 +311,7 @@ namespace DAL
 
         public static DataSet SearchTransfer(string ID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {

@@ -13,13 +13,6 @@ namespace DAL
 	public static class DalUser
 	{
 		/// <summary>
-		/// One connection per class, shared by every call and never disposed; each method opens it
-		/// only when closed and closes it again, so two calls running at once on this class share
-		/// one connection.
-		/// </summary>
-		private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
-		/// <summary>
 		/// saves new user details
 		/// </summary>
 		/// <param name="objMdlUser"></param>
@@ -27,6 +20,7 @@ namespace DAL
 		/// <returns></returns>
 		public static bool AddUser(mdlUser objMdlUser, bool isSave)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			try
 			{
 				var comm = new SqlCommand("stp_AddUser", Con) { CommandType = CommandType.StoredProcedure };
@@ -74,6 +68,7 @@ namespace DAL
 		/// <param name="mdlLogUser"></param>
 		public static void LogUser(MdlLogUser mdlLogUser)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			// Session logging never throws to the caller; a failure is only written to the
 			// exception log.
 			try
@@ -109,15 +104,14 @@ namespace DAL
 		/// <returns></returns>
 		public static IEnumerable<SystemMenu> LoadSystemMenu(string userID)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			// No try block here: a failed open, a missing column or a null ID or ParentId throws
-			// to the caller and leaves the connection and reader open.
+			// to the caller; the reader and the connection are closed on the way out.
 			var menu = new List<SystemMenu>();
 			var comm = new SqlCommand("stp_LoadMenu", Con) { CommandType = CommandType.StoredProcedure };
 			comm.Parameters.AddWithValue("@Username", userID);
 			if (Con.State == ConnectionState.Closed) { Con.Open(); }
-			// The reader is never closed, only the connection; closing the connection also ends
-			// the reader.
-			var reader = comm.ExecuteReader();
+			using var reader = comm.ExecuteReader();
 			while (reader.Read())
 			{
 				var objMenu = new SystemMenu
@@ -144,6 +138,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable LoadRights(string v)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dTab = new DataTable();
 			try
 			{
@@ -182,9 +177,8 @@ namespace DAL
 		/// <returns></returns>
 		public static bool SaveUserRights(DataTable dataTable, string userID, string AddUser)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var isSaved = false;
-			// The connection is closed and reopened so the transaction always starts on a freshly
-			// opened connection.
 			if (Con.State == ConnectionState.Open) { Con.Close(); }
 			Con.Open();
 			var trans = Con.BeginTransaction();
@@ -248,6 +242,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataSet LoadUserRightsData(string UserID)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dSet = new DataSet();
 			try
 			{
@@ -279,6 +274,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable DeleteUser(string p)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtable = new DataTable();
 			try
 			{
@@ -313,6 +309,7 @@ namespace DAL
 		/// <returns></returns>
 		public static bool LoginUser(string userName, string password)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var flag = false;
 			SqlDataReader reader = null;
 			try
@@ -338,9 +335,7 @@ namespace DAL
 			{
 				try
 				{
-					// If the failure came before the reader was created, reader is null; the throw
-					// is swallowed and the connection may stay open.
-					reader.Close();
+					reader?.Close();
 					Con.Close();
 					DalCommon.LogException(new[] { ex.Message, "", "dalUser", "LoginUser" });
 					flag = false;
@@ -358,6 +353,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable LoadGridData()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dTab = new DataTable();
 			try
 			{
@@ -386,6 +382,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataSet LoadUserDetails()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dset = new DataSet();
 			try
 			{
@@ -419,6 +416,7 @@ namespace DAL
 		/// <returns></returns>
 		public static bool AddUserCategory(string ID, string Category, bool isSave)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			try
 			{
 				var comm = new SqlCommand();
@@ -460,6 +458,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable DeleteCategory(string p)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtable = new DataTable();
 			try
             {

@@ -6,17 +6,17 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Static data access for warehouses through stp_WareHouse_CRUD, sharing one static connection.
+    /// Static data access for warehouses through stp_WareHouse_CRUD, each call on a connection of its own.
     /// </summary>
     public static class DalWareHouse
     {
-        static SqlConnection Con = new SqlConnection(global::DAL.DbConnect.DbConnectionString());
         /// <summary>
         /// value true means "Save" and false means "Update". Returns true whenever no exception is
         /// thrown, even if the procedure affected no rows.
         /// </summary>
         public static bool SaveUpdateWh(MdlWareHouse objMdlWareHouse, bool value)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 var cmd = new SqlCommand("stp_WareHouse_CRUD", Con)
@@ -40,7 +40,6 @@ namespace DAL
             {
                 try
                 {
-                    // Closing first keeps the shared connection from staying open after a failure.
                     // Errors in closing or logging are swallowed.
                     Con.Close();
                     DalCommon.LogException(new[] { ex.Message, objMdlWareHouse.AddUser, "WareHouse", value ? "Save" : "Update" });
@@ -56,6 +55,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadData(string status)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
             try
             {
@@ -87,6 +87,7 @@ namespace DAL
         /// </summary>
         public static DataTable DeleteWareHouse(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {

@@ -5,21 +5,18 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Accounts report queries. Each one swallows errors and returns a possibly empty DataSet.
+    /// Accounts report queries, each on a connection of its own. Each one swallows errors and
+    /// returns a possibly empty DataSet.
     /// </summary>
     public static class dalAccountsReports
     {
-        /// <summary>
-        /// A static connection shared with every caller of this class.
-        /// </summary>
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// General-ledger data for a date range and account code, optionally narrowed by supplier.
         /// The dates are passed as strings, so their format must be one SQL Server can convert.
         /// </summary>
         public static DataSet LoadAccountLedger(string FromDate, string ToDate, string COACode, string Supplier)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -50,6 +47,7 @@ namespace DAL
 
         public static System.Data.DataSet LoadTrileBalance(string FromDate, string ToDate, string COALevel, string COACode, string Status, string Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {

@@ -8,16 +8,12 @@ namespace DAL
     public static class dalCOA
     {
         /// <summary>
-        /// One connection shared by every call in the class, so a call that leaves it open affects
-        /// the next one.
-        /// </summary>
-        static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-        /// <summary>
         /// Returns every account row the procedure yields for "LoadCOA"; on failure the error is
         /// logged and an empty DataSet comes back.
         /// </summary>
         public static DataSet LoadCOA()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet();
             try
             {
@@ -49,6 +45,7 @@ namespace DAL
         /// </summary>
         public static Object DeleteCOA(string value)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {
@@ -77,9 +74,8 @@ namespace DAL
         /// </summary>
         public static bool SaveCOA(mdlCOA objMdlCOA, bool value)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
 
-            // Closing first means Open never throws because the shared connection was left open by
-            // an earlier call.
             if (Con.State == ConnectionState.Open)
             {
                 Con.Close();

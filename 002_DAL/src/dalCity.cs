@@ -10,17 +10,12 @@ namespace DAL
 	public static class DALCity
 	{
 		/// <summary>
-		/// One connection shared by all calls of this class; Fill opens and closes it when it is
-		/// closed.
-		/// </summary>
-		private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-		
-		/// <summary>
 		/// loads city list
 		/// </summary>
 		/// <returns></returns>
 		public static DataSet LoadGridData()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dSet = new DataSet();
 			try
 			{
@@ -54,6 +49,7 @@ namespace DAL
 		/// <returns></returns>
 		public static bool SaveUpdateCity(string CID, string CName, string CtryID, bool isSave)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			try
 			{
 				var comm = new SqlCommand();
@@ -98,6 +94,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable DeleteCity(string p)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtable = new DataTable();
 			try
 			{

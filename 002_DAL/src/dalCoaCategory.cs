@@ -9,14 +9,13 @@ namespace DAL
     /// </summary>
     public static class DalCoaCategory
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Returns the ID and name of every category; on error the table is empty and the error is
         /// logged.
         /// </summary>
         public static DataTable LoadGridData()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var result = new DataTable();
             try
             {
@@ -40,6 +39,7 @@ namespace DAL
 
         public static bool SaveUpdateCategory(string CID, string CName, bool isSave)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
             {
                 // This placeholder command is always replaced in one of the two branches below.
@@ -95,6 +95,7 @@ namespace DAL
 
         public static DataTable DeleteCategory(string p)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
             try
             {

@@ -8,17 +8,16 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Same single shared connection pattern as the other sales classes.
+    /// Each call works on a connection of its own, as in the other sales classes.
     /// </summary>
     public class dalDeliveryChallan
     {
-        static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Returns an empty DataSet on failure; the logged context names differ from this method.
         /// </summary>
         public static DataSet LoadDeliveryChallan()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet(); try
             {
 
@@ -49,6 +48,7 @@ namespace DAL
         /// </summary>
         public static bool SaveDeliveryChallan(mdlDeliveryChallan objMdlDeliveryChallan, string Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == System.Data.ConnectionState.Open)
             {
                 Con.Close();
@@ -140,7 +140,7 @@ namespace DAL
             // lines.
             if (objMdlDeliveryChallan.dtDeliveryChallan.Rows.Count > 0)
             {
-                SqlCommand cmd1 = new SqlCommand("Delete from D_DeliveryChallan where DeliveryID = @DeliveryID", Con, transaction);
+                SqlCommand cmd1 = new SqlCommand("Delete from D_DeliveryChallan where DeliveryID = @DeliveryID", transaction.Connection, transaction);
                 cmd1.CommandType = CommandType.Text;
                 cmd1.Parameters.AddWithValue("@DeliveryID", objMdlDeliveryChallan.DeliveryID);
                 cmd1.ExecuteNonQuery();
@@ -148,7 +148,7 @@ namespace DAL
 
             if (objMdlDeliveryChallan.dtDeliveryChallan.Rows.Count > 0)
             {
-                SqlCommand cmd = new SqlCommand("stp_DeliveryChallan_CRUD", Con, transaction);
+                SqlCommand cmd = new SqlCommand("stp_DeliveryChallan_CRUD", transaction.Connection, transaction);
 
                 cmd.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlDeliveryChallan.dtDeliveryChallan.Rows.Count - 1; i++)
@@ -194,6 +194,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchDeliveryChallan(string DeliveryID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet(); try
             {
 

@@ -6,17 +6,17 @@ using MDL;
 namespace DAL
 {
 /// <summary>
-/// Data access for goods receipt notes. All methods share the one static connection.
+/// Data access for goods receipt notes. Each call works on a connection of its own.
 /// </summary>
 public static class dalGoodsReceiptNote
 {
-    static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
     /// <summary>
     /// Loads the lines of a purchase order for receipt, filtered by GRNType. On failure the error
     /// is logged and an empty DataSet is returned.
     /// </summary>
     public static DataSet LoadGRNfromPO(string POID, string GRNType)
     {
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         DataSet dtLoadProd = new DataSet();
         try
         {
@@ -47,7 +47,7 @@ public static class dalGoodsReceiptNote
     /// </summary>
     public static bool SaveGRN(mdlGoodsReceiptNote objMdlGoodsReceiptNote, string Operation)
     {
-        // A connection left open is closed so the transaction starts on a fresh connection.
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         if (Con.State == System.Data.ConnectionState.Open)
         {
             Con.Close();
@@ -120,6 +120,7 @@ public static class dalGoodsReceiptNote
     /// </summary>
     public static DataSet SearchGRN(string GRNID)
     {
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         DataSet dslst = new DataSet();
         try
         {
@@ -152,7 +153,7 @@ public static class dalGoodsReceiptNote
         {
             if (objMdlGoodsReceiptNote.dtGRN.Rows.Count > 0)
             {
-                SqlCommand cmd1 = new SqlCommand("stp_GRN_CRUD", Con, transaction);
+                SqlCommand cmd1 = new SqlCommand("stp_GRN_CRUD", transaction.Connection, transaction);
                 cmd1.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlGoodsReceiptNote.dtGRN.Rows.Count - 1; i++)
                 {
@@ -197,7 +198,7 @@ public static class dalGoodsReceiptNote
         {
             if (objMdlGoodsReceiptNote.dtGRN.Rows.Count > 0)
             {
-                SqlCommand cmd1 = new SqlCommand("stp_GRN_CRUD", Con, transaction);
+                SqlCommand cmd1 = new SqlCommand("stp_GRN_CRUD", transaction.Connection, transaction);
                 cmd1.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlGoodsReceiptNote.dtGRN.Rows.Count - 1; i++)
                 {

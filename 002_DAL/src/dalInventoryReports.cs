@@ -5,15 +5,14 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Inventory report queries over a static shared connection. On error they log and return an
+    /// Inventory report queries, each on a connection of its own. On error they log and return an
     /// empty DataSet.
     /// </summary>
     public static class dalInventoryReports
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         public static DataSet LoadStockAging(string TillDate, string ProductID, string SupplierID, string BatchNo, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -46,6 +45,7 @@ namespace DAL
 
         public static DataSet LoadProductStockLedger(string TillDate, string ProductID, string SupplierID, string BatchNo, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -75,6 +75,7 @@ namespace DAL
 
         public static DataSet InventoryMovement(string FromDate, string ToDate, string ProductID, string SupplierID, string BatchNo, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -109,6 +110,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadStockPosition(string fromDate, string toDate, string productID, string wHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {

@@ -14,11 +14,6 @@ namespace DAL
     {
         #region Variable Declaration Section
 
-        /// <summary>
-        /// Shared by every method, including the detail writes that must join the transaction
-        /// opened on this connection.
-        /// </summary>
-        static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
 
         #endregion
 
@@ -30,6 +25,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchJV(string JVID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet();
             try
             {
@@ -57,6 +53,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadJV()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable result = new DataTable();
             try
             {
@@ -89,6 +86,7 @@ namespace DAL
         /// </summary>
         public static bool SaveJV(mdlJournalVoucher objMdlJV, bool Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == ConnectionState.Open)
             {
                 Con.Close();
@@ -177,7 +175,7 @@ namespace DAL
                 if (objmdlJV.FormMode == "Edit")
                 {
                     var deleteQuery = "Delete from D_JournalVoucher where VoucherID = @VoucherID";
-                    SqlCommand ObjCommand = new SqlCommand(deleteQuery, Con, transaction);
+                    SqlCommand ObjCommand = new SqlCommand(deleteQuery, transaction.Connection, transaction);
                     ObjCommand.CommandType = CommandType.Text;
                     // A null VoucherID becomes an empty string, because AddWithValue cannot send a
                     // plain null.
@@ -190,7 +188,7 @@ namespace DAL
             #region Insert All detail Record Again
             if (objmdlJV.dtJournalVoucher.Rows.Count > 0)
             {
-                SqlCommand ObjCommand = new SqlCommand("stp_JournalVoucher_CRUD", Con, transaction);
+                SqlCommand ObjCommand = new SqlCommand("stp_JournalVoucher_CRUD", transaction.Connection, transaction);
                 ObjCommand.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objmdlJV.dtJournalVoucher.Rows.Count - 1; i++)
                 {
@@ -231,6 +229,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadJVType()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable result = new DataTable();
             try
             {
@@ -264,6 +263,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadCOA()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable result = new DataTable();
             try
             {

@@ -6,17 +6,17 @@ using MDL;
 namespace DAL
 {
 /// <summary>
-/// Data access for purchase orders. All methods share the one static connection.
+/// Data access for purchase orders. Each call works on a connection of its own.
 /// </summary>
 public static class dalPurchase
 {
-    static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
     /// <summary>
     /// Fill opens and closes the connection when needed. On failure the error is logged and an
     /// empty table is returned.
     /// </summary>
     public static DataTable LoadPO()
     {
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         DataTable dt = new DataTable();
         try
         {
@@ -45,7 +45,7 @@ public static class dalPurchase
     /// </summary>
     public static bool SavePurchaseOrder(mdlPurchase objMdlPurchase, string Operation)
     {
-        // Closing an open connection first gives the new transaction a fresh connection.
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         if (Con.State == ConnectionState.Open)
         {
             Con.Close();
@@ -116,7 +116,7 @@ public static class dalPurchase
         bool Records = false;
         if (objMdlPurchase.dtPO.Rows.Count > 0)
         {
-            SqlCommand cmd1 = new SqlCommand("stp_PurchaseOrder_CRUD", Con, transaction);
+            SqlCommand cmd1 = new SqlCommand("stp_PurchaseOrder_CRUD", transaction.Connection, transaction);
             cmd1.CommandType = CommandType.StoredProcedure;
             for (int i = 0; i <= objMdlPurchase.dtPO.Rows.Count - 1; i++)
             {
@@ -155,6 +155,7 @@ public static class dalPurchase
     /// </summary>
     public static DataSet SearchPO(string POID)
     {
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         DataSet ds = new DataSet();
         try
         {

@@ -5,18 +5,17 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Purchase report queries over a static shared connection. Errors are logged and swallowed.
+    /// Purchase report queries, each on a connection of its own. Errors are logged and swallowed.
     /// </summary>
     public static class dalPurchaseReports
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Receipts still pending within the date range, optionally filtered by GRN type. It is
         /// declared to return object, but the value is always a DataSet.
         /// </summary>
         public static object LoadPendingGRN(string fromDate, string toDate, string wHID, string gRNType)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -46,6 +45,7 @@ namespace DAL
 
         public static DataSet LoadPurchaseAnalysis(string FromDate, string ToDate, string ProductID, string SupplierID, string BatchNo, string ReportType, string Document)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -76,6 +76,7 @@ namespace DAL
 
         public static System.Data.DataSet LoadPurchaseRequestAnalysis(string FromDate, string ToDate, string CountryID, string WHID, string SupplierID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {

@@ -6,17 +6,17 @@ using MDL;
 namespace DAL
 {
 /// <summary>
-/// Data access for purchase requests. All methods share the one static connection.
+/// Data access for purchase requests. Each call works on a connection of its own.
 /// </summary>
 public static class dalPurchaseRequest
 {
-    static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
     /// <summary>
     /// Fill manages the connection itself. On error the error is logged and an empty table is
     /// returned.
     /// </summary>
     public static DataTable LoadPR()
     {
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         DataTable dt = new DataTable();
         try
         {
@@ -45,7 +45,7 @@ public static class dalPurchaseRequest
     /// </summary>
     public static bool SavePurchaseRequest(mdlPurchaseRequest objMdlPurchase, string Operation)
     {
-        // A connection left open is closed so that the transaction begins on a fresh connection.
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         if (Con.State == ConnectionState.Open)
         {
             Con.Close();
@@ -115,7 +115,7 @@ public static class dalPurchaseRequest
         bool Records = false;
         if (objMdlPurchase.dtPR.Rows.Count > 0)
         {
-            SqlCommand cmd1 = new SqlCommand("stp_PurchaseRequest_CRUD", Con, transaction);
+            SqlCommand cmd1 = new SqlCommand("stp_PurchaseRequest_CRUD", transaction.Connection, transaction);
             cmd1.CommandType = CommandType.StoredProcedure;
             for (int i = 0; i <= objMdlPurchase.dtPR.Rows.Count - 1; i++)
             {
@@ -158,6 +158,7 @@ public static class dalPurchaseRequest
     /// </summary>
     public static DataSet SearchPR(string PRID)
     {
+        using var Con = new SqlConnection(DbConnect.DbConnectionString());
         DataSet ds = new DataSet();
         try
         {

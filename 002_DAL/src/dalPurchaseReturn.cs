@@ -8,18 +8,13 @@ namespace DAL
     public static class dalPurchaseReturn
     {
         /// <summary>
-        /// One connection is shared by every call in this class. Concurrent callers therefore share
-        /// its open/closed state and any transaction on it.
-        /// </summary>
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
-        /// <summary>
         /// Loads the lines of a purchase order that a return can be built from. On any error the
         /// exception is logged and an empty table is returned, so callers cannot tell a failure
         /// from a PO with no lines.
         /// </summary>
         public static DataTable LoadPurchaseReturnfromPO(string POID, string ReturnType)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {
@@ -55,6 +50,7 @@ namespace DAL
         /// </summary>
         public static DataSet ShowDate(string iD)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -84,8 +80,7 @@ namespace DAL
         /// </summary>
         public static bool SavePurchaseReturn(mdlPurchaseReturn objMdlPurchaseReturn, string Operation)
         {
-            // An open connection is closed first, so that BeginTransaction starts on a fresh
-            // connection. Work another caller still has pending on it is cut off.
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == ConnectionState.Open)
                 Con.Close();
 
@@ -161,7 +156,7 @@ namespace DAL
             {
                 // This command must carry the same transaction as the header, or SqlClient rejects
                 // it on a connection that has a pending transaction.
-                SqlCommand cmd = new SqlCommand("stp_POReturn_CRUD", Con, transaction);
+                SqlCommand cmd = new SqlCommand("stp_POReturn_CRUD", transaction.Connection, transaction);
                 cmd.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlPurchaseReturn.dtPOReturn.Rows.Count - 1; i++)
                 {

@@ -9,16 +9,11 @@ namespace DAL
     public class dalSaleInvoice
     {
         /// <summary>
-        /// One connection per class, shared by every call, so callers must not run two of these
-        /// methods at once on separate threads.
-        /// </summary>
-        static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
-        /// <summary>
         /// Returns an empty DataSet when the query fails; the error is only logged.
         /// </summary>
         public static DataSet LoadInvoice()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet(); try
             {
 
@@ -54,12 +49,11 @@ namespace DAL
         /// </summary>
         public static string LoadProductBalance(string ProductID, string BatchNo, string UnitPrice, string POSID, string Model)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             string Balance = "0";
             SqlDataReader dr = null;
             try
             {
-                // Closes a connection left open by an earlier call so the procedure starts on a
-                // fresh session.
                 if (Con.State == System.Data.ConnectionState.Open)
                 {
                     Con.Close();
@@ -102,8 +96,7 @@ namespace DAL
             {
                 try
                 {
-                    // The reader must be closed before the connection, or Close would leave it
-                    // dangling on the shared connection.
+                    // The reader is closed before the connection.
                     if (dr != null)
                     {
                         dr.Close();
@@ -126,6 +119,7 @@ namespace DAL
         /// </summary>
         public static bool SaveSaleInvoioce(mdlSaleInvoice objMdlSaleInvoice, string Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             // Reopening guarantees BeginTransaction runs on a connection with no transaction
             // already pending.
             if (Con.State == System.Data.ConnectionState.Open)
@@ -223,7 +217,7 @@ namespace DAL
             Boolean Flag = false;
             if (objMdlSaleInvoice.dtSaleInvoice.Rows.Count > 0)
             {
-                SqlCommand cmd = new SqlCommand("stp_SaleInvoice_CRUD", Con, transaction);
+                SqlCommand cmd = new SqlCommand("stp_SaleInvoice_CRUD", transaction.Connection, transaction);
 
                 cmd.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlSaleInvoice.dtSaleInvoice.Rows.Count - 1; i++)
@@ -274,6 +268,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchInvoice(string InvoiceID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet(); try
             {
 
@@ -305,6 +300,7 @@ namespace DAL
         /// </summary>
         public static string LoadRefNo(string pOSID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             string RefNo = "";
             SqlDataReader objSqlDataReader = null;
             try

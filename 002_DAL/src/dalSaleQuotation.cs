@@ -6,14 +6,13 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Sale quotation persistence over stp_SaleQuotation_CRUD, with one static connection shared by
-    /// all callers.
+    /// Sale quotation persistence over stp_SaleQuotation_CRUD, each call on a connection of its own.
     /// </summary>
     public class dalSaleQuotation
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
         public static DataSet LoadQuotation()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -43,8 +42,7 @@ namespace DAL
         /// </summary>
         public static bool SaveSaleInvoioce(mdlSaleQuotation objMdlSaleQuotation, string Operation)
         {
-            // A connection left open by another call is closed, so that the transaction starts on
-            // a fresh open.
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == ConnectionState.Open)
                 Con.Close();
 
@@ -115,7 +113,7 @@ namespace DAL
             {
                 // The command must share the header's transaction, or execution fails on this
                 // connection.
-                SqlCommand cmd = new SqlCommand("stp_SaleQuotation_CRUD", Con, transaction);
+                SqlCommand cmd = new SqlCommand("stp_SaleQuotation_CRUD", transaction.Connection, transaction);
                 cmd.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlSaleQuotation.dtSaleQuotation.Rows.Count - 1; i++)
                 {
@@ -155,6 +153,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchQuotation(string QuotationID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {

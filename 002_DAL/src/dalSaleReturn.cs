@@ -6,17 +6,16 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Same single shared connection pattern as the other sales classes.
+    /// Each call works on a connection of its own, as in the other sales classes.
     /// </summary>
     public class dalSaleReturn
     {
-        static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Returns only the first result set as a DataTable; empty on failure.
         /// </summary>
         public static DataTable LoadSaleReturn()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {
@@ -48,6 +47,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadSaleInvoice(string InvoiceID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet();
             try
             {
@@ -82,6 +82,7 @@ namespace DAL
         /// </summary>
         public static bool SaveSaleReturn(mdlSaleReturn objMdlSaleReturn, string Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == System.Data.ConnectionState.Open)
             {
                 Con.Close();
@@ -171,7 +172,7 @@ namespace DAL
             Boolean Flag = false;
             if (objMdlSaleReturn.dtSaleReturn.Rows.Count > 0)
             {
-                SqlCommand cmd = new SqlCommand("stp_SaleReturn_CRUD", Con, transaction);
+                SqlCommand cmd = new SqlCommand("stp_SaleReturn_CRUD", transaction.Connection, transaction);
                 cmd.CommandType = CommandType.StoredProcedure;
 
 
@@ -218,6 +219,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchSaleReturn(string InvoiceID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet ds = new DataSet(); try
             {
 
@@ -250,6 +252,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadSaleInvoiceID(string POSID, string FormMode)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dt = new DataTable();
             try
             {

@@ -5,14 +5,13 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Sales report queries over a static shared connection.
+    /// Sales report queries, each on a connection of its own.
     /// </summary>
     public static class dalSalesReports
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         public static DataSet LoadSalesAnalysis(string FromDate, string ToDate, string POSID, string Brand, string ProductID, string SalemanID, string ReportType)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {

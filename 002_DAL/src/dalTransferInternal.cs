@@ -7,12 +7,11 @@ using MDL;
 namespace DAL
 {
     /// <summary>
-    /// Data access for internal stock transfers between warehouses. All methods share the one
-    /// static connection below, so calls on this class are not independent of each other.
+    /// Data access for internal stock transfers between warehouses. Each call works on a
+    /// connection of its own.
     /// </summary>
     public class dalTransferInternal
     {
-        static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
         /// <summary>
         /// Returns the transfer list. Fill opens and closes the connection itself when it is
         /// closed. On failure the error is logged and an empty table is returned, so callers cannot
@@ -20,6 +19,7 @@ namespace DAL
         /// </summary>
         public static DataTable LoadTransferInternal()
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataTable dtProduct = new DataTable();
             try
             {
@@ -53,8 +53,7 @@ namespace DAL
         /// </summary>
         public static bool SaveTransferInternal(mdlTransferInternal objMdlTransferInternal, string Operation)
         {
-            // A connection left open by an earlier call is closed first, so BeginTransaction
-            // starts on a fresh connection.
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             if (Con.State == System.Data.ConnectionState.Open)
             {
                 Con.Close();
@@ -133,14 +132,14 @@ namespace DAL
             if (objMdlTransferInternal.dtTransferInternal.Rows.Count > 0)
             {
                 string Gg = "Delete from D_TransferInternal where TransferID = @TransferID";
-                SqlCommand cmdDelD = new SqlCommand(Gg, Con, transaction);
+                SqlCommand cmdDelD = new SqlCommand(Gg, transaction.Connection, transaction);
                 cmdDelD.CommandType = CommandType.Text;
                 cmdDelD.Parameters.AddWithValue("@TransferID", Convert.ToString(objMdlTransferInternal.TransferID));
                 cmdDelD.ExecuteNonQuery();
             }
             if (objMdlTransferInternal.dtTransferInternal.Rows.Count > 0)
             {
-                SqlCommand cmd1 = new SqlCommand("stp_TransferInternal_CRUD", Con, transaction);
+                SqlCommand cmd1 = new SqlCommand("stp_TransferInternal_CRUD", transaction.Connection, transaction);
                 cmd1.CommandType = CommandType.StoredProcedure;
                 for (int i = 0; i <= objMdlTransferInternal.dtTransferInternal.Rows.Count - 1; i++)
                 {
@@ -182,6 +181,7 @@ namespace DAL
         /// </summary>
         public static DataSet SearchTransferInternal(string TransferID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet Ds = new DataSet();
             try
             {

@@ -10,17 +10,12 @@ namespace DAL
 	public static class DALUserDesignation
 	{
 		/// <summary>
-		/// One connection shared by all calls of this class; Fill opens and closes it when it is
-		/// closed.
-		/// </summary>
-		private static readonly SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
-		/// <summary>
 		/// fetches the designation list
 		/// </summary>
 		/// <returns></returns>
 		public static DataSet LoadGridData()
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dSet = new DataSet();
 			try
 			{
@@ -55,6 +50,7 @@ namespace DAL
 		/// <returns></returns>
 		public static bool SaveUpdateDesignation(string CID, string CName,string TierID,string Department, bool isSave)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			try
 			{
 				var comm = new SqlCommand();
@@ -103,6 +99,7 @@ namespace DAL
 		/// <returns></returns>
 		public static DataTable DeleteDesignation(string p)
 		{
+			using var Con = new SqlConnection(DbConnect.DbConnectionString());
 			var dtable = new DataTable();
 			try
 			{
