@@ -81,15 +81,15 @@ namespace DAL
         public static bool SavePurchaseReturn(mdlPurchaseReturn objMdlPurchaseReturn, string Operation)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
-            if (Con.State == ConnectionState.Open)
-                Con.Close();
-
-            Con.Open();
-            SqlTransaction transaction = Con.BeginTransaction();
-            SqlCommand cmd = new SqlCommand("stp_POReturn_CRUD", Con, transaction);
-
             try
             {
+                if (Con.State == ConnectionState.Open)
+                    Con.Close();
+
+                Con.Open();
+                SqlTransaction transaction = Con.BeginTransaction();
+                SqlCommand cmd = new SqlCommand("stp_POReturn_CRUD", Con, transaction);
+
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@POReturnID", objMdlPurchaseReturn.POReturnID);
                 cmd.Parameters.AddWithValue("@POID", objMdlPurchaseReturn.POID);

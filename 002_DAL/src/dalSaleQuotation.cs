@@ -43,15 +43,15 @@ namespace DAL
         public static bool SaveSaleInvoioce(mdlSaleQuotation objMdlSaleQuotation, string Operation)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
-            if (Con.State == ConnectionState.Open)
-                Con.Close();
-
-            Con.Open();
-            SqlTransaction transaction = Con.BeginTransaction();
-            SqlCommand cmd = new SqlCommand("stp_SaleQuotation_CRUD", Con, transaction);
-
             try
             {
+                if (Con.State == ConnectionState.Open)
+                    Con.Close();
+
+                Con.Open();
+                SqlTransaction transaction = Con.BeginTransaction();
+                SqlCommand cmd = new SqlCommand("stp_SaleQuotation_CRUD", Con, transaction);
+
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddWithValue("@QuotationID", objMdlSaleQuotation.QuotationID);
                 cmd.Parameters.AddWithValue("@QuotationDate", objMdlSaleQuotation.QuotationDate);
