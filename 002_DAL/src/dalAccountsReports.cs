@@ -5,8 +5,8 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Accounts report queries, each on a connection of its own. Each one swallows errors and
-    /// returns a possibly empty DataSet.
+    /// Accounts report queries, each on a connection of its own. Each one logs a failure and
+    /// rethrows it, so a failed report does not look like an empty one.
     /// </summary>
     public static class dalAccountsReports
     {
@@ -30,8 +30,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // A failure is only logged. The caller receives an empty DataSet, which looks the
-                // same as "no entries".
+                // A failure is logged and rethrown, so it does not look the same as "no entries".
                 try
                 {
                     Con.Close();
@@ -41,6 +40,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -74,6 +74,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }

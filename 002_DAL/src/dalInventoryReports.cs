@@ -5,8 +5,7 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Inventory report queries, each on a connection of its own. On error they log and return an
-    /// empty DataSet.
+    /// Inventory report queries, each on a connection of its own. On error they log and rethrow.
     /// </summary>
     public static class dalInventoryReports
     {
@@ -29,7 +28,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // A failed close or log is ignored, so no exception ever reaches the report UI.
+                // A failed close or log is ignored; the query's own exception is rethrown.
                 try
                 {
                     Con.Close();
@@ -39,6 +38,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -69,6 +69,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -100,6 +101,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -124,7 +126,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // A logged failure yields an empty DataSet.
+                // A failure is logged and rethrown.
                 try
                 {
                     Con.Close();
@@ -134,6 +136,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }

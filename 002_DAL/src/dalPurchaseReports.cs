@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Purchase report queries, each on a connection of its own. Errors are logged and swallowed.
+    /// Purchase report queries, each on a connection of its own. Errors are logged and rethrown.
     /// </summary>
     public static class dalPurchaseReports
     {
@@ -39,6 +39,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -70,6 +71,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -100,6 +102,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }

@@ -28,8 +28,8 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // On error the exception is logged and an empty DataSet is returned, so an empty
-                // report can also mean a failure.
+                // On error the exception is logged and rethrown, so a failure does not look like an
+                // empty report.
                 try
                 {
                     Con.Close();
@@ -39,6 +39,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
