@@ -5,21 +5,18 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Accounts report queries. Each one swallows errors and returns a possibly empty DataSet.
+    /// Accounts report queries, each on a connection of its own. Each one logs a failure and
+    /// rethrows it, so a failed report does not look like an empty one.
     /// </summary>
     public static class dalAccountsReports
     {
-        /// <summary>
-        /// A static connection shared with every caller of this class.
-        /// </summary>
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// General-ledger data for a date range and account code, optionally narrowed by supplier.
         /// The dates are passed as strings, so their format must be one SQL Server can convert.
         /// </summary>
         public static DataSet LoadAccountLedger(string FromDate, string ToDate, string COACode, string Supplier)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -33,8 +30,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // A failure is only logged. The caller receives an empty DataSet, which looks the
-                // same as "no entries".
+                // A failure is logged and rethrown, so it does not look the same as "no entries".
                 try
                 {
                     Con.Close();
@@ -44,12 +40,14 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
 
         public static System.Data.DataSet LoadTrileBalance(string FromDate, string ToDate, string COALevel, string COACode, string Status, string Operation)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -76,6 +74,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }

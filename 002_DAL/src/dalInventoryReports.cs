@@ -5,15 +5,13 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Inventory report queries over a static shared connection. On error they log and return an
-    /// empty DataSet.
+    /// Inventory report queries, each on a connection of its own. On error they log and rethrow.
     /// </summary>
     public static class dalInventoryReports
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         public static DataSet LoadStockAging(string TillDate, string ProductID, string SupplierID, string BatchNo, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -30,7 +28,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // A failed close or log is ignored, so no exception ever reaches the report UI.
+                // A failed close or log is ignored; the query's own exception is rethrown.
                 try
                 {
                     Con.Close();
@@ -40,12 +38,14 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
 
         public static DataSet LoadProductStockLedger(string TillDate, string ProductID, string SupplierID, string BatchNo, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -69,12 +69,14 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
 
         public static DataSet InventoryMovement(string FromDate, string ToDate, string ProductID, string SupplierID, string BatchNo, string WHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -99,6 +101,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
@@ -109,6 +112,7 @@ namespace DAL
         /// </summary>
         public static DataSet LoadStockPosition(string fromDate, string toDate, string productID, string wHID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -122,7 +126,7 @@ namespace DAL
             }
             catch (Exception ex)
             {
-                // A logged failure yields an empty DataSet.
+                // A failure is logged and rethrown.
                 try
                 {
                     Con.Close();
@@ -132,6 +136,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }

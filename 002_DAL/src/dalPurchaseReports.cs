@@ -5,18 +5,17 @@ using System.Data.SqlClient;
 namespace DAL
 {
     /// <summary>
-    /// Purchase report queries over a static shared connection. Errors are logged and swallowed.
+    /// Purchase report queries, each on a connection of its own. Errors are logged and rethrown.
     /// </summary>
     public static class dalPurchaseReports
     {
-        private static SqlConnection Con = new SqlConnection(DbConnect.DbConnectionString());
-
         /// <summary>
         /// Receipts still pending within the date range, optionally filtered by GRN type. It is
         /// declared to return object, but the value is always a DataSet.
         /// </summary>
         public static object LoadPendingGRN(string fromDate, string toDate, string wHID, string gRNType)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -40,12 +39,14 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
 
         public static DataSet LoadPurchaseAnalysis(string FromDate, string ToDate, string ProductID, string SupplierID, string BatchNo, string ReportType, string Document)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -70,12 +71,14 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
 
         public static System.Data.DataSet LoadPurchaseRequestAnalysis(string FromDate, string ToDate, string CountryID, string WHID, string SupplierID)
         {
+            using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
             try
             {
@@ -99,6 +102,7 @@ namespace DAL
                 catch (Exception ex1)
                 {
                 }
+                throw;
             }
             return dt;
         }
