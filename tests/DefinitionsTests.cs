@@ -22,6 +22,20 @@ namespace BELLERIO.Tests
             return id;
         }
 
+        // A user (password "pw") who may only view these forms.
+        internal static string ViewOnlyUser(params string[] forms)
+        {
+            var user = "viewer" + DateTime.Now.Ticks;
+            Assert.True(BllUser.AddUser(new mdlUser { Username = user, Password = Common.Encrypt("pw"), FirstName = "View", UserCategoryID = 2 }, true));
+            var userId = BllUser.LoadUserRightsData("0").Tables[0].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == user)["Code"].ToString();
+            var rights = new DataTable();
+            foreach (var col in new[] { "ModuleID", "CanView", "CanAdd", "CanEdit", "CanDelete", "CanPost" }) rights.Columns.Add(col);
+            foreach (var module in BllUser.LoadUserRightsData(userId).Tables[1].Rows.Cast<DataRow>().Where(r => forms.Contains(r["Name"].ToString())))
+                rights.Rows.Add(module["ModuleID"].ToString(), "True", "False", "False", "False", "False");
+            Assert.True(BllUser.SaveUserRights(rights, userId, "admin"));
+            return user;
+        }
+
         [Fact]
         public void Brand_AddedThenRenamed_OnThePage()
         {
@@ -190,6 +204,34 @@ namespace BELLERIO.Tests
             c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", "Father " + Tag));
             Assert.Equal(-1, c.RowOf("GridView1", "Father " + Tag));
             Assert.Equal(0, Db.Query("SELECT PK_SalemanID FROM M_Salesman WHERE PK_SalemanID = @p0", id).Rows.Count);
+        }
+
+        [Fact]
+        public void PosProductAndSalesman_DeletedByAUserWhoMayOnlyView_AreKept()
+        {
+            var wh = NewWareHouse();
+            var pos = BllCommon.GetMaxId("M_Pos", "[PK_POSID]");
+            Assert.True(BllPOS.SaveUpdatePos(new MdlPOS { PK_POSID = int.Parse(pos), POSName = "Kept " + Tag, City = "", Country = "", Address = "", AddUser = "admin", WHID = int.Parse(wh) }, true));
+            var opening = new DataTable();
+            opening.Columns.Add("warehouseid"); opening.Columns.Add("productbalance"); opening.Columns.Add("BatchNo");
+            opening.Rows.Add(wh, "1", "K1");
+            Assert.True(BllProducts.SaveUpdateProduct(new MdlProducts { PkProductId = "K" + Tag, ProductName = "Kept", UOMPurchase = "", UOMSale = "", AddUser = "admin", ProductOpening = 1, dtProductBalance = opening }, true));
+            var salesman = BllCommon.GetMaxId("M_Salesman", "PK_SalemanID");
+            Assert.True(BllSalesman.SaveUpdateSalesman(new MdlSalesmane { PK_SalemanID = int.Parse(salesman), SalemanName = "admin", FatherName = "Kept " + Tag, AddUser = "admin" }, true));
+
+            var c = WebClient.LoggedIn(ViewOnlyUser("Pos", "Products", "Saleman"), "pw");
+            foreach (var (page, text, sql, id) in new[]
+            {
+                ("/Definitions/Pos.aspx", "Kept " + Tag, "SELECT PK_POSID FROM M_Pos WHERE PK_POSID = @p0", pos),
+                ("/Definitions/Products.aspx", "K" + Tag, "SELECT PK_ProductID FROM M_Products WHERE PK_ProductID = @p0", "K" + Tag),
+                ("/Definitions/Saleman.aspx", "Kept " + Tag, "SELECT PK_SalemanID FROM M_Salesman WHERE PK_SalemanID = @p0", salesman)
+            })
+            {
+                c.Get(page);
+                c.PostBack("GridView1", "Delete$" + c.RowOf("GridView1", text));
+                Assert.Equal("Warning: You are not authorized to perform delete operation", c.Messages);
+                Assert.Equal(1, Db.Query(sql, id).Rows.Count);
+            }
         }
 
         [Fact]

@@ -242,8 +242,15 @@ namespace BELLERIO.Definitions
             try
             {
                 if (e.CommandName != "Delete") return;
-                GridView1.DataSource = BLL.BllPOS.DeletePos(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
-                GridView1.DataBind();
+                if (Common.CheckUserRights("Pos", Common.Permission.CanDelete))
+                {
+                    GridView1.DataSource = BLL.BllPOS.DeletePos(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                    GridView1.DataBind();
+                }
+                else
+                {
+                    Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                }
             }
             catch (Exception ex)
             {

@@ -368,8 +368,15 @@ namespace BELLERIO.Definitions
             {
                 if (e.CommandName == "Delete")
                 {
-                    GridView1.DataSource = BllProducts.DeleteProduct(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
-                    GridView1.DataBind();
+                    if (Common.CheckUserRights("Products", Common.Permission.CanDelete))
+                    {
+                        GridView1.DataSource = BllProducts.DeleteProduct(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                        GridView1.DataBind();
+                    }
+                    else
+                    {
+                        Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                    }
                 }
             }
             catch (Exception ex)

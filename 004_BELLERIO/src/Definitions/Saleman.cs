@@ -266,8 +266,15 @@ namespace BELLERIO.Definitions
             {
                 if (e.CommandName == "Delete")
                 {
-                    GridView1.DataSource = BllSalesman.DeleteSalesman(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
-                    GridView1.DataBind();
+                    if (Common.CheckUserRights("Saleman", Common.Permission.CanDelete))
+                    {
+                        GridView1.DataSource = BllSalesman.DeleteSalesman(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                        GridView1.DataBind();
+                    }
+                    else
+                    {
+                        Common.ShowMessage("You are not authorized to perform delete operation", Common.MessageType.Warning, this);
+                    }
 
                 }
             }
