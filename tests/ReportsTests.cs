@@ -165,6 +165,22 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
+        public void StockPosition_PostedByAUserWithoutItsViewRight_EndsOnNotFound()
+        {
+            var admin = WebClient.LoggedIn();
+            admin.Get("/Reports/Inventory/StockPosition.aspx");
+            var c = WebClient.LoggedIn(DefinitionsTests.ViewOnlyUser("Brands"), "pw");
+            // The user posts the form of the admin's copy of the page.
+            typeof(WebClient).GetProperty("Html").SetValue(c, admin.Html);
+            typeof(WebClient).GetProperty("Url").SetValue(c, admin.Url);
+            c.Click("btnViewReport", D("txtWHID", M.Warehouse, "txtToDate", Today));
+
+            Assert.EndsWith("/NotFound.aspx", c.Url.AbsolutePath);
+            c.Get("/Reports/Viewer.aspx?GetReport=StockPosition");
+            Assert.Empty(Report(c));
+        }
+
+        [Fact]
         public void SalesAnalysis_TotalsTheInvoicedQuantityAndAmount()
         {
             var rows = View("/Reports/Sales/SalesAnalysis.aspx", D("txtProductID", M.Product, "txtReportType", "Monthly", "txtFromDate", Today));
