@@ -51,6 +51,11 @@ namespace BELLERIO.Tests
             c.Click("btnAdd", new Dictionary<string, string> { ["txtBrandName"] = "Brand R&D " + Tag });
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);
             Assert.Equal(new[] { "Edit", id, "Brand R&D " + Tag }, c.Rows("grdBrand")[c.RowOf("grdBrand", id)]);
+
+            // Selected and updated again unchanged, the name keeps its ampersand (the grid cell holds it HTML-encoded).
+            c.PostBack("grdBrand", "Select$" + c.RowOf("grdBrand", id));
+            c.Click("btnAdd");
+            Assert.Equal("Brand R&D " + Tag, BllBrand.LoadGridData().Select("[Brand ID] = " + id).Single()["Brand Name"]);
         }
 
         [Fact]
