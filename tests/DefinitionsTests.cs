@@ -118,7 +118,7 @@ namespace BELLERIO.Tests
             var wh = NewWareHouse();
             var brand = BllCommon.GetMaxId("M_Brands", "BrandId");
             Assert.True(BllBrand.SaveUpdateBrand(brand, "PBrand " + Tag, true));
-            var code = "P" + Tag;
+            var code = "P&" + Tag;   // an ampersand, HTML-encoded in the grid cells
             var c = WebClient.LoggedIn();
             c.Get("/Definitions/Products.aspx");
             foreach (var row in new[] { ("B1", "3"), ("B2", "2") })

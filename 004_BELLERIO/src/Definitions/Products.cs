@@ -106,7 +106,7 @@ namespace BELLERIO.Definitions
         {
             try
             {
-                txtProductID.Text = GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text;
+                txtProductID.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[1].Text);
                 txtProductName.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[2].Text).Trim();
                 txtUOMPurchase.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[12].Text).Trim();
                 txtUOMSale.Text = Server.HtmlDecode(GridView1.Rows[GridView1.SelectedIndex].Cells[11].Text).Trim();
@@ -370,7 +370,7 @@ namespace BELLERIO.Definitions
                 {
                     if (Common.CheckUserRights("Products", Common.Permission.CanDelete))
                     {
-                        GridView1.DataSource = BllProducts.DeleteProduct(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text);
+                        GridView1.DataSource = BllProducts.DeleteProduct(Server.HtmlDecode(GridView1.Rows[Convert.ToInt16(e.CommandArgument)].Cells[1].Text));
                         GridView1.DataBind();
                     }
                     else
