@@ -129,6 +129,10 @@ namespace BELLERIO.Tests
             c.PostBack("lblEdit");
             c.Click(c.Target("ctl03$btnDelete"));
             Assert.Equal("2", c.Value("txtTotalQty"));
+            // The last line stays (the grid would lose the footer that adds lines).
+            c.Click(c.Target("ctl02$btnDelete"));
+            Assert.Equal("Warning: A transfer needs at least one product. Please add another before deleting this one!", c.Messages);
+            Assert.Equal("2", c.Value("txtTotalQty"));
             c.Click("btnAdd");
 
             Assert.Equal("Success: Record has been updated successfully!", c.Messages);

@@ -296,6 +296,13 @@ namespace BELLERIO.Inventory
                     break;
 
                 case ("DeleteRow"):
+                    // Edit mode has no placeholder row, and a grid with no rows has no footer to add
+                    // lines from, so the last line of a loaded transfer stays.
+                    if (ViewState["FormMode"].ToString() == EditMode && ((DataTable)ViewState["DtExternal"]).Rows.Count == 1)
+                    {
+                        Common.ShowMessage("A transfer needs at least one product. Please add another before deleting this one!", Common.MessageType.Warning, this);
+                        break;
+                    }
                     // The grid row index is used directly as the DataTable index, which relies on
                     // the grid not being paged or sorted.
                     int rowindex2 = ((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex;
@@ -518,6 +525,8 @@ namespace BELLERIO.Inventory
 
         protected void txtTransferDate_OnTextChanged(object sender, EventArgs e)
         {
+            // A transfer being added (its ID only a preview) or edited keeps what the user entered.
+            if (ViewState["FormMode"].ToString() == AddMode || ViewState["FormMode"].ToString() == EditMode) return;
             ShowData(txtTransferID.Text);
         }
 
