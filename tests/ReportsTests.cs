@@ -171,8 +171,8 @@ namespace BELLERIO.Tests
             admin.Get("/Reports/Inventory/StockPosition.aspx");
             var c = WebClient.LoggedIn(DefinitionsTests.ViewOnlyUser("Brands"), "pw");
             // The user posts the form of the admin's copy of the page.
-            typeof(WebClient).GetProperty("Html").SetValue(c, admin.Html);
-            typeof(WebClient).GetProperty("Url").SetValue(c, admin.Url);
+            c.Html = admin.Html;
+            c.Url = admin.Url;
             c.Click("btnViewReport", D("txtWHID", M.Warehouse, "txtToDate", Today));
 
             Assert.EndsWith("/NotFound.aspx", c.Url.AbsolutePath);

@@ -18,8 +18,8 @@ namespace BELLERIO.Tests
         public const string AdminUser = "admin", AdminPassword = "admin123";
 
         private readonly HttpClient http;
-        public string Html { get; private set; } = "";
-        public Uri Url { get; private set; }
+        public string Html { get; internal set; } = "";
+        public Uri Url { get; internal set; }
 
         public WebClient()
         {

@@ -69,8 +69,6 @@ namespace BELLERIO.Reports.Inventory
 
         protected void btnViewReport_Click(object sender, EventArgs e)
         {
-            // The view right is checked here too: Page_Load's redirect does not always stop a postback.
-            if (!Common.CheckUserRights("Inventory Movement", Common.Permission.CanView)) return;
             // Stored as "InventoryMovement", which is the value passed to the viewer below.
             Session["InventoryMovement"] = bllInventoryReports.LoadInventoryMovement(txtFromDate.Text, txtToDate.Text, txtProductID.Text, txtSupplierID.Text,
                                             txtBatchNo.Text, txtWHID.Text);

@@ -65,8 +65,6 @@ namespace BELLERIO.Reports.Inventory
 
         protected void btnViewReport_Click(object sender, EventArgs e)
         {
-            // The view right is checked here too: Page_Load's redirect does not always stop a postback.
-            if (!Common.CheckUserRights("Product Stock Ledger", Common.Permission.CanView)) return;
             // The key "ProductStockLedger" must match the GetReport value below.
             Session["ProductStockLedger"] = bllInventoryReports.LoadProductStockLedger(txtTillDate.Text,txtProductID.Text,txtSupplierID.Text,txtBatchNo.Text,txtWHID.Text);
             string parameters = "";

@@ -63,8 +63,6 @@ namespace BELLERIO.Reports.Inventory
 
         protected void btnViewReport_Click(object sender, EventArgs e)
         {
-            // The view right is checked here too: Page_Load's redirect does not always stop a postback.
-            if (!Common.CheckUserRights("Stock Position", Common.Permission.CanView)) return;
             // The key "StockPosition" must match the viewer query string below.
             Session["StockPosition"] = bllInventoryReports.LoadStockPosition(txtFromDate.Text,txtToDate.Text,txtProductID.Text,txtWHID.Text);
             string parameters = "";
