@@ -144,7 +144,7 @@ namespace BELLERIO.Tests
                 new[] { row["COAName"], row["FourthLevelCOAName"], row["CreditDebit"], row["COAOpening"], row["Remarks"] });
 
             // A user without the delete right is refused; the administrator deletes.
-            var clerk = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete("COA"), "pw");
+            var clerk = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete(new[] { "COA" }), "pw");
             clerk.Get("/Accounts/COA.aspx");
             clerk.PostBack("GridView1", "Delete$" + clerk.RowOf("GridView1", code));
             Assert.Equal("Warning: You are not authorized to perform delete operation", clerk.Messages);

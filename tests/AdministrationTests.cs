@@ -64,11 +64,11 @@ namespace BELLERIO.Tests
             return id;
         }
 
-        internal static string NewUser(string password, string email = "e@x", string mobile = "1")
+        internal static string NewUser(string password, string email = "e@x", string mobile = "1", int category = 1)
         {
             var name = Unique("usr");
             Assert.True(BllUser.AddUser(new mdlUser { Username = name, Password = Sha1(password), FirstName = "F", LastName = "L",
-                Email = email, Mobile = mobile, Country = NewCountry(), UserCategoryID = 1, DesignationID = int.Parse(NewDesignation("1")), AddUser = "test" }, true));
+                Email = email, Mobile = mobile, Country = NewCountry(), UserCategoryID = category, DesignationID = int.Parse(NewDesignation("1")), AddUser = "test" }, true));
             return name;
         }
 
@@ -77,13 +77,17 @@ namespace BELLERIO.Tests
 
         static DataRow UserRow(string name) => BllUser.LoadUserDetails().Tables[1].Rows.Cast<DataRow>().FirstOrDefault(r => (string)r["User Name"] == name);
 
-        // A new user (password "pw") who may view, add and edit on these forms, but delete nowhere.
-        internal static string UserWithoutDelete(params string[] forms)
+        // A new user (password "pw", of this category) who may view and edit on these forms, add where canAdd, but delete nowhere.
+        internal static string UserWithoutDelete(string[] forms, bool canAdd = true, int category = 1)
         {
-            var name = NewUser("pw");
+            var name = NewUser("pw", category: category);
             var userId = UserRow(name)["User ID"].ToString();
             var rights = BllUser.LoadUserRightsData(userId).Tables[1];
-            foreach (DataRow r in rights.Rows) r["CanView"] = r["CanAdd"] = r["CanEdit"] = forms.Contains((string)r["Name"]);
+            foreach (DataRow r in rights.Rows)
+            {
+                r["CanView"] = r["CanEdit"] = forms.Contains((string)r["Name"]);
+                r["CanAdd"] = canAdd && forms.Contains((string)r["Name"]);
+            }
             Assert.True(BllUser.SaveUserRights(rights, userId, "admin"));
             return name;
         }
@@ -253,7 +257,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void Delete_WithoutTheDeleteRight_KeepsTheRow()
         {
-            var user = UserWithoutDelete("AddUser", "UserCategory", "UserDesignation");
+            var user = UserWithoutDelete(new[] { "AddUser", "UserCategory", "UserDesignation" });
             var category = Unique("Cat");
             Assert.True(BllUser.AddUserCategory(BllCommon.GetMaxId("M_UserCategory", "[CategoryID]"), category, true));
             var id = NewDesignation("1");

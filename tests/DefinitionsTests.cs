@@ -23,19 +23,6 @@ namespace BELLERIO.Tests
         }
 
         // A user (password "pw") who may only view these forms.
-        internal static string ViewOnlyUser(params string[] forms)
-        {
-            var user = "viewer" + DateTime.Now.Ticks;
-            Assert.True(BllUser.AddUser(new mdlUser { Username = user, Password = Common.Encrypt("pw"), FirstName = "View", UserCategoryID = 2 }, true));
-            var userId = BllUser.LoadUserRightsData("0").Tables[0].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == user)["Code"].ToString();
-            var rights = new DataTable();
-            foreach (var col in new[] { "ModuleID", "CanView", "CanAdd", "CanEdit", "CanDelete", "CanPost" }) rights.Columns.Add(col);
-            foreach (var module in BllUser.LoadUserRightsData(userId).Tables[1].Rows.Cast<DataRow>().Where(r => forms.Contains(r["Name"].ToString())))
-                rights.Rows.Add(module["ModuleID"].ToString(), "True", "False", "False", "False", "False");
-            Assert.True(BllUser.SaveUserRights(rights, userId, "admin"));
-            return user;
-        }
-
         [Fact]
         public void Brand_AddedThenRenamed_OnThePage()
         {
@@ -224,7 +211,7 @@ namespace BELLERIO.Tests
             var salesman = BllCommon.GetMaxId("M_Salesman", "PK_SalemanID");
             Assert.True(BllSalesman.SaveUpdateSalesman(new MdlSalesmane { PK_SalemanID = int.Parse(salesman), SalemanName = "admin", FatherName = "Kept " + Tag, AddUser = "admin" }, true));
 
-            var c = WebClient.LoggedIn(ViewOnlyUser("Pos", "Products", "Saleman"), "pw");
+            var c = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete(new[] { "Pos", "Products", "Saleman" }), "pw");
             foreach (var (page, text, sql, id) in new[]
             {
                 ("/Definitions/Pos.aspx", "Kept " + Tag, "SELECT PK_POSID FROM M_Pos WHERE PK_POSID = @p0", pos),

@@ -273,17 +273,9 @@ namespace BELLERIO.Tests
         [Fact]
         public void PurchaseOrder_DatedFiveDaysBack_IsRefusedForAUserWhoIsNoAdministrator()
         {
-            var user = "purclerk" + DateTime.Now.Ticks;
-            Assert.True(BllUser.AddUser(new mdlUser { Username = user, Password = Common.Encrypt("clerk123"), FirstName = "Clerk", UserCategoryID = 2 }, true));
-            var users = BllUser.LoadUserRightsData("0");
-            var userId = users.Tables[0].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == user)["Code"].ToString();
-            var rights = new DataTable();
-            foreach (var col in new[] { "ModuleID", "CanView", "CanAdd", "CanEdit", "CanDelete", "CanPost" }) rights.Columns.Add(col);
-            var module = users.Tables[1].Rows.Cast<DataRow>().Single(r => r["Name"].ToString() == "PurchaseOrder")["ModuleID"].ToString();
-            rights.Rows.Add(module, "True", "True", "True", "False", "False");
-            Assert.True(BllUser.SaveUserRights(rights, userId, WebClient.AdminUser));
+            var user = AdministrationTests.UserWithoutDelete(new[] { "PurchaseOrder" }, category: 2);
 
-            var c = Client(user, "clerk123");
+            var c = Client(user, "pw");
             var id = SaveOrder(c, DateTime.Today.AddDays(-5).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "1", null);
 
             Assert.Equal("Error: Record can not be saved because Doc Date is more then 4 days old", c.Messages);

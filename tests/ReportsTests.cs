@@ -169,7 +169,7 @@ namespace BELLERIO.Tests
         {
             var admin = WebClient.LoggedIn();
             admin.Get("/Reports/Inventory/StockPosition.aspx");
-            var c = WebClient.LoggedIn(DefinitionsTests.ViewOnlyUser("Brands"), "pw");
+            var c = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete(new[] { "Brands" }), "pw");
             // The user posts the form of the admin's copy of the page.
             c.Html = admin.Html;
             c.Url = admin.Url;

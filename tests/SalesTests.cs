@@ -68,21 +68,6 @@ namespace BELLERIO.Tests
         }
 
         // A user who is no administrator, with the view and edit rights on this form and the add right as given.
-        static string Clerk(string form, bool canAdd)
-        {
-            var user = "salclerk" + DateTime.Now.Ticks;
-            var hash = string.Concat(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes("clerk123")).Select(b => b.ToString("X2")));
-            Assert.True(BllUser.AddUser(new mdlUser { Username = user, Password = hash, FirstName = "Sales", LastName = "Clerk",
-                Email = "", Mobile = "", Country = "0", UserCategoryID = 2, AddUser = "admin" }, true));
-            var userId = BllUser.LoadUserRightsData("0").Tables[0].Rows.Cast<DataRow>().First(r => r["Name"].ToString() == user)["Code"].ToString();
-            var rights = new DataTable();
-            foreach (var col in new[] { "ModuleID", "CanView", "CanAdd", "CanEdit", "CanDelete", "CanPost" }) rights.Columns.Add(col);
-            var module = BllUser.LoadUserRightsData(userId).Tables[1].Rows.Cast<DataRow>().First(r => r["Name"].ToString() == form);
-            rights.Rows.Add(module["ModuleID"].ToString(), "True", canAdd.ToString(), "True", "False", "False");
-            Assert.True(BllUser.SaveUserRights(rights, userId, "admin"));
-            return user;
-        }
-
         // The page-level (not grid) control with this ID, e.g. the header's txtTax beside the footer's.
         static string Header(WebClient c, string id) => c.Value("ctl00$ContentPlaceHolder1$" + id);
 
@@ -293,7 +278,7 @@ namespace BELLERIO.Tests
         [Fact]
         public void SalesInvoice_DatedFiveDaysBack_IsRefusedForANonAdministrator()
         {
-            var c = WebClient.LoggedIn(Clerk("SalesInvoice", true), "clerk123");
+            var c = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete(new[] { "SalesInvoice" }, category: 2), "pw");
             var id = OpenInvoice(c, DateTime.Today.AddDays(-5).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture));
             FillInvoiceLine(c, M.P2, "B2", "1");
             c.Click("lblSave");
@@ -454,7 +439,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtReturnID", "", D("txtReturnID", "999999"));
             Assert.Equal("Error: No Sale Return found against Return. 999999 !", c.Messages);
 
-            var viewer = WebClient.LoggedIn(Clerk("SalesReturn", false), "clerk123");
+            var viewer = WebClient.LoggedIn(AdministrationTests.UserWithoutDelete(new[] { "SalesReturn" }, canAdd: false), "pw");
             viewer.Get("/Sales/SalesReturn.aspx");
             viewer.Click("btnAdd");
             Assert.Equal("Error: You are not authorized to perform add operation", viewer.Messages);
