@@ -199,7 +199,7 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void PosProductAndSalesman_DeletedByAUserWhoMayOnlyView_AreKept()
+        public void PosProductAndSalesman_DeletedByAUserWithoutTheDeleteRight_AreKept()
         {
             var wh = NewWareHouse();
             var pos = BllCommon.GetMaxId("M_Pos", "[PK_POSID]");
