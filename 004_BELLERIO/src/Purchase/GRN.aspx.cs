@@ -259,16 +259,7 @@ namespace BELLERIO.Purchase
                     dt.Rows[urowIndex]["BatchNo"] = ((TextBox)grd.Rows[urowIndex].FindControl("txtBatchNo")).Text;
                     // The line amount and the header totals follow the quantity received.
                     dt.Rows[urowIndex]["Amount"] = (Common.ToDouble(qty) * Common.ToDouble(dt.Rows[urowIndex]["UnitPrice"].ToString())).ToString();
-                    double amount = 0, tax = 0, disc = 0;
-                    foreach (DataRow r in dt.Rows)
-                    {
-                        amount += Common.ToDouble(r["Amount"].ToString());
-                        tax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
-                        disc += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Discount"].ToString()) / 100;
-                    }
-                    txtTotalTax.Text = tax.ToString();
-                    txtDiscount.Text = disc.ToString();
-                    txtTotalAmount.Text = (amount + tax - disc).ToString();
+                    ShowTotals(dt);
                     grd.DataSource = dt;
                     grd.EditIndex = -1;
                     grd.DataBind();
@@ -279,16 +270,7 @@ namespace BELLERIO.Purchase
                     int drowIndex = ((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex;
                     DataTable ddt = (DataTable)Session["DtGRN"];
                     ddt.Rows.RemoveAt(drowIndex);
-                    double damount = 0, dtax = 0, ddisc = 0;
-                    foreach (DataRow r in ddt.Rows)
-                    {
-                        damount += Common.ToDouble(r["Amount"].ToString());
-                        dtax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
-                        ddisc += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Discount"].ToString()) / 100;
-                    }
-                    txtTotalTax.Text = dtax.ToString();
-                    txtDiscount.Text = ddisc.ToString();
-                    txtTotalAmount.Text = (damount + dtax - ddisc).ToString();
+                    ShowTotals(ddt);
                     grd.EditIndex = -1;
                     grd.DataSource = ddt;
                     grd.DataBind();
@@ -335,6 +317,23 @@ namespace BELLERIO.Purchase
 
             return c;
 
+        }
+
+        /// <summary>
+        /// The header totals of the lines: tax and discount are percents of each line's amount.
+        /// </summary>
+        private void ShowTotals(DataTable dt)
+        {
+            double amount = 0, tax = 0, disc = 0;
+            foreach (DataRow r in dt.Rows)
+            {
+                amount += Common.ToDouble(r["Amount"].ToString());
+                tax += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Tax"].ToString()) / 100;
+                disc += Common.ToDouble(r["Amount"].ToString()) * Common.ToDouble(r["Discount"].ToString()) / 100;
+            }
+            txtTotalTax.Text = tax.ToString();
+            txtDiscount.Text = disc.ToString();
+            txtTotalAmount.Text = (amount + tax - disc).ToString();
         }
 
         private void ClearForm()
