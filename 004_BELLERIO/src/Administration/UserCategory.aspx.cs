@@ -70,6 +70,11 @@ using System.Threading;
                     BLL.BllCommon.LogException(Parameter);
                 }
             }
+            else
+            {
+                string path = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + path);
+            }
         }
         #endregion
 

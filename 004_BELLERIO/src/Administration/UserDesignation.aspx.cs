@@ -68,6 +68,11 @@ namespace BELLERIO.Administration
                     BllCommon.LogException(new string[] { ex.Message, Session[SessionManager.UserID].ToString(), "UserDesignation", "PageLoad" });
                 }
             }
+            else
+            {
+                string _returnUrl = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + _returnUrl);
+            }
         }
         #endregion
 

@@ -69,6 +69,11 @@ using System.Threading;
                     BLL.BllCommon.LogException(Parameter);
                 }
             }
+            else
+            {
+                string path = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + path);
+            }
         }
         #endregion
 

@@ -93,6 +93,11 @@ namespace BELLERIO.Inventory
                     BllCommon.LogException(new string[] { Ex.Message, Session[SessionManager.UserID].ToString(), "ExternalTransfer", "PageLoad" });
                 }
             }
+            else
+            {
+                string url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + url);
+            }
         }
 
         public DataTable DtJournalVoucher

@@ -72,6 +72,11 @@ namespace BELLERIO.Purchase
 
                 }
             }
+            else
+            {
+                var r = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + r);
+            }
         }
 
 

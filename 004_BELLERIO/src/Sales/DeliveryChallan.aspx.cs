@@ -104,6 +104,11 @@ namespace BELLERIO.Sales
                         BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "DeliveryChallan", "PageLoad" });
                     }
                 }
+                else
+                {
+                    string strActivePage = Server.UrlEncode(Request.Url.PathAndQuery);
+                    Response.Redirect(AppKeys.ReturnToLogin + strActivePage);
+                }
             }
 
         }

@@ -66,7 +66,12 @@ namespace BELLERIO.Sales
                 return;
             }
 
-            if (Session[SessionManager.UserRights] == null) return;
+            if (Session[SessionManager.UserRights] == null)
+            {
+                string url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + url);
+                return;
+            }
             try
             {
                 if (Common.CheckUserRights("SalesInvoice",

@@ -83,6 +83,11 @@ namespace BELLERIO.Sales
                         BLL.BllCommon.LogException(new[] { ex.Message, Session["UserID"].ToString(), "SalesQuotation", "PageLoad" });
                     }
                 }
+                else
+                {
+                    string strRedirectPath = Server.UrlEncode(Request.Url.PathAndQuery);
+                    Response.Redirect(AppKeys.ReturnToLogin + strRedirectPath);
+                }
             }
         }
         #endregion

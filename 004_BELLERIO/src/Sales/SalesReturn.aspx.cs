@@ -63,6 +63,11 @@ public partial class SalesReturn : Page
                     BLL.BllCommon.LogException([ex.Message, Session["UserID"].ToString(), "SalesReturn", "PageLoad"]);
                 }
             }
+            else
+            {
+                var returnUrl = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppSettings.AppKeys.ReturnToLogin + returnUrl);
+            }
         }
     }
 

@@ -8,7 +8,7 @@ namespace BELLERIO.Reports.Accounts
     {
         /// <summary>
         /// Sends a user with no session to login with the current path and query URL-encoded so
-        /// they come back here; rights are checked only when UserRights is present in session.
+        /// they come back here; a session with no UserRights goes there too.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -46,6 +46,11 @@ namespace BELLERIO.Reports.Accounts
                     BllCommon.LogException(new[] { exc.Message, Session[SessionManager.UserID].ToString(), "TrialBalance" ,  "PageLoad" });
                    
                 }
+            }
+            else
+            {
+                var r = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppSettings.AppKeys.ReturnToLogin + r);
             }
         }
         protected void btnViewReport_Click(Object sender, EventArgs e)

@@ -59,6 +59,11 @@ namespace BELLERIO.Reports.Inventory
                     BllCommon.LogException(new List<string>() { ex.Message, Session[SessionManager.UserID].ToString(), "StockPosition", "PageLoad" });
                 }
             }
+            else
+            {
+                string url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + url);
+            }
         }
 
         protected void btnViewReport_Click(object sender, EventArgs e)

@@ -62,6 +62,11 @@ namespace BELLERIO.Reports.Purchase
                     BllCommon.LogException(new List<string>() { ex.Message, Session[SessionManager.UserID].ToString(), "PurchaseAnalysis", "PageLoad" });
                 }
             }
+            else
+            {
+                string url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + url);
+            }
         }
 
         protected void btnViewReport_Click(object sender, EventArgs e)

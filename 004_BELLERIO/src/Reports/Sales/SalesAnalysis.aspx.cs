@@ -69,6 +69,11 @@ namespace BELLERIO.Reports.Sales
                     BllCommon.LogException(new List<string>() { ex.Message, Session[SessionManager.UserID].ToString(), "Sales Analysis", "PageLoad" });
                 }
             }
+            else
+            {
+                string url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppKeys.ReturnToLogin + url);
+            }
         }
 
         protected void btnViewReport_Click(object sender, EventArgs e)
