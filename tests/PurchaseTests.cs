@@ -76,6 +76,8 @@ namespace BELLERIO.Tests
             AddRequestLine(c, M.P1, "3", "10", "B1");
             AddRequestLine(c, M.P2, "2", "20", "B2");
             Assert.Equal("71.5", c.Value("txtGrandTotal"));   // 30 + 40 + 5 % tax 3.5 - discounts 2
+            c.PostBack("txtQty", "", D("txtCode", M.P1, "txtUnitPrice", "10", "txtQty", "1", "txtTax", "5"));
+            Assert.Equal("71.5", c.Value("txtGrandTotal"));   // a line still in the footer is in no total
 
             c.Click("btnAdd", D("txtWareHouse", M.Warehouse));
             Assert.Equal("Success: Record has been saved successfully!", c.Messages);
@@ -116,7 +118,7 @@ namespace BELLERIO.Tests
             c.ClickImage("btnEdit");                       // edit the first line
             c.PostBack("txtQty", "", D("txtCode", M.P1, "txtName", "Item A", "txtBrand", M.Brand, "txtBatchNo", "B1",
                 "txtUnitPrice", "10", "txtQty", "7", "txtTax", "5", "txtDiscount", "1"));
-            Assert.Equal("7", c.Value("txtTotalTax"));           // 1.5 + 2 on the lines, 5 % of the footer's 70
+            Assert.Equal("3.5", c.Value("txtTotalTax"));         // 1.5 + 2 on the lines: the footer's line is in no total
             c.Click("btnUpdate");
             Assert.Equal("110", c.Value("txtRunningBalance"));   // 70 + 40: the line was replaced
             c.Click("btnAdd");
@@ -228,7 +230,7 @@ namespace BELLERIO.Tests
             c.PostBack("lblEdit");
             c.ClickImage("btnEdit");
             FillOrderLine(c, M.P1, "4");
-            Assert.Equal("3.5", c.Value("txtTotalTax"));        // 1.5 on the lines, 5 % of the footer's 40
+            Assert.Equal("1.5", c.Value("txtTotalTax"));        // 1.5 on the lines: the footer's line is in no total
             c.Click("btnUpdate");
             Assert.Equal("80", c.Value("txtRunningBalance"));
             c.Click("btnAdd");

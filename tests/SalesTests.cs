@@ -243,7 +243,7 @@ namespace BELLERIO.Tests
         }
 
         [Fact]
-        public void SalesInvoice_FooterLine_CountsItsTaxPercent_WarnsBeyondTheStock_AndTakesAClearedQuantity()
+        public void SalesInvoice_FooterLine_StaysOutOfTheTotals_WarnsBeyondTheStock_AndTakesAClearedQuantity()
         {
             var c = WebClient.LoggedIn();
             OpenInvoice(c, Today);
@@ -252,7 +252,7 @@ namespace BELLERIO.Tests
             c.PostBack("txtBatchNo", "", D("txtBatchNo", "B1"));
             Assert.Equal(Balance(M.P1, "B1").ToString(CultureInfo.InvariantCulture), c.Value("txtAvailableQTY"));
             c.PostBack("txtQty", "", D("txtQty", "2"));
-            Assert.Equal("1", c.Value("txtTotalTax"));            // 5 % of 20
+            Assert.Equal("0", c.Value("txtTotalTax"));            // not yet added: its 5 % of 20 is in no total
             c.PostBack("txtQty", "", D("txtQty", "100000"));
             Assert.Equal("Warning: Not Enough Stock for Sale ", c.Messages);
             c.PostBack("txtQty", "", D("txtQty", ""));

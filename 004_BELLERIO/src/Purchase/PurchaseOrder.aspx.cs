@@ -474,11 +474,6 @@ namespace BELLERIO.Purchase
                     TaxTotal = TaxTotal + (Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100);
                     DiscTotal = DiscTotal + (Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Discount"].ToString()) / 100);
                 }
-                else
-                {
-                    if (!string.IsNullOrEmpty(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text))
-                        TaxTotal = Convert.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtAmount")).Text) * Convert.ToDouble(((TextBox)grdPurchaseOrder.FooterRow.FindControl("txtTax")).Text) / 100;
-                }
             }
             txtRunningBalance.Text = Running.ToString(CultureInfo.InvariantCulture);
             txtTotalTax.Text = (TaxTotal).ToString(CultureInfo.InvariantCulture);

@@ -488,8 +488,8 @@ namespace BELLERIO.Purchase
             if (string.IsNullOrEmpty(price))
                 price = "0.0000";
             ((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtAmount")).Text = (Common.ToDouble(price) * Common.ToDouble(Qty)).ToString(CultureInfo.InvariantCulture);
-            // Row 0 of the session table is the hidden placeholder row, so the loop below handles
-            // index 0 on its own and sums product lines from index 1 on.
+            // Row 0 of the session table is the hidden placeholder row, so the loop below sums
+            // product lines from index 1 on; the footer line counts once it is added.
             DataTable dt = ((DataTable)Session["DtRequest"]);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -502,14 +502,6 @@ namespace BELLERIO.Purchase
                     // Discount is summed as an absolute value per line, unlike tax, which is a
                     // percentage.
                     discountTotal += Convert.ToDouble(dt.Rows[i]["Discount"].ToString());
-                }
-                else
-                {
-                    // For the placeholder row the tax total starts with the footer line's tax,
-                    // the footer Tax box as a percentage of the footer amount; a later product row
-                    // then adds its own computed tax on top of this value.
-                    if (!string.IsNullOrEmpty(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtTax")).Text))
-                        taxTotal = Convert.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtAmount")).Text) * Convert.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtTax")).Text) / 100;
                 }
 
             }

@@ -523,14 +523,6 @@ namespace BELLERIO.Sales
                     TotalTax += (Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100);
                     TotalDisc += Convert.ToDouble(dt.Rows[i]["Discount"].ToString());
                 }
-                else
-                {
-                    TextBox txtTax = (TextBox)grdSalesInvoice.FooterRow.FindControl("txtTax");
-                    if (!string.IsNullOrEmpty(txtTax.Text))
-                    {
-                        TotalTax = Convert.ToDouble(txtAmount.Text) * Convert.ToDouble(txtTax.Text) / 100;
-                    }
-                }
             }
             txtRunningBalance.Text = TotalAmount.ToString(CultureInfo.InvariantCulture);
             txtTotalTax.Text = TotalTax.ToString(CultureInfo.InvariantCulture);
