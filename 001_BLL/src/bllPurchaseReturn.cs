@@ -19,11 +19,11 @@ namespace BLL
         }
 
         /// <summary>
-        /// Calls dalPurchaseReturn.ShowDate with the given ID.
+        /// Calls dalPurchaseReturn.ShowData with the given ID.
         /// </summary>
         public static DataSet ShowData(string iD)
         {
-            return dalPurchaseReturn.ShowDate(iD);
+            return dalPurchaseReturn.ShowData(iD);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace DAL
         /// Loads a saved purchase return by its ID and returns every result set the procedure emits
         /// as tables in one DataSet. On error the DataSet is returned empty.
         /// </summary>
-        public static DataSet ShowDate(string iD)
+        public static DataSet ShowData(string iD)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             DataSet dt = new DataSet();
