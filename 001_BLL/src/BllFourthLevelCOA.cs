@@ -16,11 +16,11 @@ namespace BLL
         public static bool SaveUpdateCoaSubCategory(string cityID, string cityName, string countryID,bool isSave)
         {
 
-            return DALFourthLevelCOA.SaveUpdateCoaSubCategory(cityID, cityName, countryID, isSave);
+            return DALFourthLevelCOA.SaveUpdateFourthLevelCOA(cityID, cityName, countryID, isSave);
         }
         public static DataTable DeleteCoaSubCategory(string p)
         {
-            return DALFourthLevelCOA.DeleteCoaSubCategory(p);
+            return DALFourthLevelCOA.DeleteFourthLevelCOA(p);
         }
 
         public static DataSet LoadGridData()

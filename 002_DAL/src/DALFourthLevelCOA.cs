@@ -45,7 +45,7 @@ namespace DAL
         /// Writes M_FourthLevelCOA: CID is the fourth-level key, CName its name, and CtryID the
         /// third-level parent key.
         /// </summary>
-        public static bool SaveUpdateCoaSubCategory(string CID, string CName, string CtryID, bool isSave)
+        public static bool SaveUpdateFourthLevelCOA(string CID, string CName, string CtryID, bool isSave)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
@@ -103,7 +103,7 @@ namespace DAL
         /// <summary>
         /// Deletes the row with this ID and returns the remaining rows as the grid lists them.
         /// </summary>
-        public static DataTable DeleteCoaSubCategory(string p)
+        public static DataTable DeleteFourthLevelCOA(string p)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             var dt = new DataTable();
