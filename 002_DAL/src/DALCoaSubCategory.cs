@@ -42,9 +42,9 @@ namespace DAL
         }
 
         /// <summary>
-        /// CID is the subcategory key, CName its name, and CtryID the parent category key.
+        /// CID is the subcategory key, CName its name, and CategoryID the parent category key.
         /// </summary>
-        public static bool SaveUpdateCoaSubCategory(string CID, string CName, string CtryID, bool isSave)
+        public static bool SaveUpdateCoaSubCategory(string CID, string CName, string CategoryID, bool isSave)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
@@ -68,10 +68,10 @@ namespace DAL
                 }
 
                 // The names of these parameters differ from the method's arguments: @SCID gets CID
-                // and @CID gets CtryID.
+                // and @CID gets CategoryID.
                 objCommand.Parameters.AddWithValue("@SCID", CID);
                 objCommand.Parameters.AddWithValue("@SCName", CName);
-                objCommand.Parameters.AddWithValue("@CID", CtryID);
+                objCommand.Parameters.AddWithValue("@CID", CategoryID);
                 if (Con.State == ConnectionState.Closed)
                 {
                     Con.Open();

@@ -42,10 +42,10 @@ namespace DAL
         }
 
         /// <summary>
-        /// Writes M_FourthLevelCOA: CID is the fourth-level key, CName its name, and CtryID the
+        /// Writes M_FourthLevelCOA: CID is the fourth-level key, CName its name, and ThirdLevelCOAID the
         /// third-level parent key.
         /// </summary>
-        public static bool SaveUpdateFourthLevelCOA(string CID, string CName, string CtryID, bool isSave)
+        public static bool SaveUpdateFourthLevelCOA(string CID, string CName, string ThirdLevelCOAID, bool isSave)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
@@ -73,7 +73,7 @@ namespace DAL
 
                 objCommand.Parameters.AddWithValue("@FourthLevelID", CID);
                 objCommand.Parameters.AddWithValue("@FourthLevelName", CName);
-                objCommand.Parameters.AddWithValue("@ThirdLevelID", CtryID);
+                objCommand.Parameters.AddWithValue("@ThirdLevelID", ThirdLevelCOAID);
                 if (Con.State == ConnectionState.Closed)
                 {
                     Con.Open();

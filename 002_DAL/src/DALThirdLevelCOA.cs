@@ -42,9 +42,9 @@ namespace DAL
         }
 
         /// <summary>
-        /// CID is the third-level key, CName its name, and CtryID the parent subcategory key.
+        /// CID is the third-level key, CName its name, and SecondLevelCOAID the parent subcategory key.
         /// </summary>
-        public static bool SaveUpdateThirdLevelCOA(string CID, string CName, string CtryID, bool isSave)
+        public static bool SaveUpdateThirdLevelCOA(string CID, string CName, string SecondLevelCOAID, bool isSave)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
@@ -74,7 +74,7 @@ namespace DAL
                 // to SecondLevelCOAID.
                 objCommand.Parameters.AddWithValue("@SCID", CID);
                 objCommand.Parameters.AddWithValue("@SCName", CName);
-                objCommand.Parameters.AddWithValue("@CID", CtryID);
+                objCommand.Parameters.AddWithValue("@CID", SecondLevelCOAID);
                 if (Con.State == ConnectionState.Closed)
                 {
                     Con.Open();
