@@ -886,7 +886,7 @@ namespace DAL
 	        return biLevel;
         }
 
-        public static DataTable BindCOACode(string CategoryID)
+        public static DataTable BindCOACode(string COALevel)
         {
 	        using var Con = new SqlConnection(DbConnect.DbConnectionString());
 	        DataTable biLevel=new DataTable();
@@ -894,8 +894,8 @@ namespace DAL
 	        {
 		        SqlDataAdapter da = new SqlDataAdapter("stp_LoadCOALeve", Con) { SelectCommand = { CommandType = CommandType.StoredProcedure } };
 		        da.SelectCommand.Parameters.Add("@Operation", SqlDbType.VarChar, 30).Value = "LoadCOACode";
-		        // The category ID is passed as @COALeve, cut to 30 characters.
-		        da.SelectCommand.Parameters.Add("@COALeve", SqlDbType.VarChar, 30).Value = CategoryID;
+		        // The COA level is passed as @COALeve, cut to 30 characters.
+		        da.SelectCommand.Parameters.Add("@COALeve", SqlDbType.VarChar, 30).Value = COALevel;
 		        da.Fill(biLevel);
 	        }
 	        catch (Exception ex)
