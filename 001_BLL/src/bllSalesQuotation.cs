@@ -32,8 +32,8 @@ namespace BLL
 
             if (objmdlSaleQuotation.dtSaleQuotation.Rows.Count >= 1)
             {
-                // Calls dalSaleQuotation.SaveSaleInvoioce, the data-layer method for quotations.
-                if (dalSaleQuotation.SaveSaleInvoioce(objmdlSaleQuotation, Operation))
+                // Calls dalSaleQuotation.SaveSaleQuotation, the data-layer method for quotations.
+                if (dalSaleQuotation.SaveSaleQuotation(objmdlSaleQuotation, Operation))
                     return true;
 
             }

@@ -40,7 +40,7 @@ namespace DAL
         /// Saves the quotation header and its lines atomically, and returns true only if both parts
         /// succeed. Every failure path returns false.
         /// </summary>
-        public static bool SaveSaleInvoioce(mdlSaleQuotation objMdlSaleQuotation, string Operation)
+        public static bool SaveSaleQuotation(mdlSaleQuotation objMdlSaleQuotation, string Operation)
         {
             using var Con = new SqlConnection(DbConnect.DbConnectionString());
             try
@@ -135,7 +135,7 @@ namespace DAL
                         cmd.Parameters.AddWithValue("@Discount", objMdlSaleQuotation.dtSaleQuotation.Rows[i]["Discount"].ToString());
                         cmd.Parameters.AddWithValue("@Amount", objMdlSaleQuotation.dtSaleQuotation.Rows[i]["Amount"].ToString());
                         cmd.Parameters.AddWithValue("@Operation", "Detail");
-                        // A failing line throws to SaveSaleInvoioce, which logs the error and
+                        // A failing line throws to SaveSaleQuotation, which logs the error and
                         // abandons the transaction.
                         cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
