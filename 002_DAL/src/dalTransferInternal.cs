@@ -131,8 +131,8 @@ namespace DAL
             // in the same transaction, a rollback brings the old lines back.
             if (objMdlTransferInternal.dtTransferInternal.Rows.Count > 0)
             {
-                string Gg = "Delete from D_TransferInternal where TransferID = @TransferID";
-                SqlCommand cmdDelD = new SqlCommand(Gg, transaction.Connection, transaction);
+                string deleteQuery = "Delete from D_TransferInternal where TransferID = @TransferID";
+                SqlCommand cmdDelD = new SqlCommand(deleteQuery, transaction.Connection, transaction);
                 cmdDelD.CommandType = CommandType.Text;
                 cmdDelD.Parameters.AddWithValue("@TransferID", Convert.ToString(objMdlTransferInternal.TransferID));
                 cmdDelD.ExecuteNonQuery();
