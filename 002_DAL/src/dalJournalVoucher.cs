@@ -179,7 +179,7 @@ namespace DAL
                     ObjCommand.CommandType = CommandType.Text;
                     // A null VoucherID becomes an empty string, because AddWithValue cannot send a
                     // plain null.
-                    ObjCommand.Parameters.AddWithValue("@VoucherID", (object)objmdlJV.VoucherID ?? string.Empty);
+                    ObjCommand.Parameters.AddWithValue("@VoucherID", objmdlJV.VoucherID ?? string.Empty);
                     ObjCommand.ExecuteNonQuery();
                 }
             }
