@@ -13,10 +13,10 @@ namespace BLL
         /// The parameter names are passed on positionally, so argument order must match the
         /// data-layer signature.
         /// </summary>
-        public static bool SaveUpdateCoaSubCategory(string cityID, string cityName, string countryID,bool isSave)
+        public static bool SaveUpdateCoaSubCategory(string subCategoryID, string subCategoryName, string categoryID,bool isSave)
         {
 
-            return DALCoaSubCategory.SaveUpdateCoaSubCategory(cityID, cityName, countryID,isSave);
+            return DALCoaSubCategory.SaveUpdateCoaSubCategory(subCategoryID, subCategoryName, categoryID,isSave);
         }
         public static DataTable DeleteCoaSubCategory(string p)
         {

@@ -13,10 +13,10 @@ namespace BLL
         /// Arguments go to the fourth-level data layer in the same order as received; isSave
         /// chooses insert or update.
         /// </summary>
-        public static bool SaveUpdateCoaSubCategory(string cityID, string cityName, string countryID,bool isSave)
+        public static bool SaveUpdateCoaSubCategory(string fourthLevelCOAID, string fourthLevelCOAName, string thirdLevelCOAID,bool isSave)
         {
 
-            return DALFourthLevelCOA.SaveUpdateFourthLevelCOA(cityID, cityName, countryID, isSave);
+            return DALFourthLevelCOA.SaveUpdateFourthLevelCOA(fourthLevelCOAID, fourthLevelCOAName, thirdLevelCOAID, isSave);
         }
         public static DataTable DeleteCoaSubCategory(string p)
         {
