@@ -9,9 +9,9 @@ namespace BLL
     /// </summary>
     public static class BllSalesman
     {
-        public static bool SaveUpdateSalesman(MdlSalesmane onjMdlSalesmane, bool value)
+        public static bool SaveUpdateSalesman(MdlSalesmane objMdlSalesmane, bool value)
         {
-            return DalSalesman.SaveUpdateSalesman(onjMdlSalesmane,value);
+            return DalSalesman.SaveUpdateSalesman(objMdlSalesmane,value);
         }
         public static DataSet LoadGridData()
         {
