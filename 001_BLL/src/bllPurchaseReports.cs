@@ -14,7 +14,7 @@ namespace BLL
         /// </summary>
         public static object LoadPendingGRN(string FromDate, string ToDate, string WHID, string GRNType)
         {
-            return dalPurchaseReports.LoadPendingGRN(FromDate, ToDate, WHID, GRNType); ;
+            return dalPurchaseReports.LoadPendingGRN(FromDate, ToDate, WHID, GRNType);
         }
         public static DataSet LoadPurchaseAnalysis(string FromDate, string ToDate, string ProductID, string SupplierID, string BatchNo, string ReportType, string Document)
         {
