@@ -47,16 +47,15 @@ namespace BLL
 
                 }
                 
-              bool result=dalTransferExternal.SaveTransferExternal(objmdlTransferExternal, Operation);
-                return result;
+                return dalTransferExternal.SaveTransferExternal(objmdlTransferExternal, Operation);
             }
             return false;   
         }
 
-        public static DataSet SearchTransferExternal(string InvoiceID)
+        public static DataSet SearchTransferExternal(string TransferID)
         {
             
-           return dalTransferExternal.SearchTransferExternal(InvoiceID);
+           return dalTransferExternal.SearchTransferExternal(TransferID);
         }
 
         public static DataTable LoadWH()
