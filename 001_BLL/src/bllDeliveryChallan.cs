@@ -34,9 +34,9 @@ namespace BLL
             return false;
         }
 
-        public static DataSet SearchDeliveryChallan(string InvoiceID)
+        public static DataSet SearchDeliveryChallan(string DeliveryID)
         {
-            return dalDeliveryChallan.SearchDeliveryChallan(InvoiceID);
+            return dalDeliveryChallan.SearchDeliveryChallan(DeliveryID);
         }
 
 

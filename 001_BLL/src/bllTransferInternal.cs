@@ -40,10 +40,10 @@ namespace BLL
         /// <summary>
         /// Result is returned unpadded, so callers must handle empty tables.
         /// </summary>
-        public static DataSet SearchTransferInternal(string InvoiceID)
+        public static DataSet SearchTransferInternal(string TransferID)
         {
 
-            return dalTransferInternal.SearchTransferInternal(InvoiceID);
+            return dalTransferInternal.SearchTransferInternal(TransferID);
         }
 
     }
