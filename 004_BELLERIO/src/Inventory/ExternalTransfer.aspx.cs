@@ -275,12 +275,12 @@ namespace BELLERIO.Inventory
                     string txtUnitPrice = ((TextBox)grdTransferExternal.FooterRow.FindControl("txtUnitPrice")).Text;
                     string txtBalanceQty = ((TextBox)grdTransferExternal.FooterRow.FindControl("txtBalanceQty")).Text;
                     string txtQty = ((TextBox)grdTransferExternal.FooterRow.FindControl("txtQty")).Text;
-                    string Text = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtName")).SelectedItem.Text;
+                    string productName = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtName")).SelectedItem.Text;
 
                     var whid = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtWHID")).SelectedItem;
 
                     // add row to table. 
-                    ((DataTable)ViewState["DtExternal"]).Rows.Add(txtTransferID.Text, txtName, Text, txtBrand, txtUnitPrice, txtBatchNo, txtBalanceQty, txtQty, txtWHID);
+                    ((DataTable)ViewState["DtExternal"]).Rows.Add(txtTransferID.Text, txtName, productName, txtBrand, txtUnitPrice, txtBatchNo, txtBalanceQty, txtQty, txtWHID);
 
                     grdTransferExternal.DataSource = (DataTable)ViewState["DtExternal"];
 
@@ -311,8 +311,8 @@ namespace BELLERIO.Inventory
                     }
                     // The grid row index is used directly as the DataTable index, which relies on
                     // the grid not being paged or sorted.
-                    int rowindex2 = ((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex;
-                    ((DataTable)ViewState["DtExternal"]).Rows.RemoveAt(rowindex2);
+                    int rowIndex = ((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex;
+                    ((DataTable)ViewState["DtExternal"]).Rows.RemoveAt(rowIndex);
                     grdTransferExternal.DataSource = (DataTable)ViewState["DtExternal"];
                     grdTransferExternal.DataBind();
                     // Only add mode carries the placeholder row at index 0.
@@ -571,9 +571,9 @@ namespace BELLERIO.Inventory
                     ((TextBox)grdTransferExternal.FooterRow.FindControl("txtBalanceQty")).Text = string.Empty;
                     ((TextBox)grdTransferExternal.FooterRow.FindControl("txtQty")).Text = string.Empty;
                     DropDownList drp = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtWHID"));
-                    DropDownList drp1 = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtBatchNo"));
+                    DropDownList drpBatchno = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtBatchNo"));
                     drp.Items.Clear();
-                    drp1.Items.Clear();
+                    drpBatchno.Items.Clear();
                     Calculations();
                     Common.ShowMessage("This product has no quantity balance in selected source WareHouse", Common.MessageType.Warning, this);
                 }
@@ -592,10 +592,10 @@ namespace BELLERIO.Inventory
         private void Calculations()
         {
             double Total = 0.0000;
-            string Cost = ((TextBox)grdTransferExternal.FooterRow.FindControl("txtQty")).Text;
-            if (String.IsNullOrEmpty(Cost))
+            string footerQty = ((TextBox)grdTransferExternal.FooterRow.FindControl("txtQty")).Text;
+            if (String.IsNullOrEmpty(footerQty))
             {
-                Cost = "0.0000";
+                footerQty = "0.0000";
             }
             DataTable dt = (DataTable)ViewState["DtExternal"];
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -608,7 +608,7 @@ namespace BELLERIO.Inventory
                     Total += Convert.ToDouble(dt.Rows[i]["TransferQty"].ToString());
                 }
             }
-            Total += Convert.ToDouble(Cost);
+            Total += Convert.ToDouble(footerQty);
             txtTotalQty.Text = Total.ToString(CultureInfo.InvariantCulture);
         }
 
@@ -648,13 +648,13 @@ namespace BELLERIO.Inventory
                     grdTransferExternal.DataBind();
 
 
-                    DropDownList drpBatchno = (DropDownList)grdTransferExternal.FooterRow.FindControl("txtWHID");
+                    DropDownList drpWarehouse = (DropDownList)grdTransferExternal.FooterRow.FindControl("txtWHID");
                     DataTable dt = bllTransferExternal.LoadWH();
-                    drpBatchno.DataSource = dt;
-                    drpBatchno.DataTextField = "Name";
-                    drpBatchno.DataValueField = "ID";
-                    drpBatchno.DataBind();
-                    drpBatchno.Items.Insert(0, string.Empty);
+                    drpWarehouse.DataSource = dt;
+                    drpWarehouse.DataTextField = "Name";
+                    drpWarehouse.DataValueField = "ID";
+                    drpWarehouse.DataBind();
+                    drpWarehouse.Items.Insert(0, string.Empty);
                     // The loaded lines table replaces the working table, so later inserts and
                     // deletes act on the saved lines with no placeholder row.
                     ViewState["DtExternal"] = ds.Tables[1];
@@ -714,15 +714,15 @@ namespace BELLERIO.Inventory
         protected void txtBrand_SelectedIndexChanged(object sender, EventArgs e)
         {
             string brandid = ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtBrand")).Text;
-            DropDownList drpBatchno = (DropDownList)grdTransferExternal.FooterRow.FindControl("txtName");
-            drpBatchno.Items.Clear();
+            DropDownList drpProduct = (DropDownList)grdTransferExternal.FooterRow.FindControl("txtName");
+            drpProduct.Items.Clear();
             // Products are bound with Code as the value; LoadInventoryTransferProducts and
             // LoadBalance receive that code through SelectedValue.
-            drpBatchno.DataSource = BllCommon.LoadProductsBrandWise(brandid);
-            drpBatchno.DataTextField = "Name";
-            drpBatchno.DataValueField = "Code";
-            drpBatchno.DataBind();
-            drpBatchno.Items.Insert(0, string.Empty);
+            drpProduct.DataSource = BllCommon.LoadProductsBrandWise(brandid);
+            drpProduct.DataTextField = "Name";
+            drpProduct.DataValueField = "Code";
+            drpProduct.DataBind();
+            drpProduct.Items.Insert(0, string.Empty);
             ((DropDownList)grdTransferExternal.FooterRow.FindControl("txtName")).Focus();
         }
     }
