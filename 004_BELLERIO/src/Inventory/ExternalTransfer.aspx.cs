@@ -216,7 +216,7 @@ namespace BELLERIO.Inventory
         }
         public DataTable GetItems()
         {
-            return (DataTable)BllCommon.LoadProducts("1=1");
+            return BllCommon.LoadProducts("1=1");
 
         }
         #endregion
@@ -239,7 +239,7 @@ namespace BELLERIO.Inventory
         private MDL.mdlTransferExternal SetValues()
         {
             mdlTransferExternal mdlTransferExternal = new mdlTransferExternal();
-            mdlTransferExternal.TransferID = (txtTransferID.Text);
+            mdlTransferExternal.TransferID = txtTransferID.Text;
             mdlTransferExternal.AddUser = Session[SessionManager.UserID].ToString();
             mdlTransferExternal.TransferDate = txtTransferDate.Text;
             mdlTransferExternal.dtTransferExternal = (DataTable)ViewState["DtExternal"];
