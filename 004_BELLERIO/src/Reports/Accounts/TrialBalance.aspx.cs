@@ -14,8 +14,8 @@ namespace BELLERIO.Reports.Accounts
         {
             if (Session[SessionManager.UserID] == null)
             {
-                var r = Server.UrlEncode(Request.Url.PathAndQuery);
-                Response.Redirect(AppSettings.AppKeys.ReturnToLogin + r);
+                var url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppSettings.AppKeys.ReturnToLogin + url);
                 return;
             }
 
@@ -49,8 +49,8 @@ namespace BELLERIO.Reports.Accounts
             }
             else
             {
-                var r = Server.UrlEncode(Request.Url.PathAndQuery);
-                Response.Redirect(AppSettings.AppKeys.ReturnToLogin + r);
+                var url = Server.UrlEncode(Request.Url.PathAndQuery);
+                Response.Redirect(AppSettings.AppKeys.ReturnToLogin + url);
             }
         }
         protected void btnViewReport_Click(Object sender, EventArgs e)
