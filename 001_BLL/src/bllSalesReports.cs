@@ -12,9 +12,9 @@ namespace BLL
     {
 
         /// <summary>
-        /// Despite its name, this calls dalSalesReports.LoadSalesAnalysis.
+        /// Calls dalSalesReports.LoadSalesAnalysis.
         /// </summary>
-        public static DataSet LoadPurchaseAnalysis(string FromDate, string ToDate, string POSID, string Brand, string ProductID,string SalemanID, string  ReportType)
+        public static DataSet LoadSalesAnalysis(string FromDate, string ToDate, string POSID, string Brand, string ProductID,string SalemanID, string  ReportType)
         {
             return dalSalesReports.LoadSalesAnalysis(FromDate, ToDate, POSID, Brand, ProductID, SalemanID, ReportType);
         }

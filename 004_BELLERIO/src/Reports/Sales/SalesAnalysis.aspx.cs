@@ -102,7 +102,7 @@ namespace BELLERIO.Reports.Sales
 
             // The data has to be stored under the same key that goes in the redirect below, or the
             // viewer finds nothing to show.
-            Session[reportName.ToString()] = bllSalesReports.LoadPurchaseAnalysis(txtFromDate.Text,txtToDate.Text,txtPOSID.Text
+            Session[reportName.ToString()] = bllSalesReports.LoadSalesAnalysis(txtFromDate.Text,txtToDate.Text,txtPOSID.Text
                                                             , txtBrand.Text,txtProductID.Text,txtSaleManID.Text,txtReportType.Text);
             // Header text for the viewer. Each line is added only when its filter is set, and only
             // the first line has no leading newline.
