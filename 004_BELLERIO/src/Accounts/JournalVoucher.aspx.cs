@@ -474,31 +474,31 @@ namespace BELLERIO.Accounts
                         // Insert adds the footer values as a new row; update changes the amounts of
                         // the row being edited, whose account stays.
                         GridViewRow amountRow = command == "UpdateRow" ? grdJV.Rows[grdJV.EditIndex] : grdJV.FooterRow;
-                        string txtQty = ((TextBox)amountRow.FindControl("txtDebit")).Text;
-                        string txtrate = ((TextBox)amountRow.FindControl("txtCredit")).Text;
-                        if (string.IsNullOrEmpty(txtrate))
+                        string txtDebit = ((TextBox)amountRow.FindControl("txtDebit")).Text;
+                        string txtCredit = ((TextBox)amountRow.FindControl("txtCredit")).Text;
+                        if (string.IsNullOrEmpty(txtCredit))
                         {
-                            txtrate = "0";
+                            txtCredit = "0";
                         }
                                                 
-                        if (string.IsNullOrEmpty(txtQty))
+                        if (string.IsNullOrEmpty(txtDebit))
                         {
-                            txtQty = "0";
+                            txtDebit = "0";
                         }
                         if (command == "UpdateRow")
                         {
                             DataRow editedRow = ((DataTable)ViewState["DtJournalVoucher"]).Rows[grdJV.EditIndex];
-                            editedRow["DebitAmount"] = txtQty;
-                            editedRow["CreditAmount"] = txtrate;
+                            editedRow["DebitAmount"] = txtDebit;
+                            editedRow["CreditAmount"] = txtCredit;
                             grdJV.EditIndex = -1;
                         }
                         else
                         {
-                            string txtItemno = ((TextBox)grdJV.FooterRow.FindControl("txtCode")).Text;
+                            string txtCode = ((TextBox)grdJV.FooterRow.FindControl("txtCode")).Text;
                             // SelectedItem is the blank first item if no account was picked, so the
                             // name may be empty.
-                            string txtItemnoName = ((DropDownList)grdJV.FooterRow.FindControl("txtName")).SelectedItem.Text;
-                            ((DataTable)ViewState["DtJournalVoucher"]).Rows.Add( txtJVID.Text,txtItemno, txtItemnoName, txtQty, txtrate);
+                            string txtName = ((DropDownList)grdJV.FooterRow.FindControl("txtName")).SelectedItem.Text;
+                            ((DataTable)ViewState["DtJournalVoucher"]).Rows.Add( txtJVID.Text,txtCode, txtName, txtDebit, txtCredit);
                         }
                         grdJV.DataSource = (DataTable)ViewState["DtJournalVoucher"];
                         grdJV.DataBind();
@@ -613,11 +613,11 @@ namespace BELLERIO.Accounts
             {
                 double totaldebit = 0;
                 double totalcredit = 0;
-                DataTable dtSPSalesOrder = (DataTable)ViewState["DtJournalVoucher"];
-                for (int i = 0; i < dtSPSalesOrder.Rows.Count; i++)
+                DataTable dtJournalVoucher = (DataTable)ViewState["DtJournalVoucher"];
+                for (int i = 0; i < dtJournalVoucher.Rows.Count; i++)
                 {
-                    totaldebit = totaldebit + Common.ToDouble(dtSPSalesOrder.Rows[i]["DebitAmount"].ToString());
-                    totalcredit = totalcredit + Common.ToDouble(dtSPSalesOrder.Rows[i]["CreditAmount"].ToString());
+                    totaldebit = totaldebit + Common.ToDouble(dtJournalVoucher.Rows[i]["DebitAmount"].ToString());
+                    totalcredit = totalcredit + Common.ToDouble(dtJournalVoucher.Rows[i]["CreditAmount"].ToString());
                 }
                  
                 // Invariant culture keeps '.' as the decimal separator whatever the server culture
@@ -659,11 +659,11 @@ namespace BELLERIO.Accounts
                 double totaldebit = 0;
                 double totalcredit = 0;
                
-                DataTable dtSPSalesOrder = (DataTable)ViewState["DtJournalVoucher"];
-                for (int i = 0; i < dtSPSalesOrder.Rows.Count; i++)
+                DataTable dtJournalVoucher = (DataTable)ViewState["DtJournalVoucher"];
+                for (int i = 0; i < dtJournalVoucher.Rows.Count; i++)
                 {
-                    totaldebit = totaldebit + Common.ToDouble(dtSPSalesOrder.Rows[i]["DebitAmount"].ToString());
-                    totalcredit = totalcredit + Common.ToDouble(dtSPSalesOrder.Rows[i]["CreditAmount"].ToString());
+                    totaldebit = totaldebit + Common.ToDouble(dtJournalVoucher.Rows[i]["DebitAmount"].ToString());
+                    totalcredit = totalcredit + Common.ToDouble(dtJournalVoucher.Rows[i]["CreditAmount"].ToString());
                 }
                 // Totals are doubles summed from text, so an exact == could fail on rounding (0.1
                 // + 0.2 is not exactly 0.3). The tolerance of 0.000001 treats such near-equal
