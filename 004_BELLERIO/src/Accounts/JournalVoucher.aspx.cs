@@ -643,7 +643,7 @@ namespace BELLERIO.Accounts
             // date parses in the server culture.
             if ((DateTime.Now - Convert.ToDateTime(txtJVDate.Text)).TotalDays > 60)
             {
-                if (Common.GetUserCategory() != 1)
+                if (Common.GetUserCategory() != (int)Common.UserCategory.Administrator)
                 {
                     value = true;
                 }
