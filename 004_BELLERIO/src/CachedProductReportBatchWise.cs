@@ -48,15 +48,14 @@ namespace BELLERIO
 
         public virtual ReportDocument CreateReport()
         {
-            ProductReportBatchWise document1 = new ProductReportBatchWise();
-            document1.Site = base.Site;
-            return document1;
+            ProductReportBatchWise report = new ProductReportBatchWise();
+            report.Site = base.Site;
+            return report;
         }
 
         public virtual string GetCustomizedCacheKey(RequestContext request)
         {
-            string text1 = null;
-            return text1;
+            return null;
         }
 
     }
