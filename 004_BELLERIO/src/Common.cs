@@ -87,8 +87,7 @@ namespace BELLERIO
 
         public static string Encrypt(string password)
         {
-            string hashedPassword = System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(password, "SHA1");
-            return hashedPassword;
+            return System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(password, "SHA1");
 
         }
         internal static int ToInt(string value)
@@ -249,10 +248,7 @@ namespace BELLERIO
 
         public static DataSet ShowReport(string SearchID, string Operation, string STPName)
         {
-            DataSet rportDataSet;
-            rportDataSet = BllCommon.ShowReport(SearchID, Operation, STPName);
-
-            return rportDataSet;
+            return BllCommon.ShowReport(SearchID, Operation, STPName);
 
 
         }

@@ -71,7 +71,7 @@ namespace BELLERIO
             {
 
             }
-            MdlLogUser _logUser = new MdlLogUser()
+            return new MdlLogUser()
             {
                 UserId = userid,
                 ComputerName = strHostName,
@@ -80,10 +80,6 @@ namespace BELLERIO
                 LoggedInStatus = true,
                 Sessionid = Session.SessionID
             };
-
-
-
-            return _logUser;
         }
 
 
