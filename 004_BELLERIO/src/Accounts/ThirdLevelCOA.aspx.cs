@@ -4,7 +4,6 @@ using System.Data;
 using System.Web.UI.WebControls;
 using BLL;
 using BELLERIO.AppSettings;
-using BELLERIO.UserSettings;
 
 namespace BELLERIO.Accounts
 {

@@ -17,13 +17,3 @@ namespace BELLERIO.AppSettings
         }
     }
 }
-
-namespace BELLERIO.UserSettings
-{
-    /// <summary>
-    /// The namespace that Accounts/ThirdLevelCOA imports; it holds no settings of its own.
-    /// </summary>
-    internal static class UserSettings
-    {
-    }
-}
