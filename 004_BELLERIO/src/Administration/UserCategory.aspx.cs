@@ -1,7 +1,7 @@
 namespace BELLERIO.Administration
 {
     using System;
-using System.Threading;
+    using System.Threading;
     using System.Collections.Generic;
     using System.Web;
     using System.Web.Security;
