@@ -35,7 +35,7 @@ namespace BELLERIO.Tests
             ids[2] = BllCommon.GetMaxId("m_ThirdLevelCOA", "ThirdLevelCOAID");
             Assert.True(BllThirdLevelCOA.SaveUpdateThirdLevelCOA(ids[2], "L3 " + name, ids[1], true));
             ids[3] = BllCommon.GetMaxId("M_FourthLevelCOA", "FourthLevelCOAID");
-            Assert.True(BllFourthLevelCOA.SaveUpdateCoaSubCategory(ids[3], "L4 " + name, ids[2], true));
+            Assert.True(BllFourthLevelCOA.SaveUpdateFourthLevelCOA(ids[3], "L4 " + name, ids[2], true));
             return ids;
         }
 
@@ -95,8 +95,8 @@ namespace BELLERIO.Tests
         public void LevelDeletes_RemoveTheRow_AndReturnTheRest()
         {
             var ids = NewLevels(Tag + "d");
-            var fourth = BllFourthLevelCOA.DeleteCoaSubCategory(ids[3]);
-            var third = BllThirdLevelCOA.DeleteCoaSubCategory(ids[2]);
+            var fourth = BllFourthLevelCOA.DeleteFourthLevelCOA(ids[3]);
+            var third = BllThirdLevelCOA.DeleteThirdLevelCOA(ids[2]);
             var second = BllCoaSubCategory.DeleteCoaSubCategory(ids[1]);
             var first = BllCoaCategory.DeleteCategory(ids[0]);
 

@@ -13,12 +13,12 @@ namespace BLL
         /// Arguments go to the fourth-level data layer in the same order as received; isSave
         /// chooses insert or update.
         /// </summary>
-        public static bool SaveUpdateCoaSubCategory(string fourthLevelCOAID, string fourthLevelCOAName, string thirdLevelCOAID,bool isSave)
+        public static bool SaveUpdateFourthLevelCOA(string fourthLevelCOAID, string fourthLevelCOAName, string thirdLevelCOAID,bool isSave)
         {
 
             return DALFourthLevelCOA.SaveUpdateFourthLevelCOA(fourthLevelCOAID, fourthLevelCOAName, thirdLevelCOAID, isSave);
         }
-        public static DataTable DeleteCoaSubCategory(string p)
+        public static DataTable DeleteFourthLevelCOA(string p)
         {
             return DALFourthLevelCOA.DeleteFourthLevelCOA(p);
         }

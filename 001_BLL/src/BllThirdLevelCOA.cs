@@ -13,11 +13,7 @@ namespace BLL
         {
             return DALThirdLevelCOA.SaveUpdateThirdLevelCOA(ID, Name, SecondLevelCOAID, isSave);
         }
-        /// <summary>
-        /// Deletes a third-level account through DALThirdLevelCOA.DeleteThirdLevelCOA, despite the
-        /// method's name.
-        /// </summary>
-        public static DataTable DeleteCoaSubCategory(string p)
+        public static DataTable DeleteThirdLevelCOA(string p)
         {
             return DALThirdLevelCOA.DeleteThirdLevelCOA(p);
         }

@@ -106,9 +106,8 @@ namespace BELLERIO.Accounts
                     case AddMode:
                         if (Common.CheckUserRights("FourthLevelCOA", Common.Permission.CanAdd))
                         {
-                            // Although named for sub-categories, this call belongs to
-                            // BllFourthLevelCOA. True inserts and false updates.
-                            if (BLL.BllFourthLevelCOA.SaveUpdateCoaSubCategory(txtFourthLeveCOAID.Text,
+                            // True inserts and false updates.
+                            if (BLL.BllFourthLevelCOA.SaveUpdateFourthLevelCOA(txtFourthLeveCOAID.Text,
                                     txtFourthLeveCOAName.Text, txtCOACategory.SelectedValue, true))
                             {
                                 txtFourthLeveCOAName.Text = string.Empty;
@@ -137,7 +136,7 @@ namespace BELLERIO.Accounts
                     case EditMode:
                         if (Common.CheckUserRights("FourthLevelCOA", Common.Permission.CanEdit))
                         {
-                            if (BLL.BllFourthLevelCOA.SaveUpdateCoaSubCategory(txtFourthLeveCOAID.Text,
+                            if (BLL.BllFourthLevelCOA.SaveUpdateFourthLevelCOA(txtFourthLeveCOAID.Text,
                                 txtFourthLeveCOAName.Text,
                                 txtCOACategory.SelectedValue, false))
                             {
