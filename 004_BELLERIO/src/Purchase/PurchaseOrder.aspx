@@ -14,7 +14,7 @@
     <table class="form">
         <tr>
             <td>PO No.</td>
-            <td><asp:TextBox ID="txtPOID" runat="server" AutoPostBack="true" OnTextChanged="txtPODate_OnTextChanged"></asp:TextBox></td>
+            <td><asp:TextBox ID="txtPOID" runat="server" AutoPostBack="true" OnTextChanged="txtPOID_OnTextChanged"></asp:TextBox></td>
             <td>PO Date</td>
             <td><asp:TextBox ID="txtPODate" runat="server" CssClass="date-picker myInput"></asp:TextBox>
                 <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtPODate" ErrorMessage="*" ValidationGroup="PO"></asp:RequiredFieldValidator></td>

@@ -633,7 +633,7 @@ namespace BELLERIO.Purchase
             ShowData((Convert.ToInt32(BllCommon.GetMaxId("M_purchaseOrder", "POID")) - 1).ToString());
         }
 
-        protected void txtPODate_OnTextChanged(object sender, EventArgs e)
+        protected void txtPOID_OnTextChanged(object sender, EventArgs e)
         {
             ShowData(txtPOID.Text);
         }

@@ -14,7 +14,7 @@
     <table class="form">
         <tr>
             <td>PR No.</td>
-            <td><asp:TextBox ID="txtPRID" runat="server" AutoPostBack="true" OnTextChanged="txtPRDate_OnTextChanged"></asp:TextBox></td>
+            <td><asp:TextBox ID="txtPRID" runat="server" AutoPostBack="true" OnTextChanged="txtPRID_OnTextChanged"></asp:TextBox></td>
             <td>PR Date</td>
             <td><asp:TextBox ID="txtPRDate" runat="server" CssClass="date-picker myInput"></asp:TextBox>
                 <asp:RequiredFieldValidator ID="RequiredFieldValidator3" runat="server" ControlToValidate="txtPRDate" ErrorMessage="*" ValidationGroup="PR"></asp:RequiredFieldValidator></td>

@@ -637,7 +637,7 @@ namespace BELLERIO.Purchase
 
 
 
-        protected void txtPRDate_OnTextChanged(Object sender, EventArgs e)
+        protected void txtPRID_OnTextChanged(Object sender, EventArgs e)
         {
             ShowData(txtPRID.Text);
         }
