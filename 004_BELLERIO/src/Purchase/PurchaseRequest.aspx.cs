@@ -584,7 +584,7 @@ namespace BELLERIO.Purchase
             }
         }
 
-        public void PRst()
+        public void Post()
         {
         }
 
