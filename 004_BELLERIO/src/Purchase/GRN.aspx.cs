@@ -369,7 +369,7 @@ namespace BELLERIO.Purchase
             // Convert.ToDateTime throws on an empty or unparsable base doc date, and
             // btnAdd_OnClick catches and logs it and shows its error message.
             double days = (DateTime.Now - Convert.ToDateTime(txtBaseDocDate.Text)).TotalDays;
-            if (days > 60 && Common.GetUserCategory() != 1)
+            if (days > 60 && Common.GetUserCategory() != (int)Common.UserCategory.Administrator)
             {
                 Flag = true;
             }

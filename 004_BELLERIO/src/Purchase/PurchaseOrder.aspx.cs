@@ -200,7 +200,7 @@ namespace BELLERIO.Purchase
 
             if ((System.DateTime.Now - Convert.ToDateTime(txtPODate.Text)).TotalDays > 4)
             {
-                if (Common.GetUserCategory() != 1)
+                if (Common.GetUserCategory() != (int)Common.UserCategory.Administrator)
                 {
                     validate = true;
                 }
@@ -298,7 +298,7 @@ namespace BELLERIO.Purchase
                         if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.Cast<DataRow>()
                          .Select(x => x)
                           .Where(x => x.Field<string>("Name").Trim() == "PurchaseOrder")
-                           .SingleOrDefault()[3])
+                           .SingleOrDefault()[(int)Common.Permission.CanEdit])
                         {
                             if (((DataTable)Session["DtPO"]).Rows.Count > 1)
                             {

@@ -559,7 +559,7 @@ namespace BELLERIO.Sales
                 {
                     try
                     {
-                        if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "DeliveryChallan").SingleOrDefault()[1])
+                        if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "DeliveryChallan").SingleOrDefault()[(int)Common.Permission.CanView])
                         {
                             ClearForm();
                             txtDeliveryID.Text = BllCommon.GetMaxId("M_DeliveryChallan", "DeliveryID");

@@ -165,7 +165,7 @@ namespace BELLERIO.Sales
             bool valid = false;
             if (TotalDays > 4)
             {
-                if (Common.GetUserCategory() != 1)
+                if (Common.GetUserCategory() != (int)Common.UserCategory.Administrator)
                 {
                     valid = true;
                 }

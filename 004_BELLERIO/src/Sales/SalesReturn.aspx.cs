@@ -459,7 +459,7 @@ public partial class SalesReturn : Page
             {
                 try
                 {
-                    if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "SalesReturn").SingleOrDefault()[1])
+                    if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "SalesReturn").SingleOrDefault()[(int)Common.Permission.CanView])
                     {
                         ClearForm();
                         txtInvoiceNo.Items.Clear();
