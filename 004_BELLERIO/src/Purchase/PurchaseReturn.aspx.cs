@@ -153,7 +153,7 @@ namespace BELLERIO.Purchase
                     case "UpdateRow":
                         // For a DropDownList, Text returns the selected value (the product Code),
                         // and SelectedItem.Text gives the displayed Name.
-                        string ddlProductName =((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).Text;
+                        string ddlProductCode =((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).Text;
 
                         string ddlProductText = ((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).SelectedItem.Text;
                         string txtProductBrand = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtBrand")).Text;
@@ -166,7 +166,7 @@ namespace BELLERIO.Purchase
  
                         object[] line = {
                             txtPRID.Text,
-                            ddlProductName,
+                            ddlProductCode,
                             ddlProductText,
                             txtProductUnitPrice,
                             txtProductQty,
@@ -514,9 +514,7 @@ namespace BELLERIO.Purchase
         public DataTable GetItems()
         {
             var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-            DataTable p = BllCommon.LoadProducts("1=1");
-
-            return p;
+            return BllCommon.LoadProducts("1=1");
         }
 
         /// <summary>
@@ -674,7 +672,7 @@ namespace BELLERIO.Purchase
         /// </summary>
         protected void lblCancel_OnClick(object sender, EventArgs e)
         {
-            ((GridView)grdPurchaseReturn).EditIndex = -1;
+            grdPurchaseReturn.EditIndex = -1;
             grdPurchaseReturn.DataSource = (DataTable) Session["Dt"];
             grdPurchaseReturn.DataBind();
             grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
@@ -998,7 +996,7 @@ namespace BELLERIO.Purchase
         /// the session table and the form switches to Add mode. An empty result leaves everything
         /// as it was.
         /// </summary>
-        private void LoadPurchaseReturnfromPOta(string ID, string ReturnType)
+        private void LoadPurchaseReturnfromPO(string ID, string ReturnType)
         {
             if(!String.IsNullOrEmpty(ID)){
                 
@@ -1089,7 +1087,7 @@ namespace BELLERIO.Purchase
         {
             // The PO dropdown's Text is its selected value, and it is sent along with the return
             // type's selected value.
-            LoadPurchaseReturnfromPOta(txtPOID.Text  ,txtReturnType.Text);
+            LoadPurchaseReturnfromPO(txtPOID.Text  ,txtReturnType.Text);
         }
     }
 
