@@ -624,7 +624,7 @@ namespace BELLERIO.Purchase
         private void Calculations()
         {
             double subTotal = 0.00;
-            double subTotal1 = 0.00;
+            double taxTotal = 0.00;
             string UnitPrice = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtUnitPrice")).Text;
            string Qty = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtQty")).Text;
 
@@ -643,7 +643,7 @@ namespace BELLERIO.Purchase
                     // Amount and Tax are stored as text, so each row is parsed here with the
                     // current culture, while the results are written with the invariant culture.
                     subTotal += Convert.ToDouble(dt.Rows[i]["Amount"].ToString());
-                    subTotal1 += Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100;
+                    taxTotal += Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100;
                      
                 }
                 else
@@ -651,7 +651,7 @@ namespace BELLERIO.Purchase
                     
                     if (!string.IsNullOrEmpty(((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtTotalTax")).Text))
                     {
-                        subTotal1 = Convert.ToDouble(((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtTotalTax")).Text);
+                        taxTotal = Convert.ToDouble(((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtTotalTax")).Text);
                     }
                 }
             }
@@ -661,7 +661,7 @@ namespace BELLERIO.Purchase
             
 
             txtGrandTotal.Text = subTotal.ToString(CultureInfo.InvariantCulture);
-            txtTotalTax.Text = subTotal1.ToString(CultureInfo.InvariantCulture);
+            txtTotalTax.Text = taxTotal.ToString(CultureInfo.InvariantCulture);
         }
 
         
