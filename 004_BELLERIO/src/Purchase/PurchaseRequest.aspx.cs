@@ -421,7 +421,7 @@ namespace BELLERIO.Purchase
         {
             // Status is always "Save" and the lines are passed as the session table as it stands,
             // including any placeholder row.
-            var qtnMaster = new mdlPurchaseRequest
+            return new mdlPurchaseRequest
             {
                 PRID = txtPRID.Text,
                 AddUser = Session["UserID"].ToString(),
@@ -435,8 +435,6 @@ namespace BELLERIO.Purchase
                 RefDate = txtRefDate.Text,
                 Remarks = txtRemarks.Text
             };
-
-            return qtnMaster;
         }
         protected void grdPurchaseRequest_PageIndexChanging(object sender, GridViewPageEventArgs e)
         {
@@ -647,19 +645,19 @@ namespace BELLERIO.Purchase
             {
                 // SearchPR is expected to return the master record in table 0 and the lines in
                 // table 1.
-                DataSet dsQuotation = bllPurchaseRequest.SearchPR(ID);
-                if (dsQuotation.Tables[0].Rows.Count > 0)
+                DataSet dsRequest = bllPurchaseRequest.SearchPR(ID);
+                if (dsRequest.Tables[0].Rows.Count > 0)
                 {
                     txtPRID.Text = ID;
-                    txtPRDate.Text = dsQuotation.Tables[0].Rows[0]["PRDate"].ToString();
-                    txtSupplier.Text = dsQuotation.Tables[0].Rows[0]["SupplierID"].ToString();
-                    CountryID.Text = dsQuotation.Tables[0].Rows[0]["CountryID"].ToString();
+                    txtPRDate.Text = dsRequest.Tables[0].Rows[0]["PRDate"].ToString();
+                    txtSupplier.Text = dsRequest.Tables[0].Rows[0]["SupplierID"].ToString();
+                    CountryID.Text = dsRequest.Tables[0].Rows[0]["CountryID"].ToString();
                     BllCommon.BindCountryWH(txtWareHouse, CountryID.SelectedValue);
-                    txtWareHouse.Text = dsQuotation.Tables[0].Rows[0]["WarehouseID"].ToString();
-                    txtRefNo.Text = dsQuotation.Tables[0].Rows[0]["RefNo"].ToString();
-                    txtRefDate.Text = dsQuotation.Tables[0].Rows[0]["RefDate"].ToString();
-                    txtRemarks.Text = dsQuotation.Tables[0].Rows[0]["Remarks"].ToString();
-                    txtGrandTotal.Text = dsQuotation.Tables[0].Rows[0]["Grand Total"].ToString();
+                    txtWareHouse.Text = dsRequest.Tables[0].Rows[0]["WarehouseID"].ToString();
+                    txtRefNo.Text = dsRequest.Tables[0].Rows[0]["RefNo"].ToString();
+                    txtRefDate.Text = dsRequest.Tables[0].Rows[0]["RefDate"].ToString();
+                    txtRemarks.Text = dsRequest.Tables[0].Rows[0]["Remarks"].ToString();
+                    txtGrandTotal.Text = dsRequest.Tables[0].Rows[0]["Grand Total"].ToString();
                     // The running balance is worked back from the grand total using the tax and
                     // discount boxes as they are now; Calculations below sets all the totals again
                     // from the loaded lines.
@@ -667,14 +665,14 @@ namespace BELLERIO.Purchase
 
                     // A placeholder row goes in front of the lines, as in LoadPR's table, so the
                     // handlers that hide row 0 and skip it in the totals keep every line.
-                    dsQuotation.Tables[1].Rows.InsertAt(dsQuotation.Tables[1].NewRow(), 0);
-                    grdPurchaseRequest.DataSource = dsQuotation.Tables[1];
+                    dsRequest.Tables[1].Rows.InsertAt(dsRequest.Tables[1].NewRow(), 0);
+                    grdPurchaseRequest.DataSource = dsRequest.Tables[1];
                     grdPurchaseRequest.DataBind();
                     if (grdPurchaseRequest.PageIndex == 0)
                         grdPurchaseRequest.Rows[0].Visible = false;
                     // The loaded lines become the session table, so edits to the grid apply to
                     // this request's rows.
-                    Session["DtRequest"] = dsQuotation.Tables[1];
+                    Session["DtRequest"] = dsRequest.Tables[1];
                     Calculations();
                     ViewState["FormMode"] = SelectMode;
                     SetFormMode();
