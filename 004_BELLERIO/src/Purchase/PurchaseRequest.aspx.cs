@@ -221,11 +221,11 @@ namespace BELLERIO.Purchase
                     string qty1 = ((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtQty")).Text;
                     double tax1 = Common.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtTax")).Text);
                     double discount1 = Common.ToDouble(((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtDiscount")).Text);
-                    string stxt1Amount = ((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtAmount")).Text;
+                    string txtAmount1 = ((TextBox)grdPurchaseRequest.FooterRow.FindControl("txtAmount")).Text;
 
                     DataTable dtServices1 = ((DataTable)Session["DtRequest"]);
                     // The footer values replace the row being edited.
-                    dtServices1.Rows[grdPurchaseRequest.PageIndex * grdPurchaseRequest.PageSize + grdPurchaseRequest.EditIndex].ItemArray = new object[] { txtPRID.Text, txtCode1, name1, Common.ToDouble(unitprice1), Common.ToDouble(qty1), txtBatchNo1, brand1, tax1, discount1, stxt1Amount };
+                    dtServices1.Rows[grdPurchaseRequest.PageIndex * grdPurchaseRequest.PageSize + grdPurchaseRequest.EditIndex].ItemArray = new object[] { txtPRID.Text, txtCode1, name1, Common.ToDouble(unitprice1), Common.ToDouble(qty1), txtBatchNo1, brand1, tax1, discount1, txtAmount1 };
                     grdPurchaseRequest.EditIndex = -1;
                     grdPurchaseRequest.DataSource = (DataTable)Session["DtRequest"];
                     grdPurchaseRequest.DataBind();
