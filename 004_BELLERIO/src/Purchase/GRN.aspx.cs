@@ -465,12 +465,12 @@ namespace BELLERIO.Purchase
                                     txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                                     txtGRNID.Enabled = false;
                                     // An Inventory GRN never binds grd, so it has no footer row then.
-                                    DropDownList djobdiscription = (DropDownList)grd.FooterRow?.FindControl("txtName") ?? new DropDownList();
-                                    djobdiscription.DataSource = (DataTable)BllCommon.LoadProducts("1=1");
-                                    djobdiscription.DataTextField = "Name";
-                                    djobdiscription.DataValueField = "Code";
-                                    djobdiscription.DataBind();
-                                    djobdiscription.Items.Insert(0, String.Empty);
+                                    DropDownList ddlProducts = (DropDownList)grd.FooterRow?.FindControl("txtName") ?? new DropDownList();
+                                    ddlProducts.DataSource = BllCommon.LoadProducts("1=1");
+                                    ddlProducts.DataTextField = "Name";
+                                    ddlProducts.DataValueField = "Code";
+                                    ddlProducts.DataBind();
+                                    ddlProducts.Items.Insert(0, String.Empty);
 
                                     // A single row bound here is hidden, and the table is kept in
                                     // session as the current lines; nothing is bound after an update.
