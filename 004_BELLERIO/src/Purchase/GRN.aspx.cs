@@ -244,8 +244,7 @@ namespace BELLERIO.Purchase
         {
             // Each command rebinds grd from session DtGRN, so DtGRN row order must match the grid
             // row indexes used below.
-            string commandNam = e.CommandName;
-            switch (commandNam)
+            switch (e.CommandName)
             {
                 case "EditRow":
                     int rIndex = ((GridViewRow)((LinkButton)e.CommandSource).NamingContainer).RowIndex;
@@ -302,7 +301,7 @@ namespace BELLERIO.Purchase
         private mdlGoodsReceiptNote SetValues()
         {
 
-            mdlGoodsReceiptNote c = new mdlGoodsReceiptNote
+            return new mdlGoodsReceiptNote
               {
                   GRNID = txtGRNID.Text,
                   POID = txtPORefNo.Text,
@@ -318,9 +317,6 @@ namespace BELLERIO.Purchase
                   TotalTax = Common.ToDouble(txtTotalTax.Text),
                   TotalDiscount = Common.ToDouble(txtDiscount.Text)
               };
-
-
-            return c;
 
         }
 
