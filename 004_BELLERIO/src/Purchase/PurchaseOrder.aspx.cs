@@ -135,7 +135,7 @@ namespace BELLERIO.Purchase
                     }
                 case "EditRow":
                     {
-                        int index = Int32.Parse(((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex.ToString());
+                        int index = ((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex;
 
                         grdPurchaseOrder.EditIndex = index;
                         grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
@@ -150,7 +150,7 @@ namespace BELLERIO.Purchase
                 case "DeleteRow":
                     {
                         DataTable dDataTable = (DataTable)Session["DtPO"];
-                        int dIndex = grdPurchaseOrder.PageIndex * grdPurchaseOrder.PageSize + Int32.Parse(((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex.ToString());
+                        int dIndex = grdPurchaseOrder.PageIndex * grdPurchaseOrder.PageSize + ((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex;
                         dDataTable.Rows.RemoveAt(dIndex);
                         if (dDataTable.Rows.Count == 0)
                         {
