@@ -763,8 +763,8 @@ namespace BELLERIO.Purchase
 
         protected void txtBatchNo_TextChanged(object sender, EventArgs e)
         {
-            var txt = (Button)grdPurchaseOrder.FooterRow.FindControl("lblSave");
-            txt.Focus();
+            var lblSave = (Button)grdPurchaseOrder.FooterRow.FindControl("lblSave");
+            lblSave.Focus();
         }
 
         protected void txtBrand_SelectedIndexChanged(object sender, EventArgs e)
