@@ -315,8 +315,7 @@ public partial class SalesReturn : Page
         if (dt.Rows.Count > 0)
         {
             {
-                var withBlock = ((TextBox)grdSalesReturn.FooterRow.FindControl("txtCode"));
-                withBlock.Text = dt.Rows[0]["Code"].ToString();
+                ((TextBox)grdSalesReturn.FooterRow.FindControl("txtCode")).Text = dt.Rows[0]["Code"].ToString();
                 ((TextBox)grdSalesReturn.FooterRow.FindControl("txtBrand")).Text =
                     dt.Rows[0]["Brand"].ToString();
                 ((TextBox)grdSalesReturn.FooterRow.FindControl("txtBatchNo")).Text =
@@ -334,8 +333,7 @@ public partial class SalesReturn : Page
         else
         {
             {
-                var withBlock = ((TextBox)grdSalesReturn.FooterRow.FindControl("txtBrand"));
-                withBlock.Text = string.Empty;
+                ((TextBox)grdSalesReturn.FooterRow.FindControl("txtBrand")).Text = string.Empty;
                 ((TextBox)grdSalesReturn.FooterRow.FindControl("txtUnitPrice")).Text = string.Empty;
                 ((TextBox)grdSalesReturn.FooterRow.FindControl("txtTax")).Text = string.Empty;
                 ((TextBox)grdSalesReturn.FooterRow.FindControl("txtDiscount")).Text = string.Empty;
