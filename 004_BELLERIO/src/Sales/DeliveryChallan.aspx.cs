@@ -63,18 +63,18 @@ namespace BELLERIO.Sales
                             {
 
                                 txtDeliveryID.Text = BllCommon.GetMaxId("M_DeliveryChallan", "DeliveryID");
-                                DataSet ActivityData =BLL.bllDeliveryChallan.LoadDeliveryChallan();
-                                txtPOS.DataSource = ActivityData.Tables[0];
+                                DataSet dsLoad =BLL.bllDeliveryChallan.LoadDeliveryChallan();
+                                txtPOS.DataSource = dsLoad.Tables[0];
                                 txtPOS.DataTextField = "Name";
                                 txtPOS.DataValueField = "Code";
                                 txtPOS.DataBind();
                                 txtPOS.Items.Insert(0, string.Empty);
-                                txtCustomer.DataSource = ActivityData.Tables[2];
+                                txtCustomer.DataSource = dsLoad.Tables[2];
                                 txtCustomer.DataTextField = "Name";
                                 txtCustomer.DataValueField = "Name";
                                 txtCustomer.DataBind();
                                 txtCustomer.Items.Insert(0, string.Empty);
-                                grdSalesDelivery.DataSource = ActivityData.Tables[1];
+                                grdSalesDelivery.DataSource = dsLoad.Tables[1];
                                 grdSalesDelivery.DataBind();
                                 txtDeliveryID.Enabled = false;
                                 DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
@@ -563,18 +563,18 @@ namespace BELLERIO.Sales
                         {
                             ClearForm();
                             txtDeliveryID.Text = BllCommon.GetMaxId("M_DeliveryChallan", "DeliveryID");
-                            DataSet ActivityData = BLL.bllDeliveryChallan.LoadDeliveryChallan();
-                            txtPOS.DataSource = ActivityData.Tables[0];
+                            DataSet dsLoad = BLL.bllDeliveryChallan.LoadDeliveryChallan();
+                            txtPOS.DataSource = dsLoad.Tables[0];
                             txtPOS.DataTextField = "Name";
                             txtPOS.DataValueField = "Code";
                             txtPOS.DataBind();
                             txtPOS.Items.Insert(0, string.Empty);
-                            txtCustomer.DataSource = ActivityData.Tables[2];
+                            txtCustomer.DataSource = dsLoad.Tables[2];
                             txtCustomer.DataTextField = "Name";
                             txtCustomer.DataValueField = "Name";
                             txtCustomer.DataBind();
                             txtCustomer.Items.Insert(0, string.Empty);
-                            grdSalesDelivery.DataSource = ActivityData.Tables[1];
+                            grdSalesDelivery.DataSource = dsLoad.Tables[1];
                             grdSalesDelivery.DataBind();
                             txtDeliveryID.Enabled = false;
                             DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
