@@ -493,8 +493,8 @@ namespace BELLERIO.Sales
                     ((DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName")).Focus();
                     break;
                 case "EditRow":
-                    GridViewRow gvFooterGrid = (GridViewRow)((ImageButton)e.CommandSource).NamingContainer;
-                    int i = gvFooterGrid.RowIndex;
+                    GridViewRow gvEditRow = (GridViewRow)((ImageButton)e.CommandSource).NamingContainer;
+                    int i = gvEditRow.RowIndex;
                     grdSalesDelivery.EditIndex = i;
                     grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
                     grdSalesDelivery.DataBind();
