@@ -300,7 +300,7 @@ namespace BELLERIO.Sales
         private MDL.mdlDeliveryChallan SetValues()
         {
             //Create object of model for holding form values
-            MDL.mdlDeliveryChallan vlu = new MDL.mdlDeliveryChallan
+            return new MDL.mdlDeliveryChallan
             {
                 DeliveryID = txtDeliveryID.Text,
                 AddUser = Session["UserID"].ToString(),
@@ -316,7 +316,6 @@ namespace BELLERIO.Sales
                 TotalDiscount = Common.ToDouble(txtDiscount.Text),
                 TotalTax = Common.ToDouble(txtTax.Text)
             };
-            return vlu;
         }
         #endregion
 

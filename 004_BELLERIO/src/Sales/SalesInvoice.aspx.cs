@@ -389,8 +389,7 @@ namespace BELLERIO.Sales
 
         public DataTable GetItems()
         {
-            DataTable dt = BllCommon.LoadProducts("1=1");
-            return dt;
+            return BllCommon.LoadProducts("1=1");
         }
 
         #endregion Button Events
