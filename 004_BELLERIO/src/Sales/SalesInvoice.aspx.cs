@@ -278,12 +278,12 @@ namespace BELLERIO.Sales
 
                                     grdSalesInvoice.DataSource = ds.Tables[1];
                                     grdSalesInvoice.DataBind();
-                                    var added = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName");
-                                    added.DataSource = BllCommon.LoadProducts("1=1");
-                                    added.DataTextField = "Name";
-                                    added.DataValueField = "Code";
-                                    added.DataBind();
-                                    added.Items.Insert(0, string.Empty);
+                                    var ddlProducts = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName");
+                                    ddlProducts.DataSource = BllCommon.LoadProducts("1=1");
+                                    ddlProducts.DataTextField = "Name";
+                                    ddlProducts.DataValueField = "Code";
+                                    ddlProducts.DataBind();
+                                    ddlProducts.Items.Insert(0, string.Empty);
                                    
 
                                     if (((DataTable)grdSalesInvoice.DataSource).Rows.Count == 1)
@@ -785,13 +785,13 @@ namespace BELLERIO.Sales
 
             var brand = ((DropDownList)grdSalesInvoice.FooterRow.FindControl("txtBrand")).Text;
              
-            DropDownList added = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName");
-            added.Items.Clear();
-            added.DataSource = BllCommon.LoadProductsBrandWise(brand);
-            added.DataTextField = "Name";
-            added.DataValueField = "Code";
-            added.DataBind();
-            added.Items.Insert(0, string.Empty);
+            DropDownList ddlProducts = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName");
+            ddlProducts.Items.Clear();
+            ddlProducts.DataSource = BllCommon.LoadProductsBrandWise(brand);
+            ddlProducts.DataTextField = "Name";
+            ddlProducts.DataValueField = "Code";
+            ddlProducts.DataBind();
+            ddlProducts.Items.Insert(0, string.Empty);
         }
     }
 }
