@@ -585,8 +585,8 @@ namespace BELLERIO.Sales
 
                     BllCommon.FillBrandCombo(grdSalesInvoice);
                     Calculations();
-                    var txtCode = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName");
-                    txtCode.Focus();
+                    var txtName = (DropDownList)grdSalesInvoice.FooterRow.FindControl("txtName");
+                    txtName.Focus();
                     break;
                 case "EditRow":
 
