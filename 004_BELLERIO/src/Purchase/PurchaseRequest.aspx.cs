@@ -251,16 +251,16 @@ namespace BELLERIO.Purchase
                     break;
 
                 case "DeleteRow":
-                    var ttRows = grdPurchaseRequest.PageIndex * grdPurchaseRequest.PageSize + ((GridViewRow)((System.Web.UI.WebControls.Button)e.CommandSource).NamingContainer).RowIndex;
+                    var dIndex = grdPurchaseRequest.PageIndex * grdPurchaseRequest.PageSize + ((GridViewRow)((System.Web.UI.WebControls.Button)e.CommandSource).NamingContainer).RowIndex;
                     DataTable dtSales = ((DataTable)Session["DtRequest"]);
                     // The grid row's index is relative to its page, so the rows of the pages
                     // before it are added to find the table row.
-                    dtSales.Rows.RemoveAt(ttRows);
+                    dtSales.Rows.RemoveAt(dIndex);
                     // An empty table cannot be bound with its first row hidden, so a blank row is
                     // put back to serve as the placeholder.
                     if (dtSales.Rows.Count == 0)
                     {
-                        dtSales.Rows.InsertAt(dtSales.NewRow(), ttRows);
+                        dtSales.Rows.InsertAt(dtSales.NewRow(), dIndex);
                         // AcceptChanges marks the blank row as unchanged so it is not treated as
                         // an added line.
                         dtSales.AcceptChanges();
