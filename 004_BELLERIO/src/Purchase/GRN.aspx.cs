@@ -244,8 +244,7 @@ namespace BELLERIO.Purchase
         {
             // Each command rebinds grd from session DtGRN, so DtGRN row order must match the grid
             // row indexes used below.
-            string commandNam = e.CommandName;
-            switch (commandNam)
+            switch (e.CommandName)
             {
                 case "EditRow":
                     int rIndex = ((GridViewRow)((LinkButton)e.CommandSource).NamingContainer).RowIndex;
@@ -302,7 +301,7 @@ namespace BELLERIO.Purchase
         private mdlGoodsReceiptNote SetValues()
         {
 
-            mdlGoodsReceiptNote c = new mdlGoodsReceiptNote
+            return new mdlGoodsReceiptNote
               {
                   GRNID = txtGRNID.Text,
                   POID = txtPORefNo.Text,
@@ -318,9 +317,6 @@ namespace BELLERIO.Purchase
                   TotalTax = Common.ToDouble(txtTotalTax.Text),
                   TotalDiscount = Common.ToDouble(txtDiscount.Text)
               };
-
-
-            return c;
 
         }
 
@@ -369,7 +365,7 @@ namespace BELLERIO.Purchase
             // Convert.ToDateTime throws on an empty or unparsable base doc date, and
             // btnAdd_OnClick catches and logs it and shows its error message.
             double days = (DateTime.Now - Convert.ToDateTime(txtBaseDocDate.Text)).TotalDays;
-            if (days > 60 && Common.GetUserCategory() != 1)
+            if (days > 60 && Common.GetUserCategory() != (int)Common.UserCategory.Administrator)
             {
                 Flag = true;
             }
@@ -465,12 +461,12 @@ namespace BELLERIO.Purchase
                                     txtGRNID.Text = BllCommon.GetMaxId("M_GoodsReceiptNote", "GRNID");
                                     txtGRNID.Enabled = false;
                                     // An Inventory GRN never binds grd, so it has no footer row then.
-                                    DropDownList djobdiscription = (DropDownList)grd.FooterRow?.FindControl("txtName") ?? new DropDownList();
-                                    djobdiscription.DataSource = (DataTable)BllCommon.LoadProducts("1=1");
-                                    djobdiscription.DataTextField = "Name";
-                                    djobdiscription.DataValueField = "Code";
-                                    djobdiscription.DataBind();
-                                    djobdiscription.Items.Insert(0, String.Empty);
+                                    DropDownList ddlProducts = (DropDownList)grd.FooterRow?.FindControl("txtName") ?? new DropDownList();
+                                    ddlProducts.DataSource = BllCommon.LoadProducts("1=1");
+                                    ddlProducts.DataTextField = "Name";
+                                    ddlProducts.DataValueField = "Code";
+                                    ddlProducts.DataBind();
+                                    ddlProducts.Items.Insert(0, String.Empty);
 
                                     // A single row bound here is hidden, and the table is kept in
                                     // session as the current lines; nothing is bound after an update.

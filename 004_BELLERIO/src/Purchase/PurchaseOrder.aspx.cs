@@ -135,7 +135,7 @@ namespace BELLERIO.Purchase
                     }
                 case "EditRow":
                     {
-                        int index = Int32.Parse(((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex.ToString());
+                        int index = ((GridViewRow)((ImageButton)e.CommandSource).NamingContainer).RowIndex;
 
                         grdPurchaseOrder.EditIndex = index;
                         grdPurchaseOrder.DataSource = (DataTable)Session["DtPO"];
@@ -150,7 +150,7 @@ namespace BELLERIO.Purchase
                 case "DeleteRow":
                     {
                         DataTable dDataTable = (DataTable)Session["DtPO"];
-                        int dIndex = grdPurchaseOrder.PageIndex * grdPurchaseOrder.PageSize + Int32.Parse(((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex.ToString());
+                        int dIndex = grdPurchaseOrder.PageIndex * grdPurchaseOrder.PageSize + ((GridViewRow)((Button)e.CommandSource).NamingContainer).RowIndex;
                         dDataTable.Rows.RemoveAt(dIndex);
                         if (dDataTable.Rows.Count == 0)
                         {
@@ -200,7 +200,7 @@ namespace BELLERIO.Purchase
 
             if ((System.DateTime.Now - Convert.ToDateTime(txtPODate.Text)).TotalDays > 4)
             {
-                if (Common.GetUserCategory() != 1)
+                if (Common.GetUserCategory() != (int)Common.UserCategory.Administrator)
                 {
                     validate = true;
                 }
@@ -298,7 +298,7 @@ namespace BELLERIO.Purchase
                         if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.Cast<DataRow>()
                          .Select(x => x)
                           .Where(x => x.Field<string>("Name").Trim() == "PurchaseOrder")
-                           .SingleOrDefault()[3])
+                           .SingleOrDefault()[(int)Common.Permission.CanEdit])
                         {
                             if (((DataTable)Session["DtPO"]).Rows.Count > 1)
                             {
@@ -633,7 +633,7 @@ namespace BELLERIO.Purchase
             ShowData((Convert.ToInt32(BllCommon.GetMaxId("M_purchaseOrder", "POID")) - 1).ToString());
         }
 
-        protected void txtPODate_OnTextChanged(object sender, EventArgs e)
+        protected void txtPOID_OnTextChanged(object sender, EventArgs e)
         {
             ShowData(txtPOID.Text);
         }
@@ -763,8 +763,8 @@ namespace BELLERIO.Purchase
 
         protected void txtBatchNo_TextChanged(object sender, EventArgs e)
         {
-            var txt = (Button)grdPurchaseOrder.FooterRow.FindControl("lblSave");
-            txt.Focus();
+            var lblSave = (Button)grdPurchaseOrder.FooterRow.FindControl("lblSave");
+            lblSave.Focus();
         }
 
         protected void txtBrand_SelectedIndexChanged(object sender, EventArgs e)

@@ -153,7 +153,7 @@ namespace BELLERIO.Purchase
                     case "UpdateRow":
                         // For a DropDownList, Text returns the selected value (the product Code),
                         // and SelectedItem.Text gives the displayed Name.
-                        string ddlProductName =((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).Text;
+                        string ddlProductCode =((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).Text;
 
                         string ddlProductText = ((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).SelectedItem.Text;
                         string txtProductBrand = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtBrand")).Text;
@@ -166,7 +166,7 @@ namespace BELLERIO.Purchase
  
                         object[] line = {
                             txtPRID.Text,
-                            ddlProductName,
+                            ddlProductCode,
                             ddlProductText,
                             txtProductUnitPrice,
                             txtProductQty,
@@ -514,9 +514,7 @@ namespace BELLERIO.Purchase
         public DataTable GetItems()
         {
             var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-            DataTable p = BllCommon.LoadProducts("1=1");
-
-            return p;
+            return BllCommon.LoadProducts("1=1");
         }
 
         /// <summary>
@@ -626,7 +624,7 @@ namespace BELLERIO.Purchase
         private void Calculations()
         {
             double subTotal = 0.00;
-            double subTotal1 = 0.00;
+            double taxTotal = 0.00;
             string UnitPrice = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtUnitPrice")).Text;
            string Qty = ((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtQty")).Text;
 
@@ -645,7 +643,7 @@ namespace BELLERIO.Purchase
                     // Amount and Tax are stored as text, so each row is parsed here with the
                     // current culture, while the results are written with the invariant culture.
                     subTotal += Convert.ToDouble(dt.Rows[i]["Amount"].ToString());
-                    subTotal1 += Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100;
+                    taxTotal += Convert.ToDouble(dt.Rows[i]["Amount"].ToString()) * Convert.ToDouble(dt.Rows[i]["Tax"].ToString()) / 100;
                      
                 }
                 else
@@ -653,7 +651,7 @@ namespace BELLERIO.Purchase
                     
                     if (!string.IsNullOrEmpty(((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtTotalTax")).Text))
                     {
-                        subTotal1 = Convert.ToDouble(((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtTotalTax")).Text);
+                        taxTotal = Convert.ToDouble(((TextBox)grdPurchaseReturn.FooterRow.FindControl("txtTotalTax")).Text);
                     }
                 }
             }
@@ -663,7 +661,7 @@ namespace BELLERIO.Purchase
             
 
             txtGrandTotal.Text = subTotal.ToString(CultureInfo.InvariantCulture);
-            txtTotalTax.Text = subTotal1.ToString(CultureInfo.InvariantCulture);
+            txtTotalTax.Text = taxTotal.ToString(CultureInfo.InvariantCulture);
         }
 
         
@@ -674,7 +672,7 @@ namespace BELLERIO.Purchase
         /// </summary>
         protected void lblCancel_OnClick(object sender, EventArgs e)
         {
-            ((GridView)grdPurchaseReturn).EditIndex = -1;
+            grdPurchaseReturn.EditIndex = -1;
             grdPurchaseReturn.DataSource = (DataTable) Session["Dt"];
             grdPurchaseReturn.DataBind();
             grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
@@ -998,7 +996,7 @@ namespace BELLERIO.Purchase
         /// the session table and the form switches to Add mode. An empty result leaves everything
         /// as it was.
         /// </summary>
-        private void LoadPurchaseReturnfromPOta(string ID, string ReturnType)
+        private void LoadPurchaseReturnfromPO(string ID, string ReturnType)
         {
             if(!String.IsNullOrEmpty(ID)){
                 
@@ -1089,7 +1087,7 @@ namespace BELLERIO.Purchase
         {
             // The PO dropdown's Text is its selected value, and it is sent along with the return
             // type's selected value.
-            LoadPurchaseReturnfromPOta(txtPOID.Text  ,txtReturnType.Text);
+            LoadPurchaseReturnfromPO(txtPOID.Text  ,txtReturnType.Text);
         }
     }
 

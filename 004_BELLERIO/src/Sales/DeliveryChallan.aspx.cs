@@ -63,18 +63,18 @@ namespace BELLERIO.Sales
                             {
 
                                 txtDeliveryID.Text = BllCommon.GetMaxId("M_DeliveryChallan", "DeliveryID");
-                                DataSet ActivityData =BLL.bllDeliveryChallan.LoadDeliveryChallan();
-                                txtPOS.DataSource = ActivityData.Tables[0];
+                                DataSet dsLoad =BLL.bllDeliveryChallan.LoadDeliveryChallan();
+                                txtPOS.DataSource = dsLoad.Tables[0];
                                 txtPOS.DataTextField = "Name";
                                 txtPOS.DataValueField = "Code";
                                 txtPOS.DataBind();
                                 txtPOS.Items.Insert(0, string.Empty);
-                                txtCustomer.DataSource = ActivityData.Tables[2];
+                                txtCustomer.DataSource = dsLoad.Tables[2];
                                 txtCustomer.DataTextField = "Name";
                                 txtCustomer.DataValueField = "Name";
                                 txtCustomer.DataBind();
                                 txtCustomer.Items.Insert(0, string.Empty);
-                                grdSalesDelivery.DataSource = ActivityData.Tables[1];
+                                grdSalesDelivery.DataSource = dsLoad.Tables[1];
                                 grdSalesDelivery.DataBind();
                                 txtDeliveryID.Enabled = false;
                                 DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
@@ -300,7 +300,7 @@ namespace BELLERIO.Sales
         private MDL.mdlDeliveryChallan SetValues()
         {
             //Create object of model for holding form values
-            MDL.mdlDeliveryChallan vlu = new MDL.mdlDeliveryChallan
+            return new MDL.mdlDeliveryChallan
             {
                 DeliveryID = txtDeliveryID.Text,
                 AddUser = Session["UserID"].ToString(),
@@ -316,7 +316,6 @@ namespace BELLERIO.Sales
                 TotalDiscount = Common.ToDouble(txtDiscount.Text),
                 TotalTax = Common.ToDouble(txtTax.Text)
             };
-            return vlu;
         }
         #endregion
 
@@ -493,8 +492,8 @@ namespace BELLERIO.Sales
                     ((DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName")).Focus();
                     break;
                 case "EditRow":
-                    GridViewRow gvFooterGrid = (GridViewRow)((ImageButton)e.CommandSource).NamingContainer;
-                    int i = gvFooterGrid.RowIndex;
+                    GridViewRow gvEditRow = (GridViewRow)((ImageButton)e.CommandSource).NamingContainer;
+                    int i = gvEditRow.RowIndex;
                     grdSalesDelivery.EditIndex = i;
                     grdSalesDelivery.DataSource = (DataTable)Session["DtDeliveryChallan"];
                     grdSalesDelivery.DataBind();
@@ -559,22 +558,22 @@ namespace BELLERIO.Sales
                 {
                     try
                     {
-                        if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "DeliveryChallan").SingleOrDefault()[1])
+                        if ((bool)((DataTable)Session[SessionManager.UserRights]).Rows.OfType<DataRow>().Select(x => x).Where(x => x.Field<string>("Name").Trim() == "DeliveryChallan").SingleOrDefault()[(int)Common.Permission.CanView])
                         {
                             ClearForm();
                             txtDeliveryID.Text = BllCommon.GetMaxId("M_DeliveryChallan", "DeliveryID");
-                            DataSet ActivityData = BLL.bllDeliveryChallan.LoadDeliveryChallan();
-                            txtPOS.DataSource = ActivityData.Tables[0];
+                            DataSet dsLoad = BLL.bllDeliveryChallan.LoadDeliveryChallan();
+                            txtPOS.DataSource = dsLoad.Tables[0];
                             txtPOS.DataTextField = "Name";
                             txtPOS.DataValueField = "Code";
                             txtPOS.DataBind();
                             txtPOS.Items.Insert(0, string.Empty);
-                            txtCustomer.DataSource = ActivityData.Tables[2];
+                            txtCustomer.DataSource = dsLoad.Tables[2];
                             txtCustomer.DataTextField = "Name";
                             txtCustomer.DataValueField = "Name";
                             txtCustomer.DataBind();
                             txtCustomer.Items.Insert(0, string.Empty);
-                            grdSalesDelivery.DataSource = ActivityData.Tables[1];
+                            grdSalesDelivery.DataSource = dsLoad.Tables[1];
                             grdSalesDelivery.DataBind();
                             txtDeliveryID.Enabled = false;
                             DropDownList ddlProducts = (DropDownList)grdSalesDelivery.FooterRow.FindControl("txtName");
