@@ -62,9 +62,7 @@ namespace BELLERIO.Accounts
                 }
                 else
                 {
-                    // The false argument lets the page lifecycle continue instead of aborting the
-                    // thread. Execution therefore still reaches the two control lines below this
-                    // try block.
+                    // The redirect ends the request, so nothing below this try block runs.
                     Response.Redirect(AppSettings.AppKeys.UrlNotFound);
                 }
             }
