@@ -100,13 +100,7 @@ namespace BELLERIO.Purchase
                         BllCommon.LoadSupplierAndWh(txtWareHouse, txtSupplier);
                         // The footer row exists only after DataBind, so the dropdown must be
                         // filled after binding the grid, not before.
-                        var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                        ddlName.DataSource = BllCommon.LoadProducts("1=1");
-                        ddlName.DataTextField = "Name";
-                        ddlName.DataValueField = "Code";
-                        ddlName.DataBind();
-                        // An empty first item lets the footer start with no product chosen.
-                        ddlName.Items.Insert(0, string.Empty);
+                        BindFooterProducts();
                         // A one-row source is treated as a placeholder row that keeps the grid and
                         // footer rendered. It is hidden, and only then is the table stored as
                         // Session["Dt"]. Every later rebind hides Rows[0] of the first page on the
@@ -192,12 +186,7 @@ namespace BELLERIO.Purchase
 
                         // Rebinding recreates the footer, so the product list has to be loaded
                         // again or the dropdown would be empty.
-                        var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                        ddlName.DataSource = BllCommon.LoadProducts("1=1");
-                        ddlName.DataTextField = "Name";
-                        ddlName.DataValueField = "Code";
-                        ddlName.DataBind();
-                        ddlName.Items.Insert(0, string.Empty);
+                        BindFooterProducts();
 
                         // Totals are recomputed after the table changes so the header boxes
                         // reflect the new rows.
@@ -219,12 +208,7 @@ namespace BELLERIO.Purchase
 
                         // The footer, where the edited line's new values are entered, needs its
                         // product list again after the rebind.
-                        var ddlName2 = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                        ddlName2.DataSource = BllCommon.LoadProducts("1=1");
-                        ddlName2.DataTextField = "Name";
-                        ddlName2.DataValueField = "Code";
-                        ddlName2.DataBind();
-                        ddlName2.Items.Insert(0, string.Empty);
+                        BindFooterProducts();
                         break;
 
                     case "DeleteRow":
@@ -237,12 +221,7 @@ namespace BELLERIO.Purchase
                         grdPurchaseReturn.DataBind();
                         grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
 
-                        var ddlName1 = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                        ddlName1.DataSource = BllCommon.LoadProducts("1=1");
-                        ddlName1.DataTextField = "Name";
-                        ddlName1.DataValueField = "Code";
-                        ddlName1.DataBind();
-                        ddlName1.Items.Insert(0, string.Empty);
+                        BindFooterProducts();
 
                         Calculations();
                         ((DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName")).Focus();
@@ -336,12 +315,7 @@ namespace BELLERIO.Purchase
                                         txtPRID.Text = BllCommon.GetMaxId("M_PurchaseReturn", "POReturnID");
                                         txtPRID.Enabled = false;
                                         //IInHnalize Grid
-                                        var ddlName2 = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                                        ddlName2.DataSource = BllCommon.LoadProducts("1=1");
-                                        ddlName2.DataTextField = "Name";
-                                        ddlName2.DataValueField = "Code";
-                                        ddlName2.DataBind();
-                                        ddlName2.Items.Insert(0, string.Empty);
+                                        BindFooterProducts();
 
                                         // This repeats the Page_Load setup: if the fresh source
                                         // has only the placeholder row, it becomes the new
@@ -401,12 +375,7 @@ namespace BELLERIO.Purchase
                                         txtPRID.Text = BllCommon.GetMaxId("M_PurchaseReturn","POReturnID");
                                         txtPRID.Enabled = false;
                                         //IInHnalize Grid
-                                        var ddlName2 = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                                        ddlName2.DataSource = BllCommon.LoadProducts("1=1");
-                                        ddlName2.DataTextField = "Name";
-                                        ddlName2.DataValueField = "Code";
-                                        ddlName2.DataBind();
-                                        ddlName2.Items.Insert(0, string.Empty);
+                                        BindFooterProducts();
 
                                         if (((DataTable)grdPurchaseReturn.DataSource).Rows.Count == 1)
                                         {
@@ -518,6 +487,22 @@ namespace BELLERIO.Purchase
         }
 
         /// <summary>
+        /// Fills the footer's product list (names shown, codes as values) behind an empty first
+        /// item, so the footer starts with no product chosen. Binding the grid recreates the
+        /// footer, so each bind that keeps the footer in use calls this again.
+        /// </summary>
+        private DropDownList BindFooterProducts()
+        {
+            var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
+            ddlName.DataSource = BllCommon.LoadProducts("1=1");
+            ddlName.DataTextField = "Name";
+            ddlName.DataValueField = "Code";
+            ddlName.DataBind();
+            ddlName.Items.Insert(0, string.Empty);
+            return ddlName;
+        }
+
+        /// <summary>
         /// Rebinds from the session table at the new page. The dropdown is refilled because the
         /// footer is recreated on bind.
         /// </summary>
@@ -532,12 +517,7 @@ namespace BELLERIO.Purchase
                 grdPurchaseReturn.DataBind();
                 grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
 
-                var ddlName = (DropDownList) grdPurchaseReturn.FooterRow.FindControl("txtName");
-                ddlName.DataSource = BllCommon.LoadProducts("1=1");
-                ddlName.DataTextField = "Name";
-                ddlName.DataValueField = "Code";
-                ddlName.DataBind();
-                ddlName.Items.Insert(0, string.Empty);
+                BindFooterProducts();
 
                 Calculations();
 
@@ -676,12 +656,7 @@ namespace BELLERIO.Purchase
             grdPurchaseReturn.DataSource = (DataTable) Session["Dt"];
             grdPurchaseReturn.DataBind();
             grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
-            var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-            ddlName.DataSource = BllCommon.LoadProducts("1=1");
-            ddlName.DataTextField = "Name";
-            ddlName.DataValueField = "Code";
-            ddlName.DataBind();
-            ddlName.Items.Insert(0, string.Empty);
+            BindFooterProducts();
         }
 
 
@@ -695,12 +670,7 @@ namespace BELLERIO.Purchase
             grdPurchaseReturn.DataSource = (DataTable)Session["Dt"];
             // The footer is recreated on bind, so it is filled after binding.
             grdPurchaseReturn.DataBind();
-            var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-            ddlName.DataSource = BllCommon.LoadProducts("1=1");
-            ddlName.DataTextField = "Name";
-            ddlName.DataValueField = "Code";
-            ddlName.DataBind();
-            ddlName.Items.Insert(0, string.Empty);
+            var ddlName = BindFooterProducts();
             // The edited row's product is preselected by its code.
             ddlName.SelectedValue = ((DataTable)Session["Dt"]).Rows[grdPurchaseReturn.PageIndex * grdPurchaseReturn.PageSize + grdPurchaseReturn.EditIndex]["ProductCode"].ToString();
             grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
@@ -844,12 +814,7 @@ namespace BELLERIO.Purchase
                 grdPurchaseReturn.DataBind();
                 txtPRID.Enabled = false;
                 BllCommon.LoadSupplierAndWh(txtWareHouse, txtSupplier);
-                var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                ddlName.DataSource = BllCommon.LoadProducts("1=1");
-                ddlName.DataTextField = "Name";
-                ddlName.DataValueField = "Code";
-                ddlName.DataBind();
-                ddlName.Items.Insert(0, string.Empty);
+                BindFooterProducts();
                 if (((DataTable)grdPurchaseReturn.DataSource).Rows.Count == 1)
                 {
                     grdPurchaseReturn.Rows[0].Visible = false;
@@ -891,12 +856,7 @@ namespace BELLERIO.Purchase
             {
                 ViewState["FormMode"] = EditMode;
                 SetFormMode();
-                var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                ddlName.DataSource = BllCommon.LoadProducts("1=1");
-                ddlName.DataTextField = "Name";
-                ddlName.DataValueField = "Code";
-                ddlName.DataBind();
-                ddlName.Items.Insert(0, string.Empty);
+                BindFooterProducts();
             }
         }
 
@@ -1012,12 +972,7 @@ namespace BELLERIO.Purchase
                         grdPurchaseReturn.DataSource = x;
                         grdPurchaseReturn.DataBind();
                 grdPurchaseReturn.Rows[0].Visible = grdPurchaseReturn.PageIndex > 0;
-                var ddlName = (DropDownList)grdPurchaseReturn.FooterRow.FindControl("txtName");
-                ddlName.DataSource = BllCommon.LoadProducts("1=1");
-                ddlName.DataTextField = "Name";
-                ddlName.DataValueField = "Code";
-                ddlName.DataBind();
-                ddlName.Items.Insert(0, string.Empty);
+                BindFooterProducts();
 
                 Session["Dt"] = x;  
                 Calculations();
